@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Start and Update are empty, so this component has no effect at runtime.
+/// </summary>
+public class BattleFsm : MonoBehaviour {
+
+    /// <summary>
+    /// Start this instance.	
+    /// </summary>
+    void Start () {}
+
+    /// <summary>
+    /// Update this instance.
+    /// </summary>
+    void Update () {}
+}

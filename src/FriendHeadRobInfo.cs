@@ -1,0 +1,86 @@
+using MiniJson;
+using UnityEngine;
+
+/// <summary>
+/// Single shared record of the last pillage against the player, filled from server JSON.
+/// </summary>
+public class FriendHeadRobInfo
+{
+    private long lastTime_ = 0;
+    private string societyName_;
+    private int societylogoId_ = 0;
+    private string enemyName_;
+    private int nobilityLevel_ = 0;
+
+    public static FriendHeadRobInfo instance_ = null;
+
+    public static FriendHeadRobInfo GetInstance()
+    {
+        if (instance_ == null)
+            instance_ = new FriendHeadRobInfo();
+        return instance_;
+    }
+
+    // pillage json info
+    public void LoadJson(JsonValue json)
+    {
+        Debug.Log("FriendHeadRobInfo: "+JsonUtility.ToStringForJS(json));
+        // A null payload leaves the previous values in place; only Clear resets them.
+        if (json.IsNull())
+        {
+            Debug.Log("FriendHeadRobInfo json Null");
+            return;
+        }
+        // The server key is spelled "lasterTime" and must match exactly.
+        lastTime_ = json.Get("lasterTime").GetLong();
+
+        societyName_ = json.Get("oppositeSocietyName").GetString();
+        societylogoId_ = json.Get("oppositeSocietylogo").GetInt();
+        
+        enemyName_ = json.Get("oppositeName").GetString();
+        nobilityLevel_ = json.Get("oppositeNobilityLevel").GetInt();
+        
+        isKing_ = json.Get("isKing").GetBoolean();
+    }
+
+    public void Clear()
+    {
+        lastTime_ = 0;
+        societyName_ = string.Empty;
+        societylogoId_ = 0;
+        enemyName_ = string.Empty;
+        nobilityLevel_ = 0;
+        isKing_ = false;
+    }
+
+    private bool isKing_;
+    public bool IsKing()
+    {
+        return isKing_;
+    }
+
+    public long GetLastTime()
+    {
+        return lastTime_;
+    }
+
+    public string GetSocietyName()
+    {
+        return societyName_;
+    }
+
+    public int GetSocietylogoId()
+    {
+        return societylogoId_;
+    }
+
+    public string GetEnemyName()
+    {
+        return enemyName_;
+    }
+
+    public int GetEnemyNobilityLevel()
+    {
+        return nobilityLevel_;
+    }
+}

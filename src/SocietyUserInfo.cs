@@ -1,0 +1,191 @@
+/// <summary>
+/// Data for one guild member, filled from a server JSON record.
+/// </summary>
+public class SocietyUserInfo
+{
+    private string societyUserID_;
+
+    private int societyUserRank_;
+
+    private int societyUserLv_;
+
+    private string societyUserName_;
+
+    private int societyUserIcon_;
+
+    private int societyUserNobility_;
+
+    private int societyUserNobilityColor_;
+
+    private int societyUserFame_;
+
+    private int societyDonateType_;
+
+    private int societyDonateCount_;
+
+    private long societyUserLastTime_;
+
+    public void Init(MiniJson.JsonValue jsonData)
+    {
+        societyUserID_ = jsonData.Get("gpId").GetString();
+        societyUserRank_ = jsonData.Get("rank").GetInt();
+        societyUserLv_ = jsonData.Get("level").GetInt();
+        societyUserName_ = jsonData.Get("name").GetString();
+        societyUserIcon_ = jsonData.Get("icon").GetInt();
+        societyUserNobility_ = jsonData.Get("type").GetInt();
+        societyUserFame_ = jsonData.Get("fame").GetInt();
+        // "lastTime" is the only field read as a long.
+        societyUserLastTime_ = jsonData.Get("lastTime").GetLong();
+        societyUserNobilityColor_ = jsonData.Get("nobilityLevel").GetInt();
+        // "devote" feeds the donate count. The donate type is never read from JSON.
+        societyDonateCount_ = jsonData.Get("devote").GetInt();
+    }
+
+    /// <summary>
+    /// Builds a chat contact from the id, name, level and icon, for guild chat.
+    /// </summary>
+    public ChatterInfo ToChatter()
+    {
+        ChatterInfo ret = new ChatterInfo();
+        ret.SetGpId(societyUserID_);
+        ret.SetName(societyUserName_);
+        ret.SetLevel(societyUserLv_);
+        ret.SetIcon(societyUserIcon_);
+        ret.SetChatType(ChatType.Society);
+        return ret;
+    }
+
+    public string GetSocietyUserID()
+    {
+        return societyUserID_;
+    }
+
+    public int GetSocietyUserRank()
+    {
+        return societyUserRank_;
+    }
+
+    public int GetSocietyUserLevel()
+    {
+        return societyUserLv_;
+    }
+
+    public string GetSocietyUserName()
+    {
+        return societyUserName_;
+    }
+
+    public int GetSocietyUserIconID()
+    {
+        return societyUserIcon_;
+    }
+
+    public int GetSocietyUserNobility()
+    {
+        return societyUserNobility_;
+    }
+
+    public int GetSocietyUserNobilityColor()
+    {
+        return societyUserNobilityColor_;
+    }
+
+    public int GetSocietyUserFame()
+    {
+        return societyUserFame_;
+    }
+
+    public long GetSocietyUserLastTime()
+    {
+        return societyUserLastTime_;
+    }
+
+    private int GetSocietyUserDonateType()
+    {
+        return societyDonateType_;
+    }
+
+    /*********************Set方法*******************/
+
+    public void SetSocietyUserID(string societyUserID)
+    {
+        societyUserID_ = societyUserID;
+    }
+
+    public void SetSocietyUserRank(int societyUserRank)
+    {
+        societyUserRank_ = societyUserRank;
+    }
+
+    public void SetSocietyUserLevel(int societyUserLv)
+    {
+        societyUserLv_ = societyUserLv;
+    }
+
+    public void SetSocietyUserName(string societyUserName)
+    {
+        societyUserName_ = societyUserName;
+    }
+
+    public void SetSocietyUserIconID(int societyUserIcon)
+    {
+        societyUserIcon_ = societyUserIcon;
+    }
+
+    public void SetSocietyUserNobility(int societyUserNobility)
+    {
+        societyUserNobility_ = societyUserNobility;
+    }
+
+    public void SetSocietyUserNobilityColor(int color)
+    {
+        societyUserNobilityColor_ = color;
+    }
+
+    public void SetSocietyUserFame(int societyUserFame)
+    {
+        societyUserFame_ = societyUserFame;
+    }
+
+    public void SetSocietyUserLastTime(long societyUserLastTime)
+    {
+        societyUserLastTime_ = societyUserLastTime;
+    }
+
+    private void SetSocietyUserDonateType(int societyDonateType)
+    {
+        societyDonateType_ = societyDonateType;
+    }
+    
+    public int GetSocietyUserDonateCount()
+    {
+        return societyDonateCount_;
+    }
+
+    public void SetSocietyUserDonateCount( int societyDonateCount)
+    {
+        societyDonateCount_ = societyDonateCount;
+    }
+
+    /// <summary>
+    /// Negative amounts are ignored, so this can only increase the count.
+    /// </summary>
+    public void AddSocietyUserDonateCount( int addValue)
+    {
+        if (addValue < 0)
+            return;
+        societyDonateCount_ += addValue;
+    }
+
+    /// <summary>
+    /// A cost that is negative, or larger than the current count, is ignored, so the count never
+    /// drops below zero.
+    /// </summary>
+    public void CostSocietyUserDonateCount( int costValue)
+    {
+        if (costValue < 0 || societyDonateCount_ - costValue < 0)
+            return;
+        societyDonateCount_ -= costValue;
+    }
+
+}
