@@ -1,8 +1,5 @@
 using UnityEngine;
 
-using GuiTools;
-using OurGUISystem;
-using GUIFrame;
 
 public class AdventureLogController : MonoBehaviour
 {

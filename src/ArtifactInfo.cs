@@ -1,5 +1,4 @@
 using MiniJson;
-using SWS;
 using System.Collections.Generic;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using Holoville.HOTween;
 using System.Collections;
 using System.Collections.Generic;
-using Net.Data;
 
 public class BaseUIPanelController : UIComponent {
 	private const string LABEL_NAME = "Label";

@@ -1,4 +1,3 @@
-using EventLib;
 using UnityEngine;
 
 /// <summary>

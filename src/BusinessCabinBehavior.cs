@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using MiniJson;
-using Changers;
 
 /// <summary>
 /// Cabin that earns coins over time; the owner collects them, and a visiting friend may steal them

@@ -1,7 +1,6 @@
 using UnityEngine;
 using MiniJson;
 using System;
-using Changers;
 
 /// <summary>
 /// Info panel of a business cabin: shows hourly income, bonuses and description, and links to the

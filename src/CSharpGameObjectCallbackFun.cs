@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using SystemDelegate;
+using static SystemDelegate;
 
 /// <summary>
 /// Wraps a GoDelegate so it can be passed wherever a GameObjectCallbackFun is expected.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using SystemDelegate;
+using static SystemDelegate;
 
 /// <summary>
 /// Wraps a TexDelegate so it can be passed wherever a TextureCallbackFun is expected.

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using MiniJSON;
-using SystemDelegate;
+using MiniJson;
+using static SystemDelegate;
 
 
 /// <summary>

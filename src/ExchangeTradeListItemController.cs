@@ -1,4 +1,3 @@
-using EventLib;
 using UnityEngine;
 
 public class ExchangeTradeListItemController : MonoBehaviour

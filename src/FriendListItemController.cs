@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SystemDelegate;
+using static SystemDelegate;
 using MiniJson;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Collections.Generic;
-using DateTimeUtility;
 using UnityEngine;
 using Holoville.HOTween;
 using MiniJson;

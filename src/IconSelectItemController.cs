@@ -1,6 +1,6 @@
 using UnityEngine;
 using MiniJson;
-using SystemDelegate;
+using static SystemDelegate;
 
 /// <summary>
 /// One cell in the avatar grid: shows locked, buyable, VIP-gated or selected state and sends the

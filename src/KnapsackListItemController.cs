@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using sailor_story;
-using cgproto;
 
 /// <summary>
 /// One inventory row showing the item icon, the count as "x{n}" and the item name.

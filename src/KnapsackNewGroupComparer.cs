@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using sailor_story;
-using cgproto;
 
 /// <summary>
 /// Sorts ascending by new group type, then by item type. XMin puts x after y and YMin puts x before

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using sailor_story;
-using cgproto;
 using Holoville.HOTween;
 
 /// <summary>

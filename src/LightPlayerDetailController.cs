@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 
 using Object = UnityEngine.Object;
-using sailor_story;
-using cgproto;
 using Holoville.HOTween;
 
 /// <summary>

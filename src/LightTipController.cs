@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using sailor_story;
-using cgproto;
 using Holoville.HOTween;
 
 /// <summary>

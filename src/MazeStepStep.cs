@@ -1,5 +1,5 @@
 using UnityEngine;
-using SystemDelegate;
+using static SystemDelegate;
 
 /// <summary>
 /// Step that opens the maze menu panel when its queue runs.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using SystemDelegate;
+using static SystemDelegate;
 
 /// <summary>
 /// One row of the paid-event list: shows the event's rewards in up to MAX_SLOT slots and lets the

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using MiniJson;
-using SystemDelegate;
+using static SystemDelegate;
 
 public class PetManager : MonoBehaviour
 {

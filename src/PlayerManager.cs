@@ -1,7 +1,7 @@
 using MiniJson;
 using System.Collections.Generic;
 using UnityEngine;
-using SystemDelegate;
+using static SystemDelegate;
 
 public class PlayerManager : MonoBehaviour
 {

@@ -1,6 +1,6 @@
 using MiniJson;
 using UnityEngine;
-using SystemDelegate;
+using static SystemDelegate;
 
 public class ResetNameController : UIMaskComponent
 {

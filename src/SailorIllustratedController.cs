@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using MiniJson;
-using MogoEngine.Core;
 using Holoville.HOTween;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SystemDelegate;
+using static SystemDelegate;
 using MiniJson;
 using UnityEngine;
 

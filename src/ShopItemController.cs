@@ -1,5 +1,5 @@
 using UnityEngine;
-using SystemDelegate;
+using static SystemDelegate;
 
 /// <summary>
 /// One shop row: diamond amount, first-purchase bonus, VIP level reached and a price in the

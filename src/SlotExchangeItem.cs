@@ -1,6 +1,5 @@
 using UnityEngine;
 using MiniJson;
-using Protocol;
 
 /// <summary>
 /// Row in the slot-point exchange table; shows one reward with its discounted price and enables the

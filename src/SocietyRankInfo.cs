@@ -1,4 +1,4 @@
-using MiniJSON;
+using MiniJson;
 
 /// <summary>
 /// A single guild entry from a ranking or search reply, read once from JSON and read-only after

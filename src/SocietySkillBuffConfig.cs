@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using MiniJSON;
+using MiniJson;
 
 /// <summary>
 /// Static data for one guild skill buff, filled from JSON.

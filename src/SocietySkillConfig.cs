@@ -1,5 +1,5 @@
 using UnityEngine;
-using MiniJSON;
+using MiniJson;
 
 /// <summary>
 /// Per-level cost and effect for a guild skill, keyed by its buff ID.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 ///  Transcript manager is a singleton object manage all the Transcirpt information

@@ -1,6 +1,5 @@
 using UnityEngine;
-using LuaInterface;
-using MiniJSON;
+using MiniJson;
 
 /// <summary>
 /// Confirmation dialog that only runs the confirm callback after the player types back a random

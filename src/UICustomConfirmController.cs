@@ -1,6 +1,5 @@
 using UnityEngine;
-using LuaInterface;
-using MiniJSON;
+using MiniJson;
 
 /// <summary>
 /// Plain two-button confirmation built from a panel prefab passed in by the caller.

@@ -1,6 +1,5 @@
 using UnityEngine;
-using LuaInterface;
-using MiniJSON;
+using MiniJson;
 
 /// <summary>
 /// Confirmation dialog whose confirm callback receives the JSON data given at creation instead of

@@ -1,6 +1,5 @@
 using UnityEngine;
-using LuaInterface;
-using MiniJSON;
+using MiniJson;
 
 /// <summary>
 /// Spending confirmation with a "don't ask again for a while" choice stored per key in the session.

@@ -4,7 +4,6 @@ using Facebook;
 using MiniJson;
 using UnityEngine;
 
-using HT;
 
 public class VelneViaLoginBindingController : UIRootComponent
 {

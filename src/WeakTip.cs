@@ -1,5 +1,3 @@
-using sailor_story;
-using cgproto;
 
 /// <summary>
 /// Payload for a top notice. Each constructor fills one of value, text or item, and the others stay
