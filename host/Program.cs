@@ -1,0 +1,138 @@
+// The start: does what Unity does for the game. It points the engine stand-in at src/Resources and a
+// writable folder, registers what each scene holds (the scenes themselves are not written: each is a
+// list of objects and the components on them, named as a scene names its scripts), loads StartupScene
+// and steps frames at a fixed delta until the program quits, or for the given number of frames.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+    const float DELTA_TIME = 0.05f;
+
+    // Scene name -> objects it holds -> the components on each object.
+    public static readonly Dictionary<string, Dictionary<string, string[]>> SCENES = new Dictionary<string, Dictionary<string, string[]>>
+    {
+        ["StartupScene"] = new Dictionary<string, string[]>
+        {
+            ["Main"] = new[] { "Main", "GamePlatform", "StatSystem", "MessageManager", "WeakTipManager", "ScreenshotManager", "SailFactory",
+                "SailorTokenManager", "KnapsackManager", "GUIHelpManager", "DailyTaskManager", "ChatManager", "SocietyManager", "PetManager",
+                "MazeManager", "BudoManager", "GVGManager", "DivineManager", "RecipeTaskManager", "EndlessSeaManager", "AdventureManager",
+                "SuitManager", "MetallManager", "SocietySkillManager", "PlayerManager", "SlotManager",
+                "ShipFactoryImpl", "CabinFactory", "ColorsFactory", "SailColorFactory", "SailorModelFactory", "ArtifactFactory", "BossFactory",
+                "SkillEffectFactory", "BattleSceneFactory" },
+            ["HTSceneManager"] = new[] { "HTSceneManager" },
+            ["SystemStartup"] = new[] { "SystemStartup" },
+            ["MobileSDKPlatformMsgHandler"] = new[] { "MobileSDKPlatformMsgHandler" },
+            ["AudioManager"] = new[] { "AudioManager" },
+        },
+        ["Loading"] = new Dictionary<string, string[]>
+        {
+            ["LoadingSync"] = new[] { "LoadingSync", "LoadingCharacterFactory" },
+        },
+        ["LoadScene"] = new Dictionary<string, string[]>
+        {
+            ["UIManager"] = new[] { "UIManager" },
+            ["EnterGamePanel"] = new[] { "EnterGamePanelUI" },
+            ["GameCreate"] = new[] { "GameCreateUI" },
+        },
+        ["ShipInside"] = new Dictionary<string, string[]>
+        {
+            ["UIManager"] = new[] { "UIManager" },
+            ["BaseUIPanel"] = new[] { "BaseUIPanelController", "PlayerInfoController" },
+            ["CabinManager"] = new[] { "CabinManager" },
+        },
+        ["OnBattle"] = new Dictionary<string, string[]>
+        {
+            ["UIManager"] = new[] { "UIManager" },
+            ["StartUpManager"] = new[] { "StartUpManager" },
+        },
+        ["Fish"] = new Dictionary<string, string[]>
+        {
+            ["UIManager"] = new[] { "UIManager" },
+            ["FishManager"] = new[] { "FishManager" },
+        },
+        ["MazePlay"] = new Dictionary<string, string[]>
+        {
+            ["UIManager"] = new[] { "UIManager" },
+            ["MazeSceneBuilder"] = new[] { "MazeSceneBuilder", "MazeDocSaver", "MazePrefabs" },
+            ["MazeNav"] = new[] { "MazeNav" },
+        },
+        ["FriendPeep"] = new Dictionary<string, string[]>
+        {
+            ["UIManager"] = new[] { "UIManager" },
+            ["FriendPeepUIPanel"] = new[] { "FriendPeepUIPanelController" },
+            ["CabinManager"] = new[] { "CabinManager" },
+        },
+        ["PlotScene"] = new Dictionary<string, string[]>
+        {
+            ["UIManager"] = new[] { "UIManager" },
+        },
+    };
+
+    public static void Setup(string resourcesPath, string writablePath)
+    {
+        Engine.ResourcesPath = resourcesPath;
+        Engine.WritablePath = writablePath;
+        Directory.CreateDirectory(writablePath);
+        foreach (KeyValuePair<string, Dictionary<string, string[]>> scene in SCENES)
+        {
+            Dictionary<string, string[]> objects = scene.Value;
+            Engine.Scenes[scene.Key] = () => Build(objects);
+        }
+    }
+
+    // Each object of a scene is a blank placeholder (the scene file is not here), holding the named components;
+    // the object is woken once all its components are on it, as a loaded scene is.
+    static void Build(Dictionary<string, string[]> objects)
+    {
+        List<GameObject> made = new List<GameObject>();
+        foreach (KeyValuePair<string, string[]> obj in objects)
+        {
+            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Scenes/" + obj.Key));
+            go.name = obj.Key;
+            go.SetActive(false);
+            foreach (string component in obj.Value)
+            {
+                Type type = typeof(HTScene).Assembly.GetType(component);
+                if (type == null)
+                {
+                    Debug.LogWarning("The referenced script " + component + " on " + obj.Key + " is missing!");
+                    continue;
+                }
+                go.AddComponent(type);
+            }
+            made.Add(go);
+        }
+        foreach (GameObject go in made)
+        {
+            go.SetActive(true);
+        }
+    }
+
+    public static int Main(string[] args)
+    {
+        int frames = args.Length > 0 ? int.Parse(args[0]) : int.MaxValue;
+        string root = FindRoot();
+        Setup(Path.Combine(root, "src", "Resources"), Path.Combine(root, "host", "bin", "writable"));
+        Application.LoadLevel("StartupScene");
+        for (int i = 0; i < frames && !Engine.QuitRequested; i++)
+        {
+            Engine.Step(DELTA_TIME);
+            Thread.Sleep((int)(DELTA_TIME * 1000));
+        }
+        return 0;
+    }
+
+    static string FindRoot()
+    {
+        string dir = AppContext.BaseDirectory;
+        while (dir != null && !File.Exists(Path.Combine(dir, "Game.sln")))
+        {
+            dir = Path.GetDirectoryName(dir);
+        }
+        return dir ?? Directory.GetCurrentDirectory();
+    }
+}
