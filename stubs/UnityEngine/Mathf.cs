@@ -54,7 +54,7 @@ namespace UnityEngine
             return a + (b - a) * Clamp01(t);
         }
 
-        public static float Repeat(float t, float length)
+        private static float Repeat(float t, float length)
         {
             return t - (float)Math.Floor(t / length) * length;
         }
