@@ -15,7 +15,7 @@ namespace UnityEngine
             {
                 foreach (GameObject go in Engine.objects_)
                 {
-                    Camera c = go.activeInHierarchy ? go.GetComponent<Camera>() : null;
+                    Camera c = go.activeInHierarchy ? go.Find(typeof(Camera)) as Camera : null;
                     if (c != null && c.enabled)
                     {
                         return c;

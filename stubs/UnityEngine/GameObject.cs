@@ -128,7 +128,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component GetComponent(Type type)
+        internal Component Find(Type type)
         {
             foreach (Component c in components_)
             {
@@ -137,11 +137,22 @@ namespace UnityEngine
                     return c;
                 }
             }
-            if (blank_ && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-            {
-                return AddComponent(type);
-            }
             return null;
+        }
+
+        public Component AddComponent(string className)
+        {
+            return AddComponent(Engine.FindType(className));
+        }
+
+        public Component GetComponent(Type type)
+        {
+            Component found = Find(type);
+            if (found != null)
+            {
+                return found;
+            }
+            return blank_ && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? AddComponent(type) : null;
         }
 
         public T GetComponent<T>() where T : Component

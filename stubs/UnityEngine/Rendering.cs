@@ -48,6 +48,10 @@ namespace UnityEngine
         public Texture mainTexture;
         public Vector2 mainTextureOffset;
 
+        Material()
+        {
+        }
+
         public Material(Shader shader)
         {
         }
@@ -87,6 +91,10 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
+        Texture2D()
+        {
+        }
+
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false)
         {
         }
@@ -115,6 +123,10 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active;
+
+        RenderTexture()
+        {
+        }
 
         public RenderTexture(int width, int height, int depth)
         {

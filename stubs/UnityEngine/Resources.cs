@@ -46,7 +46,7 @@ namespace UnityEngine
                 using (JsonDocument doc = JsonDocument.Parse(text))
                 {
                     JsonElement root = doc.RootElement;
-                    Type so = FindType(name);
+                    Type so = Engine.FindType(name);
                     if (root.ValueKind == JsonValueKind.Object && (root.TryGetProperty("components", out _) || root.TryGetProperty("children", out _)))
                     {
                         return Typed(BuildPrefab(name, root, null), type);
@@ -109,7 +109,7 @@ namespace UnityEngine
             {
                 foreach (JsonProperty c in components.EnumerateObject())
                 {
-                    Type t = FindType(c.Name);
+                    Type t = Engine.FindType(c.Name);
                     if (t == null)
                     {
                         Debug.LogError("Resources: no component type " + c.Name);
@@ -119,19 +119,6 @@ namespace UnityEngine
                 }
             }
             return go;
-        }
-
-        static Type FindType(string name)
-        {
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = a.GetType(name);
-                if (t != null)
-                {
-                    return t;
-                }
-            }
-            return null;
         }
 
         static void SetFields(object target, JsonElement values)
@@ -223,5 +210,9 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
+        public static T CreateInstance<T>() where T : ScriptableObject
+        {
+            return (T)Activator.CreateInstance(typeof(T), true);
+        }
     }
 }
