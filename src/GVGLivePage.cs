@@ -4,6 +4,7 @@ using UnityEngine;
 /// gvg界面..
 /// </summary>
 public class GVGLivePage : StepsPage {
+    public enum GVGLiveTabStatus { MySociety = 2 }
     private SocietyGVGTabController gvgTabPanel_;
     private int gvgTabIndex = 0;
 	/// <summary>

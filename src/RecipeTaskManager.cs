@@ -3,6 +3,7 @@ using UnityEngine;
 
 public class RecipeTaskManager : MonoBehaviour 
 {
+	public enum TaskCommandType { TaskCommandChangeWarShip = 4 }
 	Dictionary<int,MetallRecipeSource> taskInfoDict_=new Dictionary<int, MetallRecipeSource>();
 	bool isSignInRequest;
 

@@ -4,6 +4,12 @@ using UnityEngine;
 
 public class NetCommand
 {
+	public const short CABIN_BUILD_FINISHED = 21102;
+	public const short CABIN_BUILD_SPEEDUP = 21103;
+	public const short CABIN_REBUILD = 21105;
+	public const short l_ADD_EXP_BY_EXPBOOK = 21203;
+	public const short l_ENTER_DREAM_WORK = 21205;
+	public const short l_RESET_DREAM_WORK = 21206;
 	
 	/// <summary>
 	/// The base class never assigns this, so it stays 0 unless a subclass sets it.

@@ -12,6 +12,7 @@ public enum WidgetHelperKey
 	/// real page.
 	/// </summary>
 	NULL_KEY				= 0,
+	NONE					= 0,
 	PAGE_PRISON      = 1,  // 监狱
     PAGE_BAR         = 2,  // 酒吧
     PAGE_TASK        = 3,  // 任务

@@ -1,0 +1,7 @@
+public enum AbilityInfoType
+{
+	other,
+	player,
+	robPlayer,
+	storyEnemy,
+}

@@ -1,0 +1,8 @@
+public enum AdventureState
+{
+	AddSailor,
+	SailorAddOver,
+	StartAdventure,
+	OverAdventure,
+	Lock,
+}

@@ -1,0 +1,8 @@
+public enum BattleLogType
+{
+	skillCast,
+	mount,
+	unmount,
+	play,
+	instance,
+}

@@ -1,0 +1,5 @@
+public enum BattleSkillCastTime
+{
+	Attack = 0,
+	nullNow,
+}

@@ -1,0 +1,8 @@
+public enum CabinState
+{
+	closed,
+	reset,
+	building,
+	upgrading,
+	working,
+}

@@ -1,0 +1,7 @@
+public enum ChatType
+{
+	World = 1,
+	Society = 2,
+	System = 3,
+	PrivateChat = 4,
+}

@@ -1,0 +1,4 @@
+public class CurrencyType
+{
+	public const int Money = 1;
+}

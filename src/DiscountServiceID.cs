@@ -1,0 +1,4 @@
+public class DiscountServiceID
+{
+	public const int ARTIFACT_UPGRATECOST = 17;
+}

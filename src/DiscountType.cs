@@ -1,0 +1,4 @@
+public enum DiscountType
+{
+	AdvancedReinforce = 11,
+}

@@ -1,0 +1,4 @@
+public enum EnumSocietyPosition
+{
+	SOCIETY_DUTY_COMMEN = 2,
+}

@@ -1,0 +1,5 @@
+public enum FightStatus
+{
+	Idel = 0,
+	Fight = 1,
+}

@@ -1,0 +1,10 @@
+public enum GvgStateType
+{
+	none,
+	open,
+	apply,
+	game,
+	over,
+	cancel,
+	blank,
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class IdContainer : MonoBehaviour
+{
+	public int id;
+}

@@ -1,0 +1,7 @@
+public static class Interpolation
+{
+	public static float Linear(float from, float to, float t)
+	{
+		return from + (to - from) * t;
+	}
+}

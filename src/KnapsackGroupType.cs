@@ -1,0 +1,11 @@
+public enum KnapsackGroupType
+{
+	None,
+	Card,
+	Armament,
+	ArmamentStepBook,
+	Crystal,
+	TreasureMap,
+	MetallElement,
+	MazeTools,
+}

@@ -1,0 +1,5 @@
+public enum KnapsackNewGroupType
+{
+	None,
+	CRYSTAL,
+}

@@ -1,0 +1,22 @@
+public enum LanguageBasicKey
+{
+	null_key,
+	basic_return,
+	battle_info_artifact_intro,
+	battle_info_base_intro,
+	battle_info_cabin_intro,
+	battle_info_divine_intro,
+	battle_info_equip_intro,
+	battle_info_pet_intro,
+	battle_info_sailor_ability_intro,
+	battle_info_sailor_token_intro,
+	battle_info_sailor_train_intro,
+	battle_info_society_skill_intro,
+	battle_info_spar_intro,
+	battle_info_total_intro,
+	battle_info_warship_intro,
+	rob_shield_no_in_bag,
+	rob_shield_no_item_in_bag,
+	rob_shield_using_success_tip,
+	rob_shiled_pass_time
+}

@@ -1,0 +1,4 @@
+public enum LanguageFriendSocialLogKey
+{
+	null_key
+}

@@ -1,0 +1,28 @@
+public enum LanguageMazeKey
+{
+	null_key,
+	maze_bonus_tag,
+	maze_continue_game_change,
+	maze_continue_game_tag,
+	maze_count_free_time,
+	maze_decal_tag_desc,
+	maze_diff_easy,
+	maze_diff_hard,
+	maze_diff_tag,
+	maze_diff_title,
+	maze_empty_sailor,
+	maze_end_play,
+	maze_fail_title_tag,
+	maze_html_tip_desc,
+	maze_nav_tag_desc,
+	maze_not_selected_sailor,
+	maze_rush_tag_desc,
+	maze_sailor_choose_title,
+	maze_sailor_lv_greater_owner,
+	maze_start_tag,
+	maze_success_title_tag,
+	maze_switch_diff_tag,
+	maze_time_limit_tag,
+	maze_total_get_tag,
+	maze_total_time_tag
+}

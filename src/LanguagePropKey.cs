@@ -1,0 +1,4 @@
+public enum LanguagePropKey
+{
+	null_key
+}

@@ -1,0 +1,9 @@
+public enum LanguageSocial
+{
+	dialog_default_share_cloth_fetch,
+	dialog_default_share_in_battle,
+	dialog_default_share_in_cabin,
+	dialog_default_share_sailor_fetch,
+	dialog_default_share_ship_fetch,
+	dialog_social_invite_firends_message_notify
+}

@@ -1,0 +1,25 @@
+public enum LanguageWarshipKey
+{
+	null_key,
+	after_inherit,
+	befer_inherit,
+	cloth_take_off_success_tip,
+	dialog_suit_has_equiped,
+	has_exp_full,
+	has_highest_level,
+	has_highest_level_step,
+	has_lowset_level_step,
+	high_fill_cost,
+	inherit_cost,
+	no_enough_material,
+	no_find_receive_ship,
+	no_find_ship,
+	not_enough_exp,
+	not_enough_nobility,
+	select_receive_warship,
+	ship_level,
+	ship_levelup_success,
+	ship_name_with_level,
+	warship_bought_tip,
+	warship_buy_html
+}

@@ -1,0 +1,9 @@
+public enum LoginState
+{
+	Idle,
+	LoginFinish,
+	SwitchAccount,
+	SyncConfig,
+	PlayerLogin,
+	GoToPlot,
+}

@@ -1,0 +1,5 @@
+public enum MazeDict
+{
+	START = (int)CellPasss.Start,
+	END = (int)CellPasss.End,
+}

@@ -1,0 +1,6 @@
+public enum MoneyType
+{
+	Coin = 1,
+	Diamond = 2,
+	Repute = 3
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ObjectContainer : MonoBehaviour
+{
+	public GameObject[] gameObjs;
+}

@@ -1,0 +1,6 @@
+public enum PayAcitivityState
+{
+	Process,
+	Finish,
+	End,
+}

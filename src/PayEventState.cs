@@ -1,0 +1,6 @@
+public enum PayEventState
+{
+	None,
+	Finish,
+	End,
+}

@@ -1,0 +1,6 @@
+public enum PayEventType
+{
+	Common,
+	SinglePay,
+	Specify,
+}

@@ -1,0 +1,5 @@
+public enum PayReceiveType
+{
+	Center,
+	Finish,
+}

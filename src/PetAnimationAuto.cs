@@ -1,0 +1,62 @@
+using UnityEngine;
+using System.Collections;
+
+public class PetAnimationAuto : MonoBehaviour
+{
+	public static PetAnimationAuto Get(GameObject go)
+	{
+		PetAnimationAuto auto = go.GetComponent<PetAnimationAuto>();
+		if (null == auto)
+		{
+			auto = go.AddComponent<PetAnimationAuto>();
+		}
+		return auto;
+	}
+
+	public string stand = "stand";
+	public string happy = "happy";
+	public float minStandTime = 3.0f;
+	public float maxStandTime = 6.0f;
+
+	private Animation animComponent;
+
+	void Awake()
+	{
+		animComponent = GetComponentInChildren<Animation>();
+	}
+
+	void OnEnable()
+	{
+		StopAllCoroutines();
+		StartCoroutine(_AutoPlay());
+	}
+
+	// Stands for a while, plays happy once, and stands again, in place.
+	IEnumerator _AutoPlay()
+	{
+		if (null == animComponent)
+		{
+			yield break;
+		}
+
+		while (true)
+		{
+			animComponent[stand].wrapMode = WrapMode.Loop;
+			animComponent.CrossFade(stand);
+			yield return new WaitForSeconds(Random.Range(minStandTime, maxStandTime));
+
+			animComponent[happy].wrapMode = WrapMode.Once;
+			animComponent.CrossFade(happy);
+			yield return 0;
+			while (animComponent.IsPlaying(happy))
+			{
+				yield return 0;
+			}
+		}
+	}
+
+	void OnDisable()
+	{
+		StopAllCoroutines();
+	}
+}

@@ -1,0 +1,8 @@
+public enum PlatformType
+{
+	Dummy,
+	ND91,
+	PPIOS,
+	VelneVia,
+	Garvofen,
+}

@@ -1,0 +1,10 @@
+public enum RankType
+{
+	arena,
+	rob,
+	sailor,
+	fame,
+	like,
+	devote,
+	endSea,
+}

@@ -1,0 +1,7 @@
+public class RecipeTaskConfig
+{
+	public static class TaskType
+	{
+		public const RecipeTaskType ShipSkillMaxLevel = RecipeTaskType.ShipSkillMaxLevel;
+	}
+}

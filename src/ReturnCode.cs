@@ -1,0 +1,4 @@
+public enum ReturnCode
+{
+	ArmamentReinforceFail = 2400,
+}

@@ -1,0 +1,6 @@
+public enum RobLogType
+{
+	attack,
+	defend,
+	convoy,
+}

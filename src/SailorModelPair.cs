@@ -1,0 +1,6 @@
+[System.Serializable]
+public class SailorModelPair
+{
+	public int id;
+	public string modelPath;
+}

@@ -1,0 +1,5 @@
+public enum SlotLightType
+{
+	shine,
+	loop,
+}

@@ -1,0 +1,4 @@
+public enum SocietyUserDuty
+{
+	Member = 2,
+}

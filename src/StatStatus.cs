@@ -1,0 +1,5 @@
+public enum StatStatus
+{
+	stat_login = 1,
+	stat_finish = 4,
+}

@@ -1,0 +1,4 @@
+public enum StatusCodeType
+{
+	HasGottenTask = 1023,
+}

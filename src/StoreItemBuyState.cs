@@ -1,0 +1,6 @@
+public enum StoreItemBuyState
+{
+	notBuy = 0,
+	bought = 1,
+	boughtByOthers = 2,
+}

@@ -1,0 +1,4 @@
+public enum TaskIndex
+{
+	COUNT = 1,
+}

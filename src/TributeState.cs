@@ -1,0 +1,6 @@
+public enum TributeState
+{
+	noHelp,
+	helped,
+	fetched,
+}

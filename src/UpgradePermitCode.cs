@@ -1,0 +1,6 @@
+public enum UpgradePermitCode
+{
+	ok,
+	countLimit,
+	levelLimit,
+}

@@ -1,0 +1,6 @@
+public enum Vector3Flag
+{
+	x,
+	y,
+	z,
+}
