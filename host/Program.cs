@@ -12,7 +12,10 @@ public static class Program
 {
     const float DELTA_TIME = 0.05f;
 
-    // Scene name -> objects it holds -> the components on each object.
+    // Objects a scene holds inactive, until the code shows them.
+    static readonly HashSet<string> INACTIVE = new HashSet<string> { "GameCreate" };
+
+    // Scene name -> objects it holds (a path: parent/child) -> the components on each object.
     public static readonly Dictionary<string, Dictionary<string, string[]>> SCENES = new Dictionary<string, Dictionary<string, string[]>>
     {
         ["StartupScene"] = new Dictionary<string, string[]>
@@ -35,8 +38,8 @@ public static class Program
         ["LoadScene"] = new Dictionary<string, string[]>
         {
             ["UIManager"] = new[] { "UIManager" },
-            ["EnterGamePanel"] = new[] { "EnterGamePanelUI" },
-            ["GameCreate"] = new[] { "GameCreateUI" },
+            ["UIManager/anchor_/EnterGamePanel"] = new[] { "EnterGamePanelUI" },
+            ["UIManager/anchor_/GameCreate"] = new[] { "GameCreateUI" },
         },
         ["ShipInside"] = new Dictionary<string, string[]>
         {
@@ -89,11 +92,22 @@ public static class Program
     static void Build(Dictionary<string, string[]> objects)
     {
         List<GameObject> made = new List<GameObject>();
+        Dictionary<string, GameObject> roots = new Dictionary<string, GameObject>();
         foreach (KeyValuePair<string, string[]> obj in objects)
         {
-            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Scenes/" + obj.Key));
-            go.name = obj.Key;
+            string name = Path.GetFileName(obj.Key);
+            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Scenes/" + name));
+            go.name = name;
             go.SetActive(false);
+            int slash = obj.Key.IndexOf('/');
+            if (slash > 0)
+            {
+                go.transform.parent = roots[obj.Key.Substring(0, slash)].transform.Find(Path.GetDirectoryName(obj.Key.Substring(slash + 1)));
+            }
+            else
+            {
+                roots[name] = go;
+            }
             foreach (string component in obj.Value)
             {
                 Type type = typeof(HTScene).Assembly.GetType(component);
@@ -108,7 +122,7 @@ public static class Program
         }
         foreach (GameObject go in made)
         {
-            go.SetActive(true);
+            go.SetActive(!INACTIVE.Contains(go.name));
         }
     }
 

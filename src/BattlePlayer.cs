@@ -523,7 +523,7 @@ public class BattlePlayer : UIComponent {
 		// Info performers are destroyed here. Ship performers are destroyed at the end of Replay.
 		foreach (BattlePerformer performer in infoPerformerMap_.Values) {
 			performer.Destroy();
-			Object.Destroy(performer);
+			Object.Destroy((MonoBehaviour)performer);
 		}
 		infoPerformerMap_.Clear();
 	}

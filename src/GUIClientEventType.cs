@@ -1,0 +1,4 @@
+public enum GUIClientEventType
+{
+	FIGHT_CHANGED = CommandNumber.pet_fight,
+}

@@ -1,0 +1,7 @@
+public class Protocol
+{
+	public enum CommandId
+	{
+		EXCHANGE_SLOT = 23101,
+	}
+}

@@ -1,0 +1,5 @@
+public enum ProtocolsID
+{
+	PullGift = 20009,
+	GetGift = 20010,
+}

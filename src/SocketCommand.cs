@@ -1,0 +1,4 @@
+public enum SocketCommand
+{
+	UpLevelWarship = 23500,
+}
