@@ -47,7 +47,7 @@ public class AbilityView{
 
 		NGUIUtility.SetLabelText(abilityInfo.GetLevel().ToString(), levelTrans);
 
-		NameIconHelper helper = new NameIconHelper();
+		CSNameIconHelper helper = new CSNameIconHelper();
 		helper.SetName(abilityInfo.GetName(), abilityInfo.GetStar(), nameTrans, false);
 		helper.SetIcon(abilityInfo.GetIcon(), iconTrans, false);
 		TestAssign(string.Format(LABEL_FORMAT, LanguageManager.GetInstance().GetText("user_attr_hp")), hpLabelTrans);

@@ -105,8 +105,8 @@ public class ArenaController : UIRootComponent
 
         TimeKeyLabel.text = LanguageManager.GetInstance().GetText("arena_reward_time");
 
-        NameIconHelper.GetInstance().SetName(PlayerInfo.GetInstance().GetUserName(), PlayerInfo.GetInstance().GetNobilityLevel(), nameTxt_,false);
-        NameIconHelper.GetInstance().SetIcon(PlayerInfo.GetInstance().GetIcon(), iconTrans_,false);
+        CSNameIconHelper.GetInstance().SetName(PlayerInfo.GetInstance().GetUserName(), PlayerInfo.GetInstance().GetNobilityLevel(), nameTxt_,false);
+        CSNameIconHelper.GetInstance().SetIcon(PlayerInfo.GetInstance().GetIcon(), iconTrans_,false);
 
         NGUITools.SetActive(rewardBar_, false);
 

@@ -55,8 +55,8 @@ public class ArenaEnemyItemController : ListItemController {
 	}
 	
 	private void RefreshInfo(){
-		NameIconHelper.GetInstance().SetName(enemyData_.name_,enemyData_.nobility_,nameTxt_,false);
-		NameIconHelper.GetInstance().SetIcon(enemyData_.icon_,icon_,false);
+		CSNameIconHelper.GetInstance().SetName(enemyData_.name_,enemyData_.nobility_,nameTxt_,false);
+		CSNameIconHelper.GetInstance().SetIcon(enemyData_.icon_,icon_,false);
 
 		NGUIUtility.SetLabelText(GetRankStr(enemyData_.rank_),rankTxt_);
 		NGUIUtility.SetLabelText(enemyData_.level_.ToString(),levelTxt_);

@@ -227,10 +227,10 @@ public class ChatController : UIComponent
 	{
 		// The listener removes itself after the first SOCIETY_OPEN_SIGNIN. It is keyed by instance
 		// id, so it must be registered before the pull request is sent.
-		SocietyManager.GetInstance().AddEventListener(SocietyEvent.SOCIETY_OPEN_SIGNIN, delegate()
+		SocietyManager.GetInstance().AddEventListener(SocietyManager.SOCIETY_OPEN_SIGNIN, delegate()
 		{
 			ChatManager.GetInstance().UpdateSocietyChatters(SocietyManager.GetInstance().GetSocietyInfo());
-			SocietyManager.GetInstance().RemoveEventListener(SocietyEvent.SOCIETY_OPEN_SIGNIN, GetInstanceID().ToString());
+			SocietyManager.GetInstance().RemoveEventListener(SocietyManager.SOCIETY_OPEN_SIGNIN, GetInstanceID().ToString());
 			RefreshChatters();
 		}, GetInstanceID().ToString());
 		SocietyManager.GetInstance().PullMySocietyInfo();

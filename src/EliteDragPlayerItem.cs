@@ -21,7 +21,7 @@ public class EliteDragPlayerItem : MonoBehaviour
     public void Init(AbilityInfo abilityInfo)
     {
         bool isEnemy = abilityInfo.GetInfoType() == AbilityInfoType.storyEnemy;
-        NameIconHelper nameHelper = new NameIconHelper();
+        CSNameIconHelper nameHelper = new CSNameIconHelper();
         nameHelper.SetName(abilityInfo.GetName(), abilityInfo.GetStar(), nameTrans, isEnemy);
         nameHelper.SetIcon(abilityInfo.GetIcon(), iconTrans, isEnemy);
 

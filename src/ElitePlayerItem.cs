@@ -35,7 +35,7 @@ public class ElitePlayerItem : ListItemController
         eliteStoryController_ = eliteStoryController;
 
         bool isEnemy = abilityInfo_.GetInfoType() == AbilityInfoType.storyEnemy;
-        NameIconHelper nameHelper = new NameIconHelper();
+        CSNameIconHelper nameHelper = new CSNameIconHelper();
         nameHelper.SetName(abilityInfo_.GetName(), abilityInfo_.GetStar(), nameTrans, isEnemy);
         nameHelper.SetIcon(abilityInfo_.GetIcon(), iconTrans, isEnemy);
 

@@ -73,7 +73,7 @@ public class FishPanelController : UIComponent
 	
 	private void RefreshBestScore(FishRankData rankData)
 	{
-		NameIconHelper helper = new NameIconHelper();
+		CSNameIconHelper helper = new CSNameIconHelper();
 		helper.SetName(rankData.name_, rankData.nobility_, this.bestScore_.nameTxt_.transform, false);
 		helper.SetIcon(rankData.icon_, this.bestScore_.icon_, false);
 		

@@ -223,7 +223,7 @@ public class FishSceneItemController : MonoBehaviour
 		{
 			this.center.InitNull();
 		}
-		NameIconHelper helper = new NameIconHelper();
+		CSNameIconHelper helper = new CSNameIconHelper();
 		helper.SetName(rankData.name_, rankData.nobility_, this.center.bestNameTxt.transform, false);
 		helper.SetIcon(rankData.icon_, this.center.bestIcon.transform, false);
 		this.center.myScoreTxt.text = rankData.myScore_.ToString();
@@ -366,7 +366,7 @@ public class FishSceneItemController : MonoBehaviour
 	/// </summary>
 	private void OnShowBestScore()
 	{
-		NameIconHelper helper = new NameIconHelper();
+		CSNameIconHelper helper = new CSNameIconHelper();
 		this.rightSide.rewardNumIntro.rewardObj.SetActive(false);
 		this.rightSide.bestScoreObj.SetActive(true);
 		helper.SetName(this.lastWeekRank_.name_, this.lastWeekRank_.nobility_, this.rightSide.bestNameTxt.transform, false);

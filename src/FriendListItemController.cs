@@ -65,7 +65,7 @@ public class FriendListItemController : MonoBehaviour {
         data_ = data;
         finalCallback_ = callback;
 
-        NameIconHelper.GetInstance().SetName(data_.GetName(), data_.GetNobility(), nameTrans, false);
+        CSNameIconHelper.GetInstance().SetName(data_.GetName(), data_.GetNobility(), nameTrans, false);
 		NGUIUtility.SetLabelText(data_.GetLevel().ToString(), levelTrans);
 		NGUIUtility.SetSprite(GlobalConfig.GetPhotoNameById(data_.GetIcon()), iconTrans);
 

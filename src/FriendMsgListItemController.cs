@@ -37,7 +37,7 @@ public class FriendMsgListItemController : MonoBehaviour {
         data_ = data;
         finalCallback_ = callback;
         NGUIUtility.SetLabelText(string.Format(LABEL_FORMAT, LanguageManager.GetInstance().GetText("dialog_label_from")), nameLabelTrans);
-        NameIconHelper.GetInstance().SetName(data_.GetName(), data_.GetNobility(), nameTrans,false);
+        CSNameIconHelper.GetInstance().SetName(data_.GetName(), data_.GetNobility(), nameTrans,false);
         NGUIUtility.SetLabelText(data_.GetTimeStr(), timeTrans);
         NGUIUtility.SetLabelText(data_.GetContent(), contentTrans);
         NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_button_reply"), replyLabelTrans);

@@ -57,7 +57,7 @@ public class FriendRequestListItemController : MonoBehaviour
 		data_ = data;
 		finalCallback_ = callback;
 
-        NameIconHelper.GetInstance().SetName(data_.GetName(), data_.GetNobility(), nameTrans, false);
+        CSNameIconHelper.GetInstance().SetName(data_.GetName(), data_.GetNobility(), nameTrans, false);
 
 		NGUIUtility.SetLabelText(data_.GetLevel().ToString(), levelTrans);
 

@@ -436,17 +436,17 @@ public class GUIHelpManager : MonoBehaviour
     #region Icon name level
     public void SetIcon(int icon, Transform iconTrans, bool isSailor = false)
     {
-        NameIconHelper.GetInstance().SetIcon(icon, iconTrans, isSailor);
+        CSNameIconHelper.GetInstance().SetIcon(icon, iconTrans, isSailor);
     }
 
     public void SetName(string name, int colorVar, Transform nameTrans, bool isSailor = false)
     {
-        NameIconHelper.GetInstance().SetName(name, colorVar, nameTrans, isSailor);
+        CSNameIconHelper.GetInstance().SetName(name, colorVar, nameTrans, isSailor);
     }
 
     public string GetName(string name, int colorVar, bool isSailor = false)
     {
-        return NameIconHelper.GetInstance().GetName(name, colorVar, isSailor);
+        return CSNameIconHelper.GetInstance().GetName(name, colorVar, isSailor);
     }
     #endregion
 

@@ -34,7 +34,7 @@ public class InquireFriendController : UIComponent {
 		closeLabel.text = LanguageManager.GetInstance().GetText("dialog_button_close");
 		confirmLabel.text = LanguageManager.GetInstance().GetText("dialog_button_enter");
 		
-		NameIconHelper nih = NameIconHelper.GetInstance();
+		CSNameIconHelper nih = CSNameIconHelper.GetInstance();
 		nih.SetName(abilityInfo_.GetName(), abilityInfo_.GetStar(), nameTrans, false);
 		nih.SetIcon(abilityInfo_.GetIcon(), iconTrans, false);
 		lvTxt.text = string.Format(LV_FORMAT, abilityInfo_.GetLevel());

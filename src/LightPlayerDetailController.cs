@@ -70,7 +70,7 @@ public class LightPlayerDetailController : UIComponent {
 
     public void RefreshUI() {
         var nobilityInfo = NobilityManager.GetInstance().Get(PlayerInfo.GetInstance().GetNobilityLevel());
-        NameIconHelper.GetInstance().SetName(PlayerInfo.GetInstance().GetUserName(), PlayerInfo.GetInstance().GetNobilityLevel(), playerInfoNameText, false);
+        CSNameIconHelper.GetInstance().SetName(PlayerInfo.GetInstance().GetUserName(), PlayerInfo.GetInstance().GetNobilityLevel(), playerInfoNameText, false);
         playerInfoNobilityText.text = nobilityInfo.GetLocalName();
         playerInfoNobilityText.color = ColorsFactory.GetInstance().GetNobilityColor(nobilityInfo.GetLevel());
         playerInfoLevelText.text = PlayerInfo.GetInstance().GetLevel().ToString();

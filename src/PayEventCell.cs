@@ -403,7 +403,7 @@ public class PayEventCell : MonoBehaviour {
                 controller = RobTabController.Create();
                 break;
             case PayAcitivityUIJumpKey.PAGE_SLOT:
-                cabinID = CabinFactory.GetInstance().GetCabinId(Cabin.Casino);
+                cabinID = CabinFactory.GetInstance().GetCabinId(CabinID.CASINO_ID);
                 cabinConfig = CabinConfigManager.GetInstance().GetCabinNamesConfig(cabinID);
                 if (PlayerInfo.GetInstance().GetLevel() < cabinConfig.level_)
                 {
@@ -414,7 +414,7 @@ public class PayEventCell : MonoBehaviour {
                 controller = SlotController.Create();
                 break;
             case PayAcitivityUIJumpKey.PAGE_STORE:
-                cabinID = CabinFactory.GetInstance().GetCabinId(Cabin.Cheese);
+                cabinID = CabinFactory.GetInstance().GetCabinId(CabinID.STORE_ID);
                 cabinConfig = CabinConfigManager.GetInstance().GetCabinNamesConfig(cabinID);
                 if (PlayerInfo.GetInstance().GetLevel() < cabinConfig.level_)
                 {
@@ -453,7 +453,7 @@ public class PayEventCell : MonoBehaviour {
                 controller = tabController4;
                 break;
             case PayAcitivityUIJumpKey.PAGE_EQUIP_STRONGER:
-                cabinID = CabinFactory.GetInstance().GetCabinId(Cabin.Smithy);
+                cabinID = CabinFactory.GetInstance().GetCabinId(CabinID.ARMAMENT_ID);
                 cabinConfig = CabinConfigManager.GetInstance().GetCabinNamesConfig(cabinID);
                 if (PlayerInfo.GetInstance().GetLevel() < cabinConfig.level_)
                 {
@@ -466,7 +466,7 @@ public class PayEventCell : MonoBehaviour {
                 controller = tabController5;
                 break;
             case PayAcitivityUIJumpKey.PAGE_EQUIP_UPGRADE:
-                cabinID = CabinFactory.GetInstance().GetCabinId(Cabin.Smithy);
+                cabinID = CabinFactory.GetInstance().GetCabinId(CabinID.ARMAMENT_ID);
                 cabinConfig = CabinConfigManager.GetInstance().GetCabinNamesConfig(cabinID);
                 if(PlayerInfo.GetInstance().GetLevel() < cabinConfig.level_)
                 {
@@ -505,7 +505,7 @@ public class PayEventCell : MonoBehaviour {
                 break;
 
             case PayAcitivityUIJumpKey.PAGE_DOCK:
-                cabinID = CabinFactory.GetInstance().GetCabinId(Cabin.Convoy);
+                cabinID = CabinFactory.GetInstance().GetCabinId(CabinID.CARPENT_ID);
                 cabinConfig = CabinConfigManager.GetInstance().GetCabinNamesConfig(cabinID);
                 if (PlayerInfo.GetInstance().GetLevel() < cabinConfig.level_)
                 {
@@ -523,7 +523,7 @@ public class PayEventCell : MonoBehaviour {
                 controller = UITabsComponent.Create(WAR_SHIP_PANEL_PATH);
                 break;
             case PayAcitivityUIJumpKey.PAGE_PET:
-                cabinID = CabinFactory.GetInstance().GetCabinId(Cabin.Pet);
+                cabinID = CabinFactory.GetInstance().GetCabinId(CabinID.PET_ID);
                 cabinConfig = CabinConfigManager.GetInstance().GetCabinNamesConfig(cabinID);
                 if (PlayerInfo.GetInstance().GetLevel() < cabinConfig.level_)
                 {
@@ -545,7 +545,7 @@ public class PayEventCell : MonoBehaviour {
                 controller = panelObj.GetComponent<UIRootComponent>();
                 break;
             case PayAcitivityUIJumpKey.PAGE_MAZE:
-                cabinID = CabinFactory.GetInstance().GetCabinId(Cabin.Maze);
+                cabinID = CabinFactory.GetInstance().GetCabinId(CabinID.MAZE_ID);
                 cabinConfig = CabinConfigManager.GetInstance().GetCabinNamesConfig(cabinID);
                 if (PlayerInfo.GetInstance().GetLevel() < cabinConfig.level_)
                 {
@@ -563,7 +563,7 @@ public class PayEventCell : MonoBehaviour {
                 controller = gameObjLoait.GetComponent<UIRootComponent>();
                 break;
             case PayAcitivityUIJumpKey.PAGE_BUDO:
-                cabinID = CabinFactory.GetInstance().GetCabinId(Cabin.Budo);
+                cabinID = CabinFactory.GetInstance().GetCabinId(CabinID.BUDO_ID);
                 cabinConfig = CabinConfigManager.GetInstance().GetCabinNamesConfig(cabinID);
                 if (PlayerInfo.GetInstance().GetLevel() < cabinConfig.level_)
                 {
@@ -575,7 +575,7 @@ public class PayEventCell : MonoBehaviour {
                 controller = budoPanelObj.GetComponent<UIRootComponent>();
                 break;
             case PayAcitivityUIJumpKey.PAGE_ATRIFACT:
-                cabinID = CabinFactory.GetInstance().GetCabinId(Cabin.Artifact);
+                cabinID = CabinFactory.GetInstance().GetCabinId(CabinID.ARTIFACT_ID);
 
                 cabinConfig = CabinConfigManager.GetInstance().GetCabinNamesConfig(cabinID);
                 if (PlayerInfo.GetInstance().GetLevel() < cabinConfig.level_)
@@ -589,7 +589,7 @@ public class PayEventCell : MonoBehaviour {
                 ArtifactController.Create();
                 break;
             case PayAcitivityUIJumpKey.PAGE_DIVINE:
-                cabinID = CabinFactory.GetInstance().GetCabinId(Cabin.Divine);
+                cabinID = CabinFactory.GetInstance().GetCabinId(CabinID.DIVINE_ID);
                 cabinConfig = CabinConfigManager.GetInstance().GetCabinNamesConfig(cabinID);
                 if (PlayerInfo.GetInstance().GetLevel() < cabinConfig.level_)
                 {
@@ -601,7 +601,7 @@ public class PayEventCell : MonoBehaviour {
                 break;
 
             case PayAcitivityUIJumpKey.PAGE_ENDLESS:
-                cabinID = CabinFactory.GetInstance().GetCabinId(Cabin.EndlessSea);
+                cabinID = CabinFactory.GetInstance().GetCabinId(CabinID.ENDLESSSEA);
                 cabinConfig = CabinConfigManager.GetInstance().GetCabinNamesConfig(cabinID);
                 if (PlayerInfo.GetInstance().GetLevel() < cabinConfig.level_)
                 {

@@ -187,8 +187,8 @@ public class PlayerInfoController : MonoBehaviour
 		{
 			// Both name widgets take the nobility level as well, so a rename also refreshes the
 			// rank styling.
-			NameIconHelper.GetInstance().SetName(PlayerInfo.GetInstance().GetUserName(), PlayerInfo.GetInstance().GetNobilityLevel(), playerNameText, false);
-            NameIconHelper.GetInstance().SetName(PlayerInfo.GetInstance().GetUserName(), PlayerInfo.GetInstance().GetNobilityLevel(), playerInfoNameText, false);
+			CSNameIconHelper.GetInstance().SetName(PlayerInfo.GetInstance().GetUserName(), PlayerInfo.GetInstance().GetNobilityLevel(), playerNameText, false);
+            CSNameIconHelper.GetInstance().SetName(PlayerInfo.GetInstance().GetUserName(), PlayerInfo.GetInstance().GetNobilityLevel(), playerInfoNameText, false);
 			lasetName_ = PlayerInfo.GetInstance().GetUserName();
 		}
 
@@ -263,13 +263,13 @@ public class PlayerInfoController : MonoBehaviour
             NGUIUtility.SetLabelText(info.GetLocalName(), nobilityTrans);
             NGUIUtility.SetWidgetColor(ColorsFactory.GetInstance().GetNobilityColor(info.GetLevel()), nobilityTrans);
             
-            NameIconHelper.GetInstance().SetName(PlayerInfo.GetInstance().GetUserName(), PlayerInfo.GetInstance().GetNobilityLevel(), playerNameText, false);
+            CSNameIconHelper.GetInstance().SetName(PlayerInfo.GetInstance().GetUserName(), PlayerInfo.GetInstance().GetNobilityLevel(), playerNameText, false);
             
                
             playerInfoNobilityText.text = info.GetLocalName();
             playerInfoNobilityText.color = ColorsFactory.GetInstance().GetNobilityColor(info.GetLevel());
 
-            NameIconHelper.GetInstance().SetName(PlayerInfo.GetInstance().GetUserName(), PlayerInfo.GetInstance().GetNobilityLevel(), playerInfoNameText, false);
+            CSNameIconHelper.GetInstance().SetName(PlayerInfo.GetInstance().GetUserName(), PlayerInfo.GetInstance().GetNobilityLevel(), playerInfoNameText, false);
         }
     }
 

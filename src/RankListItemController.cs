@@ -147,7 +147,7 @@ public class RankListItemController : MonoBehaviour
     {
         this.RefreshCountIntro();
         this.introLevelLabel_.text = LanguageManager.GetInstance().GetText("basic_level_name") + ":";
-        NameIconHelper helper = new NameIconHelper();
+        CSNameIconHelper helper = new CSNameIconHelper();
         helper.SetName(this.rankData_.name_, this.rankData_.nobility_, this.nameTxt_.transform, false);
         helper.SetIcon(this.rankData_.icon_, this.iconTrans_, false);
         // The rank label is optional on some prefabs, so it is null-checked; the other labels are

@@ -187,7 +187,7 @@ public class RobController : TabItemController
         if ((this.enemyRobPlayerInfo_ != null) && this.enemyRobPlayerInfo_.IsGuard())
         {
             string format = LanguageManager.GetInstance().GetText("dialog_rob_show_guard");
-            format = string.Format(format, NameIconHelper.GetInstance().GetName(this.enemyRobPlayerInfo_.GetGuardName(), this.enemyRobPlayerInfo_.GetGuardNobility(), false), this.enemyRobPlayerInfo_.GetGuardLevel(), this.enemyRobPlayerInfo_.GetGuardWinCount());
+            format = string.Format(format, CSNameIconHelper.GetInstance().GetName(this.enemyRobPlayerInfo_.GetGuardName(), this.enemyRobPlayerInfo_.GetGuardNobility(), false), this.enemyRobPlayerInfo_.GetGuardLevel(), this.enemyRobPlayerInfo_.GetGuardWinCount());
             return format;
         }
         return string.Empty;

@@ -34,14 +34,14 @@ public class RobPlayerView : AbilityView
 		if (isMine_ && SocietyManager.GetInstance().IsJoinSociety()&&isRob_)
 		{
 			string name = string.Format(LanguageManager.GetInstance().GetText("dialog_society_format"),SocietyManager.GetInstance().GetSocietyInfo().GetSocietyName(), robPlayerInfo.GetUserName());
-			NameIconHelper helper = new NameIconHelper();
+			CSNameIconHelper helper = new CSNameIconHelper();
 			helper.SetName(name, robPlayerInfo.GetStar() ,nameTrans,false);
 		}
 		//show guild name
 		if (!isMine_ && robPlayerInfo.GetSociety()!=null && isRob_)
 		{
 			string name = string.Format(LanguageManager.GetInstance().GetText("dialog_society_format"),robPlayerInfo.GetSociety().GetSocietyName(), robPlayerInfo.GetUserName());
-			NameIconHelper helper = new NameIconHelper();
+			CSNameIconHelper helper = new CSNameIconHelper();
 			helper.SetName(name, robPlayerInfo.GetStar() ,nameTrans,false);
 		}
 

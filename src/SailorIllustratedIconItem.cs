@@ -10,7 +10,7 @@ public class SailorIllustratedIconItem : MonoBehaviour {
 	public void Init(int icon) {
 		icon_ = icon;
 
-		NameIconHelper helper = new NameIconHelper();
+		CSNameIconHelper helper = new CSNameIconHelper();
 		if(PlayerInfo.GetInstance().GetCurShip().IsSailorIconIn(icon_)) {
 			helper.SetNormalIcon(icon_, iconTrans);
 		} else {

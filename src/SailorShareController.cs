@@ -33,7 +33,7 @@ public class SailorShareController : MonoBehaviour {
 		dreamLabel.text = LanguageManager.GetInstance().GetText("sailor_card_dream_work_name");
 		titleLabel.text = LanguageManager.GetInstance().GetText("sailor_card_title_name");
 		GameObject starObj = HTUtility.BuildPrefab(GlobalConfig.GetSailorStarPrefab(sailorInfo.GetStar()), starPointObj.transform);
-		NameIconHelper helper = new NameIconHelper();
+		CSNameIconHelper helper = new CSNameIconHelper();
 		helper.SetIcon(sailorInfo.GetIcon(), icon.transform, true);
 		helper.SetName(sailorInfo.GetName(), sailorInfo.GetStar(), nameTxt.transform, true);
 		abilityTxt.text = sailorInfo.GetMilitary().ToString();

@@ -27,7 +27,7 @@ public class SocietyInfoViewerItem : MonoBehaviour
         labLv.text = data.GetSocietyUserLevel().ToString();
         labFame.text = data.GetSocietyUserFame().ToString();
 
-        NameIconHelper.GetInstance().SetIcon(data.GetSocietyUserIconID(), texHeadIcon.transform, false);
+        CSNameIconHelper.GetInstance().SetIcon(data.GetSocietyUserIconID(), texHeadIcon.transform, false);
         // Nobility picks the background and title: 0 is the owner, 1 a vice owner, anything else a
         // member.
         itemType_ = data.GetSocietyUserNobility();

@@ -44,7 +44,7 @@ public class SocietyMemberItem : MonoBehaviour
         //测试数据将该字段赋为0
         labDonate.text = "0";
         labStatus.text = TimeUtility.GetTimeInfoText(data.GetSocietyUserLastTime(), GameManager.GetInstance().GetCurrentTime());
-        NameIconHelper.GetInstance().SetIcon(data.GetSocietyUserIconID(), texHeadIcon.transform, false);
+        CSNameIconHelper.GetInstance().SetIcon(data.GetSocietyUserIconID(), texHeadIcon.transform, false);
 
         itemType_ = data.GetSocietyUserNobility();
         memberGpId_ = data.GetSocietyUserID();

@@ -122,7 +122,7 @@ public class StoryController : UIMaskComponent
 			GameObject starObj = (GameObject)Instantiate(Resources.Load(GlobalConfig.GetSailorStarPrefab(enemy.GetStar())));
 			NGUIUtility.SetParent(starObj, startPoint);
 
-			NameIconHelper.GetInstance().SetName(enemy.GetLocalName(), enemy.GetStar(), nameTrans, true);
+			CSNameIconHelper.GetInstance().SetName(enemy.GetLocalName(), enemy.GetStar(), nameTrans, true);
 			
 			NGUIUtility.SetLabelText(enemy.GetLevel().ToString(), levelTrans);				
 		}

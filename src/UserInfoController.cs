@@ -106,7 +106,7 @@ public class UserInfoController : UIRootComponent
 	{
 		if(PlayerInfo.GetInstance().GetUserName() != lastName_)
 		{
-			NameIconHelper helper = new NameIconHelper();
+			CSNameIconHelper helper = new CSNameIconHelper();
 			helper.SetName(PlayerInfo.GetInstance().GetUserName(),PlayerInfo.GetInstance().GetNobilityLevel(),nameTrans,false);
 			lastName_ = PlayerInfo.GetInstance().GetUserName();
 		}
@@ -117,7 +117,7 @@ public class UserInfoController : UIRootComponent
 		NGUIUtility.SetSprite(GlobalConfig.GetPhotoNameById(PlayerInfo.GetInstance().GetIcon()),iconTrans,false);
 		NGUIUtility.SetLabelText(PlayerInfo.GetInstance().GetLevel().ToString(),levelTrans);
 		
-	    NameIconHelper helper = new NameIconHelper();
+	    CSNameIconHelper helper = new CSNameIconHelper();
 		helper.SetName(PlayerInfo.GetInstance().GetUserName(),PlayerInfo.GetInstance().GetNobilityLevel(),nameTrans,false);
 				
 		// Skills fill skillsTrans in dictionary value order, so skillsTrans needs at least as many

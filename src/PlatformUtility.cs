@@ -1,0 +1,9 @@
+using System;
+
+public class PlatformUtility
+{
+	public static string GenerateGUID()
+	{
+		return Guid.NewGuid().ToString("N");
+	}
+}
