@@ -12,9 +12,9 @@ public class SailorIllustratedIconItem : MonoBehaviour {
 
 		CSNameIconHelper helper = new CSNameIconHelper();
 		if(PlayerInfo.GetInstance().GetCurShip().IsSailorIconIn(icon_)) {
-			helper.SetNormalIcon(icon_, iconTrans);
+			helper.SetNormalIcon(icon_, iconTrans, true);
 		} else {
-			helper.SetGrayIcon(icon_, iconTrans);
+			helper.SetGrayIcon(icon_, iconTrans, true);
 		}
 	}
 

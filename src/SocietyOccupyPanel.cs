@@ -316,7 +316,7 @@ class SocietyOccupyPanel : MonoBehaviour
         // name.
         if (!isLord && index == pollInfo.myOrder)
         {
-            lordInfo.SetUserId((long)PlayerInfo.GetInstance().GetUserId());
+            lordInfo.SetUserId(PlayerInfo.GetInstance().GetUserId());
             lordInfo.SetName(PlayerInfo.GetInstance().GetUserName());
             Debug.Log("id is "+lordInfo.GetUserId());
         }

@@ -59,8 +59,8 @@ public class TestBattleScene : BattlePlayerScene
 	{	
 		//使用固定掉落
 		jsonData.Add("rewardInfo", JsonUtility.ToObject(string.Format(REWARDINFO_JSON_FORMAT,
-		JsonUtility.UnEscapeJavascriptString("[{\"type\":1702,\"data\":\"\",\"num\":2,\"boxType\":2},{\"type\":1702,\"data\":\"\",\"num\":2,\"boxType\":3},{\"type\":1502,\"data\":\"\",\"num\":1,\"boxType\":4}]"))
-		.Get("root")));
+		JsonUtility.UnEscapeJavascriptString("[{\"type\":1702,\"data\":\"\",\"num\":2,\"boxType\":2},{\"type\":1702,\"data\":\"\",\"num\":2,\"boxType\":3},{\"type\":1502,\"data\":\"\",\"num\":1,\"boxType\":4}]")))
+		.Get("root"));
 		
 		Debug.Log(JsonUtility.ToString(jsonData));
 		

@@ -96,6 +96,11 @@ namespace UnityEngine
             gameObject_.SendMessage(methodName, value, options);
         }
 
+        public void BroadcastMessage(string methodName)
+        {
+            gameObject_.BroadcastMessage(methodName);
+        }
+
         public void BroadcastMessage(string methodName, SendMessageOptions options)
         {
             gameObject_.BroadcastMessage(methodName, options);

@@ -264,6 +264,11 @@ namespace UnityEngine
             Engine.Send(this, methodName, value, true, options);
         }
 
+        public void BroadcastMessage(string methodName)
+        {
+            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        }
+
         public void BroadcastMessage(string methodName, SendMessageOptions options)
         {
             BroadcastMessage(methodName, null, options);

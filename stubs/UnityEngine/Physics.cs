@@ -51,6 +51,11 @@ namespace UnityEngine
             return false;
         }
 
+        public static RaycastHit[] RaycastAll(Ray ray, float distance)
+        {
+            return new RaycastHit[0];
+        }
+
         public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
         {
             return new RaycastHit[0];

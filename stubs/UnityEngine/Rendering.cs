@@ -109,6 +109,10 @@ namespace UnityEngine
         {
         }
 
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        {
+        }
+
         public void Apply()
         {
         }

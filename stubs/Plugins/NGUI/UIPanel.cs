@@ -23,6 +23,24 @@ public class UIPanel : MonoBehaviour
         set { clipRange_ = value; }
     }
 
+    // The move of the content (bounds min..max) that keeps the clip window covered: a content that is
+    // smaller than the window keeps its top at the window's top.
+    public Vector3 CalculateConstrainOffset(Vector2 min, Vector2 max)
+    {
+        return new Vector3(Constrain(min.x, max.x, clipRange_.x, clipRange_.z), Constrain(min.y, max.y, clipRange_.y, clipRange_.w), 0f);
+    }
+
+    static float Constrain(float min, float max, float center, float size)
+    {
+        float clipMin = center - size * 0.5f;
+        float clipMax = center + size * 0.5f;
+        if (max - min < size || max < clipMax)
+        {
+            return clipMax - max;
+        }
+        return min > clipMin ? clipMin - min : 0f;
+    }
+
     public BetterList<UIDrawCall> drawCalls
     {
         get { return drawCalls_; }

@@ -1,0 +1,140 @@
+using MiniJson;
+using UnityEngine;
+
+// VelneVia sign-up: e-mail, password and the password again; the account command (401) makes the
+// account and signs in with it, as the sign-in panel does.
+public class VelneViaSignUpController : UIRootComponent
+{
+	private const string GUI_PATH = "GUI/Login/VelneViaSignUpPanel";
+	private const short REQUEST_ACCOUNT = 401;
+
+	public Transform titleTrans;
+	public Transform signUpLabelTrans;
+	public Transform accountLabelTrans;
+	public UIInput accountUIInput;
+	public Transform passwordLabelTrans;
+	public UIInput passwordUIInput;
+	public Transform confirmLabelTrans;
+	public UIInput confirmUIInput;
+
+	public static VelneViaSignUpController Create()
+	{
+		GameObject gui = (GameObject)GameObject.Instantiate(Resources.Load(GUI_PATH));
+		VelneViaSignUpController controller = gui.GetComponent<VelneViaSignUpController>();
+		controller.Init();
+		return controller;
+	}
+
+	public void Init()
+	{
+		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_account_title"), titleTrans);
+		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_button_sign_up"), signUpLabelTrans);
+		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_label_input_email"), accountLabelTrans);
+		accountUIInput.defaultText = LanguageManager.GetInstance().GetText("dialog_input_email_notify");
+		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_label_input_password"), passwordLabelTrans);
+		passwordUIInput.defaultText = LanguageManager.GetInstance().GetText("dialog_input_password_notify");
+		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_label_confirm_password"), confirmLabelTrans);
+		confirmUIInput.defaultText = LanguageManager.GetInstance().GetText("dialog_input_password_notify");
+	}
+
+	// The tip of a failed account command, or null for a code without one.
+	public static string GetSignUpFailText(int statusCode)
+	{
+		int index = 0;
+		if (statusCode >= 10001 && statusCode <= 10013)
+		{
+			index = statusCode - 10000;
+		}
+		else if (statusCode == 10101 || statusCode == 10102)
+		{
+			index = statusCode - 10101 + 14;
+		}
+		else if (statusCode >= 10201 && statusCode <= 10204)
+		{
+			index = statusCode - 10201 + 16;
+		}
+		else if (statusCode == 10301)
+		{
+			index = 20;
+		}
+		else if (statusCode == 100)
+		{
+			return LanguageManager.GetInstance().GetText("dialog_server_maintain");
+		}
+		if (index == 0)
+		{
+			return null;
+		}
+		return LanguageManager.GetInstance().GetText("dialog_sign_up_fail_" + index + "_notify");
+	}
+
+	// The tip of the first thing wrong with the account and passwords typed, or null.
+	public static string CheckInput(string account, string password, string confirm)
+	{
+		if (string.IsNullOrEmpty(account))
+		{
+			return LanguageManager.GetInstance().GetText("dialog_input_email_need_notify");
+		}
+		if (string.IsNullOrEmpty(password))
+		{
+			return LanguageManager.GetInstance().GetText("dialog_input_password_need_notify");
+		}
+		if (!HTUtility.IsOnlyChar(password))
+		{
+			return LanguageManager.GetInstance().GetText("dialog_sign_up_fail_19_notify");
+		}
+		if (password != confirm)
+		{
+			return LanguageManager.GetInstance().GetText("dialog_input_password_confirm_notify");
+		}
+		return null;
+	}
+
+	public void OnSignUp()
+	{
+		string tip = CheckInput(accountUIInput.text, passwordUIInput.text, confirmUIInput.text);
+		if (tip != null)
+		{
+			WeakTipController.Create(tip);
+			return;
+		}
+
+		SocketNetCommand command = new SocketNetCommand(REQUEST_ACCOUNT, new SystemDelegate.NetDelegate(this.SignUpSuccess), new SystemDelegate.NetDelegate(this.SignUpFail));
+		command.UnAddGID();
+		command.SetHost(GamePlatform.GetInstance().GetSlbProp().host);
+		command.SetPort(GamePlatform.GetInstance().GetSlbProp().port);
+		command.AddField("account", accountUIInput.text);
+		command.AddField("password", passwordUIInput.text);
+		command.AddField("accountType", AccountType.Velnevia);
+		SocketManager.GetInstance().Send(command);
+	}
+
+	private void SignUpSuccess(JsonValue jsonData)
+	{
+		VelneViaLoginManager.GetInstance().SetUserName(accountUIInput.text);
+		VelneViaLoginManager.GetInstance().SetPassword(passwordUIInput.text);
+		SessionManager.GetInstance().SetAccountType(AccountType.Velnevia);
+		SessionManager.GetInstance().SetLoginId(jsonData.Get("uin").GetString());
+		SessionManager.GetInstance().SetLoginName(VelneViaLoginManager.GetInstance().GetUserName());
+		VelneViaLoginManager.GetInstance().Save();
+		EventNotificationCenter.GetInstance().Broadcast<int>("stat_events", 1);
+		LoginManager.GetInstance().UpdateState(LoginState.LoginFinish);
+		End();
+	}
+
+	private void SignUpFail(JsonValue jsonData)
+	{
+		string tip = GetSignUpFailText(NetUtility.GetStatusCode(jsonData));
+		if (tip != null)
+		{
+			WeakTipController.Create(tip);
+		}
+	}
+
+	// Back to the sign-in panel.
+	public void OnClose()
+	{
+		VelneViaLoginController.Create();
+		EndWithMask();
+	}
+}
