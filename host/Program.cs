@@ -72,6 +72,7 @@ public static class Program
         ["PlotScene"] = new Dictionary<string, string[]>
         {
             ["UIManager"] = new[] { "UIManager" },
+            ["PlotController"] = new[] { "PlotController" },
         },
     };
 
@@ -96,9 +97,14 @@ public static class Program
         foreach (KeyValuePair<string, string[]> obj in objects)
         {
             string name = Path.GetFileName(obj.Key);
-            GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Scenes/" + name));
+            // Scenes/NAME holds what the scene saved for the object (a prefab view), if anything:
+            // it is made asleep, like the rest of the scene.
+            GameObject saved = (GameObject)Resources.Load("Scenes/" + name);
+            bool active = saved.activeSelf;
+            saved.SetActive(false);
+            GameObject go = (GameObject)UnityEngine.Object.Instantiate(saved);
+            saved.SetActive(active);
             go.name = name;
-            go.SetActive(false);
             int slash = obj.Key.IndexOf('/');
             if (slash > 0)
             {
@@ -116,7 +122,10 @@ public static class Program
                     Debug.LogWarning("The referenced script " + component + " on " + obj.Key + " is missing!");
                     continue;
                 }
-                go.AddComponent(type);
+                if (go.GetComponent(type.Name) == null)
+                {
+                    go.AddComponent(type);
+                }
             }
             made.Add(go);
         }

@@ -28,7 +28,9 @@ public class ConfigFileManager
 		return instance_;
 	}
 
-	// Reads the list of known configs back from the writable folder.
+	// Reads the list of known configs back from the writable folder; before the first sync, the
+	// list bundled with the game (the configs it syncs, not yet stored), so that the sync can ask
+	// for them in batches and count its progress.
 	public void Init()
 	{
 		items_.Clear();
@@ -37,6 +39,10 @@ public class ConfigFileManager
 		md5UserId_ = null;
 
 		JsonValue json = HTUtility.ReadJsonFromFile(CONFIG_LIST_FILE);
+		if (json == null || json.IsNull())
+		{
+			json = HTUtility.LoadJsonSetting(CONFIG_LIST_FILE);
+		}
 		if (json == null || json.IsNull())
 		{
 			return;

@@ -55,48 +55,7 @@ namespace MiniJson
 				return string.Empty;
 			}
 			StringBuilder sb = new StringBuilder(text.Length + 8);
-			for (int i = 0; i < text.Length; ++i)
-			{
-				char c = text[i];
-				switch (c)
-				{
-				case '\\':
-					sb.Append("\\\\");
-					break;
-				case '"':
-					sb.Append("\\\"");
-					break;
-				case '\'':
-					sb.Append("\\'");
-					break;
-				case '\b':
-					sb.Append("\\b");
-					break;
-				case '\f':
-					sb.Append("\\f");
-					break;
-				case '\n':
-					sb.Append("\\n");
-					break;
-				case '\r':
-					sb.Append("\\r");
-					break;
-				case '\t':
-					sb.Append("\\t");
-					break;
-				default:
-					if (c < ' ' || c == '\u2028' || c == '\u2029')
-					{
-						sb.Append("\\u");
-						sb.Append(((int)c).ToString("x4", CultureInfo.InvariantCulture));
-					}
-					else
-					{
-						sb.Append(c);
-					}
-					break;
-				}
-			}
+			JsonValue.AppendEscaped(sb, text, true);
 			return sb.ToString();
 		}
 

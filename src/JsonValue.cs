@@ -375,6 +375,13 @@ namespace MiniJson
 		private static void WriteString(StringBuilder sb, string text)
 		{
 			sb.Append('"');
+			AppendEscaped(sb, text, false);
+			sb.Append('"');
+		}
+
+		// With quoteSingle, single quotes are escaped too, as in a JavaScript string literal.
+		internal static void AppendEscaped(StringBuilder sb, string text, bool quoteSingle)
+		{
 			for (int i = 0; i < text.Length; ++i)
 			{
 				char c = text[i];
@@ -407,6 +414,10 @@ namespace MiniJson
 						sb.Append("\\u");
 						sb.Append(((int)c).ToString("x4", CultureInfo.InvariantCulture));
 					}
+					else if (c == '\'' && quoteSingle)
+					{
+						sb.Append("\\'");
+					}
 					else
 					{
 						sb.Append(c);
@@ -414,7 +425,6 @@ namespace MiniJson
 					break;
 				}
 			}
-			sb.Append('"');
 		}
 
 		private static JsonValue Wrap(string value)

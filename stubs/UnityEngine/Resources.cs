@@ -115,7 +115,29 @@ namespace UnityEngine
                         Debug.LogError("Resources: no component type " + c.Name);
                         continue;
                     }
-                    SetFields(go.GetComponent(t), c.Value);
+                    Component component = go.Find(t);
+                    if (component == null)
+                    {
+                        // Added as a prefab holds it: the view's fields first, then blanks for the others.
+                        int before = go.components_.Count;
+                        go.blank_ = false;
+                        component = go.AddComponent(t);
+                        go.blank_ = true;
+                        foreach (Component required in go.components_.GetRange(before, go.components_.Count - before))
+                        {
+                            if (required != component)
+                            {
+                                Engine.FillBlank(required, go.blankDepth_);
+                            }
+                        }
+                    }
+                    HashSet<string> held = new HashSet<string>();
+                    foreach (JsonProperty field in c.Value.EnumerateObject())
+                    {
+                        held.Add(field.Name);
+                    }
+                    SetFields(component, c.Value);
+                    Engine.FillBlank(component, go.blankDepth_, held);
                 }
             }
             return go;
