@@ -1,227 +1,29 @@
 using System;
-using System.IO;
-using System.Reflection;
-using System.Reflection.Emit;
-using System.Threading;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
-// The start as the program runs it: the host's scene table, StartupScene, Engine.Step, against the
-// game server stand-in run in-process on a free port with the test's own copy of the shipped data
-// (stubs/GameServer/data). The player acts as on the phone: a tap on a button is the message its
-// UIButtonMessage sends to the panel.
+// The start as the program runs it, to the login screen and on to the ship.
 public class StartTests : IDisposable
 {
-    const int AREA_ID = 1;
-    const string LOGIN_ID = "20417";
-
-    readonly string root_;
-    readonly string writable_;
-    readonly string dataDir_;
-    readonly GameServer server_;
-    readonly TextWriter console_ = Console.Out;
-    readonly string resourcesPath_ = Engine.ResourcesPath;
-    readonly string writablePath_ = Engine.WritablePath;
-    readonly Log log_;
-
-    public StartTests()
-    {
-        log_ = new Log(console_);
-        Console.SetOut(log_);
-        ResetGame();
-        Engine.Reset();
-        root_ = FindRoot();
-        string dir = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
-        writable_ = Path.Combine(dir, "writable");
-        dataDir_ = Path.Combine(dir, "data");
-        Directory.CreateDirectory(dataDir_);
-        foreach (string file in Directory.GetFiles(Path.Combine(root_, "stubs", "GameServer", "data"), "*.json"))
-        {
-            File.Copy(file, Path.Combine(dataDir_, Path.GetFileName(file)));
-        }
-        server_ = new GameServer(0, dataDir_);
-        server_.Start();
-        // The area list points at the server's own port.
-        string areas = File.ReadAllText(Path.Combine(dataDir_, "300.json")).Replace("9100", server_.Port.ToString());
-        File.WriteAllText(Path.Combine(dataDir_, "300.json"), areas);
-
-        Program.Setup(Path.Combine(root_, "src", "Resources"), writable_);
-        PlatformMetaData.Instance.testSlbProp[PlatformMetaData.Instance.testSlbHostIndex].port = server_.Port;
-    }
+    readonly GameRun run_ = new GameRun();
 
     public void Dispose()
     {
-        Engine.Reset();
-        ResetGame();
-        server_.Stop();
-        Console.SetOut(console_);
-        Engine.ResourcesPath = resourcesPath_;
-        Engine.WritablePath = writablePath_;
-        try
-        {
-            Directory.Delete(Path.GetDirectoryName(writable_), true);
-        }
-        catch (IOException)
-        {
-        }
-    }
-
-    // What the program and the server print (the engine's log among it), kept to be read.
-    sealed class Log : StringWriter
-    {
-        readonly TextWriter echo_;
-
-        public Log(TextWriter echo)
-        {
-            echo_ = echo;
-        }
-
-        public override void Write(char value)
-        {
-            lock (this)
-            {
-                base.Write(value);
-                echo_.Write(value);
-            }
-        }
-
-        public override void Write(char[] buffer, int index, int count)
-        {
-            lock (this)
-            {
-                base.Write(buffer, index, count);
-                echo_.Write(buffer, index, count);
-            }
-        }
-
-        public override void Write(string value)
-        {
-            lock (this)
-            {
-                base.Write(value);
-                echo_.Write(value);
-            }
-        }
-
-        public string[] Lines()
-        {
-            lock (this)
-            {
-                return ToString().Split('\n');
-            }
-        }
-    }
-
-    // Nothing went wrong on the way: no exception and no error in the engine's log.
-    void AssertCleanLog()
-    {
-        foreach (string line in log_.Lines())
-        {
-            Assert.False(line.StartsWith("Exception:") || line.StartsWith("Error:"), line);
-        }
-    }
-
-    // The program starts from nothing: the game's static state (singletons, caches) is as at a
-    // fresh start of the process.
-    static void ResetGame()
-    {
-        foreach (Type type in typeof(GamePlatform).Assembly.GetTypes())
-        {
-            if (type.ContainsGenericParameters)
-            {
-                continue;
-            }
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (!field.IsLiteral && !field.IsInitOnly)
-                {
-                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-                }
-            }
-            if (type.TypeInitializer != null)
-            {
-                // The field initializers run again: a plain call of the type's static constructor.
-                DynamicMethod rerun = new DynamicMethod("Rerun", null, Type.EmptyTypes, typeof(StartTests).Module, true);
-                ILGenerator il = rerun.GetILGenerator();
-                il.Emit(OpCodes.Call, type.TypeInitializer);
-                il.Emit(OpCodes.Ret);
-                rerun.Invoke(null, null);
-            }
-        }
-    }
-
-    static string FindRoot()
-    {
-        string dir = AppContext.BaseDirectory;
-        while (dir != null && !File.Exists(Path.Combine(dir, "Game.sln")))
-        {
-            dir = Path.GetDirectoryName(dir);
-        }
-        return dir;
-    }
-
-    void Reply(int code, string json)
-    {
-        File.WriteAllText(Path.Combine(dataDir_, code + ".json"), json);
-    }
-
-    // Steps frames as the host does until done, or fails at the deadline (real seconds).
-    static void StepUntil(Func<bool> done, double seconds, string what)
-    {
-        DateTime deadline = DateTime.UtcNow.AddSeconds(seconds);
-        while (!done())
-        {
-            Assert.True(DateTime.UtcNow < deadline, "not reached in time: " + what);
-            Engine.Step(0.05f);
-            Thread.Sleep(5);
-        }
-    }
-
-    static void StepFor(double seconds)
-    {
-        for (int i = 0; i < seconds / 0.05; i++)
-        {
-            Engine.Step(0.05f);
-            Thread.Sleep(2);
-        }
-    }
-
-    // The component on the shown object of that name.
-    static T Find<T>(string name) where T : Component
-    {
-        GameObject go = GameObject.Find(name);
-        return go != null ? go.GetComponent(typeof(T).Name) as T : null;
-    }
-
-    // StartupScene to the start screen of LoadScene, the balancer's replies applied.
-    EnterGamePanelUI StartToLoginScreen()
-    {
-        Application.LoadLevel("StartupScene");
-        StepUntil(() => Application.loadedLevelName == "LoadScene" && Find<EnterGamePanelUI>("EnterGamePanel") != null
-            && Find<SystemStartup>("SystemStartup") == null, 10, "the start screen");
-        EnterGamePanelUI panel = Find<EnterGamePanelUI>("EnterGamePanel");
-        // The panel's own version request (304) is answered: its labels are set.
-        StepUntil(() => panel.nameLabelTrans.GetComponent<UILabel>().text == "Account", 5, "the start screen's labels");
-        return panel;
-    }
-
-    // The tap on "enter": its button's message to the panel, then the fade-in runs.
-    static void TapEnter(EnterGamePanelUI panel)
-    {
-        panel.gameObject.SendMessage("OnEnterGame", panel.enterGameForeground.gameObject);
+        run_.Dispose();
     }
 
     [Fact]
     public void TheStartReachesTheLoginScreen()
     {
-        EnterGamePanelUI panel = StartToLoginScreen();
+        EnterGamePanelUI panel = run_.StartToLoginScreen();
 
         Assert.True(LoginManager.GetInstance().IsIdleState());
         AreaServerInfo server = SessionManager.GetInstance().GetCurrentServer();
         Assert.NotNull(server);
         Assert.Equal(AREA_ID, server.GetID());
         Assert.Equal("127.0.0.1", server.GetHost());
-        Assert.Equal(server_.Port, server.GetPort());
+        Assert.Equal(run_.server_.Port, server.GetPort());
         Assert.False(server.IsMaintain());
         Assert.Equal(AREA_ID, SessionManager.GetInstance().GetLastAreaId());
         Assert.True(GamePlatform.GetInstance().IsInitSDK());
@@ -231,28 +33,16 @@ public class StartTests : IDisposable
         Assert.Equal("LoadScene", Application.loadedLevelName);
         Assert.True(LoginManager.GetInstance().IsIdleState());
         Assert.False(SessionManager.GetInstance().HasLoginId());
-        AssertCleanLog();
-    }
-
-    // The sign-in the platform offers (Garvofen: its account panel), by quick play; the start
-    // screen is armed again.
-    void SignInByQuickPlay(EnterGamePanelUI panel)
-    {
-        TapEnter(panel);
-        StepUntil(() => GameObject.Find("GarvofenLoginPanel(Clone)") != null, 5, "the sign-in panel");
-        GameObject.Find("GarvofenLoginPanel(Clone)").SendMessage("OnQuickLogin");
-        StepUntil(() => SessionManager.GetInstance().HasLoginId() && LoginManager.GetInstance().IsIdleState(), 5, "the sign-in");
-        Assert.Equal(LOGIN_ID, SessionManager.GetInstance().GetLoginId());
-        Assert.Equal(AccountType.QuickGame, SessionManager.GetInstance().GetAccountType());
+        run_.AssertCleanLog();
     }
 
     // Someone without a captain on the server (20004 answers exist 0) creates one.
     [Fact]
     public void ANewPlayerIsTakenToCharacterCreation()
     {
-        Reply(20004, "{\"sc\":0,\"exist\":0}");
-        EnterGamePanelUI panel = StartToLoginScreen();
-        SignInByQuickPlay(panel);
+        run_.Reply(20004, "{\"sc\":0,\"exist\":0}");
+        EnterGamePanelUI panel = run_.StartToLoginScreen();
+        run_.SignInByQuickPlay(panel);
 
         TapEnter(panel);
         StepUntil(() => Find<GameCreateUI>("GameCreate") != null, 10, "the character creation");
@@ -265,15 +55,15 @@ public class StartTests : IDisposable
         Assert.NotNull(Find<GameCreateUI>("GameCreate"));
         Assert.Equal(AREA_ID, SessionManager.GetInstance().GetLastAreaId());
         Assert.False(GameManager.GetInstance().IsModelFinishedImpl());
-        AssertCleanLog();
+        run_.AssertCleanLog();
     }
 
     // The shipped data's player (20004 answers exist 1 with a profile and a ship) goes on board.
     [Fact]
     public void AKnownPlayerIsTakenToTheShip()
     {
-        EnterGamePanelUI panel = StartToLoginScreen();
-        SignInByQuickPlay(panel);
+        EnterGamePanelUI panel = run_.StartToLoginScreen();
+        run_.SignInByQuickPlay(panel);
 
         TapEnter(panel);
         StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<BaseUIPanelController>("BaseUIPanel") != null, 10, "the ship");
@@ -286,7 +76,7 @@ public class StartTests : IDisposable
         Assert.NotNull(CabinManager.GetInstance().GetCabin(0));
         StepFor(10);
         Assert.Equal("ShipInside", Application.loadedLevelName);
-        AssertCleanLog();
+        run_.AssertCleanLog();
     }
 
     // The new captain is made: a name typed, "play" tapped (20005, then 453 to the balancer); the
@@ -294,9 +84,9 @@ public class StartTests : IDisposable
     [Fact]
     public void ANewCaptainSailsAfterThePlot()
     {
-        Reply(20004, "{\"sc\":0,\"exist\":0}");
-        EnterGamePanelUI panel = StartToLoginScreen();
-        SignInByQuickPlay(panel);
+        run_.Reply(20004, "{\"sc\":0,\"exist\":0}");
+        EnterGamePanelUI panel = run_.StartToLoginScreen();
+        run_.SignInByQuickPlay(panel);
         TapEnter(panel);
         StepUntil(() => Find<GameCreateUI>("GameCreate") != null, 10, "the character creation");
         GameCreateUI create = Find<GameCreateUI>("GameCreate");
@@ -321,6 +111,6 @@ public class StartTests : IDisposable
         StepUntil(() => UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 5, "the ship's panel");
         StepFor(5);
         Assert.Equal("ShipInside", Application.loadedLevelName);
-        AssertCleanLog();
+        run_.AssertCleanLog();
     }
 }
