@@ -33,7 +33,8 @@ public static class Program
         },
         ["Loading"] = new Dictionary<string, string[]>
         {
-            ["LoadingSync"] = new[] { "LoadingSync", "LoadingCharacterFactory" },
+            ["LoadingSync"] = new[] { "LoadingSync" },
+            ["LoadingCharacterFactory"] = new[] { "LoadingCharacterFactory" },
         },
         ["LoadScene"] = new Dictionary<string, string[]>
         {

@@ -90,6 +90,13 @@ public class UIInfiniteScroller : MonoBehaviour
 
 	void LateUpdate()
 	{
+		// an item ended by its list after the reposition (a deleted row) is replaced
+		if (items_.Exists(item => item == null || item.transform.parent != transform))
+		{
+			Reposition(false);
+			return;
+		}
+
 		if (items_.Count == 0)
 		{
 			return;

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): assets served from the resources folder (Engine.ResourcesPath).
 // PATH.json: a prefab view ({"components": {Type: {field: value}}, "children": {name: view}}), or the serialized
 // fields of the ScriptableObject named like the file, or else a text asset; PATH.txt / PATH.bytes: a text asset;
-// PATH.png: a texture. Anything else is missing art: a blank placeholder.
+// PATH.png: a texture. Anything else is missing art: a blank placeholder. In a prefab view, an object field's value
+// is an asset path, or "./child/path": that object (or its component) under the object the field is on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,6 +15,7 @@ namespace UnityEngine
     public static class Resources
     {
         internal static readonly Dictionary<string, Object> cache_ = new Dictionary<string, Object>();
+        [ThreadStatic] static Transform viewNode_;
 
         public static Object Load(string path)
         {
@@ -136,7 +138,10 @@ namespace UnityEngine
                     {
                         held.Add(field.Name);
                     }
+                    Transform outer = viewNode_;
+                    viewNode_ = go.transform_;
                     SetFields(component, c.Value);
+                    viewNode_ = outer;
                     Engine.FillBlank(component, go.blankDepth_, held);
                 }
             }
@@ -194,6 +199,11 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(t))
             {
+                if (viewNode_ != null && v.GetString().StartsWith("./"))
+                {
+                    Transform node = viewNode_.Find(v.GetString().Substring(2));
+                    return t == typeof(GameObject) ? node.gameObject : typeof(Component).IsAssignableFrom(t) ? node.GetComponent(t) : null;
+                }
                 return Load(v.GetString(), t);
             }
             object obj = Activator.CreateInstance(t, true);

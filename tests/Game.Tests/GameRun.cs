@@ -112,6 +112,17 @@ public sealed class GameRun : IDisposable
         }
     }
 
+    // What the program and the server printed so far, a line each.
+    public string[] LogLines()
+    {
+        return log_.Lines();
+    }
+
+    public string DataDir
+    {
+        get { return dataDir_; }
+    }
+
     // Nothing went wrong on the way: no exception and no error in the engine's log.
     public void AssertCleanLog()
     {

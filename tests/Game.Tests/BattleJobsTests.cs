@@ -1,0 +1,418 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static GameRun;
+
+// Jobs of story, arena and pillage: each fight goes through BattlePlayerScene into the OnBattle
+// scene, where the battle manager plays the reply's battle and shows its result.
+public class BattleJobsTests : IDisposable
+{
+    readonly GameRun run_ = new GameRun();
+
+    public void Dispose()
+    {
+        run_.Dispose();
+    }
+
+    // The story tables: one chapter (100) with one stage (101, 50 power) against one enemy, and its
+    // elite chapter (3 fights a day) against one enemy; the
+    // ship's suit (1, no bonus) that a player's battle strength reads; how long pillage info and a
+    // found convoy ship stay fresh; the most arena attempts one may hold (5); an escort's inspire
+    // bonus (10%).
+    const string STORY_CONFIGS =
+        "{\"configId\":\"GameConfigStoryBigMap\",\"configVersion\":1,\"configMD5\":\"bigmap-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"name\":\"chapter_100\",\"mapX\":0,\"mapY\":0}]}}," +
+        "{\"configId\":\"GameConfigStorySmallMap\",\"configVersion\":1,\"configMD5\":\"smallmap-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"desc\":\"story_101_desc\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]}}," +
+        "{\"configId\":\"GameConfigStoryEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"storyId\":101,\"star\":3,\"order\":1}]}}," +
+        "{\"configId\":\"ClientConfigEliteStory\",\"configVersion\":1,\"configMD5\":\"elite-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"availableCount\":3}]}}," +
+        "{\"configId\":\"GameConfigEliteStoryEnemy\",\"configVersion\":1,\"configMD5\":\"eliteenemy-1\",\"configContent\":{\"root\":[{\"enemyId\":11,\"chapterId\":100,\"star\":4,\"order\":1}]}}," +
+        "{\"configId\":\"GameConfigSuit\",\"configVersion\":1,\"configMD5\":\"suit-1\",\"configContent\":{\"root\":[{\"id\":1,\"addRate\":\"{}\",\"sailorAddRate\":\"{}\"}]}}," +
+        "{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{\"limit_rob_fetch_time\":600,\"limit_convoy_query_time\":120,\"max_pillage_times_of_arena\":5,\"convoy_add_rate_per_inspires\":[100]}}}";
+
+    // The shipped configs and profile, with the tables above and a player at a stage (101, the
+    // first) holding power, coins, money and raids.
+    void ToShipWithStory(int pp = 60, int storyId = 101, int raids = 3)
+    {
+        string root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "Game.sln")))
+        {
+            root = Path.GetDirectoryName(root);
+        }
+        string data = Path.Combine(root, "stubs", "GameServer", "data");
+        // The daily tasks take the daily stamina task (type DailyPhysicalPower) too.
+        string configs = File.ReadAllText(Path.Combine(data, "20000.json")).Replace("{\"taskId\":4,\"type\":100004}", "{\"taskId\":4,\"type\":100004},{\"taskId\":5,\"type\":100007}").TrimEnd();
+        run_.Reply(20000, configs.Substring(0, configs.LastIndexOf(']')) + "," + STORY_CONFIGS + "]}");
+        run_.Reply(20004, File.ReadAllText(Path.Combine(data, "20004.json")).Replace("\"nobilityLevel\":1", "\"nobilityLevel\":1,\"storyId\":" + storyId + ",\"pp\":" + pp + ",\"buyPpTimes\":2,\"money\":100,\"coin\":100,\"coinCapacity\":10000,\"availablePillageCount\":" + raids));
+        run_.StartToShip();
+        // The ship's loading screen goes away before the player acts.
+        StepFor(1.5);
+    }
+
+    static void Tap(string name, string message, object arg = null)
+    {
+        GameObject go = GameObject.Find(name);
+        Assert.NotNull(go);
+        go.SendMessage(message, arg);
+    }
+
+    // The requests of that code the server received, as the run's log shows them.
+    string ServerGot(int code)
+    {
+        return string.Join("\n", run_.LogLines().Where(line => line.StartsWith("-> {\"code\":" + code + ",")));
+    }
+
+    // The reply's battle plays in the OnBattle scene to its result screen.
+    static WarPrizeController PlayBattle()
+    {
+        StepUntil(() => Application.loadedLevelName == "OnBattle", 5, "the battle scene");
+        StepUntil(() => Find<WarPrizeController>("WarPrizePanel(Clone)") != null, 10, "the battle's result");
+        Assert.True(BattleManager.GetInstance().GetBattleParams().isWin_);
+        // The loading screen goes away while the player reads the result.
+        StepFor(1.5);
+        return Find<WarPrizeController>("WarPrizePanel(Clone)");
+    }
+
+    // The result's "back" leads to the ship.
+    static void BackToShip(WarPrizeController prize)
+    {
+        prize.gameObject.SendMessage("OnClose", prize.closeButtonTrans.gameObject);
+        StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 10, "the ship");
+    }
+
+    // The story map from the ship, its chapter, then its stage's panel.
+    StoryController ToStage(int pp = 60, int storyId = 101)
+    {
+        ToShipWithStory(pp, storyId);
+        Tap("BaseUIPanel", "OnStory");
+        StepUntil(() => Find<MapNodeController>("ChapterNode(Clone)") != null, 5, "the chapter node");
+        Tap("ChapterNode(Clone)", "OnButtonDown", GameObject.Find("ChapterNode(Clone)"));
+        StepUntil(() => GameObject.Find("StoryNode_100_101") != null, 5, "the stage node");
+        Tap("MapStoryController(Clone)", "OnSelectNode", GameObject.Find("StoryNode_100_101"));
+        StepUntil(() => Find<StoryController>("StoryPanel(Clone)") != null, 5, "the stage panel");
+        return Find<StoryController>("StoryPanel(Clone)");
+    }
+
+    [Fact]
+    public void StoryMapOpensAChapterAndFightsAStage()
+    {
+        StoryController stage = ToStage();
+        run_.Reply(21500, "{\"sc\":0,\"pp\":10,\"isWin\":1,\"addCoin\":50,\"log\":[{\"isWin\":1}]}");
+        stage.gameObject.SendMessage("OnBattle");
+        WarPrizeController prize = PlayBattle();
+        // The win took the power and opened the next stage; the result shows the coins won.
+        Assert.Equal(BattleSourceType.story, BattleManager.GetInstance().GetBattleParams().GetBattleType());
+        Assert.Equal(10, PlayerInfo.GetInstance().GetPhysicalPower());
+        Assert.Equal(102, PlayerInfo.GetInstance().GetStoryId());
+        Assert.Equal("50", prize.contentObjs[0].transform.Find("Value").GetComponent<UILabel>().text);
+        BackToShip(prize);
+        run_.AssertCleanLog();
+    }
+
+    [Fact]
+    public void ArenaListsOpponentsAndChallengesOne()
+    {
+        ToShipWithStory();
+        run_.Reply(21300, "{\"sc\":0,\"rank\":40,\"battleTimes\":5,\"remaindTime\":1400003600,\"ranks\":[{\"gpId\":\"7002\",\"name\":\"Red Bess\",\"rank\":12,\"fame\":300}]}");
+        Tap("BaseUIPanel", "OnEnterArena");
+        StepUntil(() => Find<ArenaEnemyItemController>("ArenaEnemyItem(Clone)") != null, 5, "the opponents");
+        ArenaEnemyItemController enemy = Find<ArenaEnemyItemController>("ArenaEnemyItem(Clone)");
+        Assert.Equal("Red Bess", enemy.nameTxt_.GetComponent<UILabel>().text);
+        Assert.Equal("300", enemy.fameTxt_.text);
+        Assert.Equal(40, PlayerInfo.GetInstance().GetRank());
+
+        // Attack, confirmed: the fight against that opponent plays under the arena's No.1 banner,
+        // and the better rank is kept.
+        run_.Reply(21303, "{\"sc\":0,\"infos\":[{\"gpId\":\"7009\",\"name\":\"Grey Morgan\",\"rank\":1}]}");
+        run_.Reply(21301, "{\"sc\":0,\"arenaTodayNum\":1,\"rank\":12,\"battleTimes\":4,\"isWin\":1,\"id\":9,\"log\":[{\"isWin\":1}]}");
+        enemy.gameObject.SendMessage("OnBattle");
+        StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the confirm dialog");
+        Tap("UIConfirmPanel(Clone)", "OnConfirm");
+        WarPrizeController prize = PlayBattle();
+        Assert.Contains("\"targetGpId\":\"7002\"", ServerGot(21301));
+        Assert.Equal(BattleSourceType.arena, BattleManager.GetInstance().GetBattleParams().GetBattleType());
+        Assert.Equal("Grey Morgan", BattleManager.GetInstance().GetBattleParams().leaderJson_.Get("name").GetString());
+        Assert.True(BattleManager.GetInstance().GetSceneManager().banner.gameObject.activeSelf);
+        Assert.Equal(12, PlayerInfo.GetInstance().GetRank());
+        Assert.Equal(4, ArenaManager.GetInstance().GetBattleTimes());
+        Assert.Equal(1, PlayerInfo.GetInstance().GetArenaTodayNum());
+        // Back on board, the arena opens again.
+        BackToShip(prize);
+        StepUntil(() => Find<ArenaController>("ArenaPanel(Clone)") != null, 5, "the arena again");
+        run_.AssertCleanLog();
+    }
+
+    // The pillage page from the ship, its own pillage info (21904, with those logs) pulled.
+    RobController ToPillagePage(string logs = "", int raids = 3)
+    {
+        ToShipWithStory(60, 101, raids);
+        run_.Reply(21904, "{\"sc\":0,\"pillageLogs\":[" + logs + "]}");
+        // The ship's head message (a part of the ship's art, which the stand-in's ship lacks)
+        // pulls the pillage info when the ship shows.
+        ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("ShipHeadRobMsg"))).GetComponent<ShipHeadRobMsg>();
+        StepUntil(() => RobManager.GetInstance().GetMyRobPlayerInfo() != null, 5, "the pillage info");
+        Tap("BaseUIPanel", "OnRob");
+        StepUntil(() => Find<RobController>("RobPanel(Clone)") != null, 5, "the pillage page");
+        return Find<RobController>("RobPanel(Clone)");
+    }
+
+    [Fact]
+    public void PillageFindsATargetAndRobsIt()
+    {
+        RobController rob = ToPillagePage();
+        StepUntil(() => rob.state_ == RobController.RobState.noCandidate, 5, "the pillage tab's logs");
+
+        // The search finds a target holding 900 coins.
+        run_.Reply(21901, "{\"sc\":0,\"player\":{\"gpId\":\"7003\",\"name\":\"Old Rook\",\"rank\":8,\"coin\":900}}");
+        rob.gameObject.SendMessage("OnQueryEnemy");
+        StepUntil(() => rob.state_ == RobController.RobState.hasCandidate, 5, "the target");
+        Assert.Equal("900", rob.enemyRobPlayerView_.ownCoinTxt.GetComponent<UILabel>().text);
+
+        // The raid: the fight plays, one raid is spent.
+        run_.Reply(21902, "{\"sc\":0,\"addCoin\":120,\"availableCount\":2,\"recoverTime\":1400003600,\"isWin\":1,\"log\":[{\"isWin\":1}]}");
+        rob.gameObject.SendMessage("OnRob");
+        WarPrizeController prize = PlayBattle();
+        Assert.Contains("\"targetGpId\":\"7003\"", ServerGot(21902));
+        Assert.Equal(BattleSourceType.rob, BattleManager.GetInstance().GetBattleParams().GetBattleType());
+        Assert.Equal(2, PlayerInfo.GetInstance().GetRobAvailableCount());
+        Assert.Equal("120", prize.contentObjs[0].transform.Find("Value").GetComponent<UILabel>().text);
+        // Back on board, the pillage page opens again.
+        BackToShip(prize);
+        StepUntil(() => Find<RobTabController>("RobTabPanel(Clone)") != null, 5, "the pillage page again");
+        run_.AssertCleanLog();
+    }
+
+    [Fact]
+    public void ConvoyBuysAttemptsFindsAShipEscortsAndInspiresIt()
+    {
+        ToPillagePage();
+        Tap("RobTabPanel(Clone)", "OnTabConvoy");
+        StepUntil(() => Find<ConvoyController>("ConvoyPanel(Clone)") != null, 5, "the convoy tab");
+        ConvoyController convoy = Find<ConvoyController>("ConvoyPanel(Clone)");
+        StepUntil(() => convoy.state_ == ConvoyController.ConvoyState.noAvailCount, 5, "the convoy tab's state");
+
+        // No attempts yet: two are bought.
+        run_.Reply(21911, "{\"sc\":0,\"availCount\":2,\"buyCount\":1}");
+        convoy.gameObject.SendMessage("OnSpeedUp", convoy.upSide.speedUpBtnObj);
+        StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the buy confirm");
+        Tap("UIConfirmPanel(Clone)", "OnConfirm");
+        StepUntil(() => convoy.state_ == ConvoyController.ConvoyState.noCandidate, 5, "the attempts bought");
+        Assert.Equal(2, RobManager.GetInstance().GetConvoyCount());
+
+        // The search finds a ship to escort; the escort starts and spends an attempt.
+        run_.Reply(21907, "{\"sc\":0,\"player\":{\"gpId\":\"7004\",\"name\":\"Swift Gull\",\"addCoin\":300}}");
+        convoy.gameObject.SendMessage("OnQuery", convoy.gameObject);
+        StepUntil(() => convoy.state_ == ConvoyController.ConvoyState.hasCandidate, 5, "the ship found");
+        run_.Reply(21909, "{\"sc\":0,\"endTime\":1900000000,\"availCount\":1}");
+        convoy.gameObject.SendMessage("OnConvoy", convoy.upSide.convoyBtnObj);
+        StepUntil(() => convoy.state_ == ConvoyController.ConvoyState.convoying, 5, "the escort");
+        Assert.Contains("\"bGpId\":\"7004\"", ServerGot(21909));
+        Assert.Equal(1, RobManager.GetInstance().GetConvoyCount());
+        Assert.Equal("7004", RobManager.GetInstance().GetConvoyInfo().GetPlayer().GetUserId());
+
+        // The escort is inspired.
+        run_.Reply(21910, "{\"sc\":0,\"inspireCount\":1}");
+        convoy.gameObject.SendMessage("OnInspire", convoy.downSide.inspireBtnObj);
+        StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the inspire's confirm");
+        Tap("UIConfirmPanel(Clone)", "OnConfirm");
+        StepUntil(() => RobManager.GetInstance().GetConvoyInfo().GetInspireCount() == 1, 5, "the inspire");
+        Assert.Contains("\"bGpId\":\"7004\"", ServerGot(21910));
+        run_.AssertCleanLog();
+    }
+
+    [Fact]
+    public void ArenaBuysAttemptsAndClaimsTheRankReward()
+    {
+        ToShipWithStory();
+        run_.Reply(21300, "{\"sc\":0,\"rank\":3,\"battleTimes\":0,\"ranks\":[],\"reward\":{\"rank\":3,\"addCoin\":200}}");
+        Tap("BaseUIPanel", "OnEnterArena");
+        StepUntil(() => ArenaManager.GetInstance().IsReward(), 5, "the arena's reward");
+        ArenaController arena = Find<ArenaController>("ArenaPanel(Clone)");
+        Assert.True(arena.rewardBar_.activeSelf);
+        Assert.Equal("200", arena.rewardCoinTxt_.GetComponent<UILabel>().text);
+
+        // Out of attempts: more are bought, confirmed.
+        run_.Reply(21305, "{\"sc\":0,\"battleTimes\":5}");
+        arena.gameObject.SendMessage("OnBuyCount");
+        StepUntil(() => Find<UIMoneyConfirmController>("UIMoneyConfirmPanel(Clone)") != null, 5, "the buy's confirm");
+        Tap("UIMoneyConfirmPanel(Clone)", "OnConfirm");
+        StepUntil(() => ArenaManager.GetInstance().GetBattleTimes() == 5, 5, "the attempts bought");
+        Assert.Equal(1, PlayerInfo.GetInstance().GetBuyArenaCount());
+
+        // The rank reward is claimed: its coins come in and the reward bar goes.
+        run_.Reply(21304, "{\"sc\":0,\"remaindTime\":1400086400,\"addCoin\":200}");
+        arena.gameObject.SendMessage("OnRequstReward");
+        StepUntil(() => !ArenaManager.GetInstance().IsReward(), 5, "the reward claimed");
+        Assert.Equal(300, PlayerInfo.GetInstance().GetCoin());
+        Assert.False(arena.rewardBar_.activeSelf);
+        run_.AssertCleanLog();
+    }
+
+    [Fact]
+    public void ArenaRankListAndALogReplayed()
+    {
+        ToShipWithStory();
+        run_.Reply(21300, "{\"sc\":0,\"rank\":40,\"battleTimes\":5,\"remaindTime\":1400003600,\"ranks\":[]," +
+            "\"arenaLogs\":[{\"id\":9,\"battleGpId\":\"7002\",\"battleName\":\"Red Bess\",\"battleRank\":12,\"targetGpId\":\"7001\",\"targetName\":\"Captain Finn\",\"targetRank\":40,\"isWin\":0,\"createdAt\":1399999000,\"log\":\"\"}]}");
+        Tap("BaseUIPanel", "OnEnterArena");
+        StepUntil(() => ArenaManager.GetInstance().GetArenaInfoCount() == 1, 5, "the arena's log");
+        ArenaController arena = Find<ArenaController>("ArenaPanel(Clone)");
+
+        // The rank list shows the top of the arena.
+        run_.Reply(21303, "{\"sc\":0,\"infos\":[{\"gpId\":\"7009\",\"name\":\"Grey Morgan\",\"rank\":1}]}");
+        arena.gameObject.SendMessage("OnRank");
+        StepUntil(() => Find<RankListController>("RankListPanel(Clone)") != null && ServerGot(21303) != "", 5, "the rank list");
+        StepUntil(() => GameObject.Find("First") != null, 5, "the rank list's first");
+        Assert.Equal("Grey Morgan", Find<RankListItemController>("First").nameTxt_.text);
+        Tap("RankListPanel(Clone)", "OnConfirm");
+
+        // The battle log.
+        arena.gameObject.SendMessage("OnMoreInfo");
+        ArenaInfoListUI list = Find<ArenaInfoListUI>(arena.preArenaInfoPanel_.name + "(Clone)");
+        AreaInfoListItemController item = Find<AreaInfoListItemController>(list.preItem.name + "(Clone)");
+
+        // Replay: the fight's log is fetched and played as a video, the player (who defended and
+        // held) on the attacking side.
+        run_.Reply(21302, "{\"sc\":0,\"log\":\"{\\\"log\\\":[{\\\"isWin\\\":1}]}\"}");
+        item.gameObject.SendMessage("OnReplay", item.gameObject);
+        WarPrizeController prize = PlayBattle();
+        Assert.Contains("\"id\":\"9\"", ServerGot(21302));
+        BattleParams battle = BattleManager.GetInstance().GetBattleParams();
+        Assert.True(battle.isVideo_);
+        Assert.True(battle.isRevert_);
+        BackToShip(prize);
+        StepUntil(() => Find<ArenaController>("ArenaPanel(Clone)") != null, 5, "the arena again");
+        run_.AssertCleanLog();
+    }
+
+    [Fact]
+    public void ShortOfPowerThePlayerClaimsTheDailyStaminaThenBuysSome()
+    {
+        StoryController stage = ToStage(0);
+        // First the free daily stamina is offered.
+        run_.Reply(21400, "{\"sc\":0,\"addPp\":30}");
+        stage.gameObject.SendMessage("OnBattle");
+        StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the daily stamina offer");
+        Tap("UIConfirmPanel(Clone)", "OnConfirm");
+        StepUntil(() => PlayerInfo.GetInstance().IsGetDailyPpTask(), 5, "the daily stamina");
+        Assert.Contains("\"taskId\":5", ServerGot(21400));
+        Assert.Equal(30, PlayerInfo.GetInstance().GetPhysicalPower());
+
+        // Still short of the stage's 50: stamina is bought.
+        run_.Reply(20008, "{\"sc\":0,\"pp\":80,\"buyTimes\":1}");
+        stage.gameObject.SendMessage("OnBattle");
+        StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the stamina offer");
+        Tap("UIConfirmPanel(Clone)", "OnConfirm");
+        StepUntil(() => PlayerInfo.GetInstance().GetPhysicalPower() == 80, 5, "the stamina bought");
+        Assert.Equal(1, PlayerInfo.GetInstance().GetBuyPpTimes());
+        Assert.Equal("", ServerGot(21500));
+        run_.AssertCleanLog();
+    }
+
+    [Fact]
+    public void AClearedStageIsSweptForItsReward()
+    {
+        StoryController stage = ToStage(60, 102);
+        Assert.True(stage.quickAttackObj.activeSelf);
+        // The sweep costs money: the player confirms it.
+        run_.Reply(21502, "{\"sc\":0,\"pp\":10,\"costMoney\":2,\"addCoin\":50}");
+        stage.gameObject.SendMessage("OnQuickBattle", stage.quickAttackObj);
+        StepUntil(() => Find<UIMoneyConfirmController>("UIMoneyConfirmPanel(Clone)") != null, 5, "the sweep's confirm");
+        Tap("UIMoneyConfirmPanel(Clone)", "OnConfirm");
+        StepUntil(() => Find<BattleSweepRewardController>("BattleSweepRewardPanel(Clone)") != null, 5, "the sweep's reward");
+        Assert.Contains("\"storyId\":101", ServerGot(21502));
+        Assert.Equal(10, PlayerInfo.GetInstance().GetPhysicalPower());
+        BattleSweepRewardController reward = Find<BattleSweepRewardController>("BattleSweepRewardPanel(Clone)");
+        Assert.EndsWith("50", reward.contentObjs[0].GetComponent<UILabel>().text);
+        // No battle is played.
+        StepFor(1);
+        Assert.Equal("ShipInside", Application.loadedLevelName);
+        run_.AssertCleanLog();
+    }
+
+    [Fact]
+    public void APillageLogLeadsToRevenge()
+    {
+        // Iron Hawk robbed the player.
+        RobController rob = ToPillagePage("{\"id\":21,\"isWin\":1,\"lossCoin\":80,\"createdAt\":1399999000," +
+            "\"battlePlayer\":{\"gpId\":\"7005\",\"name\":\"Iron Hawk\"},\"targetPlayer\":{\"gpId\":\"7001\",\"name\":\"Captain Finn\"}}");
+        Assert.Single(RobManager.GetInstance().GetDefendRobLogInfoList());
+        rob.gameObject.SendMessage("OnMoreInfo");
+        RobInfoListController logs = Find<RobInfoListController>(Find<RobTabController>("RobTabPanel(Clone)").preRobInfoItem.name + "(Clone)");
+        string rowName = logs.scroller.preItemObj.name + "(Clone)";
+        StepUntil(() => Find<RobInfoItemController>(rowName) != null, 5, "the log's row");
+        RobInfoItemController row = Find<RobInfoItemController>(rowName);
+
+        // Revenge on the robber: the fight plays, one raid is spent.
+        run_.Reply(21902, "{\"sc\":0,\"addCoin\":60,\"availableCount\":2,\"recoverTime\":1400003600,\"isWin\":1,\"log\":[{\"isWin\":1}]}");
+        row.gameObject.SendMessage("OnRevenage");
+        WarPrizeController prize = PlayBattle();
+        string request = ServerGot(21902);
+        Assert.Contains("\"targetGpId\":\"7005\"", request);
+        Assert.Contains("\"isRevenge\":1", request);
+        Assert.Contains("\"logId\":\"21\"", request);
+        Assert.Equal(BattleSourceType.rob, BattleManager.GetInstance().GetBattleParams().GetBattleType());
+        Assert.Equal(2, PlayerInfo.GetInstance().GetRobAvailableCount());
+        BackToShip(prize);
+        run_.AssertCleanLog();
+    }
+
+    [Fact]
+    public void AnEliteChapterIsFoughtWithAHelper()
+    {
+        // The player is past chapter 100: its elite chapter is open.
+        ToShipWithStory(60, 201);
+        Tap("BaseUIPanel", "OnStory");
+        StepUntil(() => Find<MapNodeController>("ChapterNode(Clone)") != null, 5, "the chapter node");
+        Tap("ChapterNode(Clone)", "OnButtonDown", GameObject.Find("ChapterNode(Clone)"));
+        StepUntil(() => GameObject.Find("EliteNode(Clone)") != null, 5, "the elite node");
+        run_.Reply(22300, "{\"sc\":0,\"members\":[{\"gpId\":\"7006\",\"name\":\"Lucky Anne\",\"level\":5}]}");
+        Tap("MapStoryController(Clone)", "OnSelectEliteNode", GameObject.Find("EliteNode(Clone)"));
+        StepUntil(() => Find<EliteStoryController>("ElitePanel(Clone)") != null
+            && Find<EliteStoryController>("ElitePanel(Clone)").GetMemberInfos().Count == 1, 5, "the elite panel's members");
+        EliteStoryController elite = Find<EliteStoryController>("ElitePanel(Clone)");
+        Assert.Contains("\"chapterId\":100", ServerGot(22300));
+
+        // A helper is picked from the members offered, in a free place.
+        GameObject place = GameObject.Find(elite.preAddPlayerObject.name + "(Clone)");
+        place.SendMessage("OnButtonDown", place);
+        EliteStoryMemberController members = Find<EliteStoryMemberController>("EliteMemberPanel(Clone)");
+        GameObject member = GameObject.Find(members.preMemberItemObj.name + "(Clone)");
+        member.SendMessage("OnButtonDown", member);
+        Assert.Equal("7006", elite.GetSelectMemberInfos()[1].GetUserId());
+        members.gameObject.SendMessage("OnClose");
+
+        // The fight with the helper plays; an elite fight of the day is spent.
+        run_.Reply(22301, "{\"sc\":0,\"pp\":40,\"isWin\":1,\"availCount\":2,\"log\":[{\"isWin\":1}]}");
+        elite.gameObject.SendMessage("OnFight", elite.gameObject);
+        WarPrizeController prize = PlayBattle();
+        Assert.Contains("\"gpIds\":[\"7001\",\"7006\"]", ServerGot(22301));
+        Assert.Equal(BattleSourceType.story, BattleManager.GetInstance().GetBattleParams().GetBattleType());
+        Assert.Equal(2, EliteStoryManager.GetInstance().GetEliteStory(100).GetAvailableCount());
+        Assert.Equal(40, PlayerInfo.GetInstance().GetPhysicalPower());
+        // Back on board, the elite chapter opens again and the helper may be added as a friend.
+        run_.Reply(22003, "{\"sc\":0}");
+        BackToShip(prize);
+        StepUntil(() => Find<InquireFriendController>("InquireFriendPanel(Clone)") != null, 5, "the friend question");
+        Assert.NotNull(Find<EliteStoryController>("ElitePanel(Clone)"));
+        Tap("InquireFriendPanel(Clone)", "OnConfirm");
+        StepUntil(() => ServerGot(22003) != "", 5, "the friend request");
+        Assert.Contains("\"fGpId\":\"7006\"", ServerGot(22003));
+        run_.AssertCleanLog();
+    }
+
+    [Fact]
+    public void PillageCooldownIsSpedUp()
+    {
+        RobController rob = ToPillagePage("", 0);
+        StepUntil(() => rob.state_ == RobController.RobState.noTime, 5, "no raids left");
+        run_.Reply(21906, "{\"sc\":0,\"availableCount\":3,\"recoverTime\":1400003600}");
+        rob.gameObject.SendMessage("OnSpeedUpRob");
+        StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the speed-up's confirm");
+        Tap("UIConfirmPanel(Clone)", "OnConfirm");
+        StepUntil(() => rob.state_ == RobController.RobState.noCandidate, 5, "the raids back");
+        Assert.Equal(3, PlayerInfo.GetInstance().GetRobAvailableCount());
+        Assert.Equal(1, PlayerInfo.GetInstance().GetSpeedUpOfPillageCount());
+        run_.AssertCleanLog();
+    }
+}

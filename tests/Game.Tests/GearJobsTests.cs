@@ -1,0 +1,481 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+using static GameRun;
+
+// Jobs of the player's gear and own things: the bag, pets, armament, warships, the endless sea,
+// rank lists, help, the profile and settings, and the jobs that run in the background.
+public class GearJobsTests : IDisposable
+{
+	readonly GameRun run_ = new GameRun();
+	readonly Requests requests_ = new Requests();
+
+	public void Dispose()
+	{
+		requests_.Dispose();
+		run_.Dispose();
+	}
+
+	// The requests the server got (it prints each as "-> {json}"), read as the log goes by.
+	sealed class Requests : StringWriter
+	{
+		readonly TextWriter next_ = Console.Out;
+
+		public Requests()
+		{
+			Console.SetOut(this);
+		}
+
+		public override void Write(char value)
+		{
+			lock (this)
+			{
+				base.Write(value);
+			}
+			next_.Write(value);
+		}
+
+		public override void Write(string value)
+		{
+			lock (this)
+			{
+				base.Write(value);
+			}
+			next_.Write(value);
+		}
+
+		public override void Write(char[] buffer, int index, int count)
+		{
+			Write(new string(buffer, index, count));
+		}
+
+		public int Count(int code, string part = "")
+		{
+			string[] lines;
+			lock (this)
+			{
+				lines = ToString().Split('\n');
+			}
+			return Array.FindAll(lines, line => line.StartsWith("-> {\"code\":" + code + ",") && line.Contains(part)).Length;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			Console.SetOut(next_);
+			base.Dispose(disposing);
+		}
+	}
+
+	static BaseUIPanelController Ship()
+	{
+		return (BaseUIPanelController)UIManager.GetInstance().GetBasePanel();
+	}
+
+	static string Text(Transform trans)
+	{
+		return trans.GetComponent<UILabel>().text;
+	}
+
+	// The shipped configs plus the given ones (each {"configId":..,"root":[...]} written out whole).
+	void Configs(params string[] more)
+	{
+		string shipped = File.ReadAllText(Path.Combine(Root(), "stubs", "GameServer", "data", "20000.json")).TrimEnd();
+		shipped = shipped.Substring(0, shipped.LastIndexOf(']'));
+		foreach (string config in more)
+		{
+			shipped += "," + config;
+		}
+		run_.Reply(20000, shipped + "]}");
+	}
+
+	static string Config(string id, string rows)
+	{
+		return "{\"configId\":\"" + id + "\",\"configVersion\":1,\"configMD5\":\"" + id + "-1\",\"configContent\":{\"root\":[" + rows + "]}}";
+	}
+
+	// The suit the player sails by default (suit 1), without bonuses.
+	static readonly string SUIT = Config("GameConfigSuit", "{\"id\":1,\"addRate\":\"{}\",\"sailorAddRate\":\"{}\"}");
+
+	// The feature cabins of the ship (their models in the scene's CabinFactory): 2002 the store
+	// (Cheese), 2003 the smithy, 2004 the pets, 2005 the dock (Convoy), 2006 fishing, 2007 the casino.
+	static readonly string CABINS = Config("GameConfigCabinName", "{\"id\":1001,\"type\":101,\"name\":\"Quarters\",\"level\":1,\"functionName\":\"\"},"
+		+ "{\"id\":2002,\"type\":201,\"name\":\"Cheese\",\"level\":1,\"functionName\":\"\"},{\"id\":2003,\"type\":201,\"name\":\"Smithy\",\"level\":1,\"functionName\":\"\"},"
+		+ "{\"id\":2004,\"type\":201,\"name\":\"Pet\",\"level\":1,\"functionName\":\"\"},{\"id\":2005,\"type\":201,\"name\":\"Convoy\",\"level\":1,\"functionName\":\"\"},"
+		+ "{\"id\":2006,\"type\":201,\"name\":\"Fish\",\"level\":1,\"functionName\":\"\"},{\"id\":2007,\"type\":201,\"name\":\"Casino\",\"level\":1,\"functionName\":\"\"}")
+		+ "," + Config("GameConfigCabin", "{\"type\":201,\"level\":1,\"businessProfitsAmount\":50,\"costCoin\":300,\"buildTime\":60,\"coinCapacity\":1000},"
+			+ "{\"type\":201,\"level\":2,\"businessProfitsAmount\":80,\"costCoin\":600,\"buildTime\":120,\"coinCapacity\":2000}");
+
+	// The player's feature cabin of that name id, in the first business slot (just collected).
+	static string Cabin(int nameId)
+	{
+		return ",\"coinCapacity\":10000},\"cabins\":[{\"index\":0,\"state\":4},{\"index\":100,\"state\":4,\"cabinNameId\":" + nameId
+			+ ",\"level\":1,\"profitsStatTime\":1400000000}],\"sailors\":[]}";
+	}
+
+	// A tap on the feature cabin, then on its panel's feature button.
+	static void OpenCabinPage()
+	{
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+		CabinManager.GetInstance().GetCabin(100).gameObject.SendMessage("Select");
+		StepUntil(() => Find<BusinessCabinController>("BusinessCabinPanel(Clone)") != null, 5, "the cabin's panel");
+		Find<BusinessCabinController>("BusinessCabinPanel(Clone)").gameObject.SendMessage("OnExtra");
+	}
+
+	static string Root()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "Game.sln")))
+		{
+			dir = Path.GetDirectoryName(dir);
+		}
+		return dir;
+	}
+
+	// The shipped player, with the profile fields given (and, when given, the rest of the reply from
+	// the profile's last fields on: Cabin).
+	void Profile(string fields, string cabin = "},\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}")
+	{
+		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1"
+			+ fields + cabin);
+	}
+
+	// Game time passing with nothing asked of the server: frames stepped without waiting.
+	static void Sail(double seconds)
+	{
+		for (int i = 0; i < seconds / 0.05; i++)
+		{
+			Engine.Step(0.05f);
+		}
+	}
+
+	static void Type(UIInput input, string text)
+	{
+		input.gameObject.SendMessage("OnSelect", true);
+		input.gameObject.SendMessage("OnInput", new string('\b', 30) + text);
+		input.gameObject.SendMessage("OnSelect", false);
+	}
+
+	// U1, U2: the profile shows the player; a rename card renames them (20012 with the card), and
+	// an owned avatar is chosen (21704): the profile and the ship's corner show both.
+	[Fact]
+	public void TheProfileShowsThePlayerWhoRenamesAndChangesTheAvatar()
+	{
+		Configs(SUIT, Config("GameConfigPlayerIcon", "{\"id\":1,\"order\":1},{\"id\":2,\"order\":2}"));
+		Profile(",\"icon\":1,\"icons\":[1,2],\"knapsacks\":[{\"type\":10,\"num\":1}]");
+		run_.Reply(20012, "{\"sc\":0,\"costInfo\":[{\"type\":10,\"num\":1}]}");
+		run_.Reply(21704, "{\"sc\":0,\"icon\":2,\"icons\":[1,2]}");
+		run_.StartToShip();
+
+		Ship().gameObject.SendMessage("OnUserInfo", Ship().gameObject);
+		StepUntil(() => Find<UserInfoController>("UserInfoPanel(Clone)") != null, 5, "the profile");
+		UserInfoController info = Find<UserInfoController>("UserInfoPanel(Clone)");
+		StepFor(0.5);
+		Assert.Contains("Captain Finn", Text(info.nameTrans));
+		info.gameObject.SendMessage("OnResetName");
+		StepUntil(() => Find<ResetNameController>("ResetNamePanel(Clone)") != null, 5, "the rename dialog");
+		ResetNameController rename = Find<ResetNameController>("ResetNamePanel(Clone)");
+		Type(rename.nameUIInput, "Bess");
+		rename.gameObject.SendMessage("OnConfirm");
+		StepUntil(() => Find<ResetNameController>("ResetNamePanel(Clone)") == null, 5, "the rename done");
+		StepFor(0.5);
+		Assert.Equal(1, requests_.Count(20012, "\"name\":\"Bess\",\"card\":1"));
+		Assert.Equal("Bess", PlayerInfo.GetInstance().GetUserName());
+		Assert.Contains("Bess", Text(info.nameTrans));
+		Assert.False(KnapsackManager.GetInstance().HasItem(KnapsackType.NameResetCard));
+
+		info.gameObject.SendMessage("OnIconSelect");
+		StepUntil(() => GameObject.Find("2 2") != null, 5, "the avatars");
+		IconSelectItemController second = GameObject.Find("2 2").GetComponent<IconSelectItemController>();
+		Assert.False(second.selectObj_.activeSelf);
+		second.gameObject.SendMessage("OnSelectIcon");
+		StepUntil(() => second.selectObj_.activeSelf, 5, "the avatar chosen");
+		Assert.Equal(1, requests_.Count(21704, "\"icon\":2"));
+		Assert.Equal(2, PlayerInfo.GetInstance().GetIcon());
+		Assert.False(GameObject.Find("1 1").GetComponent<IconSelectItemController>().selectObj_.activeSelf);
+		StepFor(0.5);
+		Assert.Equal(GlobalConfig.GetPhotoNameById(2), Ship().GetComponent<PlayerInfoController>().playerImage.GetComponent<UISprite>().spriteName);
+		run_.AssertCleanLog();
+	}
+
+	// U3: sound is turned off on the start screen and music on board; both are saved for the next
+	// start and shown as off.
+	[Fact]
+	public void SoundAndMusicSwitchedOffStayOff()
+	{
+		string off = LanguageManager.GetInstance().GetText("dialog_label_off");
+		EnterGamePanelUI start = run_.StartToLoginScreen();
+		start.gameObject.SendMessage("OnSeting");
+		StepUntil(() => Find<SettingController>("SettingPanel(Clone)") != null, 5, "the settings");
+		SettingController settings = Find<SettingController>("SettingPanel(Clone)");
+		Assert.NotEqual(off, Text(settings.soundStateTrans));
+		settings.gameObject.SendMessage("OnSound");
+		Assert.Equal(off, Text(settings.soundStateTrans));
+		Assert.Equal(0f, NGUITools.soundVolume);
+		settings.gameObject.SendMessage("OnClose");
+		StepUntil(() => Find<SettingController>("SettingPanel(Clone)") == null, 5, "the settings closed");
+
+		run_.SignInByQuickPlay(start);
+		TapEnter(start);
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance() != null && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 15, "the ship");
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+		Ship().gameObject.SendMessage("OnOption");
+		StepUntil(() => Find<VelneViaOptionController>("VelneViaOptionPanel(Clone)") != null, 5, "the options");
+		VelneViaOptionController options = Find<VelneViaOptionController>("VelneViaOptionPanel(Clone)");
+		Assert.Equal(off, Text(options.soundStateTrans));
+		Assert.NotEqual(off, Text(options.musicStateTrans));
+		options.gameObject.SendMessage("OnMusic");
+		Assert.Equal(off, Text(options.musicStateTrans));
+		Assert.False(SessionManager.GetInstance().IsMusicOn());
+		Assert.Equal(0, PlayerPrefs.GetInt("session_music_on", 1));
+		Assert.Equal(0, PlayerPrefs.GetInt("session_sound_on", 1));
+		run_.AssertCleanLog();
+	}
+
+	// K1: the store cabin's bag tab lists what the player holds, with their diamonds and coins.
+	[Fact]
+	public void TheBagListsTheItemsHeld()
+	{
+		Configs(CABINS);
+		Profile(",\"coin\":700,\"money\":30,\"knapsacks\":[{\"type\":10,\"num\":2},{\"type\":1,\"num\":5},{\"type\":12,\"num\":0}]", Cabin(2002));
+		run_.Reply(22500, "{\"sc\":0}");
+		run_.StartToShip();
+
+		OpenCabinPage();
+		StepUntil(() => Find<StoreTabController>("StoreTabPanel(Clone)") != null, 5, "the store");
+		StoreTabController store = Find<StoreTabController>("StoreTabPanel(Clone)");
+		StepFor(0.5);
+		store.gameObject.SendMessage("OnTabKnapsack");
+		KnapsackInfoController bag = store.GetComponentInChildren<KnapsackInfoController>();
+		Assert.Equal("30", bag.lbDiamond.text);
+		Assert.Equal("700", bag.lbCoin.text);
+		string[] rows = Array.ConvertAll(bag.uiTable.GetComponentsInChildren<KnapsackInfoItemController>(), row => row.nameLabel.text);
+		Assert.Equal(2, rows.Length);
+		Assert.Contains(KnapsackManager.GetInstance().GetItemName(KnapsackType.NameResetCard), rows);
+		Assert.Contains(KnapsackManager.GetInstance().GetItemName(KnapsackType.ExpBook1), rows);
+		run_.AssertCleanLog();
+	}
+
+	// A1: the smithy's reinforce tab shows the selected piece and its next level's cost; reinforcing
+	// (22400 with the piece) raises it and takes the coins.
+	[Fact]
+	public void ReinforcingAPieceRaisesItsLevelForCoins()
+	{
+		Configs(CABINS, Config("GameConfigArmament", "{\"id\":11,\"step\":0,\"name\":\"Cannon\",\"icon\":1,\"nextId\":0}"),
+			Config("GameConfigArmamentLevel", "{\"id\":11,\"step\":0,\"level\":1,\"upgradeMul\":100,\"costCoin\":50,\"militaryType1\":1,\"militaryValue1\":5},"
+				+ "{\"id\":11,\"step\":0,\"level\":2,\"upgradeMul\":90,\"costCoin\":50,\"militaryType1\":1,\"militaryValue1\":5},"
+				+ "{\"id\":11,\"step\":0,\"level\":3,\"upgradeMul\":80,\"costCoin\":80,\"militaryType1\":1,\"militaryValue1\":9}"));
+		Profile(",\"exp\":100,\"coin\":500,\"armaments\":[{\"id\":11,\"step\":0,\"level\":1}]", Cabin(2003));
+		run_.Reply(22400, "{\"sc\":0,\"costCoin\":50,\"id\":11,\"step\":0,\"level\":2}");
+		run_.StartToShip();
+
+		OpenCabinPage();
+		StepUntil(() => Find<ArmamentLevelController>("ArmamentLevelPanel(Clone)") != null, 5, "the smithy");
+		ArmamentLevelController reinforce = Find<ArmamentLevelController>("ArmamentLevelPanel(Clone)");
+		StepUntil(() => Text(reinforce.levelTrans) == "+1", 5, "the piece shown");
+		Assert.Equal("50", Text(reinforce.costCoinTrans));
+		Assert.Equal("90%", Text(reinforce.reinforceMulTrans));
+		reinforce.gameObject.SendMessage("OnReinforce");
+		StepUntil(() => Text(reinforce.levelTrans) == "+2", 5, "the piece reinforced");
+		Assert.Equal(1, requests_.Count(22400, "\"id\":11"));
+		Assert.Equal(450, PlayerInfo.GetInstance().GetCoin());
+		Assert.Equal("80", Text(reinforce.costCoinTrans));
+		Assert.Equal(2, ArmamentManager.GetInstance().GetItems()[0].GetLevel());
+		run_.AssertCleanLog();
+	}
+
+	// PE1: the pet cabin opens on the player's egg; hatching it (23400) and feeding the pet (23401)
+	// are heard by the pet page and its food button: the pet is focused, the food count goes down.
+	[Fact]
+	public void AnEggIsHatchedAndThePetFed()
+	{
+		Configs(CABINS, "{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{\"max_count_of_pet\":5,\"exp_of_pet_food\":[30,60,90]}}}",
+			Config("GameConfigPet", "{\"id\":301,\"name\":\"pet_301\",\"starLevel\":1,\"species\":1,\"modelId\":101,\"battlePlace\":\"1\",\"minSkillCount\":0,\"maxSkillCount\":0}"),
+			Config("GameConfigPetLevel", "{\"level\":1,\"starLevel\":1,\"skillBattleRatio\":100,\"consumeExp\":100}"));
+		Profile(",\"knapsacks\":[{\"type\":2001,\"num\":1},{\"type\":2101,\"num\":3}]", Cabin(2004));
+		run_.Reply(23400, "{\"sc\":0,\"pets\":[{\"id\":\"p1\",\"pet_id\":301,\"level\":1,\"exp\":0}],\"costInfo\":[{\"type\":2001,\"num\":1}]}");
+		run_.Reply(23401, "{\"sc\":0,\"id\":\"p1\",\"exp\":30}");
+		run_.StartToShip();
+
+		OpenCabinPage();
+		StepUntil(() => Find<UIPetPageController>("UIPetPage(Clone)") != null, 5, "the pet page");
+		UIPetPageController page = Find<UIPetPageController>("UIPetPage(Clone)");
+		UIPetFoodItem food = page.GetComponentInChildren<UIPetFoodItem>();
+		StepFor(0.5);
+		Assert.Equal("x3", food.labNum.text);
+		Assert.Equal(LanguageManager.GetInstance().GetText(LanguagePetKey.pet_hatch.ToString()), page.labBtnName.text);
+		page.btnHatchPet.SendMessage("OnClick");
+		StepUntil(() => PetManager.Instance.PetsCache.ContainsKey("p1"), 5, "the pet hatched");
+		Assert.Equal(1, requests_.Count(23400, "\"type\":2001"));
+		StepFor(1);
+		Assert.Equal(LanguageManager.GetInstance().GetText(LanguagePetKey.pet_free.ToString()), page.labBtnName.text);
+		Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.PetEgg));
+
+		food.gameObject.SendMessage("OnClick");
+		StepUntil(() => food.labNum.text == "x2", 5, "the pet fed");
+		Assert.Equal(1, requests_.Count(23401, "\"petId\":\"p1\",\"type\":2101"));
+		Assert.Equal(30, PetManager.Instance.PetsCache["p1"].CurExp);
+		run_.AssertCleanLog();
+	}
+
+	// H1: the help button lists the FAQ and guide topics; a topic opens its text.
+	[Fact]
+	public void HelpListsTopicsAndOpensOne()
+	{
+		Configs(CABINS, Config("GameConfigHelp_en", "{\"title\":\"FAQ\",\"content\":[{\"title\":\"Sailing\",\"content\":[{\"title\":\"Wind\",\"content\":[\"Raise the sails.\"]}]}]},"
+			+ "{\"title\":\"Guide\",\"content\":[{\"title\":\"Cabins\",\"content\":[]}]}"));
+		run_.StartToShip();
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+
+		Ship().gameObject.SendMessage("OnHelp");
+		StepUntil(() => Find<HelpController>("HelpPanel(Clone)") != null, 5, "the help");
+		HelpController help = Find<HelpController>("HelpPanel(Clone)");
+		HelpItemController[] faq = help.uiFAQGrid.GetComponentsInChildren<HelpItemController>();
+		HelpItemController[] guide = help.uiGuideGrid.GetComponentsInChildren<HelpItemController>();
+		Assert.Equal(new[] { "Sailing" }, Array.ConvertAll(faq, item => Text(item.labelTrans)));
+		Assert.Equal(new[] { "Cabins" }, Array.ConvertAll(guide, item => Text(item.labelTrans)));
+
+		faq[0].gameObject.SendMessage("OnButtonDown", faq[0].gameObject);
+		StepUntil(() => Find<HelpInfoController>("HelpInfoPanel(Clone)") != null, 5, "the topic");
+		HelpInfoController topic = Find<HelpInfoController>("HelpInfoPanel(Clone)");
+		Assert.Equal("Sailing", Text(topic.tilteTrans));
+		Assert.Single(topic.table.GetComponentsInChildren<HelpInfoItemController>());
+		run_.AssertCleanLog();
+	}
+
+	// H2: on the way to the ship the loading screen shows one of the synced hints.
+	[Fact]
+	public void TheLoadingScreenShowsAHint()
+	{
+		EnterGamePanelUI start = run_.StartToLoginScreen();
+		run_.SignInByQuickPlay(start);
+		TapEnter(start);
+		StepUntil(() => Find<LoadingSync>("LoadingSync") != null, 10, "the loading screen");
+		Assert.Equal("Keep your sailors rested before a long voyage.", Text(Find<LoadingSync>("LoadingSync").hintLabel));
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<LoadingSync>("LoadingSync") == null, 15, "the ship");
+		run_.AssertCleanLog();
+	}
+
+	// BG5: the sign-in and a new captain's creation are counted once each (307); an error the game
+	// logs is sent to the balancer with who and where (306), and its repeats only counted.
+	[Fact]
+	public void UsageAndErrorsAreReported()
+	{
+		run_.Reply(20004, "{\"sc\":0,\"exist\":0}");
+		EnterGamePanelUI start = run_.StartToLoginScreen();
+		run_.SignInByQuickPlay(start);
+		TapEnter(start);
+		StepUntil(() => Find<GameCreateUI>("GameCreate") != null, 10, "the character creation");
+		GameCreateUI create = Find<GameCreateUI>("GameCreate");
+		StepUntil(() => create.nameUIInput.label.text != "", 5, "a name offered");
+		create.gameObject.SendMessage("OnConfirm", create.playButtonTrans.gameObject);
+		StepUntil(() => requests_.Count(307, "\"type\":3") == 1, 10, "the creation counted");
+		Assert.Equal(1, requests_.Count(307, "\"type\":3,\"loginId\":\"" + LOGIN_ID + "\""));
+		Assert.Equal(1, requests_.Count(307, "\"type\":1,"));
+
+		Debug.LogError("sail torn");
+		Debug.LogError("sail torn");
+		StepUntil(() => requests_.Count(306, "sail torn") > 0, 5, "the error sent");
+		StepFor(0.5);
+		Assert.Equal(1, requests_.Count(306, "sail torn"));
+		Assert.Equal(1, requests_.Count(306, "\"cusParam1\":\"" + LOGIN_ID + "\",\"cusParam2\":\"7002\",\"cusParam3\":\"1\""));
+	}
+
+	// BG6: the gifts waiting at sign-in (20009 pulled on board) light the bag-gift button only.
+	[Fact]
+	public void GiftsWaitingAtSignInShowTheirButton()
+	{
+		run_.Reply(20009, "{\"sc\":0,\"gifts\":[{\"giftId\":1,\"title\":\"Welcome\",\"type\":1,\"addCoin\":50}]}");
+		run_.StartToShip();
+
+		StepUntil(() => requests_.Count(20009) == 1, 5, "the gifts pulled");
+		StepFor(0.5);
+		Assert.True(Ship().giftButtonObj.activeSelf);
+		Assert.False(Ship().giftEngButtonObj.activeSelf);
+		Assert.Single(GiftManager.GetInstance().GetBagGifts());
+		run_.AssertCleanLog();
+	}
+
+	// RK1: from the profile, the likes ranking (20015) and the fame ranking (20014): the first three
+	// on the podium, the rest listed below.
+	[Fact]
+	public void TheProfileOpensTheLikesAndFameRankings()
+	{
+		Configs(SUIT);
+		string[] names = { "Anne", "Bess", "Rook", "Gull" };
+		string infos = string.Join(",", Array.ConvertAll(names, name => "{\"gpId\":\"" + name + "\",\"name\":\"" + name + "\",\"rank\":"
+			+ (Array.IndexOf(names, name) + 1) + ",\"count\":" + (40 - Array.IndexOf(names, name)) + "}"));
+		run_.Reply(20015, "{\"sc\":0,\"infos\":[" + infos + "]}");
+		run_.Reply(20014, "{\"sc\":0,\"infos\":[" + infos + "]}");
+		run_.StartToShip();
+		Ship().gameObject.SendMessage("OnUserInfo", Ship().gameObject);
+		StepUntil(() => Find<UserInfoController>("UserInfoPanel(Clone)") != null, 5, "the profile");
+		UserInfoController info = Find<UserInfoController>("UserInfoPanel(Clone)");
+
+		info.gameObject.SendMessage("OnLike");
+		StepUntil(() => requests_.Count(20015) == 1, 5, "the likes ranking asked");
+		StepFor(0.5);
+		RankListContainer likes = Find<LikeRankListController>("LikeRankListPanel(Clone)").GetComponentInChildren<RankListContainer>();
+		Assert.Equal(new[] { "Anne", "Bess", "Rook" }, Array.ConvertAll(likes.podiumRankListItems, item => item.nameTxt_.text));
+		RankListItemController[] rest = likes.container_.GetComponentsInChildren<RankListItemController>();
+		Assert.Equal("Gull", Assert.Single(rest).nameTxt_.text);
+		Assert.Equal("37", rest[0].coinTxt_.text);
+		Assert.Equal("4", rest[0].rankTxt_.text);
+
+		info.gameObject.SendMessage("OnFame");
+		StepUntil(() => requests_.Count(20014) == 1, 5, "the fame ranking asked");
+		StepFor(0.5);
+		RankListContainer fame = Find<FameRankListController>("FameRankListPanel(Clone)").GetComponentInChildren<RankListContainer>();
+		Assert.Equal("Anne", fame.podiumRankListItems[0].nameTxt_.text);
+		Assert.Single(fame.container_.GetComponentsInChildren<RankListItemController>());
+		run_.AssertCleanLog();
+	}
+
+	// W1: the dock (open with a warship owned) shows the suit sailed as equipped; the next one in
+	// the carousel is put on (21702).
+	[Fact]
+	public void TheDockPutsOnAnotherSuit()
+	{
+		Configs(CABINS, Config("GameConfigWarShip", "{\"id\":101,\"order\":1}"),
+			Config("GameConfigWarShipLevel", "{\"id\":101,\"level\":1,\"step\":0,\"knapsack\":\"[]\"}"));
+		Profile(",\"suit\":1,\"suits\":[{\"id\":1},{\"id\":2},{\"id\":101}]", Cabin(2005));
+		run_.Reply(21702, "{\"sc\":0}");
+		run_.StartToShip();
+
+		OpenCabinPage();
+		StepUntil(() => Find<WarShipController>("WarShipTab(Clone)") != null, 5, "the dock");
+		ShipTabsPanel dock = Find<ShipTabsPanel>("WarShipTabPanel(Clone)");
+		WarShipController suits = Find<WarShipController>("WarShipTab(Clone)");
+		StepUntil(() => suits.suitSide.selectedObj.activeSelf, 5, "the suit sailed shown");
+		Assert.False(suits.buyOrUseBtn.activeSelf);
+
+		dock.gameObject.SendMessage("OnRight", dock.gameObject);
+		StepUntil(() => suits.buyOrUseBtn.activeSelf, 5, "the next suit shown");
+		Assert.False(suits.suitSide.selectedObj.activeSelf);
+		suits.buyOrUseBtn.SendMessage("OnClick");
+		StepUntil(() => suits.suitSide.selectedObj.activeSelf, 5, "the suit put on");
+		Assert.Equal(1, requests_.Count(21702, "\"suit\":2"));
+		Assert.Equal(2, WarShipManager.GetInstance().GetSelectedShipInfo().GetId());
+		Assert.False(suits.buyOrUseBtn.activeSelf);
+		run_.AssertCleanLog();
+	}
+
+	// BG2: one pillage comes back each period (1 minute here) after the last recovery, up to the
+	// most allowed (2).
+	[Fact]
+	public void PillagesComeBackOnePerPeriodUpToTheMost()
+	{
+		Configs("{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{\"period_of_pillage_time\":1,\"max_times_of_pillage\":2}}}");
+		Profile(",\"availablePillageCount\":0,\"lastRecoveryPillageTime\":1399999930");
+		run_.StartToShip();
+
+		StepUntil(() => PlayerInfo.GetInstance().GetRobAvailableCount() == 1, 5, "the first pillage back");
+		Sail(55);
+		Assert.Equal(1, PlayerInfo.GetInstance().GetRobAvailableCount());
+		Sail(10);
+		Assert.Equal(2, PlayerInfo.GetInstance().GetRobAvailableCount());
+		Sail(70);
+		Assert.Equal(2, PlayerInfo.GetInstance().GetRobAvailableCount());
+		run_.AssertCleanLog();
+	}
+}

@@ -1,0 +1,522 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static GameRun;
+
+// Leisure jobs played from the ship: shop, tasks, sign-in, slot, fishing, maze, divine, adventure.
+public class LeisureJobsTests : IDisposable
+{
+    readonly GameRun run_ = new GameRun();
+
+    public void Dispose()
+    {
+        run_.Dispose();
+    }
+
+    // What the run printed: the server's "-> request" and "<- reply" lines among it.
+    string[] Log()
+    {
+        return run_.LogLines();
+    }
+
+    string Request(int code)
+    {
+        return Log().LastOrDefault(l => l.StartsWith("-> {\"code\":" + code + ","));
+    }
+
+    // The shipped player's profile (20004), with more fields of its gameProfile.
+    static string Profile(string fields)
+    {
+        return "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,"
+            + fields + "},\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}";
+    }
+
+    static BaseUIPanelController Ship()
+    {
+        return (BaseUIPanelController)UIManager.GetInstance().GetBasePanel();
+    }
+
+    // P1: the goods list (301) shows its rows; a row tapped orders it (302) and hands the order to
+    // the platform's billing, which answers unpaid: no diamond is granted.
+    [Fact]
+    public void TheShopListsGoodsAndAnUnpaidPurchaseGrantsNothing()
+    {
+        run_.Reply(301, "{\"sc\":0,\"goods\":[{\"id\":5,\"name\":\"Chest\",\"desc\":\"\",\"price\":4.99,\"money\":100,\"icon\":1,\"iapId\":\"gem100\"}]}");
+        run_.Reply(302, "{\"sc\":0,\"orderNo\":\"A1\",\"price\":4.99}");
+        run_.StartToShip();
+        int money = PlayerInfo.GetInstance().GetMoney();
+
+        Ship().OnShop();
+        ShopController shop = Find<ShopController>("ShopPanel(Clone)");
+        StepUntil(() => shop.uiTable.GetComponentsInChildren<ShopItemController>().Length == 1, 5, "the goods row");
+        ShopItemController row = shop.uiTable.GetComponentsInChildren<ShopItemController>()[0];
+        Assert.Equal("100", row.moneyTrans.GetComponent<UILabel>().text);
+        Assert.Equal("US$ 4.99", row.priceTrans.GetComponent<UILabel>().text);
+        row.gameObject.SendMessage("OnButtonDown", row.gameObject);
+        StepFor(2);
+        Assert.Contains("\"goodId\":5", Request(302));
+        Assert.Contains("[MobileAndroidSDK] Pay", Log());
+        // Billing never confirms: no receipt goes to be checked (305), no diamond comes.
+        Assert.Null(Request(305));
+        Assert.Equal(money, PlayerInfo.GetInstance().GetMoney());
+        run_.AssertCleanLog();
+    }
+
+    // P2: the VIP gifts by level: the player's VIP 1 gift is claimed (20007) and the profile synced
+    // again (20004) shows it claimed, with its repute; VIP 2's gift is still to be bought.
+    [Fact]
+    public void AVipGiftIsClaimed()
+    {
+        run_.Reply(20000, Configs("{\"configId\":\"GameConfigVip_en\",\"configVersion\":1,\"configMD5\":\"vip-1\",\"configContent\":{\"root\":[{\"level\":1,\"start\":1,\"end\":99},{\"level\":2,\"start\":100,\"end\":999}]}},"
+            + "{\"configId\":\"GameConfigVipItem\",\"configVersion\":1,\"configMD5\":\"vipitem-1\",\"configContent\":{\"root\":[{\"itemId\":1,\"level\":1,\"type\":10001,\"value\":100},{\"itemId\":2,\"level\":2,\"type\":10001,\"value\":300}]}}"));
+        run_.Reply(20004, "[" + Profile("\"vipLevel\":1,\"vipScore\":60") + "," + Profile("\"vipLevel\":1,\"vipScore\":60,\"vipReward\":[1],\"repute\":100") + "]");
+        run_.Reply(20007, "{\"sc\":0}");
+        run_.StartToShip();
+
+        Ship().OnVipGift();
+        VIPRewardController panel = Find<VIPRewardController>("VIPRewardPanel(Clone)");
+        StepUntil(() => panel.uiGrid.GetComponentsInChildren<VIPRewardListItemController>().Length == 2, 5, "the gifts");
+        VIPRewardListItemController[] gifts = panel.uiGrid.GetComponentsInChildren<VIPRewardListItemController>();
+        Assert.Equal(Text("dialog_button_get_reward"), gifts[0].buttonLabel.text);
+        Assert.Equal(Text("dialog_vip_button_pay_title"), gifts[1].buttonLabel.text);
+
+        gifts[0].gameObject.SendMessage("OnReward");
+        StepUntil(() => gifts[0].buttonLabel.text == Text("dialog_label_got_reward"), 5, "the gift claimed");
+        Assert.Contains("\"vipLevel\":1", Request(20007));
+        Assert.Equal(100, PlayerInfo.GetInstance().GetRepute());
+        Assert.True(gifts[0].buttonOffObj.activeSelf);
+        run_.AssertCleanLog();
+    }
+
+    // P3: a player who has bought diamonds claims the first-purchase reward (21400 with its task);
+    // the ship's first-purchase button goes.
+    [Fact]
+    public void APayingPlayerClaimsTheFirstPurchaseReward()
+    {
+        run_.Reply(20000, Configs("").Replace("{\"taskId\":1,\"type\":14}", "{\"taskId\":1,\"type\":14,\"addMoney\":50}"));
+        run_.Reply(20004, Profile("\"vipScore\":60,\"coinCapacity\":5000"));
+        run_.Reply(21400, "{\"sc\":0,\"addMoney\":50}");
+        run_.StartToShip();
+        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+        Assert.True(Ship().firstPayButtonObj.activeSelf);
+
+        Ship().OnFirstPay();
+        FirstPayController panel = Find<FirstPayController>("FirstPayPanel(Clone)");
+        Assert.Equal(Text("arena_reward_btn"), panel.enterLabelTrans.GetComponent<UILabel>().text);
+        Assert.NotNull(panel.slotObjs[0].GetComponentInChildren<StoryRewardController>());
+        panel.gameObject.SendMessage("OnEnter");
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 50, 5, "the reward");
+        Assert.Contains("\"taskId\":1", Request(21400));
+        StepFor(1);
+        Assert.Null(Find<FirstPayController>("FirstPayPanel(Clone)"));
+        Assert.False(Ship().firstPayButtonObj.activeSelf);
+        run_.AssertCleanLog();
+    }
+
+    // P5: a gift pulled after sign-in (20009) shows the ship's gift button; the gift is opened and
+    // claimed (20010): its diamonds come and the button goes.
+    [Fact]
+    public void APulledGiftIsClaimed()
+    {
+        run_.Reply(20009, "{\"sc\":0,\"gifts\":[{\"giftId\":5,\"type\":1,\"title\":\"Fair winds\",\"desc\":\"For a new captain.\",\"addMoney\":40}]}");
+        run_.Reply(20010, "{\"sc\":0,\"addMoney\":40}");
+        run_.StartToShip();
+        StepUntil(() => Ship().giftButtonObj.activeSelf && Request(20009) != null, 5, "the gift button");
+
+        Ship().OnGift();
+        GiftController panel = Find<GiftController>("GiftPanel(Clone)");
+        Assert.Equal("Fair winds", panel.titleLabelTrans.GetComponent<UILabel>().text);
+        Assert.Equal("For a new captain.", panel.descLabelTrans.GetComponent<UILabel>().text);
+        panel.gameObject.SendMessage("OnEnter");
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 40, 5, "the gift");
+        Assert.Contains("\"giftId\":5", Request(20010));
+        StepFor(1);
+        Assert.Null(Find<GiftController>("GiftPanel(Clone)"));
+        Assert.False(Ship().giftButtonObj.activeSelf);
+        run_.AssertCleanLog();
+    }
+
+    // P6: the cheese store (Navigator 130000) lists its goods (22500); one is bought with coins
+    // (22501): the coins go and the row shows it bought; then the goods are refreshed (22502).
+    [Fact]
+    public void AStoreItemIsBoughtWithCoins()
+    {
+        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000"));
+        run_.Reply(22500, "{\"sc\":0,\"refreshTime\":3600,\"data\":[{\"id\":9,\"type\":1,\"num\":2,\"currency\":300,\"currencyType\":1,\"isBuy\":0}]}");
+        run_.Reply(22501, "{\"sc\":0,\"costCoin\":300}");
+        run_.Reply(22502, "{\"sc\":0,\"refreshStoreCount\":1,\"refreshTime\":3600,\"data\":[{\"id\":10,\"type\":1,\"num\":1,\"currency\":200,\"currencyType\":1,\"isBuy\":0}]}");
+        run_.StartToShip();
+
+        NavigatorManager.GetInstance().OpenPage(130000);
+        StepUntil(() => Find<StoreController>("StorePanel(Clone)") != null && Find<StoreController>("StorePanel(Clone)").uiStoreTable.GetComponentsInChildren<StoreListItemController>().Length == 1, 5, "the goods");
+        StoreController store = Find<StoreController>("StorePanel(Clone)");
+        StoreListItemController row = store.uiStoreTable.GetComponentsInChildren<StoreListItemController>()[0];
+        Assert.Equal("300", row.priceTrans.GetComponent<UILabel>().text);
+        Assert.Equal(Text("dialog_button_buy"), row.buyLabelTrans.GetComponent<UILabel>().text);
+        Assert.Equal("1000", store.totalCoinLabelTrans.GetComponent<UILabel>().text);
+
+        row.gameObject.SendMessage("OnBuy");
+        StepUntil(() => PlayerInfo.GetInstance().GetCoin() == 700, 5, "the purchase");
+        Assert.Contains("\"id\":9,\"type\":1", Request(22501));
+        Assert.Equal(Text("dialog_label_has_bought"), row.buyLabelTrans.GetComponent<UILabel>().text);
+        Assert.False(row.buyButtonObj.activeSelf);
+        Assert.Equal("700", store.totalCoinLabelTrans.GetComponent<UILabel>().text);
+
+        // The goods are refreshed (22502), once confirmed: new goods, the count of refreshes kept.
+        store.gameObject.SendMessage("OnRefresh");
+        Find<UIMoneyConfirmController>("UIMoneyConfirmPanel(Clone)").gameObject.SendMessage("OnConfirm");
+        StepUntil(() => PlayerInfo.GetInstance().GetRefreshStoreCount() == 1, 5, "the refresh");
+        StepFor(0.2);
+        StoreListItemController[] rows = store.uiStoreTable.GetComponentsInChildren<StoreListItemController>();
+        Assert.Equal(new[] { 10 }, rows.Select(r => r.GetItem().GetID()));
+        Assert.Equal(Text("dialog_button_buy"), rows[0].buyLabelTrans.GetComponent<UILabel>().text);
+        run_.AssertCleanLog();
+    }
+
+    // T1: the task list shows the tasks in progress and those done, done first; a done task's
+    // reward is claimed (21400) and the task leaves the list.
+    [Fact]
+    public void ADoneTaskIsClaimedFromTheTaskList()
+    {
+        run_.Reply(20000, Configs("").Replace("{\"taskId\":4,\"type\":100004}",
+            "{\"taskId\":4,\"type\":100004},{\"taskId\":11,\"type\":1,\"targetValue\":5},{\"taskId\":10,\"type\":1,\"targetValue\":1,\"addMoney\":7}"));
+        run_.Reply(21400, "{\"sc\":0,\"addMoney\":7}");
+        run_.StartToShip();
+        // The ship takes touches a moment after it is there.
+        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+
+        Ship().OnDailyTasks();
+        TaskController panel = Find<TaskController>("TaskPanel(Clone)");
+        StepUntil(() => panel.uiGrid.GetComponentsInChildren<TaskItemController>().Length > 0, 5, "the tasks");
+        TaskItemController[] rows = panel.uiGrid.GetComponentsInChildren<TaskItemController>();
+        Assert.Equal(new[] { 10, 11 }, rows.Select(r => r.GetTask().GetID()));
+        Assert.True(rows[0].finishObj.activeSelf);
+        Assert.False(rows[1].finishObj.activeSelf);
+
+        rows[0].gameObject.SendMessage("OnButtonDown", rows[0].gameObject);
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 7, 5, "the task's reward");
+        Assert.Contains("\"taskId\":10", Request(21400));
+        StepFor(0.5);
+        Assert.Equal(new[] { 11 }, panel.uiGrid.GetComponentsInChildren<TaskItemController>().Select(r => r.GetTask().GetID()));
+        run_.AssertCleanLog();
+    }
+
+    // T3: the newbie gifts by login day: day 1 is open to the player who logged in once and is
+    // claimed (21400); day 2 waits for the next login.
+    [Fact]
+    public void TheFirstNewbieGiftIsClaimed()
+    {
+        run_.Reply(20000, Configs("").Replace("{\"taskId\":4,\"type\":100004}", "{\"taskId\":4,\"type\":100004},{\"taskId\":12,\"type\":12,\"targetValue\":2}"));
+        run_.Reply(20004, Profile("\"totalLoginCount\":1"));
+        run_.Reply(21400, "{\"sc\":0,\"addMoney\":3}");
+        run_.StartToShip();
+
+        Ship().OnNewbieTask();
+        NewbieTaskController panel = Find<NewbieTaskController>("NewbieTaskPanel(Clone)");
+        StepUntil(() => panel.uiGrid.GetComponentsInChildren<NewbieTaskListItemController>().Length == 2, 5, "the gifts");
+        NewbieTaskListItemController[] days = panel.uiGrid.GetComponentsInChildren<NewbieTaskListItemController>();
+        Assert.Equal(Text("dialog_button_get_reward"), days[0].buttonLabelTrans.GetComponent<UILabel>().text);
+        Assert.False(days[1].buttonObj.activeSelf);
+
+        days[0].gameObject.SendMessage("OnHunt");
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 3, 5, "the gift");
+        Assert.Contains("\"taskId\":2", Request(21400));
+        Assert.Equal(Text("dialog_label_got_reward"), days[0].buttonLabelTrans.GetComponent<UILabel>().text);
+        Assert.False(days[0].buttonObj.activeSelf);
+        Assert.True(PlayerInfo.GetInstance().HasFinishedTask(2));
+        run_.AssertCleanLog();
+    }
+
+    // T4: day 1 of the sign-in cycle is signed (21400 with its task): the diamonds come, the day
+    // shows signed, and the 1-sign-in box becomes claimable and is claimed.
+    [Fact]
+    public void TheDailySignInIsSignedAndItsBoxClaimed()
+    {
+        run_.Reply(21400, "{\"sc\":0,\"addMoney\":10}");
+        // The newbie-login gift (task 2) is already claimed.
+        run_.Reply(20004, Profile("\"finishTaskIds\":[2]"));
+        run_.StartToShip();
+
+        Ship().OnSignInTask();
+        SignInTaskController panel = Find<SignInTaskController>("SignInTaskPanel(Clone)");
+        StepUntil(() => panel.uiGrid.GetComponentsInChildren<NewbieTaskListItemController>().Length == 1, 5, "the day's row");
+        NewbieTaskListItemController day = panel.uiGrid.GetComponentsInChildren<NewbieTaskListItemController>()[0];
+        Assert.Equal(Text("dialog_button_sign_in"), day.buttonLabelTrans.GetComponent<UILabel>().text);
+        day.gameObject.SendMessage("OnHunt");
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 10, 5, "the sign-in's reward");
+        Assert.Contains("\"taskId\":4", Request(21400));
+        Assert.False(day.buttonObj.activeSelf);
+        Assert.Equal(1, PlayerInfo.GetInstance().GetContinuitySignInCount());
+        Assert.Equal(1, PlayerInfo.GetInstance().GetTotalSignInCount());
+
+        panel.gameObject.SendMessage("OnGetTotal", new GameObject("box_0"));
+        StepUntil(() => PlayerInfo.GetInstance().HasFinishedTask(3), 5, "the box claimed");
+        Assert.Equal(20, PlayerInfo.GetInstance().GetMoney());
+        run_.AssertCleanLog();
+    }
+
+    static string Text(string key)
+    {
+        return LanguageManager.GetInstance().GetText(key);
+    }
+
+    // T2: the day's bounty (22600) is accepted (22601) and, done on the sea, claimed (22603).
+    [Fact]
+    public void ADailyBountyIsAcceptedAndClaimed()
+    {
+        run_.Reply(20000, Configs("{\"configId\":\"GameConfigDailyTask\",\"configVersion\":1,\"configMD5\":\"daily-1\",\"configContent\":"
+            + "{\"root\":[{\"taskId\":7,\"type\":1,\"targetValue\":3,\"taskTarget\":\"Sink ships\",\"taskContent\":\"Sink three pirate ships.\"}]}}"));
+        run_.Reply(20004, Profile("\"availDailyTaskCount\":3"));
+        run_.Reply(22600, "[{\"sc\":0,\"dailyTask\":7,\"dtv\":0,\"dailyTaskStatus\":0},{\"sc\":0,\"dailyTask\":7,\"dtv\":3,\"dailyTaskStatus\":1}]");
+        run_.Reply(22601, "{\"sc\":0,\"dailyTask\":7,\"dtv\":0,\"dailyTaskStatus\":1,\"availDailyTaskCount\":2}");
+        run_.Reply(22603, "{\"sc\":0,\"addMoney\":5,\"dailyTask\":0,\"dtv\":0,\"dailyTaskStatus\":0}");
+        run_.StartToShip();
+
+        Ship().OnDailyTask();
+        DailyTaskController panel = Find<DailyTaskController>("DailyTaskPanel(Clone)");
+        StepUntil(() => panel.taskTitleTrans.GetComponent<UILabel>().text == "Sink ships[0/3]", 5, "the bounty");
+        Assert.Equal("Sink three pirate ships.", panel.contentTrans.GetComponent<UILabel>().text);
+        Assert.Equal(Text("dialog_button_accept_task"), panel.buttonLabelTrans.GetComponent<UILabel>().text);
+        panel.gameObject.SendMessage("OnHunt");
+        StepUntil(() => panel.buttonLabelTrans.GetComponent<UILabel>().text == Text("dialog_button_give_up_task"), 5, "the bounty accepted");
+        Assert.Equal(2, PlayerInfo.GetInstance().GetDailyTaskTimes());
+        panel.gameObject.SendMessage("OnClose");
+        StepFor(1);
+
+        // Three ships later the bounty is done: the panel offers the reward.
+        Ship().OnDailyTask();
+        panel = Find<DailyTaskController>("DailyTaskPanel(Clone)");
+        StepUntil(() => panel.taskTitleTrans.GetComponent<UILabel>().text == "Sink ships[3/3]", 5, "the bounty done");
+        Assert.Equal(Text("arena_reward_btn"), panel.buttonLabelTrans.GetComponent<UILabel>().text);
+        panel.gameObject.SendMessage("OnHunt");
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 5, 5, "the bounty's reward");
+        Assert.NotNull(Request(22603));
+        Assert.False(DailyTaskManager.GetInstance().HasTask());
+        run_.AssertCleanLog();
+    }
+
+    // SL1: the casino's page opens with its free spins (23103); a spin at the chosen stake (23100)
+    // turns the reels and, once they stop, pays its slot score and takes its coins; the score is
+    // then exchanged for diamonds (23101).
+    [Fact]
+    public void TheSlotMachineSpinsAndPaysItsScore()
+    {
+        run_.Reply(20000, Configs("{\"configId\":\"GameConfigSlotMachine\",\"configVersion\":1,\"configMD5\":\"slot-1\",\"configContent\":{\"root\":[{\"id\":1,\"score\":5,\"target\":\"1,1,1\"}]}},"
+            + "{\"configId\":\"GameConfigSlotReward\",\"configVersion\":1,\"configMD5\":\"slotreward-1\",\"configContent\":{\"root\":[{\"score\":5,\"knapsackType\":100002,\"dropNum\":10}]}}"));
+        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000"));
+        run_.Reply(23103, "{\"sc\":0,\"freeTimes\":0}");
+        run_.Reply(23100, "{\"sc\":0,\"id\":1,\"freeTimes\":0,\"costCoin\":100,\"addScore\":5,\"nums\":[1,1,1]}");
+        run_.Reply(23101, "{\"sc\":0,\"costScore\":5,\"addMoney\":10}");
+        run_.StartToShip();
+
+        NavigatorManager.GetInstance().OpenPage(140000);
+        SlotController slot = Find<SlotController>("SlotPanel(Clone)");
+        StepUntil(() => Request(23103) != null, 5, "the free spins asked");
+        Assert.Equal("1,000", slot.coinTxt.text);
+        Assert.Equal("0", slot.slotScoreTxt.text);
+        slot.gameObject.SendMessage("OnSpin", slot.spinHandlerObj);
+        StepUntil(() => slot.slotScoreTxt.text == "5", 10, "the spin's score");
+        Assert.Contains("\"scale\":1", Request(23100));
+        Assert.Equal("900", slot.coinTxt.text);
+        Assert.Equal(900, PlayerInfo.GetInstance().GetCoin());
+        Assert.Equal(5, PlayerInfo.GetInstance().GetSlotScore());
+
+        // The score buys the exchange's 10 diamonds (23101).
+        slot.gameObject.SendMessage("OnExchange", slot.gameObject);
+        SlotExchangeController exchange = Find<SlotExchangeController>("SlotExchangePanel(Clone)");
+        SlotExchangeItem offer = exchange.exchangeTable.GetComponentsInChildren<SlotExchangeItem>()[0];
+        Assert.True(offer.exchangeButtonObj.activeSelf);
+        offer.gameObject.SendMessage("OnExchange", offer.exchangeButtonObj);
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 10, 5, "the exchange");
+        Assert.Contains("\"type\":100002,\"num\":10", Request(23101));
+        Assert.Equal("0", exchange.scoreLabel.text);
+        Assert.False(offer.exchangeButtonObj.activeSelf);
+        run_.AssertCleanLog();
+    }
+
+    // FI1: the fishing spots show this week's ranks (22200); last week's champion claims the
+    // spot's reward (22205), then starts fishing (22201) and sails to the fishing scene.
+    [Fact]
+    public void AFishingSpotPaysItsChampionAndStartsFishing()
+    {
+        run_.Reply(22205, "{\"sc\":0,\"addMoney\":20}");
+        FishSceneItemController spot = OpenFishingSpots(5);
+        Assert.Equal("120", spot.center.bestScoreTxt.text);
+        Assert.Equal("80", spot.center.myScoreTxt.text);
+
+        spot.gameObject.SendMessage("OnRequstReward");
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 20, 5, "the champion's reward");
+        Assert.Contains("\"sceneId\":1", Request(22205));
+
+        spot.gameObject.SendMessage("OnButtonDown", spot.gameObject);
+        StepUntil(() => Application.loadedLevelName == "Fish" && FishManager.GetInstance() != null && FishManager.GetInstance().GetFishInfo() != null, 10, "the fishing scene");
+        Assert.Contains("\"sceneId\":1", Request(22201));
+        Assert.Equal(1, PlayerInfo.GetInstance().GetAvailableFishTimes());
+        Assert.Equal(5, FishManager.GetInstance().GetFishInfo().GetRemainBullet());
+        run_.AssertCleanLog();
+    }
+
+    // FI2: in the fishing scene the cannon fires the round's bullets; the last one ends the round,
+    // whose score is submitted (22203) and paid in coins, and the result leads back to the ship.
+    [Fact]
+    public void AFishingRoundIsShotAndItsScoreSubmitted()
+    {
+        run_.Reply(22203, "{\"sc\":0,\"score\":30}");
+        FishSceneItemController spot = OpenFishingSpots(2);
+        spot.gameObject.SendMessage("OnButtonDown", spot.gameObject);
+        StepUntil(() => Application.loadedLevelName == "Fish" && FishManager.GetInstance() != null && FishManager.GetInstance().GetFishInfo() != null, 10, "the fishing scene");
+        FishPanelController cannon = FishManager.GetInstance().GetFishController();
+
+        cannon.gameObject.SendMessage("OnPress", true);
+        Assert.Equal(1, FishManager.GetInstance().GetFishInfo().GetRemainBullet());
+        StepFor(1);
+        cannon.gameObject.SendMessage("OnPress", true);
+        StepUntil(() => Find<FishResultPanel>("FishResultPanel(Clone)") != null, 5, "the round's result");
+        Assert.Contains("\"usedBullet\":2", Request(22203));
+        Assert.Equal(1030, PlayerInfo.GetInstance().GetCoin());
+
+        Find<FishResultPanel>("FishResultPanel(Clone)").gameObject.SendMessage("OnConfirm");
+        StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 10, "the ship");
+        run_.AssertCleanLog();
+    }
+
+    // M1: the maze page (Navigator 180000) shows today's runs (23904) and the sailors who can go;
+    // one is picked and the run started (23900) sets off for the maze scene.
+    [Fact]
+    public void AMazeRunIsStartedWithASailor()
+    {
+        run_.Reply(23904, "{\"sc\":0,\"availCount\":2,\"hasBuyCount\":0}");
+        run_.Reply(23900, "{\"sc\":0,\"availCount\":1,\"treasureIds\":[\"t1\"]}");
+        UITabsComponent page = OpenMazePage();
+        UIMazePanel maze = Find<UIMazePanel>("UIMazePanel(Clone)");
+        StepUntil(() => maze.grid.GetComponentsInChildren<UIMazePlayerIcon>().Length == 1, 5, "the sailors");
+        StepUntil(() => Request(23904) != null && MazeManager.Instance.AvailCount == 2, 5, "the maze info");
+        Assert.Equal("50", maze.labContents[0].text);
+        UIMazePlayerIcon jack = maze.grid.GetComponentsInChildren<UIMazePlayerIcon>()[0];
+        Assert.Equal(501, jack.SailorData.GetID());
+
+        jack.gameObject.SendMessage("OnClick");
+        maze.btnStart.SendMessage("OnClick");
+        StepUntil(() => Application.loadedLevelName == "Loading" && HTSceneManager.GetInstance().GetWaitScene().GetName() == "MazePlay", 10, "the way to the maze");
+        Assert.Contains("\"mazeId\":1", Request(23900));
+        Assert.Equal(501, MazeManager.Instance.CurSailorID);
+        Assert.Equal(1, MazeManager.Instance.AvailCount);
+        run_.AssertCleanLog();
+    }
+
+    // M2: on the maze page's adventure tab (31003: runs left, the log), a sailor is sent out from
+    // slot 1 (31000): the slot shows him away, and a run is spent.
+    [Fact]
+    public void ASailorIsSentOnAnAdventure()
+    {
+        run_.Reply(31003, "{\"sc\":0,\"availCount\":3,\"riskInfo\":[]}");
+        run_.Reply(31000, "{\"sc\":0,\"availCount\":2,\"isRisking\":1,\"riskEndTime\":1400003600,\"riskSlot\":1}");
+        UITabsComponent page = OpenMazePage();
+        page.tabs[1].collider.SendMessage("OnClick");
+        AdventureController adventure = Find<AdventureController>("AdventurePanel(Clone)");
+        StepUntil(() => Request(31003) != null && AdventureManager.GetInstance().GetAvailCount() == 3, 5, "the adventures");
+        AdventureSailorItem slot = adventure.slots[0].GetComponentInChildren<AdventureSailorItem>();
+        Assert.Equal(Text("dialog_choose_sailor"), slot.lbAdventure.GetComponent<UILabel>().text);
+
+        slot.gameObject.SendMessage("IconClick");
+        AdventureSailorListController list = Find<AdventureSailorListController>("AdventureSailorListPanel(Clone)");
+        AdventureSailorListItem jack = list.uiGrid.GetComponentInChildren<AdventureSailorListItem>();
+        jack.gameObject.SendMessage("OnSendSailor", jack.gameObject);
+        Assert.Equal(Text("dialog_start_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
+        slot.gameObject.SendMessage("Adventure");
+        ConfirmDlg confirm = Find<ConfirmDlg>("ConfirmDlg(Clone)");
+        confirm.confirmBtn.SendMessage("OnClick");
+        StepUntil(() => AdventureManager.GetInstance().GetAvailCount() == 2, 5, "the sailor sent");
+        Assert.Contains("\"sailorId\":501,\"riskSlot\":1", Request(31000));
+        Assert.Equal(Text("dialog_cancle_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
+        Assert.True(slot.TimeObj.activeSelf);
+        run_.AssertCleanLog();
+    }
+
+    // D1: the divine page (Navigator 170000) lists the star signs; the player's sign opens its star
+    // map, the current star shows its enemy, and its battle is fought (23800): the win opens the
+    // next star and the battle scene follows.
+    [Fact]
+    public void TheCurrentStarIsFought()
+    {
+        run_.Reply(20000, Configs("{\"configId\":\"GameConfigStarSign\",\"configVersion\":1,\"configMD5\":\"sign-1\",\"configContent\":{\"root\":[{\"id\":100,\"astrologyId\":1,\"name\":\"Ram\"}]}},"
+            + "{\"configId\":\"GameConfigStar\",\"configVersion\":1,\"configMD5\":\"star-1\",\"configContent\":{\"root\":[{\"id\":101,\"levelType\":0,\"costCoin\":100},{\"id\":102,\"levelType\":0,\"costCoin\":200}]}},"
+            + "{\"configId\":\"GameConfigStarEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"starId\":101,\"star\":1,\"level\":3}]}}"));
+        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000,\"starId\":101"));
+        run_.Reply(23800, "{\"sc\":0,\"isWin\":1,\"costCoin\":100}");
+        run_.StartToShip();
+        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+
+        NavigatorManager.GetInstance().OpenPage(170000);
+        DivineController divine = Find<DivineController>("DivinePanel(Clone)");
+        SignListItemController ram = divine.uiGrid.GetComponentInChildren<SignListItemController>();
+        Assert.Equal("100", ram.name);
+        Assert.True(ram.currentObj.activeSelf);
+        ram.gameObject.SendMessage("OnSelect");
+        MapStarController map = Find<MapStarController>("MapStarPanel(Clone)");
+        GameObject star1 = map.transform.Find("Sign_100(Clone)/StarNode_100_101").gameObject;
+        Assert.True(star1.transform.Find("Node").gameObject.activeSelf);
+        Assert.False(star1.transform.Find("Passed").gameObject.activeSelf);
+
+        map.gameObject.SendMessage("OnSelectNode", star1);
+        NormalStarController fight = Find<NormalStarController>("NormalStarPanel(Clone)");
+        Assert.Equal("3", fight.levelLabel.text);
+        fight.gameObject.SendMessage("OnBattle");
+        StepUntil(() => Application.loadedLevelName == "Loading" && HTSceneManager.GetInstance().GetWaitScene().GetName() == "OnBattle", 10, "the star battle");
+        Assert.Contains("\"starId\":101", Request(23800));
+        Assert.Equal(102, PlayerInfo.GetInstance().GetStarId());
+        Assert.Equal(900, PlayerInfo.GetInstance().GetCoin());
+        run_.AssertCleanLog();
+    }
+
+    // The maze page (Navigator 180000) of a player with one sailor, Jack (501), and two mazes.
+    UITabsComponent OpenMazePage()
+    {
+        run_.Reply(20000, Configs("{\"configId\":\"GameConfigMazeLevel\",\"configVersion\":1,\"configMD5\":\"mazelevel-1\",\"configContent\":{\"root\":[{\"level\":\"1\",\"row\":3,\"column\":3}]}},"
+            + "{\"configId\":\"GameConfigMaze\",\"configVersion\":1,\"configMD5\":\"maze-1\",\"configContent\":{\"root\":["
+            + "{\"id\":1,\"type\":1,\"addCoin\":50,\"addExp\":20,\"timeLimit\":120,\"row\":1,\"column\":3,\"data\":\"[[4,1,5]]\"},"
+            + "{\"id\":2,\"type\":2,\"addCoin\":90,\"addExp\":40,\"timeLimit\":90,\"row\":1,\"column\":3,\"data\":\"[[4,1,5]]\"}]}}"));
+        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000").Replace("\"sailors\":[]", "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":1,\"dreamWork\":99}]"));
+        run_.StartToShip();
+        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+
+        NavigatorManager.GetInstance().OpenPage(180000);
+        StepUntil(() => Find<UIMazePanel>("UIMazePanel(Clone)") != null, 5, "the maze page");
+        return Find<UITabsComponent>("UIMazeTabPanel(Clone)");
+    }
+
+    // The ship's fishing spots (Navigator 100000) with their ranks; spot 1's champion last week
+    // is the player, and a round there has that many bullets.
+    FishSceneItemController OpenFishingSpots(int bullets)
+    {
+        run_.Reply(20000, Configs("{\"configId\":\"GameConfigFish\",\"configVersion\":1,\"configMD5\":\"fish-1\",\"configContent\":{\"root\":[{\"sceneId\":1,\"id\":2,\"score\":10,\"genRate\":1,\"caughtRate\":1}]}}")
+            .Replace("{\"sceneId\":1}", "{\"sceneId\":1,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30}"));
+        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000"));
+        string infos = "", rewards = "";
+        for (int id = 1; id <= 4; id++)
+        {
+            infos += (id > 1 ? "," : "") + "{\"sceneId\":" + id + ",\"score\":120,\"myScore\":80,\"availableCount\":2,\"gpId\":\"7005\",\"name\":\"Bess\",\"icon\":1}";
+            rewards += (id > 1 ? "," : "") + "{\"sceneId\":" + id + ",\"score\":150,\"gpId\":\"" + (id == 1 ? "7001" : "7005") + "\",\"isReceived\":0}";
+        }
+        run_.Reply(22200, "{\"sc\":0,\"infos\":[" + infos + "],\"rewards\":[" + rewards + "]}");
+        run_.Reply(22201, "{\"sc\":0,\"id\":\"F1\",\"availableFishTimes\":1}");
+        run_.StartToShip();
+        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+
+        NavigatorManager.GetInstance().OpenPage(100000);
+        FishUIPanelController panel = Find<FishUIPanelController>("FishPanel(Clone)");
+        StepUntil(() => Request(22200) != null && panel.container_.GetComponentsInChildren<FishSceneItemController>().Length == 4, 5, "the spots");
+        FishSceneItemController spot = panel.container_.GetComponentsInChildren<FishSceneItemController>()[0];
+        StepUntil(() => spot.center.bestScoreTxt.text == "120", 5, "the spot's ranks");
+        return spot;
+    }
+
+    // The config sync's reply (20000): the shipped configs and these.
+    string Configs(string configs)
+    {
+        string dir = run_.DataDir;
+        string shipped = System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "20000.json")).TrimEnd();
+        return configs == "" ? shipped : shipped.Substring(0, shipped.Length - 2).TrimEnd() + "," + configs + "]}";
+    }
+}
