@@ -66,10 +66,8 @@ public class TaskController : UIRootComponent {
       taskItems_.Add(item);
     }
     // find top task
-    if (taskItems_.Count > 1) {
-      // Items are in sorted order, so this takes the second entry, not the first; with zero or one
-      // item there is no top item and OnGetTopTask does nothing.
-      topItem_ = taskItems_[1];
+    if (taskItems_.Count > 0) {
+      topItem_ = taskItems_[0];
     }
 
     uiGrid.Reposition();

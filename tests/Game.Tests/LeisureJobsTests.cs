@@ -194,7 +194,8 @@ public class LeisureJobsTests : IDisposable
         Assert.True(rows[0].finishObj.activeSelf);
         Assert.False(rows[1].finishObj.activeSelf);
 
-        rows[0].gameObject.SendMessage("OnButtonDown", rows[0].gameObject);
+        // The panel's "top task" button claims the first row.
+        panel.gameObject.SendMessage("OnGetTopTask");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 7, 5, "the task's reward");
         Assert.Contains("\"taskId\":10", Request(21400));
         StepFor(0.5);
