@@ -6,7 +6,6 @@ using UnityEngine;
 public class GalroTraLoginController : UIRootComponent
 {
 	private const string GUI_PATH = "GUI/Login/GalroTraLoginPanel";
-	private const short REQUEST_ACCOUNT = 401;
 
 	public Transform titleTrans;
 	public Transform loginLabelTrans;
@@ -42,29 +41,13 @@ public class GalroTraLoginController : UIRootComponent
 			return;
 		}
 
-		SocketNetCommand command = new SocketNetCommand(REQUEST_ACCOUNT, new SystemDelegate.NetDelegate(this.LoginSuccess), new SystemDelegate.NetDelegate(this.LoginFail));
-		command.UnAddGID();
-		command.SetHost(GamePlatform.GetInstance().GetSlbProp().host);
-		command.SetPort(GamePlatform.GetInstance().GetSlbProp().port);
-		command.AddField("account", accountUIInput.text);
-		command.AddField("password", passwordUIInput.text);
-		command.AddField("accountType", AccountType.GalroTra);
-		SocketManager.GetInstance().Send(command);
+		VelneViaSignUpController.SendAccount(accountUIInput.text, passwordUIInput.text, AccountType.GalroTra, new SystemDelegate.NetDelegate(this.LoginSuccess));
 	}
 
 	private void LoginSuccess(JsonValue jsonData)
 	{
 		GalrotraLoginManager.GetInstance().LoginGalrotraAccount(jsonData.Get("uin").GetString(), accountUIInput.text, AccountType.GalroTra);
 		End();
-	}
-
-	private void LoginFail(JsonValue jsonData)
-	{
-		string tip = VelneViaSignUpController.GetSignUpFailText(NetUtility.GetStatusCode(jsonData));
-		if (tip != null)
-		{
-			WeakTipController.Create(tip);
-		}
 	}
 
 	// Back to the sign-in choice.

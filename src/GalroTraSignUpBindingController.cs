@@ -6,7 +6,6 @@ using UnityEngine;
 public class GalroTraSignUpBindingController : UIRootComponent
 {
 	private const string GUI_PATH = "GUI/Login/GalroTraSignUpBindingPanel";
-	private const short REQUEST_ACCOUNT = 401;
 
 	public Transform titleTrans;
 	public Transform signUpLabelTrans;
@@ -46,29 +45,13 @@ public class GalroTraSignUpBindingController : UIRootComponent
 			return;
 		}
 
-		SocketNetCommand command = new SocketNetCommand(REQUEST_ACCOUNT, new SystemDelegate.NetDelegate(this.SignUpSuccess), new SystemDelegate.NetDelegate(this.SignUpFail));
-		command.UnAddGID();
-		command.SetHost(GamePlatform.GetInstance().GetSlbProp().host);
-		command.SetPort(GamePlatform.GetInstance().GetSlbProp().port);
-		command.AddField("account", accountUIInput.text);
-		command.AddField("password", passwordUIInput.text);
-		command.AddField("accountType", AccountType.GalroTra);
-		SocketManager.GetInstance().Send(command);
+		VelneViaSignUpController.SendAccount(accountUIInput.text, passwordUIInput.text, AccountType.GalroTra, new SystemDelegate.NetDelegate(this.SignUpSuccess));
 	}
 
 	private void SignUpSuccess(JsonValue jsonData)
 	{
 		GalrotraLoginManager.GetInstance().BindingGalrotraAccount(jsonData.Get("uin").GetString(), accountUIInput.text, AccountType.GalroTra);
 		End();
-	}
-
-	private void SignUpFail(JsonValue jsonData)
-	{
-		string tip = VelneViaSignUpController.GetSignUpFailText(NetUtility.GetStatusCode(jsonData));
-		if (tip != null)
-		{
-			WeakTipController.Create(tip);
-		}
 	}
 
 	// Back to the binding choice.

@@ -6,7 +6,6 @@ using UnityEngine;
 public class VelneViaSignUpBindingController : UIRootComponent
 {
 	private const string GUI_PATH = "GUI/Login/VelneViaSignUpBindingPanel";
-	private const short REQUEST_ACCOUNT = 401;
 
 	public Transform titleTrans;
 	public Transform signUpLabelTrans;
@@ -46,14 +45,7 @@ public class VelneViaSignUpBindingController : UIRootComponent
 			return;
 		}
 
-		SocketNetCommand command = new SocketNetCommand(REQUEST_ACCOUNT, new SystemDelegate.NetDelegate(this.SignUpSuccess), new SystemDelegate.NetDelegate(this.SignUpFail));
-		command.UnAddGID();
-		command.SetHost(GamePlatform.GetInstance().GetSlbProp().host);
-		command.SetPort(GamePlatform.GetInstance().GetSlbProp().port);
-		command.AddField("account", accountUIInput.text);
-		command.AddField("password", passwordUIInput.text);
-		command.AddField("accountType", AccountType.Velnevia);
-		SocketManager.GetInstance().Send(command);
+		VelneViaSignUpController.SendAccount(accountUIInput.text, passwordUIInput.text, AccountType.Velnevia, new SystemDelegate.NetDelegate(this.SignUpSuccess));
 	}
 
 	private void SignUpSuccess(JsonValue jsonData)
@@ -64,15 +56,6 @@ public class VelneViaSignUpBindingController : UIRootComponent
 		VelneViaLoginManager.GetInstance().SetLoginName(VelneViaLoginManager.GetInstance().GetUserName());
 		VelneViaLoginManager.GetInstance().SetAccountType(AccountType.Velnevia);
 		VelneViaLoginManager.GetInstance().BindingAccount(new SystemDelegate.VoidDelegate(this.OnBound));
-	}
-
-	private void SignUpFail(JsonValue jsonData)
-	{
-		string tip = VelneViaSignUpController.GetSignUpFailText(NetUtility.GetStatusCode(jsonData));
-		if (tip != null)
-		{
-			WeakTipController.Create(tip);
-		}
 	}
 
 	private void OnBound()

@@ -90,6 +90,28 @@ public class VelneViaSignUpController : UIRootComponent
 		return null;
 	}
 
+	// The account command (401) to the balancer; a failure shows the tip of its code.
+	public static void SendAccount(string account, string password, int accountType, SystemDelegate.NetDelegate onSuccess)
+	{
+		SocketNetCommand command = new SocketNetCommand(REQUEST_ACCOUNT, onSuccess, new SystemDelegate.NetDelegate(ShowFailTip));
+		command.UnAddGID();
+		command.SetHost(GamePlatform.GetInstance().GetSlbProp().host);
+		command.SetPort(GamePlatform.GetInstance().GetSlbProp().port);
+		command.AddField("account", account);
+		command.AddField("password", password);
+		command.AddField("accountType", accountType);
+		SocketManager.GetInstance().Send(command);
+	}
+
+	private static void ShowFailTip(JsonValue jsonData)
+	{
+		string tip = GetSignUpFailText(NetUtility.GetStatusCode(jsonData));
+		if (tip != null)
+		{
+			WeakTipController.Create(tip);
+		}
+	}
+
 	public void OnSignUp()
 	{
 		string tip = CheckInput(accountUIInput.text, passwordUIInput.text, confirmUIInput.text);
@@ -99,14 +121,7 @@ public class VelneViaSignUpController : UIRootComponent
 			return;
 		}
 
-		SocketNetCommand command = new SocketNetCommand(REQUEST_ACCOUNT, new SystemDelegate.NetDelegate(this.SignUpSuccess), new SystemDelegate.NetDelegate(this.SignUpFail));
-		command.UnAddGID();
-		command.SetHost(GamePlatform.GetInstance().GetSlbProp().host);
-		command.SetPort(GamePlatform.GetInstance().GetSlbProp().port);
-		command.AddField("account", accountUIInput.text);
-		command.AddField("password", passwordUIInput.text);
-		command.AddField("accountType", AccountType.Velnevia);
-		SocketManager.GetInstance().Send(command);
+		SendAccount(accountUIInput.text, passwordUIInput.text, AccountType.Velnevia, new SystemDelegate.NetDelegate(this.SignUpSuccess));
 	}
 
 	private void SignUpSuccess(JsonValue jsonData)
@@ -120,15 +135,6 @@ public class VelneViaSignUpController : UIRootComponent
 		EventNotificationCenter.GetInstance().Broadcast<int>("stat_events", 1);
 		LoginManager.GetInstance().UpdateState(LoginState.LoginFinish);
 		End();
-	}
-
-	private void SignUpFail(JsonValue jsonData)
-	{
-		string tip = GetSignUpFailText(NetUtility.GetStatusCode(jsonData));
-		if (tip != null)
-		{
-			WeakTipController.Create(tip);
-		}
 	}
 
 	// Back to the sign-in panel.
