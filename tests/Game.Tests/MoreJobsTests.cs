@@ -1,0 +1,292 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static GameRun;
+
+// More jobs of the start screen and of the ship: switching server and account, diamonds to coins
+// and the gain toasts, the level-up (and the rating question) after a sweep, the profile's battle
+// statistics, the sailor tokens and the sailor catalogue.
+public class MoreJobsTests : IDisposable
+{
+	readonly GameRun run_ = new GameRun();
+
+	public void Dispose()
+	{
+		run_.Dispose();
+	}
+
+	// The last request of that code the server got, as the run's log shows it.
+	string Request(int code)
+	{
+		return run_.LogLines().LastOrDefault(l => l.StartsWith("-> {\"code\":" + code + ","));
+	}
+
+	static string Text(Transform trans)
+	{
+		return trans.GetComponent<UILabel>().text;
+	}
+
+	// The suit sailed (1, no bonus), which a player's battle strength reads.
+	const string SUIT =
+		"{\"configId\":\"GameConfigSuit\",\"configVersion\":1,\"configMD5\":\"suit-1\",\"configContent\":{\"root\":[{\"id\":1,\"addRate\":\"{}\",\"sailorAddRate\":\"{}\"}]}}";
+
+	// One chapter (100) with one stage (101) against one enemy.
+	const string STORY_CONFIGS =
+		"{\"configId\":\"GameConfigStoryBigMap\",\"configVersion\":1,\"configMD5\":\"bigmap-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"name\":\"chapter_100\",\"mapX\":0,\"mapY\":0}]}}," +
+		"{\"configId\":\"GameConfigStorySmallMap\",\"configVersion\":1,\"configMD5\":\"smallmap-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"desc\":\"story_101_desc\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]}}," +
+		"{\"configId\":\"GameConfigStoryEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"storyId\":101,\"star\":3,\"order\":1}]}}," + SUIT;
+
+	// The shipped configs with the given ones added.
+	void Configs(string shipped, string more)
+	{
+		shipped = shipped.TrimEnd();
+		run_.Reply(20000, shipped.Substring(0, shipped.LastIndexOf(']')) + "," + more + "]}");
+	}
+
+	string ShippedConfigs()
+	{
+		return File.ReadAllText(Path.Combine(run_.DataDir, "20000.json"));
+	}
+
+	static BaseUIPanelController Ship()
+	{
+		return (BaseUIPanelController)UIManager.GetInstance().GetBasePanel();
+	}
+
+	// S3: "switch server" lists the areas (300 again) with their status, the current one marked; a
+	// row tapped makes that server current, and the player enters on it (20004 with its area).
+	[Fact]
+	public void AnotherServerIsChosenAndEntered()
+	{
+		run_.Reply(300, "{\"sc\":0,\"areaList\":[{\"areaId\":1,\"areaName\":\"Harbour\",\"status\":1,\"host\":\"127.0.0.1\",\"port\":" + run_.server_.Port
+			+ ",\"version\":22},{\"areaId\":2,\"areaName\":\"Reef\",\"status\":2,\"host\":\"127.0.0.1\",\"port\":" + run_.server_.Port + ",\"version\":22}]}");
+		EnterGamePanelUI start = run_.StartToLoginScreen();
+		start.gameObject.SendMessage("OnServerSwitch", start.serverButtonLabel.gameObject);
+		StepUntil(() => Find<SelectServerController>("SelectServerPanel(Clone)") != null, 5, "the server list");
+		SelectServerController list = Find<SelectServerController>("SelectServerPanel(Clone)");
+		// (the grid is missing art: a lookup by name would make the row)
+		StepUntil(() => list.serverGrid.transform.childCount == 2, 5, "the servers listed");
+		Transform harbour = list.serverGrid.transform.GetChild(0);
+		Transform reef = list.serverGrid.transform.GetChild(1);
+		Assert.Equal("2", reef.name);
+		Assert.Equal("Harbour", Text(harbour.Find("Name")));
+		Assert.Equal("Busy", Text(reef.Find("Status")));
+		Assert.True(harbour.Find("Select").gameObject.activeSelf);
+		Assert.False(reef.Find("Select").gameObject.activeSelf);
+
+		reef.gameObject.SendMessage("OnClick");
+		StepUntil(() => Find<SelectServerController>("SelectServerPanel(Clone)") == null, 5, "the list closed");
+		Assert.Equal(2, SessionManager.GetInstance().GetCurrentServerId());
+		run_.SignInByQuickPlay(start);
+		TapEnter(start);
+		StepUntil(() => Application.loadedLevelName == "ShipInside", 15, "the ship");
+		Assert.Contains("\"areaId\":2", Request(20004));
+		run_.AssertCleanLog();
+	}
+
+	// S2, S4: "switch account" after a quick play opens the sign-in again; the player signs in with
+	// Facebook (450 with the Facebook account) and enters as that account.
+	[Fact]
+	public void TheAccountIsSwitchedToFacebook()
+	{
+		run_.Reply(450, "[{\"sc\":0,\"uid\":\"20417\",\"thirdUinId\":\"\"},{\"sc\":0,\"uid\":\"30001\",\"thirdUinId\":\"1000001\"}]");
+		EnterGamePanelUI start = run_.StartToLoginScreen();
+		run_.SignInByQuickPlay(start);
+
+		start.gameObject.SendMessage("OnAccountSwitch", start.accountButtonLabel.gameObject);
+		StepUntil(() => GameObject.Find("GarvofenLoginPanel(Clone)") != null, 5, "the sign-in panel");
+		GameObject.Find("GarvofenLoginPanel(Clone)").SendMessage("OnFacebook");
+		StepUntil(() => SessionManager.GetInstance().GetLoginId() == "30001" && LoginManager.GetInstance().IsIdleState(), 5, "the Facebook sign-in");
+		Assert.Contains("\"account\":\"1000001\",\"accountType\":" + AccountType.Facebook, Request(450));
+		Assert.Equal(AccountType.Facebook, SessionManager.GetInstance().GetAccountType());
+		StepUntil(() => GameObject.Find("GarvofenLoginPanel(Clone)") == null, 5, "the sign-in panel closed");
+
+		TapEnter(start);
+		StepUntil(() => Application.loadedLevelName == "ShipInside", 15, "the ship");
+		Assert.Contains("\"loginId\":\"30001\"", Request(20004));
+		run_.AssertCleanLog();
+	}
+
+	// The gain toast shown, if any.
+	static string Toast()
+	{
+		CurrencyTipController tip = Find<CurrencyTipController>("CurrencyTipPanel(Clone)");
+		return tip != null ? tip.labelSprite.text : null;
+	}
+
+	// P7, BG1: the ship's diamonds-to-coins panel shows the exchanges left; one exchange (20006)
+	// pays the coins for the diamonds, toasted, and counts down; with none left it asks nothing.
+	[Fact]
+	public void DiamondsAreExchangedForCoins()
+	{
+		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,"
+			+ "\"money\":100,\"coin\":100,\"coinCapacity\":10000,\"buyCoinTimes\":1},\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
+		run_.Reply(20006, "{\"sc\":0,\"buyTimes\":0,\"costMoney\":10,\"addCoin\":500}");
+		run_.StartToShip();
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+
+		Ship().gameObject.SendMessage("OnMoneyToCoin");
+		StepUntil(() => Find<MoneyToCoinController>("MoneyToCoinPanel(Clone)") != null, 5, "the exchange panel");
+		MoneyToCoinController panel = Find<MoneyToCoinController>("MoneyToCoinPanel(Clone)");
+		Assert.StartsWith("1/", Text(panel.timesLabelTrans).Split(' ').Last());
+		panel.gameObject.SendMessage("OnExchange");
+		StepUntil(() => PlayerInfo.GetInstance().GetCoin() == 600, 5, "the coins paid");
+		Assert.Equal(90, PlayerInfo.GetInstance().GetMoney());
+		Assert.StartsWith("0/", Text(panel.timesLabelTrans).Split(' ').Last());
+		// BG1: the gains and costs are toasted one after the other, then the toasts go.
+		StepUntil(() => Toast() == "+ 500", 5, "the coins' toast");
+		StepUntil(() => Toast() == "- 10", 5, "the diamonds' toast");
+		StepUntil(() => Toast() == null, 5, "the toasts gone");
+
+		panel.gameObject.SendMessage("OnExchange");
+		StepFor(1);
+		Assert.Single(run_.LogLines(), l => l.StartsWith("-> {\"code\":20006,"));
+		Assert.Equal(600, PlayerInfo.GetInstance().GetCoin());
+		run_.AssertCleanLog();
+	}
+
+	// BG7, BG1: a sweep of a cleared stage (21502) whose exp crosses level 2 makes the player level
+	// up: the profile is synced again (20004), the dialogs queue, and the level-up panel shows the
+	// new level and the power before and after.
+	[Fact]
+	public void ASweepThatLevelsThePlayerUpShowsTheLevelUp()
+	{
+		Configs(ShippedConfigs(), STORY_CONFIGS + ",{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{\"app_rate_levels\":[2]}}}");
+		run_.Reply(304, "{\"sc\":0,\"openSocial\":1}");
+		run_.Reply(22800, "{\"sc\":0}");
+		string profile = "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,"
+			+ "\"storyId\":102,\"money\":100,\"coin\":100,\"coinCapacity\":10000,";
+		run_.Reply(20004, "[" + profile + "\"level\":1,\"exp\":0,\"pp\":60},\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]},"
+			+ profile + "\"level\":2,\"exp\":120,\"pp\":30},\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}]");
+		run_.Reply(21502, "{\"sc\":0,\"pp\":10,\"costMoney\":2,\"addExp\":120}");
+		run_.StartToShip();
+		StepFor(1.5);
+		Assert.Equal(1, PlayerInfo.GetInstance().GetLevel());
+		Ship().gameObject.SendMessage("OnStory");
+		StepUntil(() => GameObject.Find("ChapterNode(Clone)") != null, 5, "the chapter node");
+		GameObject.Find("ChapterNode(Clone)").SendMessage("OnButtonDown", GameObject.Find("ChapterNode(Clone)"));
+		StepUntil(() => GameObject.Find("StoryNode_100_101") != null, 5, "the stage node");
+		GameObject.Find("MapStoryController(Clone)").SendMessage("OnSelectNode", GameObject.Find("StoryNode_100_101"));
+		StepUntil(() => Find<StoryController>("StoryPanel(Clone)") != null, 5, "the stage panel");
+		StoryController stage = Find<StoryController>("StoryPanel(Clone)");
+
+		stage.gameObject.SendMessage("OnQuickBattle", stage.quickAttackObj);
+		StepUntil(() => Find<UIMoneyConfirmController>("UIMoneyConfirmPanel(Clone)") != null, 5, "the sweep's confirm");
+		GameObject.Find("UIMoneyConfirmPanel(Clone)").SendMessage("OnConfirm");
+		// BG1: at a level the game asks to be rated at, that question comes first; "rate" tells the
+		// server (22800 with the store).
+		StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the rating question");
+		Assert.Null(Find<LevelUpTipController>("LevelUpTipPanel(Clone)"));
+		Find<UIConfirmController>("UIConfirmPanel(Clone)").gameObject.SendMessage("OnConfirm");
+		StepUntil(() => PlayerInfo.GetInstance().IsAppRate(), 5, "the rating sent");
+		Assert.Contains("\"storeId\":", Request(22800));
+		StepUntil(() => Find<LevelUpTipController>("LevelUpTipPanel(Clone)") != null, 5, "the level-up");
+		LevelUpTipController levelUp = Find<LevelUpTipController>("LevelUpTipPanel(Clone)");
+		Assert.Equal(2, PlayerInfo.GetInstance().GetLevel());
+		Assert.Contains("02", levelUp.lbLevel.text);
+		Assert.Equal("10", Text(levelUp.itemsTrans[4].Find("Value1")));
+		Assert.Equal("30", Text(levelUp.itemsTrans[4].Find("Value2")));
+		Assert.Equal(2, run_.LogLines().Count(l => l.StartsWith("-> {\"code\":20004,")));
+		run_.AssertCleanLog();
+	}
+
+	// U1: the profile's battle statistics list the player's total and each source's share, a row
+	// each: the total in its colour, the base row from the player's level (hp 500, attack 40).
+	[Fact]
+	public void TheProfileShowsTheBattleStatistics()
+	{
+		Configs(ShippedConfigs().Replace("{\"level\":1,\"exp\":0,\"cabinGroupNum\":1}", "{\"level\":1,\"exp\":0,\"cabinGroupNum\":1,\"hp\":500,\"attack\":40}"), SUIT);
+		run_.StartToShip();
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+		Ship().gameObject.SendMessage("OnUserInfo", Ship().gameObject);
+		StepUntil(() => Find<UserInfoController>("UserInfoPanel(Clone)") != null, 5, "the profile");
+
+		Find<UserInfoController>("UserInfoPanel(Clone)").gameObject.SendMessage("OnPropInfoPanel");
+		StepUntil(() => Find<BattleInfoCollectPanel>("BattleInfoCollectPanel(Clone)") != null, 5, "the statistics");
+		BattleInfoCollectPanel stats = Find<BattleInfoCollectPanel>("BattleInfoCollectPanel(Clone)");
+		// total, base, cabins, sailors, training, crystals, armament, warship, tokens, guild, pets
+		Assert.Equal(11, stats.container.transform.childCount);
+		BattleInfoCollectItem total = stats.container.transform.GetChild(0).GetComponent<BattleInfoCollectItem>();
+		BattleInfoCollectItem basic = stats.container.transform.GetChild(1).GetComponent<BattleInfoCollectItem>();
+		Assert.Equal(LanguageManager.GetInstance().GetText("battle_info_total_intro"), total.nameLabel.text);
+		Assert.Equal("[e98e3a]500[-]", total.hpLabel.text);
+		Assert.Equal("[e98e3a]40[-]", total.attackLabel.text);
+		Assert.Equal("500", basic.hpLabel.text);
+		Assert.Equal("40", basic.attackLabel.text);
+		Assert.Equal("0", stats.container.transform.GetChild(2).GetComponent<BattleInfoCollectItem>().hpLabel.text);
+
+		stats.gameObject.SendMessage("OnBtnDown");
+		StepUntil(() => Find<BattleInfoCollectPanel>("BattleInfoCollectPanel(Clone)") == null, 5, "the statistics closed");
+		Assert.NotNull(Find<UserInfoController>("UserInfoPanel(Clone)"));
+		run_.AssertCleanLog();
+	}
+
+	// SA6: the club's sailor tokens (Navigator 23000) list the story sailor whose tokens the player
+	// holds (ten of Morgan's); the top one is exchanged (21210 with its id): Morgan joins the crew
+	// and his token shows him owned.
+	[Fact]
+	public void SailorTokensAreExchangedForTheSailor()
+	{
+		Configs(ShippedConfigs(), SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
+			+ "{\"id\":9001,\"sailorName\":\"Morgan\",\"sailorIcon\":7,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":50}]}},"
+			+ "{\"configId\":\"GameConfigPartner\",\"configVersion\":1,\"configMD5\":\"partner-1\",\"configContent\":{\"root\":[]}}");
+		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,"
+			+ "\"knapsacks\":[{\"type\":200,\"num\":10,\"data\":\"9001\"}]},\"cabins\":[{\"index\":0,\"state\":4,\"cabinNameId\":1001,\"level\":3}],\"sailors\":[]}");
+		run_.Reply(21210, "{\"sc\":0,\"sailor\":{\"id\":601,\"name\":\"Morgan\",\"icon\":7,\"star\":4,\"dreamWork\":99},\"costInfo\":[{\"type\":200,\"num\":10,\"data\":\"9001\"}]}");
+		run_.StartToShip();
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+
+		NavigatorManager.GetInstance().OpenPage(23000);
+		StepUntil(() => Find<SailorTokenController>("SailorTokenPanel(Clone)") != null, 5, "the tokens");
+		SailorTokenController tokens = Find<SailorTokenController>("SailorTokenPanel(Clone)");
+		SailorTokenItemController morgan = Assert.Single(tokens.uiGrid.GetComponentsInChildren<SailorTokenItemController>());
+		Assert.Equal(9001, morgan.GetItem().GetID());
+		Assert.Equal(10, morgan.GetItem().GetNum());
+		Assert.False(morgan.GetItem().HasSailor());
+
+		tokens.gameObject.SendMessage("OnExchangeTopItem");
+		StepUntil(() => PlayerInfo.GetInstance().GetCurShip().HasSailorWithIcon(7), 5, "Morgan recruited");
+		Assert.Contains("\"id\":9001", Request(21210));
+		StepFor(0.5);
+		// (a 4-star sailor is offered to share: the share panel may hide the list)
+		SailorTokenItemController owned = Assert.Single(tokens.uiGrid.GetComponentsInChildren<SailorTokenItemController>(true));
+		Assert.True(owned.GetItem().HasSailor());
+		Assert.Equal(0, owned.GetItem().GetNum());
+		run_.AssertCleanLog();
+	}
+
+	// SA7: the library's sailor catalogue (Navigator 24000) lists the story sailors, the ones the
+	// player has counted, and, with the sailor ranking (21219), the player's rank; the ranking
+	// opens with its podium.
+	[Fact]
+	public void TheSailorCatalogueListsTheStorySailorsAndTheRanking()
+	{
+		Configs(ShippedConfigs(), SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
+			+ "{\"id\":9001,\"sailorName\":\"Morgan\",\"sailorIcon\":7,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":20},"
+			+ "{\"id\":9002,\"sailorName\":\"Hawk\",\"sailorIcon\":8,\"sailorStar\":5,\"storyId\":102,\"sailorAddRate\":20}]}},"
+			+ "{\"configId\":\"GameConfigPartner\",\"configVersion\":1,\"configMD5\":\"partner-1\",\"configContent\":{\"root\":[]}}");
+		string players = "{\"gpId\":\"7005\",\"name\":\"Anne\",\"rank\":1,\"count\":2},{\"gpId\":\"7006\",\"name\":\"Bess\",\"rank\":2,\"count\":1}";
+		run_.Reply(21219, "{\"sc\":0,\"rank\":3,\"bossSailorCount\":0,\"players\":[" + players + "]}");
+		run_.StartToShip();
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+
+		NavigatorManager.GetInstance().OpenPage(24000);
+		StepUntil(() => Find<SailorIllustratedController>("SailorIllustratedPanel(Clone)") != null, 5, "the catalogue");
+		SailorIllustratedController catalogue = Find<SailorIllustratedController>("SailorIllustratedPanel(Clone)");
+		StepUntil(() => Request(21219) != null && catalogue.myRankLabel.gameObject.activeSelf, 5, "the ranking");
+		SailorIllustratedItemController[] rows = catalogue.uiTable.GetComponentsInChildren<SailorIllustratedItemController>();
+		Assert.Equal(new long[] { 9001, 9002 }, rows.Select(row => row.GetData().GetID()).OrderBy(id => id).ToArray());
+		Assert.Equal("My rank: 3", catalogue.myRankLabel.text);
+		Assert.Equal("Collected: 0/2", catalogue.sailorCountLabel.text);
+
+		catalogue.gameObject.SendMessage("OnRank", catalogue.rankBtnLabel.gameObject);
+		StepUntil(() => Find<SailorRankListController>("SailorRankListPanel(Clone)") != null, 5, "the sailor ranking");
+		StepFor(0.5);
+		RankListContainer ranks = Find<SailorRankListController>("SailorRankListPanel(Clone)").GetComponentInChildren<RankListContainer>();
+		Assert.Equal("Anne", ranks.podiumRankListItems[0].nameTxt_.text);
+		Assert.Equal("Bess", ranks.podiumRankListItems[1].nameTxt_.text);
+		run_.AssertCleanLog();
+	}
+}
