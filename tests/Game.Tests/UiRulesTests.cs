@@ -64,9 +64,11 @@ public class UiRulesTests : IDisposable
     public void TabSwitchWaitsForTheTabsPermit()
     {
         SceneUIManager();
-        GameObject prefab = (GameObject)Resources.Load(PayEventCell.WAR_SHIP_PANEL_PATH);
+        // The warship tab host on a prefab that holds nothing else: its two tabs are the test's.
+        const string HOST_PATH = "GUI/Test/ShipTabsPanel";
+        GameObject prefab = (GameObject)Resources.Load(HOST_PATH);
         prefab.GetComponent<ShipTabsPanel>().tabs = new[] { Tab(prefab, "Cloth"), Tab(prefab, "Build") };
-        UITabsComponent panel = UITabsComponent.Create(PayEventCell.WAR_SHIP_PANEL_PATH);
+        UITabsComponent panel = UITabsComponent.Create(HOST_PATH);
         Frames(5);
         TabItemController cloth = panel.tabs[0].controller;
         Assert.True(cloth.gameObject.activeSelf);
