@@ -1,0 +1,292 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+using static GameRun;
+
+// Jobs of the forge and the dock beyond the first ones: the endless sea, crystals, metallurgy,
+// warship upgrade and inheritance, the sail logo.
+public class ForgeJobsTests : IDisposable
+{
+	readonly GameRun run_ = new GameRun();
+
+	public void Dispose()
+	{
+		run_.Dispose();
+	}
+
+	// The requests the server got of that code (it prints each as "-> {json}") holding the part.
+	int Requests(int code, string part = "")
+	{
+		return Array.FindAll(run_.LogLines(), line => line.StartsWith("-> {\"code\":" + code + ",") && line.Contains(part)).Length;
+	}
+
+	// The shipped configs plus the given ones.
+	void Configs(params string[] more)
+	{
+		string shipped = File.ReadAllText(Path.Combine(run_.DataDir, "20000.json")).TrimEnd();
+		shipped = shipped.Substring(0, shipped.LastIndexOf(']'));
+		foreach (string config in more)
+		{
+			shipped += "," + config;
+		}
+		run_.Reply(20000, shipped + "]}");
+	}
+
+	static string Config(string id, string rows)
+	{
+		return "{\"configId\":\"" + id + "\",\"configVersion\":1,\"configMD5\":\"" + id + "-1\",\"configContent\":{\"root\":[" + rows + "]}}";
+	}
+
+	// The suit the player sails by default (suit 1), without bonuses.
+	static readonly string SUIT = Config("GameConfigSuit", "{\"id\":1,\"addRate\":\"{}\",\"sailorAddRate\":\"{}\"}");
+
+	static string Global(string fields)
+	{
+		return "{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{" + fields + "}}}";
+	}
+
+	// The shipped player, with the profile fields given.
+	void Profile(string fields)
+	{
+		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1"
+			+ fields + "},\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
+	}
+
+	// The area of the newest cut (25): the jobs of versions 23 and 25 are open.
+	void NewestCut()
+	{
+		run_.Reply(300, File.ReadAllText(Path.Combine(run_.DataDir, "300.json")).Replace("\"version\":22", "\"version\":25"));
+	}
+
+	// On board, the page the cabin's feature button opens (the navigator's page id).
+	static void OpenPage(int pageId)
+	{
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+		NavigatorManager.GetInstance().OpenPage(pageId);
+	}
+
+	static void Confirm()
+	{
+		StepUntil(() => GameObject.Find("ConfirmDlg(Clone)") != null, 5, "the confirm dialog");
+		GameObject.Find("ConfirmDlg(Clone)").GetComponent<ConfirmDlg>().confirmBtn.SendMessage("OnClick");
+	}
+
+	static string Text(Transform trans)
+	{
+		return trans.GetComponent<UILabel>().text;
+	}
+
+	// E1: the endless sea (29000) shows the floor and the resets left; the crew is inspired (29005,
+	// the stats raised by the bonus), then the sea is reset (29003): the resets used up, the button
+	// turns to buying one.
+	[Fact]
+	public void TheEndlessSeaIsInspiredAndReset()
+	{
+		string floor = "\"shipDef\":\"{\\\"id\\\":1,\\\"logo\\\":0,\\\"logoColor\\\":0}\",\"skipCostCoin\":0,\"addCoin\":10,\"costPp\":1";
+		Configs(SUIT, Global("\"encourage_sea_battle_prop\":500"), Config("GameConfigEndlessSea", "{\"seaId\":1," + floor + "},{\"seaId\":2," + floor + "}"),
+			Config("GameConfigPlayer", "{\"level\":1,\"exp\":0,\"cabinGroupNum\":1,\"hp\":200}"));
+		NewestCut();
+		string state = "\"totalRewardInfo\":[],\"maxSeaId\":2,\"reviveCount\":3,\"availableBuyCount\":1,\"endlessRecoverTime\":0,\"endlessRecoverCount\":0";
+		run_.Reply(29000, "{\"sc\":0," + state + ",\"resetCount\":1,\"isEncouraged\":0,\"curSeaId\":2}");
+		run_.Reply(29005, "{\"sc\":0}");
+		run_.Reply(29003, "{\"sc\":0," + state + ",\"resetCount\":0,\"isEncouraged\":0,\"curSeaId\":1}");
+		run_.StartToShip();
+
+		OpenPage(31000);
+		StepUntil(() => Find<EndlessSeaController>("EndlessSeaPanel(Clone)") != null, 5, "the endless sea");
+		EndlessSeaController sea = Find<EndlessSeaController>("EndlessSeaPanel(Clone)");
+		StepUntil(() => EndlessSeaManager.GetInstance().GetCurFloor() == 2, 5, "the sea's state");
+		Assert.Equal("200", Text(sea.hpTrans));
+		Assert.Equal(LanguageManager.GetInstance().GetText("endless_sea_reset_name"), Text(sea.resetTrans));
+
+		sea.gameObject.SendMessage("OnInsprite");
+		Confirm();
+		StepUntil(() => EndlessSeaManager.GetInstance().GetIsInsprite(), 5, "the crew inspired");
+		Assert.Equal(1, Requests(29005));
+		Assert.Equal("300", Text(sea.hpTrans));
+
+		sea.gameObject.SendMessage("OnResetOrBuy");
+		Confirm();
+		StepUntil(() => EndlessSeaManager.GetInstance().GetCurFloor() == 1, 5, "the sea reset");
+		Assert.Equal(1, Requests(29003));
+		Assert.Equal(0, EndlessSeaManager.GetInstance().GetResetNum());
+		Assert.Equal(LanguageManager.GetInstance().GetText("dialog_button_buy"), Text(sea.resetTrans));
+		run_.AssertCleanLog();
+	}
+
+	// A2: a gunnery cabin's crystals: the level 1 crystals held are listed on the synthesis tab; three
+	// are fused into one of level 2 (21110 with the crystal) for coins; the new one is inlaid in the
+	// cabin's first slot (21111).
+	[Fact]
+	public void CrystalsAreFusedAndInlaid()
+	{
+		Configs(Global("\"crystal_synthetic_consume_crystal\":3,\"crystal_synthetic_cost_coin\":[50]"),
+			Config("GameConfigCabinName", "{\"id\":1001,\"type\":101,\"name\":\"Quarters\",\"level\":1},{\"id\":3001,\"type\":301,\"name\":\"Gunnery\",\"level\":1}"),
+			Config("GameConfigCabin", "{\"type\":301,\"level\":1,\"costCoin\":300,\"militaryType1\":1,\"militaryValue1\":10},"
+				+ "{\"type\":301,\"level\":2,\"costCoin\":600,\"militaryType1\":1,\"militaryValue1\":15}"),
+			Config("GameConfigCrystal", "{\"id\":1101,\"type\":1,\"level\":1,\"nextId\":1102,\"militaryType\":1,\"militaryValue\":5},"
+				+ "{\"id\":1102,\"type\":1,\"level\":2,\"nextId\":0,\"militaryType\":1,\"militaryValue\":12}"));
+		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,\"coin\":200,\"coinCapacity\":10000,"
+			+ "\"knapsacks\":[{\"type\":1101,\"num\":4}]},\"cabins\":[{\"index\":0,\"state\":4},{\"index\":200,\"state\":4,\"cabinNameId\":3001,\"level\":1}],\"sailors\":[]}");
+		run_.Reply(21110, "{\"sc\":0,\"costCoin\":50,\"costInfo\":[{\"type\":1101,\"num\":3}],\"rewardInfo\":[{\"type\":1102,\"num\":1}]}");
+		run_.Reply(21111, "{\"sc\":0,\"costInfo\":[{\"type\":1102,\"num\":1}]}");
+		run_.StartToShip();
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+		CabinManager.GetInstance().GetCabin(200).gameObject.SendMessage("Select");
+		StepUntil(() => Find<MilitaryCabinController>("MilitaryCabinPanel(Clone)") != null, 5, "the cabin's panel");
+		Find<MilitaryCabinController>("MilitaryCabinPanel(Clone)").gameObject.SendMessage("OnExtraInfo");
+
+		StepUntil(() => Find<CrystalInlayController>("CrystalInlayPanel(Clone)") != null, 5, "the crystal tabs, on the inlay");
+		CrystalTabController tabs = Find<CrystalTabController>("CrystalTabPanel(Clone)");
+		tabs.gameObject.SendMessage("OnTab", tabs.secObj);
+		StepFor(0.5);
+		CrystalSyntheticController fuse = Find<CrystalSyntheticController>("CrystalSyntheticPanel(Clone)");
+		CrystalSyntheticListItemController row = Assert.Single(fuse.uiGrid.GetComponentsInChildren<CrystalSyntheticListItemController>());
+		row.gameObject.SendMessage("OnButtonDown", row.gameObject);
+		fuse.gameObject.SendMessage("OnSynthetic");
+		StepUntil(() => KnapsackManager.GetInstance().GetItemNum((KnapsackType)1102) == 1, 5, "the crystals fused");
+		Assert.Equal(1, Requests(21110, "\"crystal\":1101"));
+		Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum((KnapsackType)1101));
+		Assert.Equal(150, PlayerInfo.GetInstance().GetCoin());
+
+		StepUntil(() => fuse.IsPermiteSwitch(), 5, "the fusion shown");
+		tabs.gameObject.SendMessage("OnTab", tabs.firstObj);
+		StepFor(0.5);
+		CrystalInlayController inlay = Find<CrystalInlayController>("CrystalInlayPanel(Clone)");
+		CrystalSyntheticListItemController fused = Array.Find(inlay.uiGrid.GetComponentsInChildren<CrystalSyntheticListItemController>(), item => item.GetItem().GetID() == 1102);
+		fused.gameObject.SendMessage("OnButtonDown", fused.gameObject);
+		inlay.gameObject.SendMessage("OnInlay");
+		StepUntil(() => KnapsackManager.GetInstance().GetItemNum((KnapsackType)1102) == 0, 5, "the crystal inlaid");
+		Assert.Equal(1, Requests(21111, "\"index\":200,\"slot\":1,\"crystal\":1102"));
+		Assert.Equal(1102, PlayerInfo.GetInstance().GetCabinData(200).GetCrystals()[1].GetID());
+		run_.AssertCleanLog();
+	}
+
+	// The dock (Navigator 150000), the player sailing warship 101 (the profile gives the suits
+	// owned after suit 1, and what follows), the given tab tapped.
+	void OpenDock(int tab, string configs, string profile)
+	{
+		Configs(SUIT, Config("GameConfigWarShip", "{\"id\":101,\"order\":1},{\"id\":102,\"order\":2}"), configs);
+		Profile(",\"suit\":101,\"suits\":[{\"id\":1}," + profile);
+		run_.StartToShip();
+		OpenPage(150000);
+		StepUntil(() => Find<ShipTabsPanel>("WarShipTabPanel(Clone)") != null, 5, "the dock");
+		ShipTabsPanel dock = Find<ShipTabsPanel>("WarShipTabPanel(Clone)");
+		StepFor(0.5);
+		dock.tabs[tab].collider.SendMessage("OnClick");
+		StepFor(0.5);
+	}
+
+	static string Level(int id, int level, int step, string more)
+	{
+		return "{\"id\":" + id + ",\"level\":" + level + ",\"step\":" + step + ",\"hp\":" + (100 * level + 10 * step) + more + "}";
+	}
+
+	// W2: the dock's build tab fills the sailed warship's next step with the parts held (23500,
+	// type 0): the step goes up and, the parts used up, the diamond fill is offered instead.
+	[Fact]
+	public void AWarshipStepIsFilledWithParts()
+	{
+		OpenDock(2, Global("\"max_warship_level\":5,\"max_warship_step\":5") + "," + Config("GameConfigWarShipLevel", Level(101, 1, 0, ",\"knapsack\":\"[{\\\"type\\\":17,\\\"num\\\":2}]\",\"currency\":30")
+			+ "," + Level(101, 1, 1, ",\"knapsack\":\"[{\\\"type\\\":17,\\\"num\\\":3}]\",\"currency\":40")
+			+ "," + Level(101, 1, 2, ",\"knapsack\":\"[]\"") + "," + Level(101, 1, 3, ",\"knapsack\":\"[]\"") + "," + Level(101, 1, 4, ",\"knapsack\":\"[]\"")
+			+ "," + Level(101, 1, 5, ",\"knapsack\":\"[]\"")), "{\"id\":101,\"level\":1,\"step\":0}],\"knapsacks\":[{\"type\":17,\"num\":2}]");
+		run_.Reply(23500, "{\"sc\":0,\"costInfo\":[{\"type\":17,\"num\":2}]}");
+		WarShipBuildController build = Find<WarShipBuildController>("WarShipBuildTab(Clone)");
+		Assert.True(build.fillBtnObj.activeSelf);
+		Assert.False(build.highFillBtnObj.activeSelf);
+
+		build.fillBtnObj.SendMessage("OnClick");
+		StepUntil(() => WarShipManager.GetInstance().GetSelectedShipInfo().GetStep() == 1, 5, "the step filled");
+		Assert.Equal(1, Requests(23500, "\"shipId\":101,\"type\":0"));
+		Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.StepStone1));
+		Assert.False(build.fillBtnObj.activeSelf);
+		Assert.True(build.highFillBtnObj.activeSelf);
+		run_.AssertCleanLog();
+	}
+
+	// W3: the inherit tab gives the sailed warship 101 (level 2) to the next one, 102 (level 1),
+	// chosen on the right: the cost confirmed, 23501 goes with both ids; 101 starts over at level
+	// 1, 102 takes level 2.
+	[Fact]
+	public void AWarshipsLevelsAreInherited()
+	{
+		run_.Reply(23501, "{\"sc\":0,\"costCoin\":80}");
+		OpenDock(3, Global("\"max_warship_level\":5,\"max_warship_step\":5,\"addition_exp_war_ship_inherit\":100") + ","
+			+ Config("GameConfigWarShipLevel", Level(101, 1, 0, ",\"exp\":0") + "," + Level(101, 2, 0, ",\"exp\":100,\"inheritCoin\":80") + ","
+				+ Level(102, 1, 0, ",\"exp\":0") + "," + Level(102, 1, 1, ",\"exp\":50") + "," + Level(102, 2, 0, ",\"exp\":100") + "," + Level(102, 2, 1, ",\"exp\":150")),
+			"{\"id\":101,\"level\":2,\"step\":0},{\"id\":102,\"level\":1,\"step\":0}],\"coin\":500,\"coinCapacity\":10000");
+		WarShipInheritController inherit = Find<WarShipInheritController>("WarShipInheritTab(Clone)");
+		inherit.rightRrightBtnObj.SendMessage("OnClick");
+		StepFor(0.5);
+		inherit.inheritBtnObj.SendMessage("OnClick");
+		Confirm();
+		StepUntil(() => Requests(23501) == 1, 5, "the inheritance asked");
+		StepFor(1);
+		Assert.Equal(1, Requests(23501, "\"inheritShipId\":101,\"shipId\":102"));
+		Assert.Equal(420, PlayerInfo.GetInstance().GetCoin());
+		WarShipInfo[] ships = WarShipManager.GetInstance().GetWarShipInfo().ToArray();
+		Assert.Equal(new[] { 1, 2 }, Array.ConvertAll(ships, ship => ship.GetLevel()));
+		run_.AssertCleanLog();
+	}
+
+	// A3: the metallurgy page's decompose tab lists the bag's items and the elements held; an exp
+	// book broken down into fire (23701 with the item, the count and the element) adds the fire.
+	[Fact]
+	public void AnItemIsDecomposedIntoAnElement()
+	{
+		Configs(Config("GameConfigKnapsackDecompose", "{\"bagType\":1,\"data\":\"\",\"MetallFire\":3}"));
+		Profile(",\"knapsacks\":[{\"type\":1,\"num\":2},{\"type\":27,\"num\":5}]");
+		run_.Reply(23703, "{\"sc\":0,\"taskScheduleInfo\":[]}");
+		run_.Reply(23701, "{\"sc\":0,\"costInfo\":[{\"type\":1,\"num\":1}],\"rewardInfo\":[{\"type\":27,\"num\":3}]}");
+		run_.StartToShip();
+		OpenPage(190000);
+		StepUntil(() => Find<ElementPanel>("ElementTab(Clone)") != null, 5, "the metallurgy page");
+		ElementPanel decompose = Find<ElementPanel>("ElementTab(Clone)");
+		StepFor(0.5);
+		ElementBagItem book = Assert.Single(decompose.uiTable.GetComponentsInChildren<ElementBagItem>());
+		ElementItemController fire = Assert.Single(decompose.GetComponentsInChildren<ElementItemController>(), item => item.GetData().GetItemType() == KnapsackType.MetallFire);
+		Assert.Equal("5", fire.numTxt.text);
+		book.gameObject.SendMessage("OnBtnDown", book.gameObject);
+		fire.gameObject.SendMessage("OnBtnDown", fire.gameObject);
+		decompose.gameObject.SendMessage("OnDecompose");
+		StepUntil(() => fire.numTxt.text == "8", 5, "the fire added");
+		Assert.Equal(1, Requests(23701, "\"bagType\":1,\"data\":\"\",\"num\":1,\"elementId\":27"));
+		Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum(KnapsackType.ExpBook1));
+		Assert.Equal(8, KnapsackManager.GetInstance().GetItemNum(KnapsackType.MetallFire));
+		run_.AssertCleanLog();
+	}
+
+	// W4 (sail logo): the logo tab lists the sail logos; logo 5, not owned, is bought (21705), chosen
+	// with the palette's colour 3 and applied to the warship sailed (21706).
+	[Fact]
+	public void ASailLogoIsBoughtAndApplied()
+	{
+		run_.Reply(21705, "{\"sc\":0,\"sailLogos\":[5],\"currencyType\":2,\"costCurrency\":30}");
+		run_.Reply(21706, "{\"sc\":0}");
+		OpenDock(0, Config("GameConfigWarShipLevel", Level(101, 1, 0, ",\"knapsack\":\"[]\"")) + ","
+			+ Config("GameConfigSailLogo", "{\"id\":5,\"order\":1,\"currencyType\":2,\"currency\":30}"), "{\"id\":101}],\"money\":100");
+		WarshipLogoPanel logos = Find<WarshipLogoPanel>("WarshipLogoTab(Clone)");
+		WarshipLogoContent logo = Array.Find(logos.container.GetComponentsInChildren<WarshipLogoContent>(), cell => cell.GetId() == 5);
+		Assert.True(logo.lockObj.activeSelf);
+		logo.gameObject.SendMessage("OnClick");
+		StepUntil(() => GameObject.Find("SailLogoItemBuyPanel(Clone)") != null, 5, "the logo's price");
+		GameObject.Find("SailLogoItemBuyPanel(Clone)").SendMessage("OnBuy");
+		StepUntil(() => !logo.lockObj.activeSelf, 5, "the logo bought");
+		Assert.Equal(1, Requests(21705, "\"sailLogo\":5"));
+		Assert.Equal(70, PlayerInfo.GetInstance().GetMoney());
+
+		logo.gameObject.SendMessage("OnClick");
+		Assert.True(logo.selectObj.activeSelf);
+		logos.gameObject.SendMessage("OnSelectColor", logos.palette.colorIds[1].gameObject);
+		logos.equipBtnObj.SendMessage("OnClick");
+		StepUntil(() => Requests(21706) == 1, 5, "the logo applied");
+		StepFor(0.5);
+		Assert.Equal(1, Requests(21706, "\"sailLogo\":5,\"color\":3,\"suitId\":101"));
+		Assert.Equal(5, WarShipManager.GetInstance().GetSelectedShipInfo().GetLogoId());
+		Assert.Equal(3, WarShipManager.GetInstance().GetSelectedShipInfo().GetLogoColor());
+		Assert.True(logo.useObj.activeSelf);
+		run_.AssertCleanLog();
+	}
+}
