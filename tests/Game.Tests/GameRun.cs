@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Threading;
@@ -241,5 +242,59 @@ public sealed class GameRun : IDisposable
         SignInByQuickPlay(panel);
         TapEnter(panel);
         StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance() != null && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 15, "the ship");
+    }
+
+    // On board, once the ship takes taps (a moment after it is there): the ship's HUD.
+    public BaseUIPanelController ToShip()
+    {
+        StartToShip();
+        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking taps");
+        return (BaseUIPanelController)UIManager.GetInstance().GetBasePanel();
+    }
+
+    // What the server got of that code: its printed requests, from the run's log.
+    public string[] Requests(int code)
+    {
+        return LogLines().Where(l => l.StartsWith("-> {\"code\":" + code + ",")).ToArray();
+    }
+
+    // The shipped player's profile (20004), with more fields in its gameProfile.
+    public void ReplyProfile(string fields)
+    {
+        Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1," + fields + "},\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
+    }
+
+    // The shipped config sync reply (20000), with more configs in it.
+    public void ReplyConfigs(params string[] configs)
+    {
+        string shipped = File.ReadAllText(Path.Combine(dataDir_, "20000.json"));
+        int end = shipped.LastIndexOf(']');
+        Reply(20000, shipped.Substring(0, end) + string.Concat(configs.Select(c => ",\n" + c)) + shipped.Substring(end));
+    }
+
+    // One config of a config sync reply.
+    public static string Config(string id, string root)
+    {
+        return "{\"configId\":\"" + id + "\",\"configVersion\":1,\"configMD5\":\"" + id + "-1\",\"configContent\":{\"root\":" + root + "}}";
+    }
+
+    // The panel made from that prefab, once it is there.
+    public static T Panel<T>(string prefab) where T : Component
+    {
+        StepUntil(() => Find<T>(prefab + "(Clone)") != null, 5, prefab);
+        return Find<T>(prefab + "(Clone)");
+    }
+
+    // Text typed into a field.
+    public static void TypeText(UIInput input, string text)
+    {
+        input.gameObject.SendMessage("OnSelect", true);
+        input.gameObject.SendMessage("OnInput", text);
+        input.gameObject.SendMessage("OnSelect", false);
+    }
+
+    public static string Text(Transform trans)
+    {
+        return trans.GetComponent<UILabel>().text;
     }
 }

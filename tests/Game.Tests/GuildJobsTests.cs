@@ -16,57 +16,12 @@ public class GuildJobsTests : IDisposable
 		run_.Dispose();
 	}
 
-	// On the ship, once it takes taps.
-	BaseUIPanelController ToShip()
-	{
-		run_.StartToShip();
-		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking taps");
-		return (BaseUIPanelController)UIManager.GetInstance().GetBasePanel();
-	}
-
-	// What the server got: its printed requests, from the run's log.
-	string[] Requests(int code)
-	{
-		return run_.LogLines().Where(l => l.StartsWith("-> {\"code\":" + code + ",")).ToArray();
-	}
-
-	static T Panel<T>(string prefab) where T : Component
-	{
-		StepUntil(() => Find<T>(prefab + "(Clone)") != null, 5, prefab);
-		return Find<T>(prefab + "(Clone)");
-	}
-
-	static void Type(UIInput input, string text)
-	{
-		input.gameObject.SendMessage("OnSelect", true);
-		input.gameObject.SendMessage("OnInput", text);
-		input.gameObject.SendMessage("OnSelect", false);
-	}
-
-	// The shipped player's profile (20004), with more fields in its gameProfile.
-	void ReplyProfile(string fields)
-	{
-		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1," + fields + "},\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
-	}
-
-	void ReplyConfigs(params string[] configs)
-	{
-		string shipped = File.ReadAllText(Path.Combine(run_.server_.DataDir, "20000.json"));
-		int end = shipped.LastIndexOf(']');
-		run_.Reply(20000, shipped.Substring(0, end) + string.Concat(configs.Select(c => ",\n" + c)) + shipped.Substring(end));
-	}
-
-	static string Config(string id, string root)
-	{
-		return "{\"configId\":\"" + id + "\",\"configVersion\":1,\"configMD5\":\"" + id + "-1\",\"configContent\":{\"root\":" + root + "}}";
-	}
-
 	// The player leads (duty 0) the guild "Krakens" (23303): the guild panel's page of my guild.
 	SocietyManagerController ToMyGuild()
 	{
 		run_.Reply(23303, "{\"sc\":0,\"id\":\"s1\",\"name\":\"Krakens\",\"fame\":1200,\"rank\":1,\"count\":1,\"maxCount\":30,\"societyDuty\":0,\"members\":[" +
 			"{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"type\":0,\"level\":1,\"fame\":10}]}");
-		ToShip().OnEnterSociety();
+		run_.ToShip().OnEnterSociety();
 		SocietyController society = Panel<SocietyController>("UISociety");
 		SocietyManagerController mine = society.societyManagerPanel.GetComponent<SocietyManagerController>();
 		StepUntil(() => society.societyManagerPanel.activeSelf && mine.societyName.text == "Krakens", 5, "my guild");
@@ -92,26 +47,26 @@ public class GuildJobsTests : IDisposable
 		mine.btnNoticeEdit.SendMessage("OnClick");
 		SocietyEditNoticeController edit = Panel<SocietyEditNoticeController>("SocietyEditNoticePanel");
 		Assert.Equal("Muster at noon", edit.contentUIInput.text);
-		Type(edit.contentUIInput, "Sail at dawn");
+		TypeText(edit.contentUIInput, "Sail at dawn");
 		edit.SendMessage("OnSend");
 		StepUntil(() => mine.noticeContent.text == "Sail at dawn", 5, "the notice updated");
-		Assert.Contains("\"notice\":\"Sail at dawn\"", Requests(23308).Single());
+		Assert.Contains("\"notice\":\"Sail at dawn\"", run_.Requests(23308).Single());
 		StepUntil(() => edit == null, 5, "the editor closed");
 
 		mine.bntSend.SendMessage("OnClick");
 		SocietySendMsgController mail = Panel<SocietySendMsgController>("SocietySendMsgPanel");
 		Assert.Contains("Krakens", mail.titleTrans.GetComponent<UILabel>().text);
-		Type(mail.contentUIInput, "All hands");
+		TypeText(mail.contentUIInput, "All hands");
 		mail.SendMessage("OnSend");
 		StepUntil(() => mail == null, 5, "the mail sent");
-		Assert.Contains("\"content\":\"All hands\"", Requests(22103).Single());
+		Assert.Contains("\"content\":\"All hands\"", run_.Requests(22103).Single());
 
 		mine.btnLogPage.SendMessage("OnClick");
 		SocietyLogController log = mine.logPage.GetComponent<SocietyLogController>();
 		StepUntil(() => log.container.transform.childCount == 2, 5, "the log");
 		Assert.Equal(new[] { "society_log_quit_type_desc", "society_log_join_type_desc" },
 			log.container.GetComponentsInChildren<UILabel>().Select(l => l.text));
-		Assert.Contains("\"lastLogTime\":0", Requests(23313).Single());
+		Assert.Contains("\"lastLogTime\":0", run_.Requests(23313).Single());
 		run_.AssertCleanLog();
 	}
 
@@ -129,7 +84,7 @@ public class GuildJobsTests : IDisposable
 		run_.Reply(23316, "{\"sc\":0,\"des\":\"We hunt\"}");
 		run_.Reply(23317, "{\"sc\":0}");
 		run_.Reply(23327, "{\"sc\":0,\"costInfo\":[{\"type\":10,\"num\":1}]}");
-		ReplyProfile("\"knapsacks\":[{\"type\":10,\"num\":1}]");
+		run_.ReplyProfile("\"knapsacks\":[{\"type\":10,\"num\":1}]");
 		SocietyManagerController mine = ToMyGuild();
 		mine.btnEdit.SendMessage("OnClick");
 		SocietyEditController edit = Panel<SocietyEditController>("SocietyEditPanel");
@@ -138,28 +93,28 @@ public class GuildJobsTests : IDisposable
 		SocietyJoinItemListController[] rows = audit.uiGrid.GetComponentsInChildren<SocietyJoinItemListController>();
 		Assert.Equal(new[] { "Bess 7 70 VIP2", "Rook 4 40 " }, rows.Select(r => r.lbName.text + " " + r.lbLv.text + " " + r.lbHonor.text + " " + r.lbVIP.text));
 
-		int asked = Requests(23303).Length;
+		int asked = run_.Requests(23303).Length;
 		rows[0].SendMessage("OnAgree");
 		rows[1].SendMessage("OnRefuse");
 		StepUntil(() => audit.uiGrid.GetComponentsInChildren<SocietyJoinItemListController>().Length == 0, 5, "the applications answered");
-		Assert.Contains("\"societyId\":\"s1\",\"applyGpId\":\"8001\"", Requests(23305).Single());
-		Assert.Contains("\"societyId\":\"s1\",\"applyGpId\":\"8002\"", Requests(23306).Single());
-		StepUntil(() => Requests(23303).Length == asked + 2, 5, "the guild asked again");
+		Assert.Contains("\"societyId\":\"s1\",\"applyGpId\":\"8001\"", run_.Requests(23305).Single());
+		Assert.Contains("\"societyId\":\"s1\",\"applyGpId\":\"8002\"", run_.Requests(23306).Single());
+		StepUntil(() => run_.Requests(23303).Length == asked + 2, 5, "the guild asked again");
 
 		edit.SendMessage("OnSocietyDesc");
 		SocietyDescribeController desc = edit.GetComponentInChildren<SocietyDescribeController>();
 		StepUntil(() => desc.lbDesc.text == "We hunt", 5, "the description");
 		Assert.Equal("Krakens", desc.lbNameTxt.text);
 		desc.SendMessage("BtnUpdateSocietyDesc");
-		StepUntil(() => Requests(23317).Length == 1, 5, "the description sent");
-		Assert.Contains("\"des\":\"We hunt\"", Requests(23317)[0]);
+		StepUntil(() => run_.Requests(23317).Length == 1, 5, "the description sent");
+		Assert.Contains("\"des\":\"We hunt\"", run_.Requests(23317)[0]);
 
 		desc.resetNameBtn.SendMessage("OnClick");
 		ResetNameController rename = Panel<ResetNameController>("ResetNamePanel");
-		Type(rename.nameUIInput, new string('\b', 10) + "Sea Wolves");
+		TypeText(rename.nameUIInput, new string('\b', 10) + "Sea Wolves");
 		rename.SendMessage("OnConfirm");
 		StepUntil(() => desc.lbNameTxt.text == "Sea Wolves", 5, "the guild renamed");
-		Assert.Contains("\"name\":\"Sea Wolves\",\"card\":1", Requests(23327).Single());
+		Assert.Contains("\"name\":\"Sea Wolves\",\"card\":1", run_.Requests(23327).Single());
 		Assert.Equal("Sea Wolves", mine.societyName.text);
 		run_.AssertCleanLog();
 	}
@@ -170,8 +125,8 @@ public class GuildJobsTests : IDisposable
 	[Fact]
 	public void GuildBadgeIsBoughtAndApplied()
 	{
-		ReplyConfigs(Config("GameConfigSocietyBadge", "[{\"id\":3,\"currencyType\":1,\"currency\":300,\"countLimit\":5}]"));
-		ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
+		run_.ReplyConfigs(Config("GameConfigSocietyBadge", "[{\"id\":3,\"currencyType\":1,\"currency\":300,\"countLimit\":5}]"));
+		run_.ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
 		run_.Reply(23321, "{\"sc\":0}");
 		run_.Reply(23322, "{\"sc\":0,\"badgeId\":3}");
 		run_.Reply(23323, "{\"sc\":0}");
@@ -186,13 +141,13 @@ public class GuildJobsTests : IDisposable
 
 		logos.btnApply.SendMessage("OnClick");
 		StepUntil(() => !badge.logoLock.gameObject.activeSelf, 5, "the badge bought");
-		Assert.Contains("\"badgeId\":3", Requests(23322).Single());
+		Assert.Contains("\"badgeId\":3", run_.Requests(23322).Single());
 		Assert.Equal(700, PlayerInfo.GetInstance().GetCoin());
 		Assert.Equal("society_logo_apply_tag", logos.labBtnName.text);
 
 		logos.btnApply.SendMessage("OnClick");
 		StepUntil(() => SocietyManager.GetInstance().GetSocietyInfo().GetSocietyLogoID() == 3, 5, "the badge applied");
-		Assert.Contains("\"badgeId\":3", Requests(23323).Single());
+		Assert.Contains("\"badgeId\":3", run_.Requests(23323).Single());
 		Assert.NotNull(mine.societyLogo.mainTexture);
 		run_.AssertCleanLog();
 	}
@@ -203,7 +158,7 @@ public class GuildJobsTests : IDisposable
 	[Fact]
 	public void WorldGvgShowsInfoAndSignsUp()
 	{
-		ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
+		run_.ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
 		run_.Reply(25009, "{\"sc\":0,\"status\":2}");
 		run_.Reply(25010, "{\"sc\":0,\"session\":4,\"isSignUp\":false,\"signUpCount\":8,\"isFightBegin\":false,\"timeInfo\":{}," +
 			"\"championInfo\":{\"name\":\"Gulls\",\"logo\":3,\"16StrongerCount\":2,\"areaName\":\"North\",\"societyId\":\"s2\"}}");
@@ -229,7 +184,7 @@ public class GuildJobsTests : IDisposable
 		info.applyBtnObj.SendMessage("OnClick");
 		Panel<ConfirmDlg>("ConfirmDlg").confirmBtn.SendMessage("OnClick");
 		StepUntil(() => info.applyNum.text == "9", 5, "the sign-up");
-		Assert.Contains("\"gpId\":\"7001\"", Requests(25000).Single());
+		Assert.Contains("\"gpId\":\"7001\"", run_.Requests(25000).Single());
 		Assert.Equal(700, PlayerInfo.GetInstance().GetCoin());
 		Assert.False(info.applyBtnObj.activeSelf);
 		Assert.True(info.hasApplyObj.activeSelf);
@@ -242,8 +197,8 @@ public class GuildJobsTests : IDisposable
 	[Fact]
 	public void GuildTerritoryRewardIsTaken()
 	{
-		ReplyConfigs(Config("GameConfigOccupyReward", "[{\"chapterId\":101,\"addCoin\":500}]"));
-		ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
+		run_.ReplyConfigs(Config("GameConfigOccupyReward", "[{\"chapterId\":101,\"addCoin\":500}]"));
+		run_.ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
 		run_.Reply(23318, "{\"sc\":0,\"societyRank\":3,\"myRank\":5,\"myDevoteRank\":7,\"canOccupy\":0,\"availCount\":1,\"totalAvailCount\":2," +
 			"\"nextTime\":2000000000,\"baseCount\":40,\"chapterIds\":[{\"chapterId\":101,\"received\":0}]}");
 		run_.Reply(23319, "{\"sc\":0,\"addCoin\":500}");
@@ -259,7 +214,7 @@ public class GuildJobsTests : IDisposable
 
 		chapter.rewardBtnObj.SendMessage("OnClick");
 		StepUntil(() => chapter.fetchedBtnObj.activeSelf, 5, "the reward taken");
-		Assert.Contains("\"chapterId\":101", Requests(23319).Single());
+		Assert.Contains("\"chapterId\":101", run_.Requests(23319).Single());
 		Assert.Equal(1500, PlayerInfo.GetInstance().GetCoin());
 		Assert.False(chapter.rewardBtnObj.activeSelf);
 		Assert.Equal("0/2", territory.left.produceValue.text);
@@ -269,7 +224,7 @@ public class GuildJobsTests : IDisposable
 	// The budo cabin's page, on the tab of that index, once its intro tab is up.
 	UITabsComponent BudoTab(int index)
 	{
-		ToShip();
+		run_.ToShip();
 		NavigatorManager.GetInstance().OpenPage(320000);
 		UITabsComponent budo = Panel<UITabsComponent>("BudoTabPanel");
 		StepUntil(() => budo.GetComponentInChildren<BudoIntroController>() != null, 5, "the intro tab");
@@ -284,8 +239,8 @@ public class GuildJobsTests : IDisposable
 	public void SixteenPiratesBoxOpenedAndPirateChallenged()
 	{
 		const string coins100 = "\"[{\\\"type\\\":100001,\\\"num\\\":100}]\"";
-		ReplyConfigs(Config("GameConfigBudo", "[{\"operation\":3,\"type\":1,\"rewardInfo\":" + coins100 + ",\"costInfo\":\"0\"},{\"operation\":3,\"type\":3,\"rewardInfo\":" + coins100 + ",\"costInfo\":\"0\"}]"));
-		ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
+		run_.ReplyConfigs(Config("GameConfigBudo", "[{\"operation\":3,\"type\":1,\"rewardInfo\":" + coins100 + ",\"costInfo\":\"0\"},{\"operation\":3,\"type\":3,\"rewardInfo\":" + coins100 + ",\"costInfo\":\"0\"}]"));
+		run_.ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
 		run_.Reply(24003, "{\"sc\":0,\"session\":3,\"remainCount\":4,\"successCount\":1,\"pirateArray\":[" +
 			"{\"gpId\":\"8009\",\"name\":\"Morgan\",\"level\":30,\"isWin\":1},{\"gpId\":\"8010\",\"name\":\"Anne\",\"level\":25,\"isWin\":0}]}");
 		run_.Reply(24006, "{\"sc\":0,\"addCoin\":100}");
@@ -303,12 +258,12 @@ public class GuildJobsTests : IDisposable
 
 		boxes[0].SendMessage("OnClicked");
 		StepUntil(() => !boxes[0].sptBorder.gameObject.activeSelf, 5, "the box opened");
-		Assert.Contains("\"boxId\":1", Requests(24006).Single());
+		Assert.Contains("\"boxId\":1", run_.Requests(24006).Single());
 		Assert.Equal(1100, PlayerInfo.GetInstance().GetCoin());
 
 		pirates[0].SendMessage("OnChallenge");
 		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the fight");
-		Assert.Contains("\"budoId\":\"8010\"", Requests(24005).Single());
+		Assert.Contains("\"budoId\":\"8010\"", run_.Requests(24005).Single());
 		Assert.Equal(BattleSourceType.budoChallenge, BattleManager.GetInstance().GetBattleParams().GetBattleType());
 		run_.AssertCleanLog();
 	}
@@ -320,8 +275,8 @@ public class GuildJobsTests : IDisposable
 	public void BudoLiveBetAndRewardClaimed()
 	{
 		const string coins100 = "\"[{\\\"type\\\":100001,\\\"num\\\":100}]\"";
-		ReplyConfigs(Config("GameConfigBudo", "[{\"operation\":1,\"type\":1,\"rewardInfo\":" + coins100 + ",\"costInfo\":\"0\"}]"));
-		ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
+		run_.ReplyConfigs(Config("GameConfigBudo", "[{\"operation\":1,\"type\":1,\"rewardInfo\":" + coins100 + ",\"costInfo\":\"0\"}]"));
+		run_.ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
 		string players = ",\"attack\":{\"gpId\":\"8009\",\"name\":\"Morgan\",\"level\":30,\"isWin\":1,\"betWin\":true,\"rewardInfo\":[{\"type\":100001,\"num\":100}]},\"defend\":{\"gpId\":\"8010\",\"name\":\"Anne\",\"level\":25}}";
 		run_.Reply(24012, "{\"sc\":0,\"betTotalCount\":3,\"betWinCount\":2,\"betFailCount\":1,\"beginBetTime\":1399990000,\"endBetTime\":1400090000,\"betInfo\":[" +
 			"{\"session\":3,\"budoType\":\"16\",\"groupNum\":1,\"isOver\":true,\"hasBet\":true,\"logId\":51" + players + "," +
@@ -340,13 +295,13 @@ public class GuildJobsTests : IDisposable
 
 		matches[0].leftView.betBtnObj.SendMessage("OnClick");
 		StepUntil(() => live.totalBetNum.text == "4", 5, "the bet");
-		Assert.Contains("\"budoCount\":1,\"betGpId\":\"8009\"", Requests(24010).Single());
+		Assert.Contains("\"budoCount\":1,\"betGpId\":\"8009\"", run_.Requests(24010).Single());
 		Assert.True(matches[0].leftView.hasBetBtnObj.activeSelf);
 		Assert.False(matches[0].rightView.betBtnObj.activeSelf);
 
 		matches[1].leftView.rewarBtnObj.SendMessage("OnClick");
 		StepUntil(() => matches[1].leftView.hasGetBtnObj.activeSelf, 5, "the reward");
-		Assert.Contains("\"betGpId\":\"8009\"", Requests(24011).Single());
+		Assert.Contains("\"betGpId\":\"8009\"", run_.Requests(24011).Single());
 		Assert.Equal(1100, PlayerInfo.GetInstance().GetCoin());
 		run_.AssertCleanLog();
 	}
@@ -374,8 +329,8 @@ public class GuildJobsTests : IDisposable
 	[Fact]
 	public void WorldGvgLiveBetAndRewardClaimed()
 	{
-		ReplyConfigs(Config("GameConfigWorldGvg", "[{\"type\":1,\"rewardInfo\":\"[{\\\"type\\\":100001,\\\"num\\\":100}]\",\"costInfo\":\"[{\\\"type\\\":100001,\\\"num\\\":50}]\"}]"));
-		ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
+		run_.ReplyConfigs(Config("GameConfigWorldGvg", "[{\"type\":1,\"rewardInfo\":\"[{\\\"type\\\":100001,\\\"num\\\":100}]\",\"costInfo\":\"[{\\\"type\\\":100001,\\\"num\\\":50}]\"}]"));
+		run_.ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
 		string guilds = ",\"attack\":{\"societyId\":\"s1\",\"name\":\"Krakens\",\"isWin\":1,\"betWin\":true,\"rewardInfo\":[{\"type\":100001,\"num\":100}]},\"defend\":{\"societyId\":\"s2\",\"name\":\"Gulls\"}}";
 		run_.Reply(25005, "{\"sc\":0,\"betTotalCount\":3,\"betWinCount\":2,\"betFailCount\":1,\"beginBetTime\":1399990000,\"endBetTime\":1400090000,\"betInfo\":[" +
 			"{\"session\":4,\"worldGvgType\":\"16\",\"groupNum\":1,\"isOver\":true,\"hasBet\":true,\"logId\":61" + guilds + "," +
@@ -396,13 +351,13 @@ public class GuildJobsTests : IDisposable
 		matches[0].leftView.betBtnObj.SendMessage("OnClick");
 		Panel<ConfirmDlg>("ConfirmDlg").confirmBtn.SendMessage("OnClick");
 		StepUntil(() => live.totalBetNum.text == "4", 5, "the bet");
-		Assert.Contains("\"worldGvgCount\":1,\"betSocietyId\":\"s1\"", Requests(25002).Single());
+		Assert.Contains("\"worldGvgCount\":1,\"betSocietyId\":\"s1\"", run_.Requests(25002).Single());
 		Assert.Equal(950, PlayerInfo.GetInstance().GetCoin());
 		Assert.True(matches[0].leftView.hasBetBtnObj.activeSelf);
 
 		matches[1].leftView.rewarBtnObj.SendMessage("OnClick");
 		StepUntil(() => matches[1].leftView.hasGetBtnObj.activeSelf, 5, "the reward");
-		Assert.Contains("\"betSocietyId\":\"s1\"", Requests(25007).Single());
+		Assert.Contains("\"betSocietyId\":\"s1\"", run_.Requests(25007).Single());
 		Assert.Equal(1050, PlayerInfo.GetInstance().GetCoin());
 		run_.AssertCleanLog();
 	}
@@ -413,7 +368,7 @@ public class GuildJobsTests : IDisposable
 	[Fact]
 	public void BudoMyMatchesRewardClaimed()
 	{
-		ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
+		run_.ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
 		run_.Reply(24008, "{\"sc\":0,\"currentSession\":3,\"rewardInfo\":[{\"type\":100001,\"num\":200}],\"logs\":[{\"session\":3,\"budoType\":\"16\",\"groupNum\":2," +
 			"\"isAttack\":1,\"isWin\":1,\"currentTime\":1399990000,\"myself\":{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1},\"enemy\":{\"gpId\":\"8010\",\"name\":\"Anne\",\"level\":25}}]}");
 		run_.Reply(24007, "{\"sc\":0,\"addCoin\":200}");
@@ -430,7 +385,7 @@ public class GuildJobsTests : IDisposable
 
 		mine.SendMessage("OnRequestReward");
 		StepUntil(() => !mine.btnReceiveObj.activeSelf, 5, "the reward claimed");
-		Assert.Single(Requests(24007));
+		Assert.Single(run_.Requests(24007));
 		Assert.Equal(1200, PlayerInfo.GetInstance().GetCoin());
 		run_.AssertCleanLog();
 	}
@@ -440,7 +395,7 @@ public class GuildJobsTests : IDisposable
 	[Fact]
 	public void WorldGvgMyGuildRewardDrawn()
 	{
-		ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
+		run_.ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
 		run_.Reply(25008, "{\"sc\":0,\"currentSession\":4,\"joinStatus\":true,\"logs\":[{\"session\":4,\"worldGvgType\":\"16\",\"groupNum\":1,\"isAttack\":1," +
 			"\"isWin\":1,\"currentTime\":1399990000,\"log\":71,\"rewardInfo\":[{\"type\":100001,\"num\":300}],\"myself\":{\"name\":\"Krakens\"},\"enemy\":{\"name\":\"Gulls\"}}]}");
 		run_.Reply(25006, "{\"sc\":0,\"addCoin\":300}");
@@ -456,7 +411,7 @@ public class GuildJobsTests : IDisposable
 
 		match.SendMessage("OnGetReward", match.rewardBtnObj);
 		StepUntil(() => match.hasRewardObj.activeSelf, 5, "the reward drawn");
-		Assert.Contains("\"worldGvgCount\":1,\"logId\":71", Requests(25006).Single());
+		Assert.Contains("\"worldGvgCount\":1,\"logId\":71", run_.Requests(25006).Single());
 		Assert.Equal(1300, PlayerInfo.GetInstance().GetCoin());
 		Assert.False(match.rewardBtnObj.activeSelf);
 		run_.AssertCleanLog();

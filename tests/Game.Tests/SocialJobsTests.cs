@@ -15,31 +15,6 @@ public class SocialJobsTests : IDisposable
 		run_.Dispose();
 	}
 
-	// On the ship, once it takes taps (a second after it loads).
-	BaseUIPanelController ToShip()
-	{
-		run_.StartToShip();
-		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking taps");
-		return (BaseUIPanelController)UIManager.GetInstance().GetBasePanel();
-	}
-
-	static string Text(Transform trans)
-	{
-		return trans.GetComponent<UILabel>().text;
-	}
-
-	// What the server got: its printed requests, from the run's log.
-	string[] Requests(int code)
-	{
-		return run_.LogLines().Where(l => l.StartsWith("-> {\"code\":" + code + ",")).ToArray();
-	}
-
-	static T Panel<T>(string prefab) where T : Component
-	{
-		StepUntil(() => Find<T>(prefab + "(Clone)") != null, 5, prefab);
-		return Find<T>(prefab + "(Clone)");
-	}
-
 	// The friend panel (it opens on its message tab), on the tab of that button, once its three
 	// tabs are built.
 	static FriendTabController FriendTab(BaseUIPanelController hud, Func<FriendTabController, GameObject> button)
@@ -54,38 +29,11 @@ public class SocialJobsTests : IDisposable
 		return tab;
 	}
 
-	// Text typed into a field, as StartTests does.
-	static void Type(UIInput input, string text)
-	{
-		input.gameObject.SendMessage("OnSelect", true);
-		input.gameObject.SendMessage("OnInput", text);
-		input.gameObject.SendMessage("OnSelect", false);
-	}
-
 	// The chat lines shown, oldest first (the rows are named downwards).
 	static string[] ChatRows(ChatController chat)
 	{
 		return chat.chatContentTable.GetComponentsInChildren<ChatContentListItemController>().OrderByDescending(r => r.name)
 			.Select(r => Text(r.nameTrans) + Text(r.contentTrans)).ToArray();
-	}
-
-	// The shipped player's profile (20004), with more fields in its gameProfile.
-	void ReplyProfile(string fields)
-	{
-		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1," + fields + "},\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
-	}
-
-	// The shipped config sync reply, with more configs in it.
-	void ReplyConfigs(params string[] configs)
-	{
-		string shipped = File.ReadAllText(Path.Combine(run_.server_.DataDir, "20000.json"));
-		int end = shipped.LastIndexOf(']');
-		run_.Reply(20000, shipped.Substring(0, end) + string.Concat(configs.Select(c => ",\n" + c)) + shipped.Substring(end));
-	}
-
-	static string Config(string id, string root)
-	{
-		return "{\"configId\":\"" + id + "\",\"configVersion\":1,\"configMD5\":\"" + id + "-1\",\"configContent\":{\"root\":" + root + "}}";
 	}
 
 	// F1: the friend tab lists the server's friends (sorted by level); a row collects the stamina
@@ -99,7 +47,7 @@ public class SocialJobsTests : IDisposable
 		run_.Reply(22008, "{\"sc\":0,\"addPp\":5}");
 		run_.Reply(22007, "{\"sc\":0}");
 		run_.Reply(22006, "{\"sc\":0}");
-		FriendController list = FriendTab(ToShip(), t => t.friendObj).GetComponentInChildren<FriendController>();
+		FriendController list = FriendTab(run_.ToShip(), t => t.friendObj).GetComponentInChildren<FriendController>();
 		StepUntil(() => list.GetComponentsInChildren<FriendListItemController>().Length == 2, 5, "the friend rows");
 		FriendListItemController[] rows = list.GetComponentsInChildren<FriendListItemController>();
 		Assert.Equal(new[] { "Bess", "Rook" }, rows.Select(r => Text(r.nameTrans)));
@@ -110,16 +58,16 @@ public class SocialJobsTests : IDisposable
 		rows[1].SendMessage("OnPeep");
 		StepUntil(() => Text(rows[1].getPpLabelTrans) == "dialog_button_send_pp", 5, "the stamina collected");
 		Assert.Equal(pp + 5, PlayerInfo.GetInstance().GetPhysicalPower());
-		Assert.Contains("\"id\":12", Requests(22008).Single());
+		Assert.Contains("\"id\":12", run_.Requests(22008).Single());
 
 		rows[0].SendMessage("OnPeep");
-		StepUntil(() => Requests(22007).Length == 1, 5, "the stamina sent");
-		Assert.Contains("\"id\":11", Requests(22007)[0]);
+		StepUntil(() => run_.Requests(22007).Length == 1, 5, "the stamina sent");
+		Assert.Contains("\"id\":11", run_.Requests(22007)[0]);
 
 		rows[0].SendMessage("OnDelete");
 		Panel<UIConfirmController>("UIConfirmPanel").SendMessage("OnConfirm");
 		StepUntil(() => list.GetComponentsInChildren<FriendListItemController>().Length == 1, 5, "the row deleted");
-		Assert.Contains("\"id\":11", Requests(22006).Single());
+		Assert.Contains("\"id\":11", run_.Requests(22006).Single());
 		Assert.Equal("Rook", Text(list.GetComponentInChildren<FriendListItemController>().nameTrans));
 		Assert.StartsWith("dialog_label_friends: 1/", Text(list.countLabelTrans));
 		run_.AssertCleanLog();
@@ -134,22 +82,22 @@ public class SocialJobsTests : IDisposable
 		run_.Reply(22003, "{\"sc\":0}");
 		run_.Reply(22004, "{\"sc\":0}");
 		run_.Reply(22005, "{\"sc\":0}");
-		FriendRequestController requests = FriendTab(ToShip(), t => t.requestObj).GetComponentInChildren<FriendRequestController>();
+		FriendRequestController requests = FriendTab(run_.ToShip(), t => t.requestObj).GetComponentInChildren<FriendRequestController>();
 		Assert.Equal("7001", Text(requests.gpIdTrans));
 		StepUntil(() => requests.uiGrid.GetComponentsInChildren<FriendRequestListItemController>().Length == 2, 5, "the requests");
 		FriendRequestListItemController[] rows = requests.uiGrid.GetComponentsInChildren<FriendRequestListItemController>();
 		Assert.Equal(new[] { "Hawk", "Gull" }, rows.Select(r => Text(r.nameTrans)));
 
-		Type(requests.gpIdUIInput, "8005");
+		TypeText(requests.gpIdUIInput, "8005");
 		requests.SendMessage("OnAdd");
 		StepUntil(() => requests.gpIdUIInput.label.text == "dialog_friend_add_input_notify", 5, "the request sent");
-		Assert.Contains("\"fGpId\":\"8005\"", Requests(22003).Single());
+		Assert.Contains("\"fGpId\":\"8005\"", run_.Requests(22003).Single());
 
 		rows[0].SendMessage("OnEnter");
 		rows[1].SendMessage("OnDelete");
 		StepUntil(() => requests.uiGrid.GetComponentsInChildren<FriendRequestListItemController>().Length == 0, 5, "the requests answered");
-		Assert.Contains("\"id\":21", Requests(22004).Single());
-		Assert.Contains("\"id\":22", Requests(22005).Single());
+		Assert.Contains("\"id\":21", run_.Requests(22004).Single());
+		Assert.Contains("\"id\":22", run_.Requests(22005).Single());
 		run_.AssertCleanLog();
 	}
 
@@ -161,7 +109,7 @@ public class SocialJobsTests : IDisposable
 		run_.Reply(22100, "{\"sc\":0,\"msgList\":[{\"id\":31,\"fromName\":\"Hawk\",\"fromGpId\":\"8003\",\"time\":1400000000,\"msg\":\"Fair winds\",\"type\":4}]}");
 		run_.Reply(22101, "{\"sc\":0}");
 		run_.Reply(22102, "{\"sc\":0}");
-		FriendMsgController mail = FriendTab(ToShip(), null).GetComponentInChildren<FriendMsgController>();
+		FriendMsgController mail = FriendTab(run_.ToShip(), null).GetComponentInChildren<FriendMsgController>();
 		StepUntil(() => mail.uiGrid.GetComponentsInChildren<FriendMsgListItemController>().Length == 1, 5, "the mail");
 		FriendMsgListItemController row = mail.uiGrid.GetComponentInChildren<FriendMsgListItemController>();
 		Assert.Equal(new[] { "Hawk", "Fair winds" }, new[] { Text(row.nameTrans), Text(row.contentTrans) });
@@ -170,15 +118,15 @@ public class SocialJobsTests : IDisposable
 		row.SendMessage("OnReply");
 		FriendSendMsgController send = Panel<FriendSendMsgController>("FriendSendMsgPanel");
 		Assert.Equal("dialog_label_receiver: Hawk", Text(send.titleTrans));
-		Type(send.contentUIInput, "Ahoy");
+		TypeText(send.contentUIInput, "Ahoy");
 		send.SendMessage("OnSend");
 		StepUntil(() => send == null, 5, "the reply sent");
-		Assert.Contains("\"toGpId\":\"8003\",\"toName\":\"Hawk\",\"content\":\"Ahoy\"", Requests(22101).Single());
+		Assert.Contains("\"toGpId\":\"8003\",\"toName\":\"Hawk\",\"content\":\"Ahoy\"", run_.Requests(22101).Single());
 
 		row.SendMessage("OnDelete");
 		Panel<UIConfirmController>("UIConfirmPanel").SendMessage("OnConfirm");
 		StepUntil(() => mail.uiGrid.GetComponentsInChildren<FriendMsgListItemController>().Length == 0, 5, "the mail deleted");
-		Assert.Contains("\"id\":31", Requests(22102).Single());
+		Assert.Contains("\"id\":31", run_.Requests(22102).Single());
 		run_.AssertCleanLog();
 	}
 
@@ -191,7 +139,7 @@ public class SocialJobsTests : IDisposable
 		string tributes = "{\"sc\":0,\"availHelpTaCount\":2,\"data\":[{\"id\":41,\"type\":1,\"num\":2,\"state\":1},{\"id\":42,\"type\":1,\"num\":1,\"state\":0}]}";
 		run_.Reply(22906, tributes);
 		run_.Reply(22908, "{\"sc\":0,\"addMoney\":30}");
-		ToShip();
+		run_.ToShip();
 		ShipDriftBottleEvent bottle = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Ship/DriftBottle"))).GetComponent<ShipDriftBottleEvent>();
 		StepFor(0.2);
 		Assert.True(bottle.particle.activeSelf);
@@ -210,7 +158,7 @@ public class SocialJobsTests : IDisposable
 		items[0].SendMessage("OnClick");
 		items[1].SendMessage("OnClick");
 		StepUntil(() => !items[0].imageBtn.isEnabled, 5, "the tribute collected");
-		Assert.Contains("\"productId\":41", Requests(22908).Single());
+		Assert.Contains("\"productId\":41", run_.Requests(22908).Single());
 		Assert.Equal(money + 30, PlayerInfo.GetInstance().GetMoney());
 		StepFor(0.2);
 		Assert.False(bottle.particle.activeSelf);
@@ -227,7 +175,7 @@ public class SocialJobsTests : IDisposable
 		run_.Reply(23200, "{\"sc\":0,\"chat\":[{\"id\":\"c1\",\"fromGpId\":\"8001\",\"fromName\":\"Bess\",\"fromLevel\":7,\"content\":\"Ahoy all\",\"type\":1,\"time\":1400000000}," +
 			"{\"id\":\"c2\",\"content\":\"Storm ahead\",\"type\":3,\"time\":1400000001}]}");
 		run_.Reply(23201, "{\"sc\":0}");
-		ToShip().OnChat();
+		run_.ToShip().OnChat();
 		ChatController chat = Panel<ChatController>("ChatPanel");
 		StepUntil(() => ChatRows(chat).Length == 2, 5, "the chat pulled");
 		Assert.Equal(new[] { "Bess:Ahoy all", "Storm ahead" }, ChatRows(chat));
@@ -240,21 +188,21 @@ public class SocialJobsTests : IDisposable
 
 		chat.SendMessage("OnWorld", chat.tabObjs[0]);
 		Assert.True(chat.chatObject.activeSelf);
-		Type(chat.chatUIInput, "Fair winds");
+		TypeText(chat.chatUIInput, "Fair winds");
 		chat.SendMessage("OnChat");
 		Assert.Equal("Captain Finn:Fair winds", ChatRows(chat).Last());
-		StepUntil(() => Requests(23201).Length == 1, 5, "the line sent");
-		Assert.Contains("\"fromName\":\"Captain Finn\"", Requests(23201)[0]);
-		Assert.Contains("\"content\":\"Fair winds\"", Requests(23201)[0]);
+		StepUntil(() => run_.Requests(23201).Length == 1, 5, "the line sent");
+		Assert.Contains("\"fromName\":\"Captain Finn\"", run_.Requests(23201)[0]);
+		Assert.Contains("\"content\":\"Fair winds\"", run_.Requests(23201)[0]);
 
 		ChatterListItemController bess = chat.chatterGrid.GetComponentsInChildren<ChatterListItemController>().Single(c => Text(c.nameTrans) == "Bess");
 		bess.SendMessage("OnShow", bess.gameObject);
 		Panel<ChatterWidgetController>("ChatterWidgetPanel").SendMessage("OnPrivateChat");
 		Assert.Contains("Bess", Text(chat.nameTrans));
-		Type(chat.chatUIInput, "Hi");
+		TypeText(chat.chatUIInput, "Hi");
 		chat.SendMessage("OnChat");
-		StepUntil(() => Requests(23201).Length == 2, 5, "the private line sent");
-		Assert.Contains("\"toGpId\":\"8001\"", Requests(23201)[1]);
+		StepUntil(() => run_.Requests(23201).Length == 2, 5, "the private line sent");
+		Assert.Contains("\"toGpId\":\"8001\"", run_.Requests(23201)[1]);
 		run_.AssertCleanLog();
 	}
 
@@ -268,10 +216,10 @@ public class SocialJobsTests : IDisposable
 		run_.Reply(23301, "{\"sc\":0,\"tc\":1400000000,\"societys\":[{\"id\":\"s1\",\"name\":\"Krakens\",\"rank\":1,\"fame\":1200,\"societyLordName\":\"Morgan\",\"memberNum\":20,\"maxMemberNum\":30}," +
 			"{\"id\":\"s2\",\"name\":\"Gulls\",\"rank\":2,\"fame\":900,\"societyLordName\":\"Anne\",\"memberNum\":12,\"maxMemberNum\":30}]}");
 		run_.Reply(23304, "{\"sc\":0}");
-		ToShip().OnEnterSociety();
+		run_.ToShip().OnEnterSociety();
 		SocietyController society = Panel<SocietyController>("UISociety");
 		// The answer (no guild) puts the panel on its create page first.
-		StepUntil(() => Requests(23303).Length == 1, 5, "my guild asked");
+		StepUntil(() => run_.Requests(23303).Length == 1, 5, "my guild asked");
 		StepFor(0.5);
 		society.btnSocietyRank.SendMessage("OnClick");
 		SocietyRankController ranks = society.GetComponentInChildren<SocietyRankController>();
@@ -282,12 +230,12 @@ public class SocialJobsTests : IDisposable
 
 		rows[1].btnSocietyView.SendMessage("OnClick");
 		SocietyInfoViewer viewer = Panel<SocietyInfoViewer>("UISocietyInfoPanel");
-		Assert.Contains("\"societyId\":\"s2\"", Requests(23303)[1]);
+		Assert.Contains("\"societyId\":\"s2\"", run_.Requests(23303)[1]);
 		Assert.Equal(new[] { "Gulls", "900", "We fly" }, new[] { viewer.societyName.text, viewer.labFame.text, viewer.labDesc.text });
 
 		rows[1].btnSocietyRequest.SendMessage("OnClick");
-		StepUntil(() => Requests(23304).Length == 1, 5, "the application");
-		Assert.Contains("\"societyId\":\"s2\"", Requests(23304)[0]);
+		StepUntil(() => run_.Requests(23304).Length == 1, 5, "the application");
+		Assert.Contains("\"societyId\":\"s2\"", run_.Requests(23304)[0]);
 		run_.AssertCleanLog();
 	}
 
@@ -297,25 +245,25 @@ public class SocialJobsTests : IDisposable
 	[Fact]
 	public void GuildIsCreated()
 	{
-		ReplyConfigs(Config("GameConfigSocietyBadge", "[{\"id\":3},{\"id\":5,\"currencyType\":2,\"currency\":100}]"));
+		run_.ReplyConfigs(Config("GameConfigSocietyBadge", "[{\"id\":3},{\"id\":5,\"currencyType\":2,\"currency\":100}]"));
 		run_.Reply(23303, "{\"sc\":0}");
 		run_.Reply(23300, "{\"sc\":0,\"id\":\"s9\",\"name\":\"Otters\",\"societyDuty\":0,\"count\":1,\"maxCount\":20}");
-		ToShip().OnEnterSociety();
+		run_.ToShip().OnEnterSociety();
 		SocietyController society = Panel<SocietyController>("UISociety");
-		StepUntil(() => Requests(23303).Length == 1, 5, "my guild asked");
+		StepUntil(() => run_.Requests(23303).Length == 1, 5, "my guild asked");
 		StepFor(0.5);
 		SocietyCreatorController create = society.societyCreatePanel.GetComponent<SocietyCreatorController>();
 		Assert.True(create.gameObject.activeInHierarchy);
 		Transform badges = create.logoPrefab.transform.parent;
 		Assert.Equal(new[] { "3" }, badges.Cast<Transform>().Where(b => b != create.logoPrefab.transform).Select(b => b.name));
 
-		Type(create.inputName, "Otters");
-		Type(create.inputDesc, "We swim");
+		TypeText(create.inputName, "Otters");
+		TypeText(create.inputDesc, "We swim");
 		badges.Find("3").SendMessage("OnClick");
 		create.btnCreate.SendMessage("OnClick");
 		StepUntil(() => society.societyManagerPanel.activeSelf, 5, "my guild shown");
-		Assert.Contains("\"name\":\"Otters\",\"logo\":3", Requests(23300).Single());
-		Assert.Contains("\"des\":\"We swim\"", Requests(23300)[0]);
+		Assert.Contains("\"name\":\"Otters\",\"logo\":3", run_.Requests(23300).Single());
+		Assert.Contains("\"des\":\"We swim\"", run_.Requests(23300)[0]);
 		Assert.False(create.gameObject.activeSelf);
 		Assert.True(SocietyManager.GetInstance().IsJoinSociety());
 		Assert.Equal("Otters", SocietyManager.GetInstance().GetSocietyInfo().GetSocietyName());
@@ -331,7 +279,7 @@ public class SocialJobsTests : IDisposable
 		run_.Reply(23303, "{\"sc\":0,\"id\":\"s1\",\"name\":\"Krakens\",\"fame\":1200,\"rank\":1,\"count\":2,\"maxCount\":30,\"societyDuty\":2,\"members\":[" +
 			"{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"type\":2,\"level\":1,\"fame\":10},{\"gpId\":\"8009\",\"name\":\"Morgan\",\"type\":0,\"level\":30,\"fame\":900}]}");
 		run_.Reply(23309, "{\"sc\":0}");
-		ToShip().OnEnterSociety();
+		run_.ToShip().OnEnterSociety();
 		SocietyController society = Panel<SocietyController>("UISociety");
 		SocietyManagerController mine = society.societyManagerPanel.GetComponent<SocietyManagerController>();
 		StepUntil(() => society.societyManagerPanel.activeSelf && mine.societyName.text == "Krakens", 5, "my guild");
@@ -344,7 +292,7 @@ public class SocialJobsTests : IDisposable
 		mine.btnQuit.SendMessage("OnClick");
 		Panel<UIConfirmController>("UIConfirmPanel").SendMessage("OnConfirm");
 		StepUntil(() => society.societyCreatePanel.activeSelf, 5, "the guild left");
-		Assert.Contains("\"societyId\":\"s1\"", Requests(23309).Single());
+		Assert.Contains("\"societyId\":\"s1\"", run_.Requests(23309).Single());
 		Assert.False(SocietyManager.GetInstance().IsJoinSociety());
 		Assert.False(society.societyManagerPanel.activeSelf);
 		run_.AssertCleanLog();
@@ -356,11 +304,11 @@ public class SocialJobsTests : IDisposable
 	[Fact]
 	public void BudoIntroShowsChampionAndSignsUp()
 	{
-		ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
+		run_.ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
 		run_.Reply(24002, "{\"sc\":0,\"session\":3,\"signUp\":false,\"signUpCount\":11,\"begin\":false," +
 			"\"champion\":{\"level\":30,\"name\":\"Morgan\",\"nobility\":1,\"16StrongerCount\":4,\"societyName\":\"Krakens\",\"gpId\":\"8009\"}}");
 		run_.Reply(24000, "{\"sc\":0,\"signUpCount\":12,\"costCoin\":200}");
-		ToShip();
+		run_.ToShip();
 		NavigatorManager.GetInstance().OpenPage(320000);
 		UITabsComponent budo = Panel<UITabsComponent>("BudoTabPanel");
 		StepUntil(() => budo.GetComponentInChildren<BudoIntroController>() != null, 5, "the intro tab");
@@ -375,7 +323,7 @@ public class SocialJobsTests : IDisposable
 		ConfirmDlg confirm = Panel<ConfirmDlg>("ConfirmDlg");
 		confirm.confirmBtn.SendMessage("OnClick");
 		StepUntil(() => intro.applyNum.text == "12", 5, "the sign-up");
-		Assert.Contains("\"gpId\":\"7001\"", Requests(24000).Single());
+		Assert.Contains("\"gpId\":\"7001\"", run_.Requests(24000).Single());
 		Assert.Equal(coin - 200, PlayerInfo.GetInstance().GetCoin());
 		Assert.False(intro.applyBtnObj.activeSelf);
 		Assert.True(intro.getAttrBtnObj.activeSelf);
@@ -390,7 +338,7 @@ public class SocialJobsTests : IDisposable
 		run_.Reply(24002, "{\"sc\":0,\"session\":3,\"signUpCount\":11,\"champion\":{\"level\":30,\"name\":\"Morgan\",\"nobility\":1,\"gpId\":\"8009\"}}");
 		run_.Reply(22900, "{\"sc\":0,\"availPraisedCount\":1,\"gpId\":\"8009\",\"name\":\"Morgan\",\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
 		run_.Reply(22001, "{\"sc\":0,\"friends\":[]}");
-		ToShip();
+		run_.ToShip();
 		NavigatorManager.GetInstance().OpenPage(320000);
 		UITabsComponent budo = Panel<UITabsComponent>("BudoTabPanel");
 		StepUntil(() => budo.GetComponentInChildren<BudoIntroController>() != null, 5, "the intro tab");
@@ -400,8 +348,8 @@ public class SocialJobsTests : IDisposable
 		intro.viewBtnObj.SendMessage("OnClick");
 		Panel<ConfirmDlg>("ConfirmDlg").confirmBtn.SendMessage("OnClick");
 		StepUntil(() => Application.loadedLevelName == "FriendPeep" && Find<FriendPeepUIPanelController>("FriendPeepUIPanel") != null, 10, "the champion's ship");
-		Assert.All(Requests(22900), r => Assert.Contains("\"fGpId\":\"8009\"", r));
-		Assert.Single(Requests(22001));
+		Assert.All(run_.Requests(22900), r => Assert.Contains("\"fGpId\":\"8009\"", r));
+		Assert.Single(run_.Requests(22001));
 		Assert.True(FriendManager.GetInstance().IsFriendPeepMode());
 		Assert.Equal("Morgan", FriendManager.GetInstance().GetFriendPlayerInfo().GetUserName());
 
@@ -417,11 +365,11 @@ public class SocialJobsTests : IDisposable
 	[Fact]
 	public void BudoExchangeTakesPirateCoins()
 	{
-		ReplyConfigs(Config("GameConfigBudoReward", "[{\"knapsackType\":1,\"num\":2,\"score\":50},{\"knapsackType\":2,\"num\":1,\"score\":500}]"));
-		ReplyProfile("\"pirateCoin\":120");
+		run_.ReplyConfigs(Config("GameConfigBudoReward", "[{\"knapsackType\":1,\"num\":2,\"score\":50},{\"knapsackType\":2,\"num\":1,\"score\":500}]"));
+		run_.ReplyProfile("\"pirateCoin\":120");
 		run_.Reply(24016, "{\"sc\":0}");
 		run_.Reply(24015, "{\"sc\":0,\"costPirateCoin\":50}");
-		ToShip();
+		run_.ToShip();
 		NavigatorManager.GetInstance().OpenPage(320000);
 		UITabsComponent budo = Panel<UITabsComponent>("BudoTabPanel");
 		StepUntil(() => budo.GetComponentInChildren<BudoIntroController>() != null, 5, "the intro tab");
@@ -435,7 +383,7 @@ public class SocialJobsTests : IDisposable
 
 		items[0].SendMessage("OnExchange", items[0].exchangeButtonObj);
 		StepUntil(() => exchange.scoreLabel.text == "70", 5, "the exchange");
-		Assert.Contains("\"knapsackType\":1,\"data\":\"\",\"num\":2", Requests(24015).Single());
+		Assert.Contains("\"knapsackType\":1,\"data\":\"\",\"num\":2", run_.Requests(24015).Single());
 		Assert.Equal(70, PlayerInfo.GetInstance().GetPirateCoin());
 		run_.AssertCleanLog();
 	}
