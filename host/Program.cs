@@ -1,8 +1,12 @@
 // The start: does what Unity does for the game. It points the engine stand-in at src/Resources and a
 // writable folder, registers what each scene holds (the scenes themselves are not written: each is a
 // list of objects and the components on them, named as a scene names its scripts), loads StartupScene
-// and steps frames at a fixed delta until the program quits, or for the given number of frames.
+// and steps frames at a fixed delta until the program quits, or for the given number of frames. The console is
+// the input device: each line typed is a key pressed for a frame (a KeyCode name: Escape, Q), or else the name
+// of an object tapped, as NGUI's camera taps it (OnClick). Input comes at a player's pace: a line a second
+// after the one before it, and a tap a second after its object shows.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
@@ -11,6 +15,10 @@ using UnityEngine;
 public static class Program
 {
     const float DELTA_TIME = 0.05f;
+    const float INPUT_INTERVAL = 1f;
+
+    static readonly ConcurrentQueue<string> typed_ = new ConcurrentQueue<string>();
+    static float nextInput_;
 
     // Objects a scene holds inactive, until the code shows them.
     static readonly HashSet<string> INACTIVE = new HashSet<string> { "GameCreate" };
@@ -142,12 +150,49 @@ public static class Program
         string root = FindRoot();
         Setup(Path.Combine(root, "src", "Resources"), Path.Combine(root, "host", "bin", "writable"));
         Application.LoadLevel("StartupScene");
+        new Thread(ReadConsole) { IsBackground = true }.Start();
         for (int i = 0; i < frames && !Engine.QuitRequested; i++)
         {
+            TakeInput();
             Engine.Step(DELTA_TIME);
             Thread.Sleep((int)(DELTA_TIME * 1000));
         }
         return 0;
+    }
+
+    static void ReadConsole()
+    {
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            typed_.Enqueue(line.Trim());
+        }
+    }
+
+    static void TakeInput()
+    {
+        string line;
+        if (Time.time < nextInput_ || !typed_.TryPeek(out line))
+        {
+            return;
+        }
+        KeyCode key;
+        if (Enum.TryParse(line, out key) && Enum.IsDefined(typeof(KeyCode), key))
+        {
+            Engine.KeysDown.Add(key);
+        }
+        else
+        {
+            GameObject tapped = GameObject.Find(line);
+            if (tapped == null)
+            {
+                nextInput_ = Time.time + INPUT_INTERVAL;
+                return;
+            }
+            tapped.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+        typed_.TryDequeue(out line);
+        nextInput_ = Time.time + INPUT_INTERVAL;
     }
 
     static string FindRoot()

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): input devices. There are none: nothing is pressed or touched.
+// Stand-in for the Unity engine (UnityEngine): input devices. The keyboard is the host's (Engine.KeysDown);
+// there is no mouse and no touch screen.
 namespace UnityEngine
 {
     public static class Input
@@ -20,7 +21,7 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key)
         {
-            return false;
+            return Engine.KeysDown.Contains(key);
         }
 
         public static bool GetMouseButton(int button)

@@ -2,7 +2,8 @@
 // PATH.json: a prefab view ({"components": {Type: {field: value}}, "children": {name: view}}), or the serialized
 // fields of the ScriptableObject named like the file, or else a text asset; PATH.txt / PATH.bytes: a text asset;
 // PATH.png: a texture. Anything else is missing art: a blank placeholder. In a prefab view, an object field's value
-// is an asset path, or "./child/path": that object (or its component) under the object the field is on.
+// is an asset path, or "./child/path": that object (or its component) under the object the field is on, or "..":
+// that object's parent.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -199,9 +200,9 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(t))
             {
-                if (viewNode_ != null && v.GetString().StartsWith("./"))
+                if (viewNode_ != null && (v.GetString().StartsWith("./") || v.GetString() == ".."))
                 {
-                    Transform node = viewNode_.Find(v.GetString().Substring(2));
+                    Transform node = v.GetString() == ".." ? viewNode_.parent : viewNode_.Find(v.GetString().Substring(2));
                     return t == typeof(GameObject) ? node.gameObject : typeof(Component).IsAssignableFrom(t) ? node.GetComponent(t) : null;
                 }
                 return Load(v.GetString(), t);

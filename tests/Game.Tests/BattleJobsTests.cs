@@ -240,10 +240,11 @@ public class BattleJobsTests : IDisposable
         Assert.Equal(1, PlayerInfo.GetInstance().GetBuyArenaCount());
 
         // The rank reward is claimed: its coins come in and the reward bar goes.
+        int coins = PlayerInfo.GetInstance().GetCoin();
         run_.Reply(21304, "{\"sc\":0,\"remaindTime\":1400086400,\"addCoin\":200}");
         arena.gameObject.SendMessage("OnRequstReward");
         StepUntil(() => !ArenaManager.GetInstance().IsReward(), 5, "the reward claimed");
-        Assert.Equal(300, PlayerInfo.GetInstance().GetCoin());
+        Assert.Equal(coins + 200, PlayerInfo.GetInstance().GetCoin());
         Assert.False(arena.rewardBar_.activeSelf);
         run_.AssertCleanLog();
     }

@@ -217,10 +217,10 @@ public sealed class GameRun : IDisposable
         return panel;
     }
 
-    // The tap on "enter": its button's message to the panel, then the fade-in runs.
+    // The tap on "enter" (its button's message to the panel), as the host's console taps it; then the fade-in runs.
     public static void TapEnter(EnterGamePanelUI panel)
     {
-        panel.gameObject.SendMessage("OnEnterGame", panel.enterGameForeground.gameObject);
+        panel.transform.Find("EnterGameButton").gameObject.SendMessage("OnClick");
     }
 
     // The sign-in the platform offers (Garvofen: its account panel), by quick play; the start
@@ -229,7 +229,7 @@ public sealed class GameRun : IDisposable
     {
         TapEnter(panel);
         StepUntil(() => GameObject.Find("GarvofenLoginPanel(Clone)") != null, 5, "the sign-in panel");
-        GameObject.Find("GarvofenLoginPanel(Clone)").SendMessage("OnQuickLogin");
+        GameObject.Find("QuickGameButton").SendMessage("OnClick");
         StepUntil(() => SessionManager.GetInstance().HasLoginId() && LoginManager.GetInstance().IsIdleState(), 5, "the sign-in");
         Assert.Equal(LOGIN_ID, SessionManager.GetInstance().GetLoginId());
         Assert.Equal(AccountType.QuickGame, SessionManager.GetInstance().GetAccountType());

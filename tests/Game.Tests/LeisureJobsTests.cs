@@ -128,8 +128,9 @@ public class LeisureJobsTests : IDisposable
         GiftController panel = Find<GiftController>("GiftPanel(Clone)");
         Assert.Equal("Fair winds", panel.titleLabelTrans.GetComponent<UILabel>().text);
         Assert.Equal("For a new captain.", panel.descLabelTrans.GetComponent<UILabel>().text);
+        int money = PlayerInfo.GetInstance().GetMoney();
         panel.gameObject.SendMessage("OnEnter");
-        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 40, 5, "the gift");
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 40, 5, "the gift");
         Assert.Contains("\"giftId\":5", Request(20010));
         StepFor(1);
         Assert.Null(Find<GiftController>("GiftPanel(Clone)"));
@@ -195,8 +196,9 @@ public class LeisureJobsTests : IDisposable
         Assert.False(rows[1].finishObj.activeSelf);
 
         // The panel's "top task" button claims the first row.
+        int money = PlayerInfo.GetInstance().GetMoney();
         panel.gameObject.SendMessage("OnGetTopTask");
-        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 7, 5, "the task's reward");
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 7, 5, "the task's reward");
         Assert.Contains("\"taskId\":10", Request(21400));
         StepFor(0.5);
         Assert.Equal(new[] { 11 }, panel.uiGrid.GetComponentsInChildren<TaskItemController>().Select(r => r.GetTask().GetID()));

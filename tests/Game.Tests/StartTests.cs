@@ -34,6 +34,10 @@ public class StartTests : IDisposable
         Assert.True(LoginManager.GetInstance().IsIdleState());
         Assert.False(SessionManager.GetInstance().HasLoginId());
         run_.AssertCleanLog();
+        // Escape (the back key), as Main reads it, ends the program.
+        Engine.KeysDown.Add(KeyCode.Escape);
+        StepFor(0.1f);
+        Assert.True(Engine.QuitRequested);
     }
 
     // Someone without a captain on the server (20004 answers exist 0) creates one.
@@ -58,10 +62,11 @@ public class StartTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // The shipped data's player (20004 answers exist 1 with a profile and a ship) goes on board.
+    // A player the server knows (20004 answers exist 1 with a profile and a ship) goes on board.
     [Fact]
     public void AKnownPlayerIsTakenToTheShip()
     {
+        run_.ReplyProfile("\"exp\":120,\"money\":48");
         EnterGamePanelUI panel = run_.StartToLoginScreen();
         run_.SignInByQuickPlay(panel);
 
@@ -74,6 +79,13 @@ public class StartTests : IDisposable
         StepUntil(() => UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 5, "the ship's panel");
         Assert.Equal(1, CabinManager.GetInstance().GetCabinGroup());
         Assert.NotNull(CabinManager.GetInstance().GetCabin(0));
+        // The HUD shows the player's name, level (exp 120: level 2 of GameConfigPlayer) and diamonds.
+        PlayerInfoController hud = Find<PlayerInfoController>("BaseUIPanel");
+        Assert.Equal(2, PlayerInfo.GetInstance().GetLevel());
+        Assert.Equal(48, PlayerInfo.GetInstance().GetMoney());
+        Assert.Equal("Captain Finn", Text(hud.playerNameText));
+        Assert.Equal("2", Text(hud.levelText));
+        Assert.Equal("48", Text(hud.moneyText));
         StepFor(10);
         Assert.Equal("ShipInside", Application.loadedLevelName);
         run_.AssertCleanLog();
@@ -96,7 +108,7 @@ public class StartTests : IDisposable
         create.nameUIInput.gameObject.SendMessage("OnInput", "\b\b\b\b\b\b\b\b\b\b\b\b\b\bAnne");
         create.nameUIInput.gameObject.SendMessage("OnSelect", false);
         Assert.Equal("Anne", create.nameUIInput.label.text);
-        create.gameObject.SendMessage("OnConfirm", create.playButtonTrans.gameObject);
+        create.playButtonTrans.gameObject.SendMessage("OnClick");
 
         StepUntil(() => Application.loadedLevelName == "PlotScene" && Find<PlotController>("PlotController") != null, 10, "the plot");
         Assert.True(GameManager.GetInstance().IsModelFinishedImpl());
