@@ -125,4 +125,23 @@ public class StartTests : IDisposable
         Assert.Equal("ShipInside", Application.loadedLevelName);
         run_.AssertCleanLog();
     }
+
+    // Back from the background (the engine's OnApplicationPause), the game asks the server's time
+    // (20001) and the player's data (20004) again, and takes touches once they are in.
+    [Fact]
+    public void BackFromTheBackgroundTheTimeAndThePlayerAreSynced()
+    {
+        run_.ToShip();
+        run_.Reply(20001, "{\"sc\":0,\"tc\":1400003600}");
+        run_.ReplyProfile("\"money\":60");
+        GameObject scenes = GameObject.Find("HTSceneManager");
+        scenes.SendMessage("OnApplicationPause", true);
+        scenes.SendMessage("OnApplicationPause", false);
+        Assert.True(GameManager.GetInstance().IsInPause());
+        StepUntil(() => !GameManager.GetInstance().IsInPause(), 5, "the player synced");
+        Assert.Equal(60, PlayerInfo.GetInstance().GetMoney());
+        Assert.Single(run_.Requests(20001));
+        Assert.Equal(2, run_.Requests(20004).Length);
+        run_.AssertCleanLog();
+    }
 }
