@@ -109,6 +109,33 @@ public class BattleJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
+    // In-battle treasure pickup: a chest of the reply's battle ("treasures") floats up in the OnBattle
+    // scene on its turn; a tap on it sends 20011 (its id), and what it holds is added and shown.
+    [Fact]
+    public void AChestFloatingUpInTheBattleIsPickedUp()
+    {
+        StoryController stage = ToStage();
+        // Four turns, the player's ship holding chest 77; two shots are played.
+        string shot = "{\"type\":0,\"cast\":1,\"target\":101,\"hp\":-10,\"turnCount\":";
+        run_.Reply(21500, "{\"sc\":0,\"pp\":10,\"isWin\":1,\"log\":[{\"isWin\":1,\"count\":4,\"attack\":{\"treasures\":[\"77\"]},\"turns\":[" + shot + "0}," + shot + "1}]}]}");
+        run_.Reply(20011, "{\"sc\":0,\"addCoin\":30}");
+        int coins = PlayerInfo.GetInstance().GetCoin();
+        stage.gameObject.SendMessage("OnBattle");
+        StepUntil(() => Find<BattleTreasureBehavior>("TreasureBox(Clone)") != null, 10, "the chest");
+        Assert.Equal("OnBattle", Application.loadedLevelName);
+
+        // The tap, as the battle camera's touch sends it to the chest.
+        BattleTreasureBehavior chest = Find<BattleTreasureBehavior>("TreasureBox(Clone)");
+        chest.gameObject.SendMessage("OnClickSelect", new TouchInfo(0, Vector2.zero));
+        StepUntil(() => PlayerInfo.GetInstance().GetCoin() == coins + 30, 5, "the chest's coins");
+        Assert.Contains("\"id\":\"77\"", ServerGot(20011));
+        Assert.Equal("+ 30", Find<CurrencyTipController>("CurrencyTipPanel(Clone)").labelSprite.text);
+        StepUntil(() => !chest, 5, "the chest opened and gone");
+        BackToShip(PlayBattle());
+        Assert.Equal(coins + 30, PlayerInfo.GetInstance().GetCoin());
+        run_.AssertCleanLog();
+    }
+
     [Fact]
     public void ArenaListsOpponentsAndChallengesOne()
     {

@@ -289,4 +289,40 @@ public class ForgeJobsTests : IDisposable
 		Assert.True(logo.useObj.activeSelf);
 		run_.AssertCleanLog();
 	}
+
+	// W4 (cloth): the dock's cloth tab offers cloth 1, not owned; it is bought (23601, the price
+	// taken off the diamonds), worn (23602) and taken off again (23603, cloth 0).
+	[Fact]
+	public void AShipClothIsBoughtWornAndTakenOff()
+	{
+		run_.Reply(23601, "{\"sc\":0,\"currencyType\":2,\"costCurrency\":30}");
+		run_.Reply(23602, "{\"sc\":0}");
+		run_.Reply(23603, "{\"sc\":0}");
+		OpenDock(4, Config("GameConfigWarShipLevel", Level(101, 1, 0, ",\"knapsack\":\"[]\"")) + ","
+			+ Config("GameConfigShipCloth", "{\"id\":1,\"order\":1,\"currencyType\":2,\"currency\":30}"), "{\"id\":101}],\"money\":100");
+		WarshipClothPanel cloth = Find<WarshipClothPanel>("WarshipClothTab(Clone)");
+		Assert.Equal(LanguageManager.GetInstance().GetText("cloth_1_name"), cloth.nameTxt.text);
+		Assert.True(cloth.buyHtml.activeSelf);
+
+		cloth.buyOrUseBtn.SendMessage("OnClick");
+		StepUntil(() => GameObject.Find("ClothBuyPanel(Clone)") != null, 5, "the cloth's price");
+		GameObject.Find("ClothBuyPanel(Clone)").SendMessage("OnBuy");
+		StepUntil(() => !cloth.buyHtml.activeSelf, 5, "the cloth bought");
+		Assert.Equal(1, Requests(23601, "\"cloth\":1"));
+		Assert.Equal(70, PlayerInfo.GetInstance().GetMoney());
+		Assert.True(WarShipManager.GetInstance().HasWarship(1));
+		Assert.False(cloth.selectedFlag.activeSelf);
+
+		cloth.buyOrUseBtn.SendMessage("OnClick");
+		StepUntil(() => cloth.selectedFlag.activeSelf, 5, "the cloth worn");
+		Assert.Equal(1, Requests(23602, "\"cloth\":1"));
+		Assert.Equal(1, WarShipManager.GetInstance().GetClothId());
+
+		cloth.buyOrUseBtn.SendMessage("OnClick");
+		StepUntil(() => !cloth.selectedFlag.activeSelf, 5, "the cloth taken off");
+		Assert.Equal(1, Requests(23603, "\"cloth\":0"));
+		Assert.False(WarShipManager.GetInstance().IsEquipCloth());
+		Assert.False(cloth.buyHtml.activeSelf);
+		run_.AssertCleanLog();
+	}
 }

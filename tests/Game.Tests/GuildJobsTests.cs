@@ -221,6 +221,48 @@ public class GuildJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// G8: a story chapter's page asks who holds it (21503) and shows the lord guild; its occupy node
+	// opens the occupation panel (21509): the player leads the room against the lord and fights (21505).
+	[Fact]
+	public void ChapterOccupationShowsTheLordAndFights()
+	{
+		string room = "{\"sc\":0,\"canOccupy\":1,\"lordSociety\":{\"id\":\"s2\",\"name\":\"Gulls\"},\"lordMembers\":[{\"gpId\":\"8001\",\"name\":\"Bess\",\"level\":7}]," +
+			"\"occupySociety\":{\"id\":\"s1\",\"name\":\"Krakens\"},\"occupyMembers\":[{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1}],\"roomId\":\"r9\",\"isFullyOccupy\":0,\"endTime\":1400000600}";
+		run_.ReplyConfigs(Config("GameConfigStoryBigMap", "[{\"chapterId\":100,\"name\":\"chapter_100\",\"mapX\":0,\"mapY\":0}]"),
+			Config("GameConfigStorySmallMap", "[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]"),
+			Config("GameConfigStoryEnemy", "[{\"enemyId\":1,\"storyId\":101,\"star\":3,\"order\":1}]"),
+			Config("GameConfigOccupyReward", "[{\"chapterId\":100,\"addCoin\":500}]"));
+		run_.ReplyProfile("\"storyId\":101");
+		run_.Reply(21503, "{\"sc\":0,\"society\":{\"id\":\"s2\",\"name\":\"Gulls\",\"logo\":3,\"isKing\":true},\"canOccupy\":1}");
+		run_.Reply(21509, room);
+		run_.Reply(21504, room);
+		run_.Reply(21505, "{\"sc\":0,\"battleLog\":{\"isWin\":1,\"log\":[{\"isWin\":1}]}}");
+		run_.ToShip().OnStory();
+		StepUntil(() => GameObject.Find("ChapterNode(Clone)") != null, 5, "the chapter node");
+		GameObject.Find("ChapterNode(Clone)").SendMessage("OnButtonDown", GameObject.Find("ChapterNode(Clone)"));
+		SocietyStoryOccupyNode node = (SocietyStoryOccupyNode)Panel<MapStoryController>("MapStoryController").occupyNode;
+		Assert.False(node.kingViewObj.activeSelf || node.logoForSociety.gameObject.activeSelf);
+		StepUntil(() => TranscriptManager.GetInstance().GetCurMapSocietyName() == "Gulls", 5, "the chapter's lord");
+		Assert.Contains("\"chapterId\":100", run_.Requests(21503)[0]);
+		Assert.True(node.kingViewObj.activeSelf && node.logoForSociety.gameObject.activeSelf && node.haloObj.activeSelf);
+
+		node.nodeObj.SendMessage("OnClick");
+		UITabsComponent tabs = Panel<UITabsComponent>("OccupyTabPanel");
+		StepUntil(() => tabs.tabs[0].controller != null && tabs.tabs[0].controller.transform.Find("btnObj").gameObject.activeSelf, 5, "the room built");
+		Transform occupy = tabs.tabs[0].controller.transform;
+		Assert.Contains("\"gpId\":\"7001\",\"chapterId\":100", run_.Requests(21509)[0]);
+		Assert.Equal(new[] { "Gulls", "Krakens" }, new[] { Text(occupy.Find("societyName")), Text(occupy.Find("occupyName")) });
+		Assert.Equal("1", occupy.Find("OccupySlot0").GetComponentInChildren<SocietyOccupyPlayerItem>().detail.levelTxt.text);
+		Assert.Equal("s1", SocietyManager.GetInstance().GetMySocietyId());
+
+		occupy.Find("btnObj").gameObject.SendMessage("OnClick");
+		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the fight");
+		Assert.Contains("\"roomId\":\"r9\",\"chapterId\":100,\"societyId\":\"s2\"", run_.Requests(21505).Single());
+		Assert.Equal(BattleSourceType.occupy, BattleManager.GetInstance().GetBattleParams().GetBattleType());
+		Assert.Equal(SessionManager.Page.Occupy, SessionManager.GetInstance().GetPage());
+		run_.AssertCleanLog();
+	}
+
 	// The budo cabin's page, on the tab of that index, once its intro tab is up.
 	UITabsComponent BudoTab(int index)
 	{
