@@ -30,6 +30,7 @@ public class SignInInitManager
 		JsonValue profile = json.Get("gameProfile");
 		// The knapsack feeds the sailor tokens, which the ship's battle props below read.
 		KnapsackManager.GetInstance().Load(profile.Get("knapsacks"));
+		TranscriptManager.GetInstance().FetchTreasureCount(profile);
 		ArmamentManager.GetInstance().Load(profile.Get("armaments"));
 		WarShipManager.GetInstance().Load(profile);
 		PetManager.Instance.Load(profile);

@@ -62,6 +62,12 @@ public static class FB
     static void Request(string query, HttpMethod method, FacebookDelegate callback)
     {
         string path = Path(query);
+        if (method == HttpMethod.POST && (path == "me/photos" || path == "me/feed"))
+        {
+            // A post is a share: it is cancelled, as the other shares are.
+            Cancelled(callback);
+            return;
+        }
         SdkCallbacks.Post(() =>
         {
             string text = null;

@@ -32,7 +32,7 @@ public class BattleJobsTests : IDisposable
 
     // The shipped configs and profile, with the tables above and a player at a stage (101, the
     // first) holding power, coins, money and raids.
-    void ToShipWithStory(int pp = 60, int storyId = 101, int raids = 3)
+    void ToShipWithStory(int pp = 60, int storyId = 101, int raids = 3, string more = "")
     {
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "Game.sln")))
@@ -43,7 +43,7 @@ public class BattleJobsTests : IDisposable
         // The daily tasks take the daily stamina task (type DailyPhysicalPower) too.
         string configs = File.ReadAllText(Path.Combine(data, "20000.json")).Replace("{\"taskId\":4,\"type\":100004}", "{\"taskId\":4,\"type\":100004},{\"taskId\":5,\"type\":100007}").TrimEnd();
         run_.Reply(20000, configs.Substring(0, configs.LastIndexOf(']')) + "," + STORY_CONFIGS + "]}");
-        run_.Reply(20004, File.ReadAllText(Path.Combine(data, "20004.json")).Replace("\"nobilityLevel\":1", "\"nobilityLevel\":1,\"storyId\":" + storyId + ",\"pp\":" + pp + ",\"buyPpTimes\":2,\"money\":100,\"coin\":100,\"coinCapacity\":10000,\"availablePillageCount\":" + raids));
+        run_.Reply(20004, File.ReadAllText(Path.Combine(data, "20004.json")).Replace("\"nobilityLevel\":1", "\"nobilityLevel\":1,\"storyId\":" + storyId + ",\"pp\":" + pp + ",\"buyPpTimes\":2,\"money\":100,\"coin\":100,\"coinCapacity\":10000,\"availablePillageCount\":" + raids + more));
         run_.StartToShip();
         // The ship's loading screen goes away before the player acts.
         StepFor(1.5);
@@ -441,6 +441,34 @@ public class BattleJobsTests : IDisposable
         StepUntil(() => rob.state_ == RobController.RobState.noCandidate, 5, "the raids back");
         Assert.Equal(3, PlayerInfo.GetInstance().GetRobAvailableCount());
         Assert.Equal(1, PlayerInfo.GetInstance().GetSpeedUpOfPillageCount());
+        run_.AssertCleanLog();
+    }
+
+    // Treasure hunt: from the story map a treasure map of the bag is hunted (22700, its type); the
+    // hunt's battle plays, and back on board the map's treasure panel opens again.
+    [Fact]
+    public void ATreasureMapIsHuntedFromTheStoryMap()
+    {
+        ToShipWithStory(60, 101, 3, ",\"availTreasureCount\":3,\"treasureCount\":5,\"knapsacks\":[{\"type\":1501,\"num\":2}]");
+        Tap("BaseUIPanel", "OnStory");
+        MapController map = Panel<MapController>("MapController");
+        map.gameObject.SendMessage("OnTreasure");
+        Panel<TreasureController>("TreasurePanel");
+        StepUntil(() => GameObject.Find("TreasureListItem(Clone)") != null, 5, "the treasure maps");
+        TreasureListItemController item = Find<TreasureListItemController>("TreasureListItem(Clone)");
+        Assert.EndsWith("x2[-]", Text(item.nameTrans));
+
+        run_.Reply(22700, "{\"sc\":0,\"availCount\":2,\"addCoin\":300,\"costInfo\":[{\"type\":1501,\"num\":1}],\"isWin\":1,\"log\":[{\"isWin\":1}]}");
+        int coins = PlayerInfo.GetInstance().GetCoin();
+        item.gameObject.SendMessage("OnButtonDown", item.gameObject);
+        WarPrizeController prize = PlayBattle();
+        Assert.Contains("\"type\":1501", ServerGot(22700));
+        Assert.Equal(BattleSourceType.treasure, BattleManager.GetInstance().GetBattleParams().GetBattleType());
+        Assert.Equal(2, TranscriptManager.GetInstance().GetAvailableTreasureCount());
+        Assert.Equal(coins + 300, PlayerInfo.GetInstance().GetCoin());
+        Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum((KnapsackType)1501));
+        BackToShip(prize);
+        StepUntil(() => Find<TreasureController>("TreasurePanel(Clone)") != null, 5, "the treasure panel again");
         run_.AssertCleanLog();
     }
 }

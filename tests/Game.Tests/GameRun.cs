@@ -133,11 +133,11 @@ public sealed class GameRun : IDisposable
         }
     }
 
-    // The program starts from nothing: the game's static state (singletons, caches) is as at a
-    // fresh start of the process.
+    // The program starts from nothing: the game's and the phone services' static state (singletons,
+    // caches, sign-ins) is as at a fresh start of the process.
     static void ResetGame()
     {
-        foreach (Type type in typeof(GamePlatform).Assembly.GetTypes())
+        foreach (Type type in typeof(GamePlatform).Assembly.GetTypes().Concat(typeof(FB).Assembly.GetTypes()))
         {
             if (type.ContainsGenericParameters)
             {

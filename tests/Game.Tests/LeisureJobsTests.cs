@@ -408,6 +408,52 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
+    // M1: in the maze scene the sailor sprints on a rush item (27003), turns and walks the maze's
+    // row to its end; the run ends (27004), the result shows the reward and leads back to the ship.
+    [Fact]
+    public void AMazeRunIsWalkedToItsEnd()
+    {
+        run_.Reply(23904, "{\"sc\":0,\"availCount\":2,\"hasBuyCount\":0}");
+        run_.Reply(23900, "{\"sc\":0,\"availCount\":1,\"treasureIds\":[]}");
+        run_.Reply(27003, "{\"sc\":0,\"costInfo\":[{\"type\":30,\"num\":1}]}");
+        run_.Reply(27004, "{\"sc\":0,\"addCoin\":50,\"addSailorExp\":20}");
+        OpenMazePage(",\"knapsacks\":[{\"type\":30,\"num\":2}]");
+        UIMazePanel maze = Find<UIMazePanel>("UIMazePanel(Clone)");
+        StepUntil(() => maze.grid.GetComponentsInChildren<UIMazePlayerIcon>().Length == 1 && MazeManager.Instance.AvailCount == 2, 5, "the maze info");
+        maze.grid.GetComponentsInChildren<UIMazePlayerIcon>()[0].gameObject.SendMessage("OnClick");
+        maze.btnStart.SendMessage("OnClick");
+        StepUntil(() => Application.loadedLevelName == "MazePlay" && MazeSceneBuilder.Instance != null, 10, "the maze scene");
+        StepFor(0.5);
+        MazeControlPanel panel = MazeDocSaver.Instance.controller;
+        MazePlayer sailor = MazeSceneBuilder.Instance.playerNode;
+
+        panel.btnRush.SendMessage("OnClick");
+        StepUntil(() => KnapsackManager.GetInstance().Get(KnapsackType.MazeRushItem).GetNum() == 1, 5, "the rush item used");
+        Assert.Contains("\"type\":30", Request(27003));
+        Assert.Equal(string.Format(Text("maze_rush_tag_desc"), 1), panel.btnRush.transform.Find("speedup_num").GetComponent<UILabel>().text);
+        StepFor(0.1);
+        Assert.Equal(2f, sailor.MoveSpeed);
+
+        // The sailor starts facing off the maze's one row; a right turn faces its end, two cells on.
+        panel.btnRight.SendMessage("OnClick");
+        StepFor(0.5);
+        panel.btnForward.SendMessage("OnPress", true);
+        StepUntil(() => panel.tipPanel.gameObject.activeSelf, 5, "the run's result");
+        Assert.True(MazeSceneBuilder.Instance.mapInfo.IsEnd(sailor.curPosIndex));
+        Assert.Equal(MazePlayer.Status.happy, sailor.CurStatus);
+        Assert.Contains("\"mazeId\":1,\"sailorId\":501", Request(27004));
+        Assert.Equal(Text("maze_success_title_tag"), panel.tipPanel.titleName.text);
+        Assert.Equal("50", panel.tipPanel.labMoney.text);
+        Assert.Equal("20", panel.tipPanel.labExp.text);
+        Assert.Equal(1050, PlayerInfo.GetInstance().GetCoin());
+        Assert.Equal(20, MazeManager.Instance.Sailors[501].GetExp());
+
+        panel.tipPanel.btnReturn.SendMessage("OnClick");
+        StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 15, "the ship");
+        Assert.Equal(-1, MazeManager.Instance.CurSailorID);
+        run_.AssertCleanLog();
+    }
+
     // M2: on the maze page's adventure tab (31003: runs left, the log), a sailor is sent out from
     // slot 1 (31000): the slot shows him away, and a run is spent.
     [Fact]
@@ -473,14 +519,15 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // The maze page (Navigator 180000) of a player with one sailor, Jack (501), and two mazes.
-    UITabsComponent OpenMazePage()
+    // The maze page (Navigator 180000) of a player with one sailor, Jack (501), more profile fields
+    // if given, and two mazes; the first is a row of three cells, from its start to its end.
+    UITabsComponent OpenMazePage(string fields = "")
     {
         run_.Reply(20000, Configs("{\"configId\":\"GameConfigMazeLevel\",\"configVersion\":1,\"configMD5\":\"mazelevel-1\",\"configContent\":{\"root\":[{\"level\":\"1\",\"row\":3,\"column\":3}]}},"
             + "{\"configId\":\"GameConfigMaze\",\"configVersion\":1,\"configMD5\":\"maze-1\",\"configContent\":{\"root\":["
-            + "{\"id\":1,\"type\":1,\"addCoin\":50,\"addExp\":20,\"timeLimit\":120,\"row\":1,\"column\":3,\"data\":\"[[4,1,5]]\"},"
+            + "{\"id\":1,\"type\":1,\"addCoin\":50,\"addExp\":20,\"timeLimit\":120,\"row\":1,\"column\":3,\"data\":\"[[4,0,5]]\"},"
             + "{\"id\":2,\"type\":2,\"addCoin\":90,\"addExp\":40,\"timeLimit\":90,\"row\":1,\"column\":3,\"data\":\"[[4,1,5]]\"}]}}"));
-        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000").Replace("\"sailors\":[]", "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":1,\"dreamWork\":99}]"));
+        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000" + fields).Replace("\"sailors\":[]", "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":1,\"dreamWork\":99}]"));
         run_.StartToShip();
         StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
 

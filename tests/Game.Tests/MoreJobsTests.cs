@@ -109,6 +109,55 @@ public class MoreJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// S5: on the VelneVia platform a quick-play guest who tries to pay in the shop is asked to bind
+	// an account instead; signing up there (401) binds the guest to it (451) and saves it as the session's.
+	[Fact]
+	public void AGuestWhoPaysBindsASignedUpAccount()
+	{
+		PlatformMetaData.Instance.platformType = PlatformType.VelneVia;
+		PlatformMetaData.Instance.channelType = ChannelType.velnevia_tw;
+		run_.Reply(304, "{\"sc\":0,\"openSocial\":1}");
+		run_.Reply(301, "{\"sc\":0,\"goods\":[{\"id\":5,\"name\":\"Chest\",\"desc\":\"\",\"price\":150,\"money\":100,\"icon\":1,\"iapId\":\"gem100\"}]}");
+		run_.Reply(401, "{\"sc\":0,\"uin\":\"50001\"}");
+		run_.Reply(451, "{\"sc\":0}");
+		EnterGamePanelUI start = run_.StartToLoginScreen();
+		TapEnter(start);
+		Panel<VelneViaLoginController>("VelneViaLoginPanel").gameObject.SendMessage("OnQuickLogin");
+		StepUntil(() => SessionManager.GetInstance().HasLoginId() && LoginManager.GetInstance().IsIdleState(), 5, "the quick sign-in");
+		Assert.Equal(AccountType.QuickGame, SessionManager.GetInstance().GetAccountType());
+		string guest = SessionManager.GetInstance().GetLoginId();
+		TapEnter(start);
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 15, "the ship");
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+
+		Ship().OnShop();
+		ShopController shop = Find<ShopController>("ShopPanel(Clone)");
+		StepUntil(() => shop.uiTable.GetComponentsInChildren<ShopItemController>().Length == 1, 5, "the goods row");
+		GameObject row = shop.uiTable.GetComponentsInChildren<ShopItemController>()[0].gameObject;
+		row.SendMessage("OnButtonDown", row);
+		Panel<VelneViaLoginBindingController>("VelneViaLoginBindingPanel").gameObject.SendMessage("OnSignUp");
+		VelneViaSignUpBindingController signUp = Panel<VelneViaSignUpBindingController>("VelneViaSignUpBindingPanel");
+		StepUntil(() => Find<VelneViaLoginBindingController>("VelneViaLoginBindingPanel(Clone)") == null, 5, "the binding panel closed");
+		TypeText(signUp.accountUIInput, "finn@sea.test");
+		TypeText(signUp.passwordUIInput, "anchor77");
+		TypeText(signUp.confirmUIInput, "anchor77");
+		signUp.gameObject.SendMessage("OnSignUp");
+		StepUntil(() => Find<VelneViaSignUpBindingController>("VelneViaSignUpBindingPanel(Clone)") == null, 5, "the account bound");
+		Assert.Contains("\"account\":\"finn@sea.test\",\"password\":\"anchor77\",\"accountType\":" + AccountType.Velnevia, Request(401));
+		Assert.Contains("\"uid\":\"" + guest + "\",\"account\":\"finn@sea.test\",\"accountType\":" + AccountType.Velnevia, Request(451));
+		Assert.Equal("50001", PlayerPrefs.GetString("session_login_id"));
+		Assert.Equal("finn@sea.test", PlayerPrefs.GetString("session_login_name"));
+		Assert.Equal(AccountType.Velnevia, PlayerPrefs.GetInt("session_account_type"));
+		Assert.Equal("finn@sea.test", PlayerPrefs.GetString("velnevia_user_name"));
+		Assert.DoesNotContain("[MobileAndroidSDK] VelneViaPay", run_.LogLines());
+
+		// Bound, the player pays for the row through the platform.
+		row.SendMessage("OnButtonDown", row);
+		StepFor(0.5);
+		Assert.Contains("[MobileAndroidSDK] VelneViaPay", run_.LogLines());
+		run_.AssertCleanLog();
+	}
+
 	// The gain toast shown, if any.
 	static string Toast()
 	{

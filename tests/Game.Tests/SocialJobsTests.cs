@@ -166,6 +166,39 @@ public class SocialJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// F6: with social open (304), the HUD's share button shoots the screen into the share panel with
+	// the cabin text; FB share signs in first, then posts the shot, which, cancelled, shows the fail tip.
+	[Fact]
+	public void ScreenshotShareThroughFacebookFails()
+	{
+		run_.Reply(304, "{\"sc\":0,\"openSocial\":1}");
+		SocialController button = run_.ToShip().GetComponentInChildren<SocialController>();
+		Assert.True(button.gameObject.activeInHierarchy);
+		button.SendMessage("OnFeed");
+		SocialShareController share = Panel<SocialShareController>("SocialSharePanel");
+		Assert.Equal(new[] { Screen.width, Screen.height }, new[] { share.shareTex_.mainTexture.width, share.shareTex_.mainTexture.height });
+		Assert.Equal("dialog_default_share_in_cabin", share.input_.text);
+		Assert.True(share.fShareTrans.gameObject.activeSelf && share.vkShareTrans.gameObject.activeSelf);
+
+		// Not signed in to FB: the tap signs in, the panel stays and nothing is posted.
+		share.SendMessage("OnShare", share.fShareTrans.gameObject);
+		StepUntil(() => FB.IsLoggedIn, 5, "the FB sign-in");
+		StepFor(0.2);
+		Assert.True(share != null);
+		Assert.DoesNotContain(run_.LogLines(), l => l.StartsWith("text is "));
+
+		int[] purse = { PlayerInfo.GetInstance().GetCoin(), PlayerInfo.GetInstance().GetMoney() };
+		share.SendMessage("OnShare", share.fShareTrans.gameObject);
+		WeakTipController tip = Panel<WeakTipController>("WeakTipPanel");
+		Assert.Equal("dialog_social_sharing_fail_notify", Text(tip.descTrans));
+		Assert.Contains("text is dialog_default_share_in_cabin", run_.LogLines());
+		Assert.Contains("[SocialManager] {\"cancelled\":true}", run_.LogLines());
+		StepFor(0.2);
+		Assert.True(share == null);
+		Assert.Equal(purse, new[] { PlayerInfo.GetInstance().GetCoin(), PlayerInfo.GetInstance().GetMoney() });
+		run_.AssertCleanLog();
+	}
+
 	// CH1: the chat panel pulls the chat (23200): the world tab shows every channel, the system
 	// tab only its own, without an input; the guild tab stays shut without a guild; a line typed
 	// on the world tab is shown and sent (23201); a speaker tapped is talked to in private.
