@@ -325,4 +325,54 @@ public class ForgeJobsTests : IDisposable
 		Assert.False(cloth.buyHtml.activeSelf);
 		run_.AssertCleanLog();
 	}
+
+	// An artifact (unlocked for 100 coins) and its seven level 1 orbs, full at 30 exp, 100 coins an enchant.
+	static string Artifact(int id)
+	{
+		return "{\"id\":" + id + ",\"name\":\"\",\"desc\":\"\",\"level\":1,\"vipLevel\":0,\"needNobility\":0,\"story\":0,\"order\":" + id
+			+ ",\"currencyType\":1,\"currency\":100,\"knapsack\":\"[]\"}";
+	}
+
+	static string Orbs(int id)
+	{
+		string rows = "";
+		for (int ball = 1; ball < 8; ball++)
+		{
+			rows += (ball > 1 ? "," : "") + "{\"id\":" + id + ",\"level\":1,\"ballId\":" + ball + ",\"exp\":30,\"costCoin\":100,\"curPro\":" + ball + ",\"curProValue\":5}";
+		}
+		return rows;
+	}
+
+	// A4: the artifact page (Navigator 330000) shows artifact 1's first orb not yet full (orb 2);
+	// it is enchanted (26000) for coins, then the next artifact, locked, is unlocked (26001).
+	[Fact]
+	public void AnArtifactOrbIsEnchantedAndTheNextArtifactUnlocked()
+	{
+		Configs(Config("GameConfigArtifact", Artifact(1) + "," + Artifact(2)), Config("GameConfigArtifactLevel", Orbs(1) + "," + Orbs(2)));
+		Profile(",\"coin\":500,\"coinCapacity\":10000,\"artifacts\":[{\"id\":1,\"level\":1,\"exp1\":30,\"exp2\":10,\"exp3\":0,\"exp4\":0,\"exp5\":0,\"exp6\":0,\"exp7\":0}]");
+		run_.Reply(26000, "{\"sc\":0,\"exp\":20,\"level\":1,\"addArtifactExp\":10,\"isCrit\":false,\"costCoin\":100}");
+		run_.Reply(26001, "{\"sc\":0,\"exp\":0,\"level\":1,\"addArtifactExp\":0,\"isCrit\":false,\"costCoin\":100}");
+		run_.StartToShip();
+		OpenPage(330000);
+		ArtifactController page = Panel<ArtifactController>("ArtifactPanel");
+		StepUntil(() => page.upgradeLabel.text == "10/30", 5, "orb 2 of artifact 1");
+		Assert.True(page.fumoBtnObj.activeSelf);
+
+		page.fumoBtnObj.SendMessage("OnClick");
+		StepUntil(() => page.upgradeLabel.text == "20/30", 5, "the orb enchanted");
+		Assert.Equal(1, Requests(26000, "\"artifactId\":1,\"type\":0,\"ballId\":2"));
+		Assert.Equal(400, PlayerInfo.GetInstance().GetCoin());
+		Assert.Equal(20, ArtifactManager.GetInstance().GetFirstArtifactInfo().GetExpByBallId(2, 1));
+
+		page.rightBtnObj.SendMessage("OnClick");
+		StepUntil(() => page.lockBtnObj.activeSelf, 5, "artifact 2, locked");
+		Assert.False(page.fumoBtnObj.activeSelf);
+		page.lockBtnObj.SendMessage("OnClick");
+		StepUntil(() => ArtifactManager.GetInstance().IsArtifactUnlock(2), 5, "artifact 2 unlocked");
+		Assert.Equal(1, Requests(26001, "\"artifactId\":2"));
+		Assert.Equal(300, PlayerInfo.GetInstance().GetCoin());
+		Assert.False(page.lockBtnObj.activeSelf);
+		Assert.True(page.fumoBtnObj.activeSelf);
+		run_.AssertCleanLog();
+	}
 }
