@@ -165,7 +165,10 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            typed_.Enqueue(line.Trim());
+            if (line.Trim().Length > 0)
+            {
+                typed_.Enqueue(line.Trim());
+            }
         }
     }
 
