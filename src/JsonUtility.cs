@@ -286,23 +286,14 @@ namespace MiniJson
 					return false;
 				}
 				result.Add(key, item);
-				SkipSpace(text, ref pos);
-				if (pos >= text.Length)
+				bool done;
+				if (!ParseSeparator(text, ref pos, '}', out done))
 				{
 					return false;
 				}
-				if (text[pos] == ',')
+				if (done)
 				{
-					++pos;
-				}
-				else if (text[pos] == '}')
-				{
-					++pos;
 					return true;
-				}
-				else
-				{
-					return false;
 				}
 			}
 		}
@@ -326,25 +317,38 @@ namespace MiniJson
 					return false;
 				}
 				result.Add(item);
-				SkipSpace(text, ref pos);
-				if (pos >= text.Length)
+				bool done;
+				if (!ParseSeparator(text, ref pos, ']', out done))
 				{
 					return false;
 				}
-				if (text[pos] == ',')
+				if (done)
 				{
-					++pos;
-				}
-				else if (text[pos] == ']')
-				{
-					++pos;
 					return true;
 				}
-				else
-				{
-					return false;
-				}
 			}
+		}
+
+		// After an item: a comma is passed and another item follows; the closing bracket is passed and
+		// ends the list (done); anything else, or the end of the text, is an error.
+		private static bool ParseSeparator(string text, ref int pos, char close, out bool done)
+		{
+			done = false;
+			SkipSpace(text, ref pos);
+			if (pos >= text.Length)
+			{
+				return false;
+			}
+			if (text[pos] == close)
+			{
+				done = true;
+			}
+			else if (text[pos] != ',')
+			{
+				return false;
+			}
+			++pos;
+			return true;
 		}
 
 		private static bool ParseString(string text, ref int pos, out string result)

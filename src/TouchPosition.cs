@@ -1,13 +1,9 @@
 using UnityEngine;
 
-public class TouchPosition
+// A touch as SuitShipRotate and TouchHandler take it: the same as TouchInfo.
+public class TouchPosition : TouchInfo
 {
-	public int touchID;
-	public Vector2 pos;
-
-	public TouchPosition(int touchID, Vector2 pos)
+	public TouchPosition(int touchID, Vector2 pos) : base(touchID, pos)
 	{
-		this.touchID = touchID;
-		this.pos = pos;
 	}
 }

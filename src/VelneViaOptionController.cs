@@ -1,15 +1,10 @@
 using UnityEngine;
 
 // In-game options: music and sound on or off, and binding the playing account to a sign-in account.
-public class VelneViaOptionController : UIMaskComponent
+public class VelneViaOptionController : SoundSettingController
 {
 	private const string GUI_PATH = "GUI/User/VelneViaOptionPanel";
 
-	public Transform titleTrans;
-	public Transform musicLabelTrans;
-	public Transform musicStateTrans;
-	public Transform soundLabelTrans;
-	public Transform soundStateTrans;
 	public Transform bindingLabelTrans;
 	public GameObject bindingBtnObj;
 
@@ -23,32 +18,15 @@ public class VelneViaOptionController : UIMaskComponent
 
 	public void Init()
 	{
-		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("basic_panel_option_title"), titleTrans);
-		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_label_music"), musicLabelTrans);
-		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_label_sound"), soundLabelTrans);
 		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_button_binding_account"), bindingLabelTrans);
 		// Only the platforms with their own sign-in can bind an account.
 		NGUITools.SetActive(bindingBtnObj,
 			GamePlatform.GetInstance().IsVelneViaPlatform() || GamePlatform.GetInstance().IsGarvofenPlatform());
-		RefreshUI();
+		InitSoundSetting();
 	}
 
-	private void RefreshUI()
+	protected override void SwitchMusic(bool isOn)
 	{
-		NGUIUtility.SetLabelText(GetStateText(SessionManager.GetInstance().IsMusicOn()), musicStateTrans);
-		NGUIUtility.SetLabelText(GetStateText(SessionManager.GetInstance().IsSoundOn()), soundStateTrans);
-	}
-
-	private string GetStateText(bool isOn)
-	{
-		return LanguageManager.GetInstance().GetText(isOn ? "dialog_label_on" : "dialog_label_off");
-	}
-
-	public void OnMusic()
-	{
-		bool isOn = !SessionManager.GetInstance().IsMusicOn();
-		SessionManager.GetInstance().SetMusicOn(isOn);
-		SessionManager.GetInstance().Save();
 		if (isOn)
 		{
 			AudioManager.GetInstance().PlayMainMusic();
@@ -57,16 +35,6 @@ public class VelneViaOptionController : UIMaskComponent
 		{
 			AudioManager.GetInstance().StopMusic();
 		}
-		RefreshUI();
-	}
-
-	public void OnSound()
-	{
-		bool isOn = !SessionManager.GetInstance().IsSoundOn();
-		SessionManager.GetInstance().SetSoundOn(isOn);
-		SessionManager.GetInstance().Save();
-		GUIHelpManager.GetInstance().SetSoundOn(isOn);
-		RefreshUI();
 	}
 
 	public void OnBinding()

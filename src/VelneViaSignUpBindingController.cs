@@ -3,18 +3,9 @@ using UnityEngine;
 
 // VelneVia sign-up for binding: makes the account (401), then binds the playing account to it (451),
 // as the binding sign-in panel does with an account that exists.
-public class VelneViaSignUpBindingController : UIRootComponent
+public class VelneViaSignUpBindingController : SignUpFormController
 {
 	private const string GUI_PATH = "GUI/Login/VelneViaSignUpBindingPanel";
-
-	public Transform titleTrans;
-	public Transform signUpLabelTrans;
-	public Transform accountLabelTrans;
-	public UIInput accountUIInput;
-	public Transform passwordLabelTrans;
-	public UIInput passwordUIInput;
-	public Transform confirmLabelTrans;
-	public UIInput confirmUIInput;
 
 	public static VelneViaSignUpBindingController Create()
 	{
@@ -26,26 +17,12 @@ public class VelneViaSignUpBindingController : UIRootComponent
 
 	public void Init()
 	{
-		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_account_title"), titleTrans);
-		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_button_sign_up"), signUpLabelTrans);
-		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_label_input_email"), accountLabelTrans);
-		accountUIInput.defaultText = LanguageManager.GetInstance().GetText("dialog_input_email_notify");
-		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_label_input_password"), passwordLabelTrans);
-		passwordUIInput.defaultText = LanguageManager.GetInstance().GetText("dialog_input_password_notify");
-		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_label_confirm_password"), confirmLabelTrans);
-		confirmUIInput.defaultText = LanguageManager.GetInstance().GetText("dialog_input_password_notify");
+		InitForm("dialog_button_sign_up");
 	}
 
 	public void OnSignUp()
 	{
-		string tip = VelneViaSignUpController.CheckInput(accountUIInput.text, passwordUIInput.text, confirmUIInput.text);
-		if (tip != null)
-		{
-			WeakTipController.Create(tip);
-			return;
-		}
-
-		VelneViaSignUpController.SendAccount(accountUIInput.text, passwordUIInput.text, AccountType.Velnevia, new SystemDelegate.NetDelegate(this.SignUpSuccess));
+		SendForm(AccountType.Velnevia, new SystemDelegate.NetDelegate(this.SignUpSuccess));
 	}
 
 	private void SignUpSuccess(JsonValue jsonData)

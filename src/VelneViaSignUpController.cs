@@ -3,19 +3,10 @@ using UnityEngine;
 
 // VelneVia sign-up: e-mail, password and the password again; the account command (401) makes the
 // account and signs in with it, as the sign-in panel does.
-public class VelneViaSignUpController : UIRootComponent
+public class VelneViaSignUpController : SignUpFormController
 {
 	private const string GUI_PATH = "GUI/Login/VelneViaSignUpPanel";
 	private const short REQUEST_ACCOUNT = 401;
-
-	public Transform titleTrans;
-	public Transform signUpLabelTrans;
-	public Transform accountLabelTrans;
-	public UIInput accountUIInput;
-	public Transform passwordLabelTrans;
-	public UIInput passwordUIInput;
-	public Transform confirmLabelTrans;
-	public UIInput confirmUIInput;
 
 	public static VelneViaSignUpController Create()
 	{
@@ -27,14 +18,7 @@ public class VelneViaSignUpController : UIRootComponent
 
 	public void Init()
 	{
-		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_account_title"), titleTrans);
-		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_button_sign_up"), signUpLabelTrans);
-		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_label_input_email"), accountLabelTrans);
-		accountUIInput.defaultText = LanguageManager.GetInstance().GetText("dialog_input_email_notify");
-		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_label_input_password"), passwordLabelTrans);
-		passwordUIInput.defaultText = LanguageManager.GetInstance().GetText("dialog_input_password_notify");
-		NGUIUtility.SetLabelText(LanguageManager.GetInstance().GetText("dialog_label_confirm_password"), confirmLabelTrans);
-		confirmUIInput.defaultText = LanguageManager.GetInstance().GetText("dialog_input_password_notify");
+		InitForm("dialog_button_sign_up");
 	}
 
 	// The tip of a failed account command, or null for a code without one.
@@ -114,14 +98,7 @@ public class VelneViaSignUpController : UIRootComponent
 
 	public void OnSignUp()
 	{
-		string tip = CheckInput(accountUIInput.text, passwordUIInput.text, confirmUIInput.text);
-		if (tip != null)
-		{
-			WeakTipController.Create(tip);
-			return;
-		}
-
-		SendAccount(accountUIInput.text, passwordUIInput.text, AccountType.Velnevia, new SystemDelegate.NetDelegate(this.SignUpSuccess));
+		SendForm(AccountType.Velnevia, new SystemDelegate.NetDelegate(this.SignUpSuccess));
 	}
 
 	private void SignUpSuccess(JsonValue jsonData)
