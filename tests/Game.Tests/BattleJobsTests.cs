@@ -34,16 +34,10 @@ public class BattleJobsTests : IDisposable
     // first) holding power, coins, money and raids.
     void ToShipWithStory(int pp = 60, int storyId = 101, int raids = 3, string more = "")
     {
-        string root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "Game.sln")))
-        {
-            root = Path.GetDirectoryName(root);
-        }
-        string data = Path.Combine(root, "stubs", "GameServer", "data");
         // The daily tasks take the daily stamina task (type DailyPhysicalPower) too.
-        string configs = File.ReadAllText(Path.Combine(data, "20000.json")).Replace("{\"taskId\":4,\"type\":100004}", "{\"taskId\":4,\"type\":100004},{\"taskId\":5,\"type\":100007}").TrimEnd();
+        string configs = File.ReadAllText(Path.Combine(run_.DataDir, "20000.json")).Replace("{\"taskId\":4,\"type\":100004}", "{\"taskId\":4,\"type\":100004},{\"taskId\":5,\"type\":100007}").TrimEnd();
         run_.Reply(20000, configs.Substring(0, configs.LastIndexOf(']')) + "," + STORY_CONFIGS + "]}");
-        run_.Reply(20004, File.ReadAllText(Path.Combine(data, "20004.json")).Replace("\"nobilityLevel\":1", "\"nobilityLevel\":1,\"storyId\":" + storyId + ",\"pp\":" + pp + ",\"buyPpTimes\":2,\"money\":100,\"coin\":100,\"coinCapacity\":10000,\"availablePillageCount\":" + raids + more));
+        run_.ReplyProfile("\"storyId\":" + storyId + ",\"pp\":" + pp + ",\"buyPpTimes\":2,\"money\":100,\"coin\":100,\"coinCapacity\":10000,\"availablePillageCount\":" + raids + more);
         run_.StartToShip();
         // The ship's loading screen goes away before the player acts.
         StepFor(1.5);
@@ -59,7 +53,7 @@ public class BattleJobsTests : IDisposable
     // The requests of that code the server received, as the run's log shows them.
     string ServerGot(int code)
     {
-        return string.Join("\n", run_.LogLines().Where(line => line.StartsWith("-> {\"code\":" + code + ",")));
+        return string.Join("\n", run_.Requests(code));
     }
 
     // The reply's battle plays in the OnBattle scene to its result screen.

@@ -46,7 +46,7 @@ public class ConfigSyncTests : IDisposable
     [Fact]
     public void StoresConfigsAndSkipsAnUnchangedOne()
     {
-        Engine.ResourcesPath = Path.Combine(SessionLanguageTests.RepoRoot(), "src", "Resources");
+        Engine.ResourcesPath = Path.Combine(GameRun.FindRoot(), "src", "Resources");
         ConfigFileManager configs = ConfigFileManager.GetInstance();
         configs.Init();
         configs.UpdateConfig(Item("m1", "{\"root\":{\"a\":1}}"));

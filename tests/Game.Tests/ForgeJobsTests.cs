@@ -15,27 +15,10 @@ public class ForgeJobsTests : IDisposable
 		run_.Dispose();
 	}
 
-	// The requests the server got of that code (it prints each as "-> {json}") holding the part.
-	int Requests(int code, string part = "")
-	{
-		return Array.FindAll(run_.LogLines(), line => line.StartsWith("-> {\"code\":" + code + ",") && line.Contains(part)).Length;
-	}
-
-	// The shipped configs plus the given ones.
-	void Configs(params string[] more)
-	{
-		string shipped = File.ReadAllText(Path.Combine(run_.DataDir, "20000.json")).TrimEnd();
-		shipped = shipped.Substring(0, shipped.LastIndexOf(']'));
-		foreach (string config in more)
-		{
-			shipped += "," + config;
-		}
-		run_.Reply(20000, shipped + "]}");
-	}
-
+	// A config whose root is a list of these rows.
 	static string Config(string id, string rows)
 	{
-		return "{\"configId\":\"" + id + "\",\"configVersion\":1,\"configMD5\":\"" + id + "-1\",\"configContent\":{\"root\":[" + rows + "]}}";
+		return GameRun.Config(id, "[" + rows + "]");
 	}
 
 	// The suit the player sails by default (suit 1), without bonuses.
@@ -72,11 +55,6 @@ public class ForgeJobsTests : IDisposable
 		GameObject.Find("ConfirmDlg(Clone)").GetComponent<ConfirmDlg>().confirmBtn.SendMessage("OnClick");
 	}
 
-	static string Text(Transform trans)
-	{
-		return trans.GetComponent<UILabel>().text;
-	}
-
 	// E1: the endless sea (29000) shows the floor and the resets left; the crew is inspired (29005,
 	// the stats raised by the bonus), then the sea is reset (29003): the resets used up, the button
 	// turns to buying one.
@@ -84,7 +62,7 @@ public class ForgeJobsTests : IDisposable
 	public void TheEndlessSeaIsInspiredAndReset()
 	{
 		string floor = "\"shipDef\":\"{\\\"id\\\":1,\\\"logo\\\":0,\\\"logoColor\\\":0}\",\"skipCostCoin\":0,\"addCoin\":10,\"costPp\":1";
-		Configs(SUIT, Global("\"encourage_sea_battle_prop\":500"), Config("GameConfigEndlessSea", "{\"seaId\":1," + floor + "},{\"seaId\":2," + floor + "}"),
+		run_.ReplyConfigs(SUIT, Global("\"encourage_sea_battle_prop\":500"), Config("GameConfigEndlessSea", "{\"seaId\":1," + floor + "},{\"seaId\":2," + floor + "}"),
 			Config("GameConfigPlayer", "{\"level\":1,\"exp\":0,\"cabinGroupNum\":1,\"hp\":200}"));
 		NewestCut();
 		string state = "\"totalRewardInfo\":[],\"maxSeaId\":2,\"reviveCount\":3,\"availableBuyCount\":1,\"endlessRecoverTime\":0,\"endlessRecoverCount\":0";
@@ -103,13 +81,13 @@ public class ForgeJobsTests : IDisposable
 		sea.gameObject.SendMessage("OnInsprite");
 		Confirm();
 		StepUntil(() => EndlessSeaManager.GetInstance().GetIsInsprite(), 5, "the crew inspired");
-		Assert.Equal(1, Requests(29005));
+		Assert.Equal(1, run_.RequestCount(29005));
 		Assert.Equal("300", Text(sea.hpTrans));
 
 		sea.gameObject.SendMessage("OnResetOrBuy");
 		Confirm();
 		StepUntil(() => EndlessSeaManager.GetInstance().GetCurFloor() == 1, 5, "the sea reset");
-		Assert.Equal(1, Requests(29003));
+		Assert.Equal(1, run_.RequestCount(29003));
 		Assert.Equal(0, EndlessSeaManager.GetInstance().GetResetNum());
 		Assert.Equal(LanguageManager.GetInstance().GetText("dialog_button_buy"), Text(sea.resetTrans));
 		run_.AssertCleanLog();
@@ -121,7 +99,7 @@ public class ForgeJobsTests : IDisposable
 	[Fact]
 	public void CrystalsAreFusedAndInlaid()
 	{
-		Configs(Global("\"crystal_synthetic_consume_crystal\":3,\"crystal_synthetic_cost_coin\":[50]"),
+		run_.ReplyConfigs(Global("\"crystal_synthetic_consume_crystal\":3,\"crystal_synthetic_cost_coin\":[50]"),
 			Config("GameConfigCabinName", "{\"id\":1001,\"type\":101,\"name\":\"Quarters\",\"level\":1},{\"id\":3001,\"type\":301,\"name\":\"Gunnery\",\"level\":1}"),
 			Config("GameConfigCabin", "{\"type\":301,\"level\":1,\"costCoin\":300,\"militaryType1\":1,\"militaryValue1\":10},"
 				+ "{\"type\":301,\"level\":2,\"costCoin\":600,\"militaryType1\":1,\"militaryValue1\":15}"),
@@ -146,7 +124,7 @@ public class ForgeJobsTests : IDisposable
 		row.gameObject.SendMessage("OnButtonDown", row.gameObject);
 		fuse.gameObject.SendMessage("OnSynthetic");
 		StepUntil(() => KnapsackManager.GetInstance().GetItemNum((KnapsackType)1102) == 1, 5, "the crystals fused");
-		Assert.Equal(1, Requests(21110, "\"crystal\":1101"));
+		Assert.Equal(1, run_.RequestCount(21110, "\"crystal\":1101"));
 		Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum((KnapsackType)1101));
 		Assert.Equal(150, PlayerInfo.GetInstance().GetCoin());
 
@@ -158,7 +136,7 @@ public class ForgeJobsTests : IDisposable
 		fused.gameObject.SendMessage("OnButtonDown", fused.gameObject);
 		inlay.gameObject.SendMessage("OnInlay");
 		StepUntil(() => KnapsackManager.GetInstance().GetItemNum((KnapsackType)1102) == 0, 5, "the crystal inlaid");
-		Assert.Equal(1, Requests(21111, "\"index\":200,\"slot\":1,\"crystal\":1102"));
+		Assert.Equal(1, run_.RequestCount(21111, "\"index\":200,\"slot\":1,\"crystal\":1102"));
 		Assert.Equal(1102, PlayerInfo.GetInstance().GetCabinData(200).GetCrystals()[1].GetID());
 		run_.AssertCleanLog();
 	}
@@ -167,7 +145,7 @@ public class ForgeJobsTests : IDisposable
 	// owned after suit 1, and what follows), the given tab tapped.
 	void OpenDock(int tab, string configs, string profile)
 	{
-		Configs(SUIT, Config("GameConfigWarShip", "{\"id\":101,\"order\":1},{\"id\":102,\"order\":2}"), configs);
+		run_.ReplyConfigs(SUIT, Config("GameConfigWarShip", "{\"id\":101,\"order\":1},{\"id\":102,\"order\":2}"), configs);
 		Profile(",\"suit\":101,\"suits\":[{\"id\":1}," + profile);
 		run_.StartToShip();
 		OpenPage(150000);
@@ -199,7 +177,7 @@ public class ForgeJobsTests : IDisposable
 
 		build.fillBtnObj.SendMessage("OnClick");
 		StepUntil(() => WarShipManager.GetInstance().GetSelectedShipInfo().GetStep() == 1, 5, "the step filled");
-		Assert.Equal(1, Requests(23500, "\"shipId\":101,\"type\":0"));
+		Assert.Equal(1, run_.RequestCount(23500, "\"shipId\":101,\"type\":0"));
 		Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.StepStone1));
 		Assert.False(build.fillBtnObj.activeSelf);
 		Assert.True(build.highFillBtnObj.activeSelf);
@@ -222,9 +200,9 @@ public class ForgeJobsTests : IDisposable
 		StepFor(0.5);
 		inherit.inheritBtnObj.SendMessage("OnClick");
 		Confirm();
-		StepUntil(() => Requests(23501) == 1, 5, "the inheritance asked");
+		StepUntil(() => run_.RequestCount(23501) == 1, 5, "the inheritance asked");
 		StepFor(1);
-		Assert.Equal(1, Requests(23501, "\"inheritShipId\":101,\"shipId\":102"));
+		Assert.Equal(1, run_.RequestCount(23501, "\"inheritShipId\":101,\"shipId\":102"));
 		Assert.Equal(420, PlayerInfo.GetInstance().GetCoin());
 		WarShipInfo[] ships = WarShipManager.GetInstance().GetWarShipInfo().ToArray();
 		Assert.Equal(new[] { 1, 2 }, Array.ConvertAll(ships, ship => ship.GetLevel()));
@@ -236,7 +214,7 @@ public class ForgeJobsTests : IDisposable
 	[Fact]
 	public void AnItemIsDecomposedIntoAnElement()
 	{
-		Configs(Config("GameConfigKnapsackDecompose", "{\"bagType\":1,\"data\":\"\",\"MetallFire\":3}"));
+		run_.ReplyConfigs(Config("GameConfigKnapsackDecompose", "{\"bagType\":1,\"data\":\"\",\"MetallFire\":3}"));
 		Profile(",\"knapsacks\":[{\"type\":1,\"num\":2},{\"type\":27,\"num\":5}]");
 		run_.Reply(23703, "{\"sc\":0,\"taskScheduleInfo\":[]}");
 		run_.Reply(23701, "{\"sc\":0,\"costInfo\":[{\"type\":1,\"num\":1}],\"rewardInfo\":[{\"type\":27,\"num\":3}]}");
@@ -252,7 +230,7 @@ public class ForgeJobsTests : IDisposable
 		fire.gameObject.SendMessage("OnBtnDown", fire.gameObject);
 		decompose.gameObject.SendMessage("OnDecompose");
 		StepUntil(() => fire.numTxt.text == "8", 5, "the fire added");
-		Assert.Equal(1, Requests(23701, "\"bagType\":1,\"data\":\"\",\"num\":1,\"elementId\":27"));
+		Assert.Equal(1, run_.RequestCount(23701, "\"bagType\":1,\"data\":\"\",\"num\":1,\"elementId\":27"));
 		Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum(KnapsackType.ExpBook1));
 		Assert.Equal(8, KnapsackManager.GetInstance().GetItemNum(KnapsackType.MetallFire));
 		run_.AssertCleanLog();
@@ -274,16 +252,16 @@ public class ForgeJobsTests : IDisposable
 		StepUntil(() => GameObject.Find("SailLogoItemBuyPanel(Clone)") != null, 5, "the logo's price");
 		GameObject.Find("SailLogoItemBuyPanel(Clone)").SendMessage("OnBuy");
 		StepUntil(() => !logo.lockObj.activeSelf, 5, "the logo bought");
-		Assert.Equal(1, Requests(21705, "\"sailLogo\":5"));
+		Assert.Equal(1, run_.RequestCount(21705, "\"sailLogo\":5"));
 		Assert.Equal(70, PlayerInfo.GetInstance().GetMoney());
 
 		logo.gameObject.SendMessage("OnClick");
 		Assert.True(logo.selectObj.activeSelf);
 		logos.gameObject.SendMessage("OnSelectColor", logos.palette.colorIds[1].gameObject);
 		logos.equipBtnObj.SendMessage("OnClick");
-		StepUntil(() => Requests(21706) == 1, 5, "the logo applied");
+		StepUntil(() => run_.RequestCount(21706) == 1, 5, "the logo applied");
 		StepFor(0.5);
-		Assert.Equal(1, Requests(21706, "\"sailLogo\":5,\"color\":3,\"suitId\":101"));
+		Assert.Equal(1, run_.RequestCount(21706, "\"sailLogo\":5,\"color\":3,\"suitId\":101"));
 		Assert.Equal(5, WarShipManager.GetInstance().GetSelectedShipInfo().GetLogoId());
 		Assert.Equal(3, WarShipManager.GetInstance().GetSelectedShipInfo().GetLogoColor());
 		Assert.True(logo.useObj.activeSelf);
@@ -308,19 +286,19 @@ public class ForgeJobsTests : IDisposable
 		StepUntil(() => GameObject.Find("ClothBuyPanel(Clone)") != null, 5, "the cloth's price");
 		GameObject.Find("ClothBuyPanel(Clone)").SendMessage("OnBuy");
 		StepUntil(() => !cloth.buyHtml.activeSelf, 5, "the cloth bought");
-		Assert.Equal(1, Requests(23601, "\"cloth\":1"));
+		Assert.Equal(1, run_.RequestCount(23601, "\"cloth\":1"));
 		Assert.Equal(70, PlayerInfo.GetInstance().GetMoney());
 		Assert.True(WarShipManager.GetInstance().HasWarship(1));
 		Assert.False(cloth.selectedFlag.activeSelf);
 
 		cloth.buyOrUseBtn.SendMessage("OnClick");
 		StepUntil(() => cloth.selectedFlag.activeSelf, 5, "the cloth worn");
-		Assert.Equal(1, Requests(23602, "\"cloth\":1"));
+		Assert.Equal(1, run_.RequestCount(23602, "\"cloth\":1"));
 		Assert.Equal(1, WarShipManager.GetInstance().GetClothId());
 
 		cloth.buyOrUseBtn.SendMessage("OnClick");
 		StepUntil(() => !cloth.selectedFlag.activeSelf, 5, "the cloth taken off");
-		Assert.Equal(1, Requests(23603, "\"cloth\":0"));
+		Assert.Equal(1, run_.RequestCount(23603, "\"cloth\":0"));
 		Assert.False(WarShipManager.GetInstance().IsEquipCloth());
 		Assert.False(cloth.buyHtml.activeSelf);
 		run_.AssertCleanLog();
@@ -348,7 +326,7 @@ public class ForgeJobsTests : IDisposable
 	[Fact]
 	public void AnArtifactOrbIsEnchantedAndTheNextArtifactUnlocked()
 	{
-		Configs(Config("GameConfigArtifact", Artifact(1) + "," + Artifact(2)), Config("GameConfigArtifactLevel", Orbs(1) + "," + Orbs(2)));
+		run_.ReplyConfigs(Config("GameConfigArtifact", Artifact(1) + "," + Artifact(2)), Config("GameConfigArtifactLevel", Orbs(1) + "," + Orbs(2)));
 		Profile(",\"coin\":500,\"coinCapacity\":10000,\"artifacts\":[{\"id\":1,\"level\":1,\"exp1\":30,\"exp2\":10,\"exp3\":0,\"exp4\":0,\"exp5\":0,\"exp6\":0,\"exp7\":0}]");
 		run_.Reply(26000, "{\"sc\":0,\"exp\":20,\"level\":1,\"addArtifactExp\":10,\"isCrit\":false,\"costCoin\":100}");
 		run_.Reply(26001, "{\"sc\":0,\"exp\":0,\"level\":1,\"addArtifactExp\":0,\"isCrit\":false,\"costCoin\":100}");
@@ -360,7 +338,7 @@ public class ForgeJobsTests : IDisposable
 
 		page.fumoBtnObj.SendMessage("OnClick");
 		StepUntil(() => page.upgradeLabel.text == "20/30", 5, "the orb enchanted");
-		Assert.Equal(1, Requests(26000, "\"artifactId\":1,\"type\":0,\"ballId\":2"));
+		Assert.Equal(1, run_.RequestCount(26000, "\"artifactId\":1,\"type\":0,\"ballId\":2"));
 		Assert.Equal(400, PlayerInfo.GetInstance().GetCoin());
 		Assert.Equal(20, ArtifactManager.GetInstance().GetFirstArtifactInfo().GetExpByBallId(2, 1));
 
@@ -369,7 +347,7 @@ public class ForgeJobsTests : IDisposable
 		Assert.False(page.fumoBtnObj.activeSelf);
 		page.lockBtnObj.SendMessage("OnClick");
 		StepUntil(() => ArtifactManager.GetInstance().IsArtifactUnlock(2), 5, "artifact 2 unlocked");
-		Assert.Equal(1, Requests(26001, "\"artifactId\":2"));
+		Assert.Equal(1, run_.RequestCount(26001, "\"artifactId\":2"));
 		Assert.Equal(300, PlayerInfo.GetInstance().GetCoin());
 		Assert.False(page.lockBtnObj.activeSelf);
 		Assert.True(page.fumoBtnObj.activeSelf);

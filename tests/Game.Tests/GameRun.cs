@@ -162,7 +162,7 @@ public sealed class GameRun : IDisposable
         }
     }
 
-    static string FindRoot()
+    internal static string FindRoot()
     {
         string dir = AppContext.BaseDirectory;
         while (dir != null && !File.Exists(Path.Combine(dir, "Game.sln")))
@@ -256,6 +256,12 @@ public sealed class GameRun : IDisposable
     public string[] Requests(int code)
     {
         return LogLines().Where(l => l.StartsWith("-> {\"code\":" + code + ",")).ToArray();
+    }
+
+    // How many of those requests hold the part.
+    public int RequestCount(int code, string part = "")
+    {
+        return Requests(code).Count(l => l.Contains(part));
     }
 
     // The shipped player's profile (20004), with more fields in its gameProfile.

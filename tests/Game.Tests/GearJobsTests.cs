@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using static GameRun;
@@ -9,62 +8,10 @@ using static GameRun;
 public class GearJobsTests : IDisposable
 {
 	readonly GameRun run_ = new GameRun();
-	readonly Requests requests_ = new Requests();
 
 	public void Dispose()
 	{
-		requests_.Dispose();
 		run_.Dispose();
-	}
-
-	// The requests the server got (it prints each as "-> {json}"), read as the log goes by.
-	sealed class Requests : StringWriter
-	{
-		readonly TextWriter next_ = Console.Out;
-
-		public Requests()
-		{
-			Console.SetOut(this);
-		}
-
-		public override void Write(char value)
-		{
-			lock (this)
-			{
-				base.Write(value);
-			}
-			next_.Write(value);
-		}
-
-		public override void Write(string value)
-		{
-			lock (this)
-			{
-				base.Write(value);
-			}
-			next_.Write(value);
-		}
-
-		public override void Write(char[] buffer, int index, int count)
-		{
-			Write(new string(buffer, index, count));
-		}
-
-		public int Count(int code, string part = "")
-		{
-			string[] lines;
-			lock (this)
-			{
-				lines = ToString().Split('\n');
-			}
-			return Array.FindAll(lines, line => line.StartsWith("-> {\"code\":" + code + ",") && line.Contains(part)).Length;
-		}
-
-		protected override void Dispose(bool disposing)
-		{
-			Console.SetOut(next_);
-			base.Dispose(disposing);
-		}
 	}
 
 	static BaseUIPanelController Ship()
@@ -72,26 +19,10 @@ public class GearJobsTests : IDisposable
 		return (BaseUIPanelController)UIManager.GetInstance().GetBasePanel();
 	}
 
-	static string Text(Transform trans)
-	{
-		return trans.GetComponent<UILabel>().text;
-	}
-
-	// The shipped configs plus the given ones (each {"configId":..,"root":[...]} written out whole).
-	void Configs(params string[] more)
-	{
-		string shipped = File.ReadAllText(Path.Combine(Root(), "stubs", "GameServer", "data", "20000.json")).TrimEnd();
-		shipped = shipped.Substring(0, shipped.LastIndexOf(']'));
-		foreach (string config in more)
-		{
-			shipped += "," + config;
-		}
-		run_.Reply(20000, shipped + "]}");
-	}
-
+	// A config whose root is a list of these rows.
 	static string Config(string id, string rows)
 	{
-		return "{\"configId\":\"" + id + "\",\"configVersion\":1,\"configMD5\":\"" + id + "-1\",\"configContent\":{\"root\":[" + rows + "]}}";
+		return GameRun.Config(id, "[" + rows + "]");
 	}
 
 	// The suit the player sails by default (suit 1), without bonuses.
@@ -120,16 +51,6 @@ public class GearJobsTests : IDisposable
 		CabinManager.GetInstance().GetCabin(100).gameObject.SendMessage("Select");
 		StepUntil(() => Find<BusinessCabinController>("BusinessCabinPanel(Clone)") != null, 5, "the cabin's panel");
 		Find<BusinessCabinController>("BusinessCabinPanel(Clone)").gameObject.SendMessage("OnExtra");
-	}
-
-	static string Root()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "Game.sln")))
-		{
-			dir = Path.GetDirectoryName(dir);
-		}
-		return dir;
 	}
 
 	// The shipped player, with the profile fields given (and, when given, the rest of the reply from
@@ -161,7 +82,7 @@ public class GearJobsTests : IDisposable
 	[Fact]
 	public void TheProfileShowsThePlayerWhoRenamesAndChangesTheAvatar()
 	{
-		Configs(SUIT, Config("GameConfigPlayerIcon", "{\"id\":1,\"order\":1},{\"id\":2,\"order\":2}"));
+		run_.ReplyConfigs(SUIT, Config("GameConfigPlayerIcon", "{\"id\":1,\"order\":1},{\"id\":2,\"order\":2}"));
 		Profile(",\"icon\":1,\"icons\":[1,2],\"knapsacks\":[{\"type\":10,\"num\":1}]");
 		run_.Reply(20012, "{\"sc\":0,\"costInfo\":[{\"type\":10,\"num\":1}]}");
 		run_.Reply(21704, "{\"sc\":0,\"icon\":2,\"icons\":[1,2]}");
@@ -179,7 +100,7 @@ public class GearJobsTests : IDisposable
 		rename.gameObject.SendMessage("OnConfirm");
 		StepUntil(() => Find<ResetNameController>("ResetNamePanel(Clone)") == null, 5, "the rename done");
 		StepFor(0.5);
-		Assert.Equal(1, requests_.Count(20012, "\"name\":\"Bess\",\"card\":1"));
+		Assert.Equal(1, run_.RequestCount(20012, "\"name\":\"Bess\",\"card\":1"));
 		Assert.Equal("Bess", PlayerInfo.GetInstance().GetUserName());
 		Assert.Contains("Bess", Text(info.nameTrans));
 		Assert.False(KnapsackManager.GetInstance().HasItem(KnapsackType.NameResetCard));
@@ -190,7 +111,7 @@ public class GearJobsTests : IDisposable
 		Assert.False(second.selectObj_.activeSelf);
 		second.gameObject.SendMessage("OnSelectIcon");
 		StepUntil(() => second.selectObj_.activeSelf, 5, "the avatar chosen");
-		Assert.Equal(1, requests_.Count(21704, "\"icon\":2"));
+		Assert.Equal(1, run_.RequestCount(21704, "\"icon\":2"));
 		Assert.Equal(2, PlayerInfo.GetInstance().GetIcon());
 		Assert.False(GameObject.Find("1 1").GetComponent<IconSelectItemController>().selectObj_.activeSelf);
 		StepFor(0.5);
@@ -236,7 +157,7 @@ public class GearJobsTests : IDisposable
 	[Fact]
 	public void TheBagListsTheItemsHeld()
 	{
-		Configs(CABINS);
+		run_.ReplyConfigs(CABINS);
 		Profile(",\"coin\":700,\"money\":30,\"knapsacks\":[{\"type\":10,\"num\":2},{\"type\":1,\"num\":5},{\"type\":12,\"num\":0}]", Cabin(2002));
 		run_.Reply(22500, "{\"sc\":0}");
 		run_.StartToShip();
@@ -261,7 +182,7 @@ public class GearJobsTests : IDisposable
 	[Fact]
 	public void ReinforcingAPieceRaisesItsLevelForCoins()
 	{
-		Configs(CABINS, Config("GameConfigArmament", "{\"id\":11,\"step\":0,\"name\":\"Cannon\",\"icon\":1,\"nextId\":0}"),
+		run_.ReplyConfigs(CABINS, Config("GameConfigArmament", "{\"id\":11,\"step\":0,\"name\":\"Cannon\",\"icon\":1,\"nextId\":0}"),
 			Config("GameConfigArmamentLevel", "{\"id\":11,\"step\":0,\"level\":1,\"upgradeMul\":100,\"costCoin\":50,\"militaryType1\":1,\"militaryValue1\":5},"
 				+ "{\"id\":11,\"step\":0,\"level\":2,\"upgradeMul\":90,\"costCoin\":50,\"militaryType1\":1,\"militaryValue1\":5},"
 				+ "{\"id\":11,\"step\":0,\"level\":3,\"upgradeMul\":80,\"costCoin\":80,\"militaryType1\":1,\"militaryValue1\":9}"));
@@ -277,7 +198,7 @@ public class GearJobsTests : IDisposable
 		Assert.Equal("90%", Text(reinforce.reinforceMulTrans));
 		reinforce.gameObject.SendMessage("OnReinforce");
 		StepUntil(() => Text(reinforce.levelTrans) == "+2", 5, "the piece reinforced");
-		Assert.Equal(1, requests_.Count(22400, "\"id\":11"));
+		Assert.Equal(1, run_.RequestCount(22400, "\"id\":11"));
 		Assert.Equal(450, PlayerInfo.GetInstance().GetCoin());
 		Assert.Equal("80", Text(reinforce.costCoinTrans));
 		Assert.Equal(2, ArmamentManager.GetInstance().GetItems()[0].GetLevel());
@@ -289,7 +210,7 @@ public class GearJobsTests : IDisposable
 	[Fact]
 	public void AnEggIsHatchedAndThePetFed()
 	{
-		Configs(CABINS, "{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{\"max_count_of_pet\":5,\"exp_of_pet_food\":[30,60,90]}}}",
+		run_.ReplyConfigs(CABINS, "{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{\"max_count_of_pet\":5,\"exp_of_pet_food\":[30,60,90]}}}",
 			Config("GameConfigPet", "{\"id\":301,\"name\":\"pet_301\",\"starLevel\":1,\"species\":1,\"modelId\":101,\"battlePlace\":\"1\",\"minSkillCount\":0,\"maxSkillCount\":0}"),
 			Config("GameConfigPetLevel", "{\"level\":1,\"starLevel\":1,\"skillBattleRatio\":100,\"consumeExp\":100}"));
 		Profile(",\"knapsacks\":[{\"type\":2001,\"num\":1},{\"type\":2101,\"num\":3}]", Cabin(2004));
@@ -306,14 +227,14 @@ public class GearJobsTests : IDisposable
 		Assert.Equal(LanguageManager.GetInstance().GetText(LanguagePetKey.pet_hatch.ToString()), page.labBtnName.text);
 		page.btnHatchPet.SendMessage("OnClick");
 		StepUntil(() => PetManager.Instance.PetsCache.ContainsKey("p1"), 5, "the pet hatched");
-		Assert.Equal(1, requests_.Count(23400, "\"type\":2001"));
+		Assert.Equal(1, run_.RequestCount(23400, "\"type\":2001"));
 		StepFor(1);
 		Assert.Equal(LanguageManager.GetInstance().GetText(LanguagePetKey.pet_free.ToString()), page.labBtnName.text);
 		Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.PetEgg));
 
 		food.gameObject.SendMessage("OnClick");
 		StepUntil(() => food.labNum.text == "x2", 5, "the pet fed");
-		Assert.Equal(1, requests_.Count(23401, "\"petId\":\"p1\",\"type\":2101"));
+		Assert.Equal(1, run_.RequestCount(23401, "\"petId\":\"p1\",\"type\":2101"));
 		Assert.Equal(30, PetManager.Instance.PetsCache["p1"].CurExp);
 		run_.AssertCleanLog();
 	}
@@ -322,7 +243,7 @@ public class GearJobsTests : IDisposable
 	[Fact]
 	public void HelpListsTopicsAndOpensOne()
 	{
-		Configs(CABINS, Config("GameConfigHelp_en", "{\"title\":\"FAQ\",\"content\":[{\"title\":\"Sailing\",\"content\":[{\"title\":\"Wind\",\"content\":[\"Raise the sails.\"]}]}]},"
+		run_.ReplyConfigs(CABINS, Config("GameConfigHelp_en", "{\"title\":\"FAQ\",\"content\":[{\"title\":\"Sailing\",\"content\":[{\"title\":\"Wind\",\"content\":[\"Raise the sails.\"]}]}]},"
 			+ "{\"title\":\"Guide\",\"content\":[{\"title\":\"Cabins\",\"content\":[]}]}"));
 		run_.StartToShip();
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
@@ -369,16 +290,16 @@ public class GearJobsTests : IDisposable
 		GameCreateUI create = Find<GameCreateUI>("GameCreate");
 		StepUntil(() => create.nameUIInput.label.text != "", 5, "a name offered");
 		create.gameObject.SendMessage("OnConfirm", create.playButtonTrans.gameObject);
-		StepUntil(() => requests_.Count(307, "\"type\":3") == 1, 10, "the creation counted");
-		Assert.Equal(1, requests_.Count(307, "\"type\":3,\"loginId\":\"" + LOGIN_ID + "\""));
-		Assert.Equal(1, requests_.Count(307, "\"type\":1,"));
+		StepUntil(() => run_.RequestCount(307, "\"type\":3") == 1, 10, "the creation counted");
+		Assert.Equal(1, run_.RequestCount(307, "\"type\":3,\"loginId\":\"" + LOGIN_ID + "\""));
+		Assert.Equal(1, run_.RequestCount(307, "\"type\":1,"));
 
 		Debug.LogError("sail torn");
 		Debug.LogError("sail torn");
-		StepUntil(() => requests_.Count(306, "sail torn") > 0, 5, "the error sent");
+		StepUntil(() => run_.RequestCount(306, "sail torn") > 0, 5, "the error sent");
 		StepFor(0.5);
-		Assert.Equal(1, requests_.Count(306, "sail torn"));
-		Assert.Equal(1, requests_.Count(306, "\"cusParam1\":\"" + LOGIN_ID + "\",\"cusParam2\":\"7002\",\"cusParam3\":\"1\""));
+		Assert.Equal(1, run_.RequestCount(306, "sail torn"));
+		Assert.Equal(1, run_.RequestCount(306, "\"cusParam1\":\"" + LOGIN_ID + "\",\"cusParam2\":\"7002\",\"cusParam3\":\"1\""));
 	}
 
 	// BG6: the gifts waiting at sign-in (20009 pulled on board) light the bag-gift button only.
@@ -388,7 +309,7 @@ public class GearJobsTests : IDisposable
 		run_.Reply(20009, "{\"sc\":0,\"gifts\":[{\"giftId\":1,\"title\":\"Welcome\",\"type\":1,\"addCoin\":50}]}");
 		run_.StartToShip();
 
-		StepUntil(() => requests_.Count(20009) == 1, 5, "the gifts pulled");
+		StepUntil(() => run_.RequestCount(20009) == 1, 5, "the gifts pulled");
 		StepFor(0.5);
 		Assert.True(Ship().giftButtonObj.activeSelf);
 		Assert.False(Ship().giftEngButtonObj.activeSelf);
@@ -401,7 +322,7 @@ public class GearJobsTests : IDisposable
 	[Fact]
 	public void TheProfileOpensTheLikesAndFameRankings()
 	{
-		Configs(SUIT);
+		run_.ReplyConfigs(SUIT);
 		string[] names = { "Anne", "Bess", "Rook", "Gull" };
 		string infos = string.Join(",", Array.ConvertAll(names, name => "{\"gpId\":\"" + name + "\",\"name\":\"" + name + "\",\"rank\":"
 			+ (Array.IndexOf(names, name) + 1) + ",\"count\":" + (40 - Array.IndexOf(names, name)) + "}"));
@@ -413,7 +334,7 @@ public class GearJobsTests : IDisposable
 		UserInfoController info = Find<UserInfoController>("UserInfoPanel(Clone)");
 
 		info.gameObject.SendMessage("OnLike");
-		StepUntil(() => requests_.Count(20015) == 1, 5, "the likes ranking asked");
+		StepUntil(() => run_.RequestCount(20015) == 1, 5, "the likes ranking asked");
 		StepFor(0.5);
 		RankListContainer likes = Find<LikeRankListController>("LikeRankListPanel(Clone)").GetComponentInChildren<RankListContainer>();
 		Assert.Equal(new[] { "Anne", "Bess", "Rook" }, Array.ConvertAll(likes.podiumRankListItems, item => item.nameTxt_.text));
@@ -423,7 +344,7 @@ public class GearJobsTests : IDisposable
 		Assert.Equal("4", rest[0].rankTxt_.text);
 
 		info.gameObject.SendMessage("OnFame");
-		StepUntil(() => requests_.Count(20014) == 1, 5, "the fame ranking asked");
+		StepUntil(() => run_.RequestCount(20014) == 1, 5, "the fame ranking asked");
 		StepFor(0.5);
 		RankListContainer fame = Find<FameRankListController>("FameRankListPanel(Clone)").GetComponentInChildren<RankListContainer>();
 		Assert.Equal("Anne", fame.podiumRankListItems[0].nameTxt_.text);
@@ -436,7 +357,7 @@ public class GearJobsTests : IDisposable
 	[Fact]
 	public void TheDockPutsOnAnotherSuit()
 	{
-		Configs(CABINS, Config("GameConfigWarShip", "{\"id\":101,\"order\":1}"),
+		run_.ReplyConfigs(CABINS, Config("GameConfigWarShip", "{\"id\":101,\"order\":1}"),
 			Config("GameConfigWarShipLevel", "{\"id\":101,\"level\":1,\"step\":0,\"knapsack\":\"[]\"}"));
 		Profile(",\"suit\":1,\"suits\":[{\"id\":1},{\"id\":2},{\"id\":101}]", Cabin(2005));
 		run_.Reply(21702, "{\"sc\":0}");
@@ -454,7 +375,7 @@ public class GearJobsTests : IDisposable
 		Assert.False(suits.suitSide.selectedObj.activeSelf);
 		suits.buyOrUseBtn.SendMessage("OnClick");
 		StepUntil(() => suits.suitSide.selectedObj.activeSelf, 5, "the suit put on");
-		Assert.Equal(1, requests_.Count(21702, "\"suit\":2"));
+		Assert.Equal(1, run_.RequestCount(21702, "\"suit\":2"));
 		Assert.Equal(2, WarShipManager.GetInstance().GetSelectedShipInfo().GetId());
 		Assert.False(suits.buyOrUseBtn.activeSelf);
 		run_.AssertCleanLog();
@@ -465,7 +386,7 @@ public class GearJobsTests : IDisposable
 	[Fact]
 	public void PillagesComeBackOnePerPeriodUpToTheMost()
 	{
-		Configs("{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{\"period_of_pillage_time\":1,\"max_times_of_pillage\":2}}}");
+		run_.ReplyConfigs("{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{\"period_of_pillage_time\":1,\"max_times_of_pillage\":2}}}");
 		Profile(",\"availablePillageCount\":0,\"lastRecoveryPillageTime\":1399999930");
 		run_.StartToShip();
 

@@ -22,7 +22,7 @@ public class LeisureJobsTests : IDisposable
 
     string Request(int code)
     {
-        return Log().LastOrDefault(l => l.StartsWith("-> {\"code\":" + code + ","));
+        return run_.Requests(code).LastOrDefault();
     }
 
     // The shipped player's profile (20004), with more fields of its gameProfile.

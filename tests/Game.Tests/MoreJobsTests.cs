@@ -20,12 +20,7 @@ public class MoreJobsTests : IDisposable
 	// The last request of that code the server got, as the run's log shows it.
 	string Request(int code)
 	{
-		return run_.LogLines().LastOrDefault(l => l.StartsWith("-> {\"code\":" + code + ","));
-	}
-
-	static string Text(Transform trans)
-	{
-		return trans.GetComponent<UILabel>().text;
+		return run_.Requests(code).LastOrDefault();
 	}
 
 	// The suit sailed (1, no bonus), which a player's battle strength reads.

@@ -69,7 +69,7 @@ public class SessionLanguageTests : IDisposable
     [Fact]
     public void TextsComeFromTheLanguageTable()
     {
-        Engine.ResourcesPath = Path.Combine(RepoRoot(), "src", "Resources");
+        Engine.ResourcesPath = Path.Combine(GameRun.FindRoot(), "src", "Resources");
         LanguageManager language = LanguageManager.GetInstance();
         language.FetchLanguage();
         language.InitConfig();
@@ -79,15 +79,5 @@ public class SessionLanguageTests : IDisposable
         HTUtility.SaveJsonConfig("Language" + language.GetLanguageSuffix(), JsonUtility.ToObject("{\"root\":{\"dialog_label_user_name\":\"Konto\"}}"));
         language.InitConfig();
         Assert.Equal("Konto", language.GetText("dialog_label_user_name"));
-    }
-
-    internal static string RepoRoot()
-    {
-        string dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "Game.sln")))
-        {
-            dir = Path.GetDirectoryName(dir);
-        }
-        return dir;
     }
 }

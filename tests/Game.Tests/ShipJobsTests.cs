@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using static GameRun;
@@ -29,9 +28,7 @@ public class ShipJobsTests : IDisposable
 	// The shipped configs plus the cabins' and the given ones.
 	void Configs(string more = "")
 	{
-		string shipped = File.ReadAllText(Path.Combine(Root(), "stubs", "GameServer", "data", "20000.json")).TrimEnd();
-		shipped = shipped.Substring(0, shipped.LastIndexOf(']'));
-		run_.Reply(20000, shipped + "," + CABIN_CONFIGS + more + "]}");
+		run_.ReplyConfigs(CABIN_CONFIGS + more);
 	}
 
 	// The player with coins, the living cabin and the given cabins and sailors.
@@ -40,16 +37,6 @@ public class ShipJobsTests : IDisposable
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,"
 			+ "\"exp\":" + exp + ",\"coin\":500,\"coinCapacity\":10000,\"money\":100},"
 			+ "\"cabins\":[{\"index\":0,\"state\":4}" + cabins + "],\"sailors\":[" + sailors + "]}");
-	}
-
-	static string Root()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "Game.sln")))
-		{
-			dir = Path.GetDirectoryName(dir);
-		}
-		return dir;
 	}
 
 	// The shown object has a child of that name (a look that adds no child to a blank prefab).
