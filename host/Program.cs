@@ -165,9 +165,10 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            if (line.Trim().Length > 0)
+            line = line.Trim();
+            if (line.Length > 0)
             {
-                typed_.Enqueue(line.Trim());
+                typed_.Enqueue(line);
             }
         }
     }
