@@ -2,9 +2,10 @@
 // writable folder, registers what each scene holds (the scenes themselves are not written: each is a
 // list of objects and the components on them, named as a scene names its scripts), loads StartupScene
 // and steps frames at a fixed delta until the program quits, or for the given number of frames. The console is
-// the input device: each line typed is a key pressed for a frame (a KeyCode name: Escape, Q), or else the name
-// of an object tapped, as NGUI's camera taps it (OnClick). Input comes at a player's pace: a line a second
-// after the one before it, and a tap a second after its object shows.
+// the phone's screen and keys: each line typed is a key pressed for a frame (a KeyCode name: Escape, Q), or
+// FIELD=text, the text typed into the shown field (a UIInput) of that name, or else the object tapped, by its name
+// or its path (Parent/Child, as GameObject.Find takes it), as NGUI's camera taps it (OnPress, OnClick). Input comes
+// at a player's pace: a line a second after the one before it, and a tap a second after its object shows.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -187,16 +188,51 @@ public static class Program
         }
         else
         {
-            GameObject tapped = GameObject.Find(line);
-            if (tapped == null)
+            int eq = line.IndexOf('=');
+            string name = eq > 0 ? line.Substring(0, eq).Trim() : line;
+            if (GameObject.Find(name) == null)
             {
                 nextInput_ = Time.time + INPUT_INTERVAL;
                 return;
             }
-            tapped.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            if (!(eq > 0 ? Type(name, line.Substring(eq + 1)) : Tap(name)))
+            {
+                Console.WriteLine("(nothing answers " + line + ")");
+            }
         }
         typed_.TryDequeue(out line);
         nextInput_ = Time.time + INPUT_INTERVAL;
+    }
+
+    // A touch on the shown object of that name or path, as NGUI's camera sends it: pressed (and selected), released,
+    // clicked. False when nothing on the object takes any of it.
+    public static bool Tap(string name)
+    {
+        GameObject tapped = GameObject.Find(name);
+        if (tapped == null)
+        {
+            return false;
+        }
+        bool answers = Engine.HasReceiver(tapped, "OnPress") || Engine.HasReceiver(tapped, "OnClick");
+        tapped.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        UICamera.selectedObject = tapped;
+        tapped.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        tapped.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        return answers;
+    }
+
+    // The phone's keyboard: the shown field of that name is selected, takes the text and is left. False when it is no field.
+    public static bool Type(string name, string text)
+    {
+        GameObject field = GameObject.Find(name);
+        if (field == null || field.GetComponent<UIInput>() == null)
+        {
+            return false;
+        }
+        UICamera.selectedObject = field;
+        field.SendMessage("OnInput", text);
+        UICamera.selectedObject = null;
+        return true;
     }
 
     static string FindRoot()

@@ -291,16 +291,31 @@ namespace UnityEngine
             return this.tag == tag;
         }
 
+        // A name with '/' is a path: the object's own name last, its parents' before it ("/Root/Child" from a root).
         public static GameObject Find(string name)
         {
+            string[] path = name.Split('/');
             foreach (GameObject go in Engine.objects_)
             {
-                if (go.name == name && go.activeInHierarchy && !go.destroyed_)
+                if (go.activeInHierarchy && !go.destroyed_ && EndsWith(go.transform_, path, path.Length - 1))
                 {
                     return go;
                 }
             }
             return null;
+        }
+
+        static bool EndsWith(Transform t, string[] path, int last)
+        {
+            if (last < 0)
+            {
+                return true;
+            }
+            if (path[last].Length == 0)
+            {
+                return last == 0 && t == null;
+            }
+            return t != null && t.gameObject.name == path[last] && EndsWith(t.parent_, path, last - 1);
         }
 
         public static GameObject CreatePrimitive(PrimitiveType type)

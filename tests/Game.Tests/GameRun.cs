@@ -9,8 +9,8 @@ using Xunit;
 
 // A run of the program as the host starts it: the host's scene table, StartupScene, Engine.Step,
 // against the game server stand-in run in-process on a free port with the run's own copy of the
-// shipped data (stubs/GameServer/data). The player acts as on the phone: a tap on a button is the
-// message its UIButtonMessage sends to the panel.
+// shipped data (stubs/GameServer/data). The player acts as at the host's console: a tap finds the shown
+// object by its name or path and touches it as NGUI's camera does; typing goes into the shown field.
 public sealed class GameRun : IDisposable
 {
     public const int AREA_ID = 1;
@@ -153,7 +153,7 @@ public sealed class GameRun : IDisposable
             if (type.TypeInitializer != null)
             {
                 // The field initializers run again: a plain call of the type's static constructor.
-                DynamicMethod rerun = new DynamicMethod("Rerun", null, Type.EmptyTypes, typeof(GameRun).Module, true);
+                DynamicMethod rerun = new DynamicMethod("Rerun", null, System.Type.EmptyTypes, typeof(GameRun).Module, true);
                 ILGenerator il = rerun.GetILGenerator();
                 il.Emit(OpCodes.Call, type.TypeInitializer);
                 il.Emit(OpCodes.Ret);
@@ -217,10 +217,26 @@ public sealed class GameRun : IDisposable
         return panel;
     }
 
-    // The tap on "enter" (its button's message to the panel), as the host's console taps it; then the fade-in runs.
+    // A line of the host's console that taps: once the object of that name or path shows, it is touched as the
+    // console touches it. Fails when it doesn't show, or nothing on it answers the touch.
+    public static void Tap(string name)
+    {
+        StepUntil(() => GameObject.Find(name) != null, 5, name + " shown");
+        Assert.True(Program.Tap(name), "nothing answers a tap on " + name);
+        Engine.Step(0.05f);
+    }
+
+    // A line of the host's console that types the text into the shown field of that name or path.
+    public static void Type(string name, string text)
+    {
+        StepUntil(() => GameObject.Find(name) != null, 5, name + " shown");
+        Assert.True(Program.Type(name, text), name + " takes no text");
+    }
+
+    // The tap on "enter", as the host's console taps it; then the fade-in runs.
     public static void TapEnter(EnterGamePanelUI panel)
     {
-        panel.transform.Find("EnterGameButton").gameObject.SendMessage("OnClick");
+        Tap("EnterGameButton");
     }
 
     // The sign-in the platform offers (Garvofen: its account panel), by quick play; the start
@@ -229,7 +245,7 @@ public sealed class GameRun : IDisposable
     {
         TapEnter(panel);
         StepUntil(() => GameObject.Find("GarvofenLoginPanel(Clone)") != null, 5, "the sign-in panel");
-        GameObject.Find("QuickGameButton").SendMessage("OnClick");
+        Tap("QuickGameButton");
         StepUntil(() => SessionManager.GetInstance().HasLoginId() && LoginManager.GetInstance().IsIdleState(), 5, "the sign-in");
         Assert.Equal(LOGIN_ID, SessionManager.GetInstance().GetLoginId());
         Assert.Equal(AccountType.QuickGame, SessionManager.GetInstance().GetAccountType());
