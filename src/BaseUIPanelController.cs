@@ -265,6 +265,7 @@ public class BaseUIPanelController : UIComponent {
 	}
 
 	public IEnumerator ChatRefreshCallback() {
+		ChatManager.GetInstance().Pull();
 		// The new-chat check is captured once, so the reposition after the wait matches whether
 		// the rows were rebuilt.
 		bool shouldRefresh = ChatManager.GetInstance().HasNewChat();

@@ -497,9 +497,19 @@ public class SessionManager
 		return (int)Math.Ceiling(cost * GetDiscount(type) / (double)NO_DISCOUNT);
 	}
 
+	public void SetDiscounts(int[] discounts)
+	{
+		discounts_ = discounts;
+	}
+
 	public bool IsOpenActivity()
 	{
 		return isOpenActivity_;
+	}
+
+	public void SetOpenActivity(bool isOpenActivity)
+	{
+		isOpenActivity_ = isOpenActivity;
 	}
 
 	public bool HasNewActivity()

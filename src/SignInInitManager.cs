@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using MiniJson;
 
 // Loads the player's data that the login (20004), the character creation (20005) and every
-// later resync of 20004 return: {tc, gameProfile: {...profile, knapsacks, armaments, suits, suit,
-// cloths, sailLogos, pets, artifacts}, cabins, sailors}.
+// later resync of 20004 return: {tc, openActivity, newActivity, discounts (the percent paid, by
+// discount type), gameProfile: {...profile, knapsacks, armaments, suits, suit, cloths, sailLogos,
+// pets, artifacts}, cabins, sailors}.
 public class SignInInitManager
 {
 	private static SignInInitManager instance_;
@@ -26,6 +28,13 @@ public class SignInInitManager
 		PlayerInfo playerInfo = PlayerInfo.GetInstance();
 		playerInfo.LoadBasic(json);
 		playerInfo.LoadedPostInit();
+
+		SessionManager session = SessionManager.GetInstance();
+		session.SetOpenActivity(json.Get("openActivity").GetBoolean());
+		session.SetHasNewAcitvity(json.Get("newActivity").GetBoolean());
+		List<int> discounts = new List<int>();
+		GlobalConfigManager.GetListValues(json, discounts, "discounts");
+		session.SetDiscounts(discounts.ToArray());
 
 		JsonValue profile = json.Get("gameProfile");
 		// The knapsack feeds the sailor tokens, which the ship's battle props below read.

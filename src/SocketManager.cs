@@ -18,6 +18,7 @@ public class SocketManager : MonoBehaviour
 	// The status of a reply that never came: no connection, a broken one, or no reply in time.
 	public const int NET_ERROR_STATUS = -1;
 	private const string NET_ERROR_KEY = "net_unknow_error";
+	private const string MSGS_KEY = "msgs";
 
 	private static SocketManager instance_;
 
@@ -364,6 +365,12 @@ public class SocketManager : MonoBehaviour
 			reply = JsonValue.Object();
 			reply.Add("code", (int)request.command_.GetCommandCode());
 			reply.Add("sc", NET_ERROR_STATUS);
+		}
+
+		// The server's messages (tips, horn lines, dialogs) ride on any reply.
+		if (!reply.Get(MSGS_KEY).IsNull())
+		{
+			MessageManager.GetInstance().AddMsgs(reply.Get(MSGS_KEY));
 		}
 
 		SocketNetCommand command = request.command_;

@@ -1,0 +1,57 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static GameRun;
+
+// What the server feeds the ship without a tap: its messages on any reply (BG1), the chat pulled
+// for the HUD (CH2), and the activities and discounts of the login (P4).
+public class FeedJobsTests : IDisposable
+{
+	readonly GameRun run_ = new GameRun();
+
+	public void Dispose()
+	{
+		run_.Dispose();
+	}
+
+	// BG1: a reply on board (the friend messages, 22100) carries the server's messages: the horn
+	// line shows as a tip and the level-up as a dialog; once it is closed the purchase's dialog
+	// follows, whose OK resyncs the player (20004).
+	[Fact]
+	public void TheServersMessagesShowOnBoard()
+	{
+		run_.Reply(22100, "{\"sc\":0,\"msgList\":[],\"msgs\":[{\"type\":101,\"msg\":\"Storm ahead\"},"
+			+ "{\"type\":10000,\"level\":2,\"pp1\":10,\"pp2\":30},{\"type\":3,\"deltaMoney\":50,\"orinalDeltaMoney\":50}]}");
+		run_.ToShip();
+
+		HornTipController horn = Panel<HornTipController>("HornTipPanel");
+		Assert.Equal("Storm ahead", horn.labelSprite.text);
+		LevelUpTipController levelUp = Panel<LevelUpTipController>("LevelUpTipPanel");
+		Assert.Contains("02", levelUp.lbLevel.text);
+		Assert.Equal("30", Text(levelUp.itemsTrans[4].Find("Value2")));
+		Assert.Null(Find<BuyMoneyTipController>("BuyMoneyTipPanel(Clone)"));
+
+		Tap("LevelUpTipPanel(Clone)/CloseButton");
+		BuyMoneyTipController bought = Panel<BuyMoneyTipController>("BuyMoneyTipPanel");
+		Assert.Equal("+ 50", Text(bought.valueTrans));
+		Tap("BuyMoneyTipPanel(Clone)/EnterButton");
+		StepUntil(() => Find<BuyMoneyTipController>("BuyMoneyTipPanel(Clone)") == null, 5, "the purchase's dialog closed");
+		Assert.Equal(2, run_.Requests(20004).Length);
+		run_.AssertCleanLog();
+	}
+
+	// CH2: the HUD's chat loop pulls the chat (23200) every 5 seconds: a line said reaches the
+	// ship's mini chat, the chat panel never opened.
+	[Fact]
+	public void ChatReachesTheShipsMiniChat()
+	{
+		run_.Reply(23200, "{\"sc\":0,\"chat\":[{\"id\":\"c1\",\"fromGpId\":\"8001\",\"fromName\":\"Bess\",\"content\":\"Ahoy all\",\"type\":1,\"time\":1400000000}]}");
+		BaseUIPanelController ship = run_.ToShip();
+
+		StepUntil(() => ship.chatTable.GetComponentsInChildren<ChatContentListItemController>().Length == 1, 12, "the mini chat");
+		Assert.Equal("Ahoy all", Text(ship.chatTable.GetComponentInChildren<ChatContentListItemController>().contentTrans));
+		Assert.Null(GameObject.Find("ChatPanel(Clone)"));
+		run_.AssertCleanLog();
+	}
+}
