@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-// What the server feeds the ship without a tap: its messages on any reply (BG1), the chat pulled
-// for the HUD (CH2), and the activities and discounts of the login (P4).
+// What the ship shows without being asked: the server's messages on any reply (BG1), the chat
+// pulled for the HUD (CH2), the activities and discounts of the login (P4), the guide (BG3).
 public class FeedJobsTests : IDisposable
 {
 	readonly GameRun run_ = new GameRun();
@@ -78,6 +78,27 @@ public class FeedJobsTests : IDisposable
 		StoreController store = Panel<StoreController>("StorePanel");
 		StepUntil(() => store.uiStoreTable.GetComponentsInChildren<StoreListItemController>().Length == 1, 5, "the store's goods");
 		Assert.Equal("240", Text(store.uiStoreTable.GetComponentInChildren<StoreListItemController>().priceTrans));
+		run_.AssertCleanLog();
+	}
+
+	// BG3: on board the guide shows its steps: the hand of a tap step is tapped, and the drag step
+	// after it is skipped, which ends the whole guide and keeps that it is done.
+	[Fact]
+	public void TheGuideIsFollowedThenSkipped()
+	{
+		run_.ReplyConfigs(Config("GameConfigGuide", "[{\"id\":1,\"level\":1,\"action\":1,\"transactionId\":1,\"desc\":\"Tap here\"},"
+			+ "{\"id\":2,\"level\":1,\"action\":2,\"transactionId\":2},{\"id\":3,\"level\":1,\"action\":1,\"transactionId\":3}]"));
+		run_.ToShip();
+
+		Tap("GuideTouchPanel(Clone)/Hand");
+		Panel<GuideDragController>("GuideDragPanel");
+		Assert.Null(GameObject.Find("GuideTouchPanel(Clone)"));
+		Tap("GuideDragPanel(Clone)/SkipButton");
+		StepFor(0.5);
+		Assert.Null(GameObject.Find("GuideDragPanel(Clone)"));
+		Assert.Null(GameObject.Find("GuideTouchPanel(Clone)"));
+		Assert.False(GuideManager.GetInstance().IsPureWorking());
+		Assert.Equal(3, PlayerPrefs.GetInt("guide_finished_transaction_7001", 0));
 		run_.AssertCleanLog();
 	}
 }
