@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 using static GameRun;
@@ -54,6 +55,9 @@ public class StartTests : IDisposable
         // It offers a name of the language's random names.
         StepUntil(() => create.nameUIInput.label.text != "", 5, "a name offered");
         Assert.Matches("^(Red|Old|Grey|Salty|Brave|Iron|Lucky|Swift)(Anne|Jack|Finn|Rook|Bess|Hawk|Gull|Morgan)$", create.nameUIInput.label.text);
+        // The dice offers another.
+        Tap("DiceButton");
+        Assert.Matches("^(Red|Old|Grey|Salty|Brave|Iron|Lucky|Swift)(Anne|Jack|Finn|Rook|Bess|Hawk|Gull|Morgan)$", create.nameUIInput.label.text);
         StepFor(3);
         Assert.Equal("LoadScene", Application.loadedLevelName);
         Assert.NotNull(Find<GameCreateUI>("GameCreate"));
@@ -104,20 +108,22 @@ public class StartTests : IDisposable
         GameCreateUI create = Find<GameCreateUI>("GameCreate");
         StepUntil(() => create.nameUIInput.label.text != "", 5, "a name offered");
 
-        create.nameUIInput.gameObject.SendMessage("OnSelect", true);
-        create.nameUIInput.gameObject.SendMessage("OnInput", "\b\b\b\b\b\b\b\b\b\b\b\b\b\bAnne");
-        create.nameUIInput.gameObject.SendMessage("OnSelect", false);
+        // The portraits offered: the third is taken; then the name is typed over the one offered.
+        Tap("Grid/3");
+        Type("NameInput", new string('\b', create.nameUIInput.label.text.Length) + "Anne");
         Assert.Equal("Anne", create.nameUIInput.label.text);
-        create.playButtonTrans.gameObject.SendMessage("OnClick");
+        Tap("PlayButton");
 
         StepUntil(() => Application.loadedLevelName == "PlotScene" && Find<PlotController>("PlotController") != null, 10, "the plot");
         Assert.True(GameManager.GetInstance().IsModelFinishedImpl());
         Assert.Equal("7002", PlayerInfo.GetInstance().GetUserId());
         Assert.Equal("Anne", PlayerInfo.GetInstance().GetUserName());
+        Assert.Contains("\"name\":\"Anne\"", run_.Requests(20005)[0]);
+        Assert.Contains("\"icon\":3", run_.Requests(20005)[0]);
         PlotController plot = Find<PlotController>("PlotController");
         StepUntil(() => plot.scriptLabel.text != "", 5, "the plot's caption");
         Assert.Equal("The sea calls.", plot.scriptLabel.text);
-        plot.clickObj.SendMessage("OnClick");
+        Tap("SkipButton");
 
         StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<BaseUIPanelController>("BaseUIPanel") != null, 10, "the ship");
         StepUntil(() => UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 5, "the ship's panel");
@@ -142,6 +148,87 @@ public class StartTests : IDisposable
         Assert.Equal(60, PlayerInfo.GetInstance().GetMoney());
         Assert.Single(run_.Requests(20001));
         Assert.Equal(2, run_.Requests(20004).Length);
+        run_.AssertCleanLog();
+    }
+
+    // S4 on VelneVia (PlatformMetaData's platformType): a player signs up (401 with the account typed)
+    // and is signed in; switching account, the sign-in panel offers the account kept, and signs in
+    // with it (401 again); the player enters as that account.
+    [Fact]
+    public void AVelneViaPlayerSignsUpAndSignsInAgain()
+    {
+        PlatformMetaData.Instance.platformType = PlatformType.VelneVia;
+        run_.Reply(401, "{\"sc\":0,\"uin\":\"50001\"}");
+        run_.StartToLoginScreen();
+        Tap("EnterGameButton");
+        Tap("SignUpButton");
+        StepUntil(() => GameObject.Find("VelneViaLoginPanel(Clone)") == null, 5, "the sign-in panel closed");
+        Type("AccountInput", "finn@sea.test");
+        Type("PasswordInput", "anchor77");
+        Type("ConfirmInput", "anchor77");
+        Tap("SignUpButton");
+        StepUntil(() => SessionManager.GetInstance().HasLoginId() && LoginManager.GetInstance().IsIdleState(), 5, "the sign-up");
+        Assert.Contains("\"account\":\"finn@sea.test\",\"password\":\"anchor77\",\"accountType\":" + AccountType.Velnevia, run_.Requests(401)[0]);
+        Assert.Equal("50001", SessionManager.GetInstance().GetLoginId());
+
+        Tap("AccountSwitchButton");
+        Tap("LoginButton");
+        StepUntil(() => run_.RequestCount(401, "finn@sea.test") == 2 && LoginManager.GetInstance().IsIdleState(), 5, "the sign-in");
+        Assert.Equal(AccountType.Velnevia, SessionManager.GetInstance().GetAccountType());
+        Tap("EnterGameButton");
+        StepUntil(() => Application.loadedLevelName == "ShipInside", 15, "the ship");
+        Assert.Contains("\"loginId\":\"50001\"", run_.Requests(20004)[0]);
+        run_.AssertCleanLog();
+    }
+
+    // S4, S11 on Garvofen: VK signs in through the phone's SDK, whose answer (kNdCPLoginNotification)
+    // signs the VK user in to the game (450 with the VK account).
+    [Fact]
+    public void AGarvofenPlayerSignsInWithVK()
+    {
+        run_.StartToLoginScreen();
+        Tap("EnterGameButton");
+        Tap("VKButton");
+        StepUntil(() => SessionManager.GetInstance().HasLoginId() && LoginManager.GetInstance().IsIdleState(), 5, "the VK sign-in");
+        Assert.Contains("\"account\":\"1000001\",\"accountType\":" + AccountType.VK, run_.Requests(450)[0]);
+        Assert.Equal(AccountType.VK, SessionManager.GetInstance().GetAccountType());
+        StepUntil(() => GameObject.Find("GarvofenLoginPanel(Clone)") == null, 5, "the sign-in panel closed");
+        run_.AssertCleanLog();
+    }
+
+    // Each shown button of the HUD (C1) opens its panel with the shipped data, and the panel's close
+    // button closes it (a light tip goes when tapped). The task and gift buttons are hidden for the
+    // shipped player; the notice button opens nothing.
+    [Fact]
+    public void EachHudButtonOpensItsPanel()
+    {
+        // The help panel reads the fish and casino cabins' names (the rows the shipped data gets for every cabin kind).
+        string configs = File.ReadAllText(Path.Combine(run_.DataDir, "20000.json"));
+        run_.Reply(20000, configs.Replace("{\"configId\":\"GameConfigCabinName\",\"configVersion\":1,\"configMD5\":\"c0d81d9c44b0a44f651486aaf13d9d51\",\"configContent\":{\"root\":[]}}",
+            Config("GameConfigCabinName", "[{\"id\":2006,\"type\":201,\"name\":\"Fish\",\"level\":1},{\"id\":2007,\"type\":201,\"name\":\"Casino\",\"level\":1}]")));
+        run_.ToShip();
+        foreach (string[] hud in new[]
+        {
+            new[] { "StoryButton", "MapController" }, new[] { "UserInfoButton", "UserInfoPanel" }, new[] { "TaskButton", "TaskPanel" },
+            new[] { "SkillButton", "SkillPanel" }, new[] { "ArenaButton", "ArenaPanel" }, new[] { "ChapterButton", "MapController" },
+            new[] { "FriendButton", "FriendTabPanel" }, new[] { "VipButton", "VIPRewardPanel" }, new[] { "SocietyButton", "UISociety" },
+            new[] { "RobButton", "RobTabPanel" }, new[] { "ChatButton", "ChatPanel" }, new[] { "ShopButton", "ShopPanel" },
+            new[] { "FirstPayButton", "FirstPayPanel" }, new[] { "MoneyToCoinButton", "MoneyToCoinPanel" }, new[] { "WonActButton", "WonderfulActivityPanel" },
+            new[] { "HelpButton", "HelpPanel" }, new[] { "OptionButton", "VelneViaOptionPanel" },
+        })
+        {
+            Tap(hud[0]);
+            // (the console's player taps a second after the panel shows)
+            StepFor(1);
+            Tap(hud[1] + "(Clone)/CloseButton");
+            StepUntil(() => GameObject.Find(hud[1] + "(Clone)") == null, 5, hud[1] + " closed");
+        }
+        foreach (string detail in new[] { "CoinButton", "MoneyButton", "ReputeButton", "FameButton", "WorkerButton", "ShieldButton" })
+        {
+            Tap(detail);
+            Tap("LightTipPanel(Clone)");
+            StepUntil(() => GameObject.Find("LightTipPanel(Clone)") == null, 5, detail + "'s tip closed");
+        }
         run_.AssertCleanLog();
     }
 }
