@@ -45,11 +45,6 @@ public class MoreJobsTests : IDisposable
 		return File.ReadAllText(Path.Combine(run_.DataDir, "20000.json"));
 	}
 
-	static BaseUIPanelController Ship()
-	{
-		return (BaseUIPanelController)UIManager.GetInstance().GetBasePanel();
-	}
-
 	// S3: "switch server" lists the areas (300 again) with their status, the current one marked; a
 	// row tapped makes that server current, and the player enters on it (20004 with its area).
 	[Fact]
@@ -58,10 +53,9 @@ public class MoreJobsTests : IDisposable
 		run_.Reply(300, "{\"sc\":0,\"areaList\":[{\"areaId\":1,\"areaName\":\"Harbour\",\"status\":1,\"host\":\"127.0.0.1\",\"port\":" + run_.server_.Port
 			+ ",\"version\":22},{\"areaId\":2,\"areaName\":\"Reef\",\"status\":2,\"host\":\"127.0.0.1\",\"port\":" + run_.server_.Port + ",\"version\":22}]}");
 		EnterGamePanelUI start = run_.StartToLoginScreen();
-		start.gameObject.SendMessage("OnServerSwitch", start.serverButtonLabel.gameObject);
+		Tap("ServerSwitchButton");
 		StepUntil(() => Find<SelectServerController>("SelectServerPanel(Clone)") != null, 5, "the server list");
 		SelectServerController list = Find<SelectServerController>("SelectServerPanel(Clone)");
-		// (the grid is missing art: a lookup by name would make the row)
 		StepUntil(() => list.serverGrid.transform.childCount == 2, 5, "the servers listed");
 		Transform harbour = list.serverGrid.transform.GetChild(0);
 		Transform reef = list.serverGrid.transform.GetChild(1);
@@ -71,7 +65,7 @@ public class MoreJobsTests : IDisposable
 		Assert.True(harbour.Find("Select").gameObject.activeSelf);
 		Assert.False(reef.Find("Select").gameObject.activeSelf);
 
-		reef.gameObject.SendMessage("OnClick");
+		Tap("Grid/2");
 		StepUntil(() => Find<SelectServerController>("SelectServerPanel(Clone)") == null, 5, "the list closed");
 		Assert.Equal(2, SessionManager.GetInstance().GetCurrentServerId());
 		run_.SignInByQuickPlay(start);
@@ -90,9 +84,8 @@ public class MoreJobsTests : IDisposable
 		EnterGamePanelUI start = run_.StartToLoginScreen();
 		run_.SignInByQuickPlay(start);
 
-		start.gameObject.SendMessage("OnAccountSwitch", start.accountButtonLabel.gameObject);
-		StepUntil(() => GameObject.Find("GarvofenLoginPanel(Clone)") != null, 5, "the sign-in panel");
-		GameObject.Find("GarvofenLoginPanel(Clone)").SendMessage("OnFacebook");
+		Tap("AccountSwitchButton");
+		Tap("FacebookButton");
 		StepUntil(() => SessionManager.GetInstance().GetLoginId() == "30001" && LoginManager.GetInstance().IsIdleState(), 5, "the Facebook sign-in");
 		Assert.Contains("\"account\":\"1000001\",\"accountType\":" + AccountType.Facebook, Request(450));
 		Assert.Equal(AccountType.Facebook, SessionManager.GetInstance().GetAccountType());
@@ -117,7 +110,7 @@ public class MoreJobsTests : IDisposable
 		run_.Reply(451, "{\"sc\":0}");
 		EnterGamePanelUI start = run_.StartToLoginScreen();
 		TapEnter(start);
-		Panel<VelneViaLoginController>("VelneViaLoginPanel").gameObject.SendMessage("OnQuickLogin");
+		Tap("QuickGameButton");
 		StepUntil(() => SessionManager.GetInstance().HasLoginId() && LoginManager.GetInstance().IsIdleState(), 5, "the quick sign-in");
 		Assert.Equal(AccountType.QuickGame, SessionManager.GetInstance().GetAccountType());
 		string guest = SessionManager.GetInstance().GetLoginId();
@@ -125,18 +118,17 @@ public class MoreJobsTests : IDisposable
 		StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 15, "the ship");
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
 
-		Ship().OnShop();
-		ShopController shop = Find<ShopController>("ShopPanel(Clone)");
+		Tap("ShopButton");
+		ShopController shop = Panel<ShopController>("ShopPanel");
 		StepUntil(() => shop.uiTable.GetComponentsInChildren<ShopItemController>().Length == 1, 5, "the goods row");
-		GameObject row = shop.uiTable.GetComponentsInChildren<ShopItemController>()[0].gameObject;
-		row.SendMessage("OnButtonDown", row);
-		Panel<VelneViaLoginBindingController>("VelneViaLoginBindingPanel").gameObject.SendMessage("OnSignUp");
-		VelneViaSignUpBindingController signUp = Panel<VelneViaSignUpBindingController>("VelneViaSignUpBindingPanel");
+		Tap("ShopItem(Clone)");
+		Panel<VelneViaLoginBindingController>("VelneViaLoginBindingPanel");
+		Tap("SignUpButton");
 		StepUntil(() => Find<VelneViaLoginBindingController>("VelneViaLoginBindingPanel(Clone)") == null, 5, "the binding panel closed");
-		TypeText(signUp.accountUIInput, "finn@sea.test");
-		TypeText(signUp.passwordUIInput, "anchor77");
-		TypeText(signUp.confirmUIInput, "anchor77");
-		signUp.gameObject.SendMessage("OnSignUp");
+		Type("AccountInput", "finn@sea.test");
+		Type("PasswordInput", "anchor77");
+		Type("ConfirmInput", "anchor77");
+		Tap("SignUpButton");
 		StepUntil(() => Find<VelneViaSignUpBindingController>("VelneViaSignUpBindingPanel(Clone)") == null, 5, "the account bound");
 		Assert.Contains("\"account\":\"finn@sea.test\",\"password\":\"anchor77\",\"accountType\":" + AccountType.Velnevia, Request(401));
 		Assert.Contains("\"uid\":\"" + guest + "\",\"account\":\"finn@sea.test\",\"accountType\":" + AccountType.Velnevia, Request(451));
@@ -147,7 +139,7 @@ public class MoreJobsTests : IDisposable
 		Assert.DoesNotContain("[MobileAndroidSDK] VelneViaPay", run_.LogLines());
 
 		// Bound, the player pays for the row through the platform.
-		row.SendMessage("OnButtonDown", row);
+		Tap("ShopItem(Clone)");
 		StepFor(0.5);
 		Assert.Contains("[MobileAndroidSDK] VelneViaPay", run_.LogLines());
 		run_.AssertCleanLog();
@@ -171,11 +163,10 @@ public class MoreJobsTests : IDisposable
 		run_.StartToShip();
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
 
-		Ship().gameObject.SendMessage("OnMoneyToCoin");
-		StepUntil(() => Find<MoneyToCoinController>("MoneyToCoinPanel(Clone)") != null, 5, "the exchange panel");
-		MoneyToCoinController panel = Find<MoneyToCoinController>("MoneyToCoinPanel(Clone)");
+		Tap("MoneyToCoinButton");
+		MoneyToCoinController panel = Panel<MoneyToCoinController>("MoneyToCoinPanel");
 		Assert.StartsWith("1/", Text(panel.timesLabelTrans).Split(' ').Last());
-		panel.gameObject.SendMessage("OnExchange");
+		Tap("ExchangeButton");
 		StepUntil(() => PlayerInfo.GetInstance().GetCoin() == 600, 5, "the coins paid");
 		Assert.Equal(90, PlayerInfo.GetInstance().GetMoney());
 		Assert.StartsWith("0/", Text(panel.timesLabelTrans).Split(' ').Last());
@@ -184,7 +175,7 @@ public class MoreJobsTests : IDisposable
 		StepUntil(() => Toast() == "- 10", 5, "the diamonds' toast");
 		StepUntil(() => Toast() == null, 5, "the toasts gone");
 
-		panel.gameObject.SendMessage("OnExchange");
+		Tap("ExchangeButton");
 		StepFor(1);
 		Assert.Single(run_.LogLines(), l => l.StartsWith("-> {\"code\":20006,"));
 		Assert.Equal(600, PlayerInfo.GetInstance().GetCoin());
@@ -208,22 +199,16 @@ public class MoreJobsTests : IDisposable
 		run_.StartToShip();
 		StepFor(1.5);
 		Assert.Equal(1, PlayerInfo.GetInstance().GetLevel());
-		Ship().gameObject.SendMessage("OnStory");
-		StepUntil(() => GameObject.Find("ChapterNode(Clone)") != null, 5, "the chapter node");
-		GameObject.Find("ChapterNode(Clone)").SendMessage("OnButtonDown", GameObject.Find("ChapterNode(Clone)"));
-		StepUntil(() => GameObject.Find("StoryNode_100_101") != null, 5, "the stage node");
-		GameObject.Find("MapStoryController(Clone)").SendMessage("OnSelectNode", GameObject.Find("StoryNode_100_101"));
-		StepUntil(() => Find<StoryController>("StoryPanel(Clone)") != null, 5, "the stage panel");
-		StoryController stage = Find<StoryController>("StoryPanel(Clone)");
-
-		stage.gameObject.SendMessage("OnQuickBattle", stage.quickAttackObj);
-		StepUntil(() => Find<UIMoneyConfirmController>("UIMoneyConfirmPanel(Clone)") != null, 5, "the sweep's confirm");
-		GameObject.Find("UIMoneyConfirmPanel(Clone)").SendMessage("OnConfirm");
+		Tap("StoryButton");
+		Tap("ChapterNode(Clone)");
+		Tap("StoryNode_100_101");
+		Tap("SweepButton");
+		Tap("UIMoneyConfirmPanel(Clone)/ConfirmButton");
 		// BG1: at a level the game asks to be rated at, that question comes first; "rate" tells the
 		// server (22800 with the store).
 		StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the rating question");
 		Assert.Null(Find<LevelUpTipController>("LevelUpTipPanel(Clone)"));
-		Find<UIConfirmController>("UIConfirmPanel(Clone)").gameObject.SendMessage("OnConfirm");
+		Tap("UIConfirmPanel(Clone)/ConfirmButton");
 		StepUntil(() => PlayerInfo.GetInstance().IsAppRate(), 5, "the rating sent");
 		Assert.Contains("\"storeId\":", Request(22800));
 		StepUntil(() => Find<LevelUpTipController>("LevelUpTipPanel(Clone)") != null, 5, "the level-up");
@@ -244,12 +229,9 @@ public class MoreJobsTests : IDisposable
 		Configs(ShippedConfigs().Replace("{\"level\":1,\"exp\":0,\"cabinGroupNum\":1}", "{\"level\":1,\"exp\":0,\"cabinGroupNum\":1,\"hp\":500,\"attack\":40}"), SUIT);
 		run_.StartToShip();
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
-		Ship().gameObject.SendMessage("OnUserInfo", Ship().gameObject);
-		StepUntil(() => Find<UserInfoController>("UserInfoPanel(Clone)") != null, 5, "the profile");
-
-		Find<UserInfoController>("UserInfoPanel(Clone)").gameObject.SendMessage("OnPropInfoPanel");
-		StepUntil(() => Find<BattleInfoCollectPanel>("BattleInfoCollectPanel(Clone)") != null, 5, "the statistics");
-		BattleInfoCollectPanel stats = Find<BattleInfoCollectPanel>("BattleInfoCollectPanel(Clone)");
+		Tap("UserInfoButton");
+		Tap("PropInfoButton");
+		BattleInfoCollectPanel stats = Panel<BattleInfoCollectPanel>("BattleInfoCollectPanel");
 		// total, base, cabins, sailors, training, crystals, armament, warship, tokens, guild, pets
 		Assert.Equal(11, stats.container.transform.childCount);
 		BattleInfoCollectItem total = stats.container.transform.GetChild(0).GetComponent<BattleInfoCollectItem>();
@@ -261,7 +243,7 @@ public class MoreJobsTests : IDisposable
 		Assert.Equal("40", basic.attackLabel.text);
 		Assert.Equal("0", stats.container.transform.GetChild(2).GetComponent<BattleInfoCollectItem>().hpLabel.text);
 
-		stats.gameObject.SendMessage("OnBtnDown");
+		Tap("BattleInfoCollectPanel(Clone)/CloseButton");
 		StepUntil(() => Find<BattleInfoCollectPanel>("BattleInfoCollectPanel(Clone)") == null, 5, "the statistics closed");
 		Assert.NotNull(Find<UserInfoController>("UserInfoPanel(Clone)"));
 		run_.AssertCleanLog();

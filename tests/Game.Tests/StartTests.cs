@@ -209,10 +209,10 @@ public class StartTests : IDisposable
         run_.ToShip();
         foreach (string[] hud in new[]
         {
-            new[] { "StoryButton", "MapController" }, new[] { "UserInfoButton", "UserInfoPanel" }, new[] { "TaskButton", "TaskPanel" },
-            new[] { "SkillButton", "SkillPanel" }, new[] { "ArenaButton", "ArenaPanel" }, new[] { "ChapterButton", "MapController" },
+            new[] { "StoryButton", "MapController", "MapCloseButton" }, new[] { "UserInfoButton", "UserInfoPanel" }, new[] { "TaskButton", "TaskPanel" },
+            new[] { "SkillButton", "SkillPanel" }, new[] { "ArenaButton", "ArenaPanel" }, new[] { "ChapterButton", "MapController", "MapCloseButton" },
             new[] { "FriendButton", "FriendTabPanel" }, new[] { "VipButton", "VIPRewardPanel" }, new[] { "SocietyButton", "UISociety" },
-            new[] { "RobButton", "RobTabPanel" }, new[] { "ChatButton", "ChatPanel" }, new[] { "ShopButton", "ShopPanel" },
+            new[] { "RobButton", "RobTabPanel", "RobCloseButton" }, new[] { "ChatButton", "ChatPanel" }, new[] { "ShopButton", "ShopPanel" },
             new[] { "FirstPayButton", "FirstPayPanel" }, new[] { "MoneyToCoinButton", "MoneyToCoinPanel" }, new[] { "WonActButton", "WonderfulActivityPanel" },
             new[] { "HelpButton", "HelpPanel" }, new[] { "OptionButton", "VelneViaOptionPanel" },
         })
@@ -220,7 +220,7 @@ public class StartTests : IDisposable
             Tap(hud[0]);
             // (the console's player taps a second after the panel shows)
             StepFor(1);
-            Tap(hud[1] + "(Clone)/CloseButton");
+            Tap(hud[1] + "(Clone)/" + (hud.Length > 2 ? hud[2] : "CloseButton"));
             StepUntil(() => GameObject.Find(hud[1] + "(Clone)") == null, 5, hud[1] + " closed");
         }
         foreach (string detail in new[] { "CoinButton", "MoneyButton", "ReputeButton", "FameButton", "WorkerButton", "ShieldButton" })
