@@ -45,6 +45,21 @@ public class MoreJobsTests : IDisposable
 		return File.ReadAllText(Path.Combine(run_.DataDir, "20000.json"));
 	}
 
+	// The shipped configs with a business cabin kind of the model table (2010 Club, 2011 Library) and its levels 1 and 2.
+	string ConfigsWithCabin(int id, string name)
+	{
+		const string EMPTY = "\"configVersion\":1,\"configMD5\":\"c0d81d9c44b0a44f651486aaf13d9d51\",\"configContent\":{\"root\":[]}}";
+		return ShippedConfigs().Replace("{\"configId\":\"GameConfigCabinName\"," + EMPTY, Config("GameConfigCabinName", "[{\"id\":" + id + ",\"type\":201,\"name\":\"" + name + "\",\"level\":1}]"))
+			.Replace("{\"configId\":\"GameConfigCabin\"," + EMPTY, Config("GameConfigCabin", "[{\"type\":201,\"level\":1},{\"type\":201,\"level\":2}]"));
+	}
+
+	// The cabin of the first business slot, where the player has nothing to collect, opens its page.
+	static void OpenCabinPage()
+	{
+		Tap("Business0");
+		Tap("ExtraButton");
+	}
+
 	// S3: "switch server" lists the areas (300 again) with their status, the current one marked; a
 	// row tapped makes that server current, and the player enters on it (20004 with its area).
 	[Fact]
@@ -249,30 +264,30 @@ public class MoreJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// SA6: the club's sailor tokens (Navigator 23000) list the story sailor whose tokens the player
+	// SA6: the club cabin's page, the sailor tokens (Navigator 23000), lists the story sailor whose tokens the player
 	// holds (ten of Morgan's); the top one is exchanged (21210 with its id): Morgan joins the crew
 	// and his token shows him owned.
 	[Fact]
 	public void SailorTokensAreExchangedForTheSailor()
 	{
-		Configs(ShippedConfigs(), SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
+		Configs(ConfigsWithCabin(2010, "Club"), SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
 			+ "{\"id\":9001,\"sailorName\":\"Morgan\",\"sailorIcon\":7,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":50}]}},"
 			+ "{\"configId\":\"GameConfigPartner\",\"configVersion\":1,\"configMD5\":\"partner-1\",\"configContent\":{\"root\":[]}}");
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,"
-			+ "\"knapsacks\":[{\"type\":200,\"num\":10,\"data\":\"9001\"}]},\"cabins\":[{\"index\":0,\"state\":4,\"cabinNameId\":1001,\"level\":3}],\"sailors\":[]}");
+			+ "\"knapsacks\":[{\"type\":200,\"num\":10,\"data\":\"9001\"}]},\"cabins\":[{\"index\":0,\"state\":4,\"cabinNameId\":1001,\"level\":3},"
+			+ "{\"index\":100,\"state\":4,\"cabinNameId\":2010,\"level\":1,\"profitsStatTime\":1400000000}],\"sailors\":[]}");
 		run_.Reply(21210, "{\"sc\":0,\"sailor\":{\"id\":601,\"name\":\"Morgan\",\"icon\":7,\"star\":4,\"dreamWork\":99},\"costInfo\":[{\"type\":200,\"num\":10,\"data\":\"9001\"}]}");
 		run_.StartToShip();
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
 
-		NavigatorManager.GetInstance().OpenPage(23000);
-		StepUntil(() => Find<SailorTokenController>("SailorTokenPanel(Clone)") != null, 5, "the tokens");
-		SailorTokenController tokens = Find<SailorTokenController>("SailorTokenPanel(Clone)");
+		OpenCabinPage();
+		SailorTokenController tokens = Panel<SailorTokenController>("SailorTokenPanel");
 		SailorTokenItemController morgan = Assert.Single(tokens.uiGrid.GetComponentsInChildren<SailorTokenItemController>());
 		Assert.Equal(9001, morgan.GetItem().GetID());
 		Assert.Equal(10, morgan.GetItem().GetNum());
 		Assert.False(morgan.GetItem().HasSailor());
 
-		tokens.gameObject.SendMessage("OnExchangeTopItem");
+		Tap("ExchangeButton");
 		StepUntil(() => PlayerInfo.GetInstance().GetCurShip().HasSailorWithIcon(7), 5, "Morgan recruited");
 		Assert.Contains("\"id\":9001", Request(21210));
 		StepFor(0.5);
@@ -283,31 +298,32 @@ public class MoreJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// SA7: the library's sailor catalogue (Navigator 24000) lists the story sailors, the ones the
+	// SA7: the library cabin's page, the sailor catalogue (Navigator 24000), lists the story sailors, the ones the
 	// player has counted, and, with the sailor ranking (21219), the player's rank; the ranking
 	// opens with its podium.
 	[Fact]
 	public void TheSailorCatalogueListsTheStorySailorsAndTheRanking()
 	{
-		Configs(ShippedConfigs(), SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
+		Configs(ConfigsWithCabin(2011, "Library"), SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
 			+ "{\"id\":9001,\"sailorName\":\"Morgan\",\"sailorIcon\":7,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":20},"
 			+ "{\"id\":9002,\"sailorName\":\"Hawk\",\"sailorIcon\":8,\"sailorStar\":5,\"storyId\":102,\"sailorAddRate\":20}]}},"
 			+ "{\"configId\":\"GameConfigPartner\",\"configVersion\":1,\"configMD5\":\"partner-1\",\"configContent\":{\"root\":[]}}");
 		string players = "{\"gpId\":\"7005\",\"name\":\"Anne\",\"rank\":1,\"count\":2},{\"gpId\":\"7006\",\"name\":\"Bess\",\"rank\":2,\"count\":1}";
 		run_.Reply(21219, "{\"sc\":0,\"rank\":3,\"bossSailorCount\":0,\"players\":[" + players + "]}");
+		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1},\"cabins\":[{\"index\":0,\"state\":4},"
+			+ "{\"index\":100,\"state\":4,\"cabinNameId\":2011,\"level\":1,\"profitsStatTime\":1400000000}],\"sailors\":[]}");
 		run_.StartToShip();
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
 
-		NavigatorManager.GetInstance().OpenPage(24000);
-		StepUntil(() => Find<SailorIllustratedController>("SailorIllustratedPanel(Clone)") != null, 5, "the catalogue");
-		SailorIllustratedController catalogue = Find<SailorIllustratedController>("SailorIllustratedPanel(Clone)");
+		OpenCabinPage();
+		SailorIllustratedController catalogue = Panel<SailorIllustratedController>("SailorIllustratedPanel");
 		StepUntil(() => Request(21219) != null && catalogue.myRankLabel.gameObject.activeSelf, 5, "the ranking");
 		SailorIllustratedItemController[] rows = catalogue.uiTable.GetComponentsInChildren<SailorIllustratedItemController>();
 		Assert.Equal(new long[] { 9001, 9002 }, rows.Select(row => row.GetData().GetID()).OrderBy(id => id).ToArray());
 		Assert.Equal("My rank: 3", catalogue.myRankLabel.text);
 		Assert.Equal("Collected: 0/2", catalogue.sailorCountLabel.text);
 
-		catalogue.gameObject.SendMessage("OnRank", catalogue.rankBtnLabel.gameObject);
+		Tap("RankButton");
 		StepUntil(() => Find<SailorRankListController>("SailorRankListPanel(Clone)") != null, 5, "the sailor ranking");
 		StepFor(0.5);
 		RankListContainer ranks = Find<SailorRankListController>("SailorRankListPanel(Clone)").GetComponentInChildren<RankListContainer>();
