@@ -121,8 +121,6 @@ public class MoreJobsTests : IDisposable
 		PlatformMetaData.Instance.channelType = ChannelType.velnevia_tw;
 		run_.Reply(304, "{\"sc\":0,\"openSocial\":1}");
 		run_.Reply(301, "{\"sc\":0,\"goods\":[{\"id\":5,\"name\":\"Chest\",\"desc\":\"\",\"price\":150,\"money\":100,\"icon\":1,\"iapId\":\"gem100\"}]}");
-		run_.Reply(401, "{\"sc\":0,\"uin\":\"50001\"}");
-		run_.Reply(451, "{\"sc\":0}");
 		EnterGamePanelUI start = run_.StartToLoginScreen();
 		TapEnter(start);
 		Tap("QuickGameButton");

@@ -158,7 +158,6 @@ public class StartTests : IDisposable
     public void AVelneViaPlayerSignsUpAndSignsInAgain()
     {
         PlatformMetaData.Instance.platformType = PlatformType.VelneVia;
-        run_.Reply(401, "{\"sc\":0,\"uin\":\"50001\"}");
         run_.StartToLoginScreen();
         Tap("EnterGameButton");
         Tap("SignUpButton");
@@ -182,9 +181,10 @@ public class StartTests : IDisposable
     }
 
     // S4, S11 on Garvofen: VK signs in through the phone's SDK, whose answer (kNdCPLoginNotification)
-    // signs the VK user in to the game (450 with the VK account).
+    // signs the VK user in to the game (450 with the VK account); then, switching account, an own
+    // account typed is checked (401) and signs in by its id (450 again).
     [Fact]
-    public void AGarvofenPlayerSignsInWithVK()
+    public void AGarvofenPlayerSignsInWithVKThenWithAnOwnAccount()
     {
         run_.StartToLoginScreen();
         Tap("EnterGameButton");
@@ -193,6 +193,36 @@ public class StartTests : IDisposable
         Assert.Contains("\"account\":\"1000001\",\"accountType\":" + AccountType.VK, run_.Requests(450)[0]);
         Assert.Equal(AccountType.VK, SessionManager.GetInstance().GetAccountType());
         StepUntil(() => GameObject.Find("GarvofenLoginPanel(Clone)") == null, 5, "the sign-in panel closed");
+
+        Tap("AccountSwitchButton");
+        Tap("AccountButton");
+        Type("AccountInput", "finn@sea.test");
+        Type("PasswordInput", "anchor77");
+        Tap("LoginButton");
+        StepUntil(() => run_.RequestCount(450) == 2 && LoginManager.GetInstance().IsIdleState(), 5, "the own account's sign-in");
+        Assert.Contains("\"account\":\"finn@sea.test\",\"password\":\"anchor77\",\"accountType\":" + AccountType.GalroTra, run_.Requests(401)[0]);
+        Assert.Contains("\"account\":\"50001\",\"accountType\":" + AccountType.GalroTra, run_.Requests(450)[1]);
+        Assert.Equal(AccountType.GalroTra, SessionManager.GetInstance().GetAccountType());
+        run_.AssertCleanLog();
+    }
+
+    // S5 on Garvofen: a quick-play player binds an own account from the options (binding, own
+    // account): the account is made (401) and the player's id bound to it (451), and kept.
+    [Fact]
+    public void AGarvofenGuestBindsAnOwnAccount()
+    {
+        run_.ToShip();
+        Tap("OptionButton");
+        Tap("BindingButton");
+        Tap("AccountButton");
+        StepUntil(() => GameObject.Find("GarvofenLoginBindingPanel(Clone)") == null, 5, "the binding choice closed");
+        Type("AccountInput", "finn@sea.test");
+        Type("PasswordInput", "anchor77");
+        Type("ConfirmInput", "anchor77");
+        Tap("SignUpButton");
+        StepUntil(() => PlayerPrefs.GetInt("session_account_type") == AccountType.GalroTra, 5, "the account bound");
+        Assert.Contains("\"account\":\"finn@sea.test\",\"password\":\"anchor77\",\"accountType\":" + AccountType.GalroTra, run_.Requests(401)[0]);
+        Assert.Contains("\"uid\":\"20417\",\"account\":\"50001\",\"accountType\":" + AccountType.GalroTra, run_.Requests(451)[0]);
         run_.AssertCleanLog();
     }
 
