@@ -45,9 +45,19 @@ public class MoreJobsTests : IDisposable
 		return File.ReadAllText(Path.Combine(run_.DataDir, "20000.json"));
 	}
 
-	static BaseUIPanelController Ship()
+	// The shipped configs with a business cabin kind of the model table (2010 Club, 2011 Library) and its levels 1 and 2.
+	string ConfigsWithCabin(int id, string name)
 	{
-		return (BaseUIPanelController)UIManager.GetInstance().GetBasePanel();
+		const string EMPTY = "\"configVersion\":1,\"configMD5\":\"c0d81d9c44b0a44f651486aaf13d9d51\",\"configContent\":{\"root\":[]}}";
+		return ShippedConfigs().Replace("{\"configId\":\"GameConfigCabinName\"," + EMPTY, Config("GameConfigCabinName", "[{\"id\":" + id + ",\"type\":201,\"name\":\"" + name + "\",\"level\":1}]"))
+			.Replace("{\"configId\":\"GameConfigCabin\"," + EMPTY, Config("GameConfigCabin", "[{\"type\":201,\"level\":1},{\"type\":201,\"level\":2}]"));
+	}
+
+	// The cabin of the first business slot, where the player has nothing to collect, opens its page.
+	static void OpenCabinPage()
+	{
+		Tap("Business0");
+		Tap("ExtraButton");
 	}
 
 	// S3: "switch server" lists the areas (300 again) with their status, the current one marked; a
@@ -58,10 +68,9 @@ public class MoreJobsTests : IDisposable
 		run_.Reply(300, "{\"sc\":0,\"areaList\":[{\"areaId\":1,\"areaName\":\"Harbour\",\"status\":1,\"host\":\"127.0.0.1\",\"port\":" + run_.server_.Port
 			+ ",\"version\":22},{\"areaId\":2,\"areaName\":\"Reef\",\"status\":2,\"host\":\"127.0.0.1\",\"port\":" + run_.server_.Port + ",\"version\":22}]}");
 		EnterGamePanelUI start = run_.StartToLoginScreen();
-		start.gameObject.SendMessage("OnServerSwitch", start.serverButtonLabel.gameObject);
+		Tap("ServerSwitchButton");
 		StepUntil(() => Find<SelectServerController>("SelectServerPanel(Clone)") != null, 5, "the server list");
 		SelectServerController list = Find<SelectServerController>("SelectServerPanel(Clone)");
-		// (the grid is missing art: a lookup by name would make the row)
 		StepUntil(() => list.serverGrid.transform.childCount == 2, 5, "the servers listed");
 		Transform harbour = list.serverGrid.transform.GetChild(0);
 		Transform reef = list.serverGrid.transform.GetChild(1);
@@ -71,7 +80,7 @@ public class MoreJobsTests : IDisposable
 		Assert.True(harbour.Find("Select").gameObject.activeSelf);
 		Assert.False(reef.Find("Select").gameObject.activeSelf);
 
-		reef.gameObject.SendMessage("OnClick");
+		Tap("Grid/2");
 		StepUntil(() => Find<SelectServerController>("SelectServerPanel(Clone)") == null, 5, "the list closed");
 		Assert.Equal(2, SessionManager.GetInstance().GetCurrentServerId());
 		run_.SignInByQuickPlay(start);
@@ -90,9 +99,8 @@ public class MoreJobsTests : IDisposable
 		EnterGamePanelUI start = run_.StartToLoginScreen();
 		run_.SignInByQuickPlay(start);
 
-		start.gameObject.SendMessage("OnAccountSwitch", start.accountButtonLabel.gameObject);
-		StepUntil(() => GameObject.Find("GarvofenLoginPanel(Clone)") != null, 5, "the sign-in panel");
-		GameObject.Find("GarvofenLoginPanel(Clone)").SendMessage("OnFacebook");
+		Tap("AccountSwitchButton");
+		Tap("FacebookButton");
 		StepUntil(() => SessionManager.GetInstance().GetLoginId() == "30001" && LoginManager.GetInstance().IsIdleState(), 5, "the Facebook sign-in");
 		Assert.Contains("\"account\":\"1000001\",\"accountType\":" + AccountType.Facebook, Request(450));
 		Assert.Equal(AccountType.Facebook, SessionManager.GetInstance().GetAccountType());
@@ -113,11 +121,9 @@ public class MoreJobsTests : IDisposable
 		PlatformMetaData.Instance.channelType = ChannelType.velnevia_tw;
 		run_.Reply(304, "{\"sc\":0,\"openSocial\":1}");
 		run_.Reply(301, "{\"sc\":0,\"goods\":[{\"id\":5,\"name\":\"Chest\",\"desc\":\"\",\"price\":150,\"money\":100,\"icon\":1,\"iapId\":\"gem100\"}]}");
-		run_.Reply(401, "{\"sc\":0,\"uin\":\"50001\"}");
-		run_.Reply(451, "{\"sc\":0}");
 		EnterGamePanelUI start = run_.StartToLoginScreen();
 		TapEnter(start);
-		Panel<VelneViaLoginController>("VelneViaLoginPanel").gameObject.SendMessage("OnQuickLogin");
+		Tap("QuickGameButton");
 		StepUntil(() => SessionManager.GetInstance().HasLoginId() && LoginManager.GetInstance().IsIdleState(), 5, "the quick sign-in");
 		Assert.Equal(AccountType.QuickGame, SessionManager.GetInstance().GetAccountType());
 		string guest = SessionManager.GetInstance().GetLoginId();
@@ -125,18 +131,17 @@ public class MoreJobsTests : IDisposable
 		StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 15, "the ship");
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
 
-		Ship().OnShop();
-		ShopController shop = Find<ShopController>("ShopPanel(Clone)");
+		Tap("ShopButton");
+		ShopController shop = Panel<ShopController>("ShopPanel");
 		StepUntil(() => shop.uiTable.GetComponentsInChildren<ShopItemController>().Length == 1, 5, "the goods row");
-		GameObject row = shop.uiTable.GetComponentsInChildren<ShopItemController>()[0].gameObject;
-		row.SendMessage("OnButtonDown", row);
-		Panel<VelneViaLoginBindingController>("VelneViaLoginBindingPanel").gameObject.SendMessage("OnSignUp");
-		VelneViaSignUpBindingController signUp = Panel<VelneViaSignUpBindingController>("VelneViaSignUpBindingPanel");
+		Tap("ShopItem(Clone)");
+		Panel<VelneViaLoginBindingController>("VelneViaLoginBindingPanel");
+		Tap("SignUpButton");
 		StepUntil(() => Find<VelneViaLoginBindingController>("VelneViaLoginBindingPanel(Clone)") == null, 5, "the binding panel closed");
-		TypeText(signUp.accountUIInput, "finn@sea.test");
-		TypeText(signUp.passwordUIInput, "anchor77");
-		TypeText(signUp.confirmUIInput, "anchor77");
-		signUp.gameObject.SendMessage("OnSignUp");
+		Type("AccountInput", "finn@sea.test");
+		Type("PasswordInput", "anchor77");
+		Type("ConfirmInput", "anchor77");
+		Tap("SignUpButton");
 		StepUntil(() => Find<VelneViaSignUpBindingController>("VelneViaSignUpBindingPanel(Clone)") == null, 5, "the account bound");
 		Assert.Contains("\"account\":\"finn@sea.test\",\"password\":\"anchor77\",\"accountType\":" + AccountType.Velnevia, Request(401));
 		Assert.Contains("\"uid\":\"" + guest + "\",\"account\":\"finn@sea.test\",\"accountType\":" + AccountType.Velnevia, Request(451));
@@ -147,7 +152,7 @@ public class MoreJobsTests : IDisposable
 		Assert.DoesNotContain("[MobileAndroidSDK] VelneViaPay", run_.LogLines());
 
 		// Bound, the player pays for the row through the platform.
-		row.SendMessage("OnButtonDown", row);
+		Tap("ShopItem(Clone)");
 		StepFor(0.5);
 		Assert.Contains("[MobileAndroidSDK] VelneViaPay", run_.LogLines());
 		run_.AssertCleanLog();
@@ -171,11 +176,10 @@ public class MoreJobsTests : IDisposable
 		run_.StartToShip();
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
 
-		Ship().gameObject.SendMessage("OnMoneyToCoin");
-		StepUntil(() => Find<MoneyToCoinController>("MoneyToCoinPanel(Clone)") != null, 5, "the exchange panel");
-		MoneyToCoinController panel = Find<MoneyToCoinController>("MoneyToCoinPanel(Clone)");
+		Tap("MoneyToCoinButton");
+		MoneyToCoinController panel = Panel<MoneyToCoinController>("MoneyToCoinPanel");
 		Assert.StartsWith("1/", Text(panel.timesLabelTrans).Split(' ').Last());
-		panel.gameObject.SendMessage("OnExchange");
+		Tap("ExchangeButton");
 		StepUntil(() => PlayerInfo.GetInstance().GetCoin() == 600, 5, "the coins paid");
 		Assert.Equal(90, PlayerInfo.GetInstance().GetMoney());
 		Assert.StartsWith("0/", Text(panel.timesLabelTrans).Split(' ').Last());
@@ -184,7 +188,7 @@ public class MoreJobsTests : IDisposable
 		StepUntil(() => Toast() == "- 10", 5, "the diamonds' toast");
 		StepUntil(() => Toast() == null, 5, "the toasts gone");
 
-		panel.gameObject.SendMessage("OnExchange");
+		Tap("ExchangeButton");
 		StepFor(1);
 		Assert.Single(run_.LogLines(), l => l.StartsWith("-> {\"code\":20006,"));
 		Assert.Equal(600, PlayerInfo.GetInstance().GetCoin());
@@ -208,22 +212,16 @@ public class MoreJobsTests : IDisposable
 		run_.StartToShip();
 		StepFor(1.5);
 		Assert.Equal(1, PlayerInfo.GetInstance().GetLevel());
-		Ship().gameObject.SendMessage("OnStory");
-		StepUntil(() => GameObject.Find("ChapterNode(Clone)") != null, 5, "the chapter node");
-		GameObject.Find("ChapterNode(Clone)").SendMessage("OnButtonDown", GameObject.Find("ChapterNode(Clone)"));
-		StepUntil(() => GameObject.Find("StoryNode_100_101") != null, 5, "the stage node");
-		GameObject.Find("MapStoryController(Clone)").SendMessage("OnSelectNode", GameObject.Find("StoryNode_100_101"));
-		StepUntil(() => Find<StoryController>("StoryPanel(Clone)") != null, 5, "the stage panel");
-		StoryController stage = Find<StoryController>("StoryPanel(Clone)");
-
-		stage.gameObject.SendMessage("OnQuickBattle", stage.quickAttackObj);
-		StepUntil(() => Find<UIMoneyConfirmController>("UIMoneyConfirmPanel(Clone)") != null, 5, "the sweep's confirm");
-		GameObject.Find("UIMoneyConfirmPanel(Clone)").SendMessage("OnConfirm");
+		Tap("StoryButton");
+		Tap("ChapterNode(Clone)");
+		Tap("StoryNode_100_101");
+		Tap("SweepButton");
+		Tap("UIMoneyConfirmPanel(Clone)/ConfirmButton");
 		// BG1: at a level the game asks to be rated at, that question comes first; "rate" tells the
 		// server (22800 with the store).
 		StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the rating question");
 		Assert.Null(Find<LevelUpTipController>("LevelUpTipPanel(Clone)"));
-		Find<UIConfirmController>("UIConfirmPanel(Clone)").gameObject.SendMessage("OnConfirm");
+		Tap("UIConfirmPanel(Clone)/ConfirmButton");
 		StepUntil(() => PlayerInfo.GetInstance().IsAppRate(), 5, "the rating sent");
 		Assert.Contains("\"storeId\":", Request(22800));
 		StepUntil(() => Find<LevelUpTipController>("LevelUpTipPanel(Clone)") != null, 5, "the level-up");
@@ -244,12 +242,9 @@ public class MoreJobsTests : IDisposable
 		Configs(ShippedConfigs().Replace("{\"level\":1,\"exp\":0,\"cabinGroupNum\":1}", "{\"level\":1,\"exp\":0,\"cabinGroupNum\":1,\"hp\":500,\"attack\":40}"), SUIT);
 		run_.StartToShip();
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
-		Ship().gameObject.SendMessage("OnUserInfo", Ship().gameObject);
-		StepUntil(() => Find<UserInfoController>("UserInfoPanel(Clone)") != null, 5, "the profile");
-
-		Find<UserInfoController>("UserInfoPanel(Clone)").gameObject.SendMessage("OnPropInfoPanel");
-		StepUntil(() => Find<BattleInfoCollectPanel>("BattleInfoCollectPanel(Clone)") != null, 5, "the statistics");
-		BattleInfoCollectPanel stats = Find<BattleInfoCollectPanel>("BattleInfoCollectPanel(Clone)");
+		Tap("UserInfoButton");
+		Tap("PropInfoButton");
+		BattleInfoCollectPanel stats = Panel<BattleInfoCollectPanel>("BattleInfoCollectPanel");
 		// total, base, cabins, sailors, training, crystals, armament, warship, tokens, guild, pets
 		Assert.Equal(11, stats.container.transform.childCount);
 		BattleInfoCollectItem total = stats.container.transform.GetChild(0).GetComponent<BattleInfoCollectItem>();
@@ -261,36 +256,36 @@ public class MoreJobsTests : IDisposable
 		Assert.Equal("40", basic.attackLabel.text);
 		Assert.Equal("0", stats.container.transform.GetChild(2).GetComponent<BattleInfoCollectItem>().hpLabel.text);
 
-		stats.gameObject.SendMessage("OnBtnDown");
+		Tap("BattleInfoCollectPanel(Clone)/CloseButton");
 		StepUntil(() => Find<BattleInfoCollectPanel>("BattleInfoCollectPanel(Clone)") == null, 5, "the statistics closed");
 		Assert.NotNull(Find<UserInfoController>("UserInfoPanel(Clone)"));
 		run_.AssertCleanLog();
 	}
 
-	// SA6: the club's sailor tokens (Navigator 23000) list the story sailor whose tokens the player
+	// SA6: the club cabin's page, the sailor tokens (Navigator 23000), lists the story sailor whose tokens the player
 	// holds (ten of Morgan's); the top one is exchanged (21210 with its id): Morgan joins the crew
 	// and his token shows him owned.
 	[Fact]
 	public void SailorTokensAreExchangedForTheSailor()
 	{
-		Configs(ShippedConfigs(), SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
+		Configs(ConfigsWithCabin(2010, "Club"), SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
 			+ "{\"id\":9001,\"sailorName\":\"Morgan\",\"sailorIcon\":7,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":50}]}},"
 			+ "{\"configId\":\"GameConfigPartner\",\"configVersion\":1,\"configMD5\":\"partner-1\",\"configContent\":{\"root\":[]}}");
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,"
-			+ "\"knapsacks\":[{\"type\":200,\"num\":10,\"data\":\"9001\"}]},\"cabins\":[{\"index\":0,\"state\":4,\"cabinNameId\":1001,\"level\":3}],\"sailors\":[]}");
+			+ "\"knapsacks\":[{\"type\":200,\"num\":10,\"data\":\"9001\"}]},\"cabins\":[{\"index\":0,\"state\":4,\"cabinNameId\":1001,\"level\":3},"
+			+ "{\"index\":100,\"state\":4,\"cabinNameId\":2010,\"level\":1,\"profitsStatTime\":1400000000}],\"sailors\":[]}");
 		run_.Reply(21210, "{\"sc\":0,\"sailor\":{\"id\":601,\"name\":\"Morgan\",\"icon\":7,\"star\":4,\"dreamWork\":99},\"costInfo\":[{\"type\":200,\"num\":10,\"data\":\"9001\"}]}");
 		run_.StartToShip();
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
 
-		NavigatorManager.GetInstance().OpenPage(23000);
-		StepUntil(() => Find<SailorTokenController>("SailorTokenPanel(Clone)") != null, 5, "the tokens");
-		SailorTokenController tokens = Find<SailorTokenController>("SailorTokenPanel(Clone)");
+		OpenCabinPage();
+		SailorTokenController tokens = Panel<SailorTokenController>("SailorTokenPanel");
 		SailorTokenItemController morgan = Assert.Single(tokens.uiGrid.GetComponentsInChildren<SailorTokenItemController>());
 		Assert.Equal(9001, morgan.GetItem().GetID());
 		Assert.Equal(10, morgan.GetItem().GetNum());
 		Assert.False(morgan.GetItem().HasSailor());
 
-		tokens.gameObject.SendMessage("OnExchangeTopItem");
+		Tap("ExchangeButton");
 		StepUntil(() => PlayerInfo.GetInstance().GetCurShip().HasSailorWithIcon(7), 5, "Morgan recruited");
 		Assert.Contains("\"id\":9001", Request(21210));
 		StepFor(0.5);
@@ -301,31 +296,32 @@ public class MoreJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// SA7: the library's sailor catalogue (Navigator 24000) lists the story sailors, the ones the
+	// SA7: the library cabin's page, the sailor catalogue (Navigator 24000), lists the story sailors, the ones the
 	// player has counted, and, with the sailor ranking (21219), the player's rank; the ranking
 	// opens with its podium.
 	[Fact]
 	public void TheSailorCatalogueListsTheStorySailorsAndTheRanking()
 	{
-		Configs(ShippedConfigs(), SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
+		Configs(ConfigsWithCabin(2011, "Library"), SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
 			+ "{\"id\":9001,\"sailorName\":\"Morgan\",\"sailorIcon\":7,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":20},"
 			+ "{\"id\":9002,\"sailorName\":\"Hawk\",\"sailorIcon\":8,\"sailorStar\":5,\"storyId\":102,\"sailorAddRate\":20}]}},"
 			+ "{\"configId\":\"GameConfigPartner\",\"configVersion\":1,\"configMD5\":\"partner-1\",\"configContent\":{\"root\":[]}}");
 		string players = "{\"gpId\":\"7005\",\"name\":\"Anne\",\"rank\":1,\"count\":2},{\"gpId\":\"7006\",\"name\":\"Bess\",\"rank\":2,\"count\":1}";
 		run_.Reply(21219, "{\"sc\":0,\"rank\":3,\"bossSailorCount\":0,\"players\":[" + players + "]}");
+		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1},\"cabins\":[{\"index\":0,\"state\":4},"
+			+ "{\"index\":100,\"state\":4,\"cabinNameId\":2011,\"level\":1,\"profitsStatTime\":1400000000}],\"sailors\":[]}");
 		run_.StartToShip();
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
 
-		NavigatorManager.GetInstance().OpenPage(24000);
-		StepUntil(() => Find<SailorIllustratedController>("SailorIllustratedPanel(Clone)") != null, 5, "the catalogue");
-		SailorIllustratedController catalogue = Find<SailorIllustratedController>("SailorIllustratedPanel(Clone)");
+		OpenCabinPage();
+		SailorIllustratedController catalogue = Panel<SailorIllustratedController>("SailorIllustratedPanel");
 		StepUntil(() => Request(21219) != null && catalogue.myRankLabel.gameObject.activeSelf, 5, "the ranking");
 		SailorIllustratedItemController[] rows = catalogue.uiTable.GetComponentsInChildren<SailorIllustratedItemController>();
 		Assert.Equal(new long[] { 9001, 9002 }, rows.Select(row => row.GetData().GetID()).OrderBy(id => id).ToArray());
 		Assert.Equal("My rank: 3", catalogue.myRankLabel.text);
 		Assert.Equal("Collected: 0/2", catalogue.sailorCountLabel.text);
 
-		catalogue.gameObject.SendMessage("OnRank", catalogue.rankBtnLabel.gameObject);
+		Tap("RankButton");
 		StepUntil(() => Find<SailorRankListController>("SailorRankListPanel(Clone)") != null, 5, "the sailor ranking");
 		StepFor(0.5);
 		RankListContainer ranks = Find<SailorRankListController>("SailorRankListPanel(Clone)").GetComponentInChildren<RankListContainer>();
