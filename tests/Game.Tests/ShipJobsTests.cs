@@ -53,12 +53,6 @@ public class ShipJobsTests : IDisposable
 		return false;
 	}
 
-	// A tap on a cabin of the ship: the ship's input sends it Select.
-	static void TapCabin(int index)
-	{
-		CabinManager.GetInstance().GetCabin(index).gameObject.SendMessage("Select");
-	}
-
 	// A business cabin with coins ready gives them at a tap (21106); with nothing to collect the tap
 	// opens its panel, whose feature button opens the cabin's page (the Bar cabin: the bar).
 	[Fact]
@@ -70,12 +64,12 @@ public class ShipJobsTests : IDisposable
 		run_.StartToShip();
 		Assert.IsType<BusinessCabinBehavior>(CabinManager.GetInstance().GetCabin(100));
 
-		TapCabin(100);
+		Tap("Business0");
 		StepUntil(() => PlayerInfo.GetInstance().GetCoin() == 620, 5, "the coins collected");
 		// Just collected: the tap opens the cabin's panel, and its feature button the bar.
-		TapCabin(100);
+		Tap("Business0");
 		StepUntil(() => Find<BusinessCabinController>("BusinessCabinPanel(Clone)") != null, 5, "the cabin's panel");
-		Find<BusinessCabinController>("BusinessCabinPanel(Clone)").gameObject.SendMessage("OnExtra");
+		Tap("ExtraButton");
 		StepUntil(() => Find<BarController>("BarPanel(Clone)") != null, 5, "the bar");
 		run_.AssertCleanLog();
 	}
@@ -92,7 +86,7 @@ public class ShipJobsTests : IDisposable
 		run_.StartToShip();
 		Assert.IsType<ClosedCabinBehavior>(CabinManager.GetInstance().GetCabin(100));
 
-		TapCabin(100);
+		Tap("Business0");
 		StepUntil(() => CabinManager.GetInstance().GetCabin(100) is EmptyCabinBehavior, 5, "the cabin in building");
 		Assert.Equal(200, PlayerInfo.GetInstance().GetCoin());
 		Assert.Equal(CabinState.building, (CabinState)PlayerInfo.GetInstance().GetCabinData(100).GetState());
@@ -113,9 +107,9 @@ public class ShipJobsTests : IDisposable
 		run_.Reply(21104, "{\"sc\":0,\"buildEndTime\":1400009999,\"costCoin\":450}");
 		run_.StartToShip();
 
-		TapCabin(100);
+		Tap("Business0");
 		StepUntil(() => Find<BusinessCabinController>("BusinessCabinPanel(Clone)") != null, 5, "the cabin's panel");
-		Find<BusinessCabinController>("BusinessCabinPanel(Clone)").gameObject.SendMessage("OnUpgrade");
+		Tap("UpgradeButton");
 		StepUntil(() => CabinManager.GetInstance().GetCabin(100) is EmptyCabinBehavior, 5, "the cabin under works");
 		Assert.Equal(50, PlayerInfo.GetInstance().GetCoin());
 		Assert.Equal(CabinState.upgrading, (CabinState)PlayerInfo.GetInstance().GetCabinData(100).GetState());
@@ -142,8 +136,8 @@ public class ShipJobsTests : IDisposable
 		return rows.ToArray();
 	}
 
-	// The living cabin opens the sailor roster: a row per sailor and a free bunk; a sailor is
-	// expelled after the confirmation (21217) and leaves the ship and the list.
+	// The living cabin opens the sailor roster: a row per sailor and a free bunk; the first sailor
+	// is expelled after the confirmation (21217) and leaves the ship and the list.
 	[Fact]
 	public void TheRosterListsTheSailorsAndExpelsOne()
 	{
@@ -153,18 +147,17 @@ public class ShipJobsTests : IDisposable
 		run_.Reply(21217, "{\"sc\":0}");
 		run_.StartToShip();
 
-		TapCabin(0);
+		Tap("Living0");
 		StepUntil(() => Find<SailorListController>("SailorListPanel(Clone)") != null && SailorRows().Length == 3, 5, "the roster");
 		SailorListItemController[] rows = SailorRows();
 		// The best first, then a free bunk.
 		Assert.Equal(502, rows[0].GetSailor().GetID());
 		Assert.Equal(501, rows[1].GetSailor().GetID());
 		Assert.True(rows[2].IsNoData());
-		rows[1].gameObject.SendMessage("OnSelectSailor", rows[1].gameObject);
-		StepUntil(() => GameObject.Find("UIConfirmPanel(Clone)") != null, 5, "the confirmation");
-		GameObject.Find("UIConfirmPanel(Clone)").SendMessage("OnConfirm");
+		Tap("ExpelButton");
+		Tap("ConfirmButton");
 		StepUntil(() => PlayerInfo.GetInstance().GetCurShip().GetSailorCount() == 1, 5, "the sailor expelled");
-		Assert.Null(PlayerInfo.GetInstance().GetCurShip().GetSailor(501));
+		Assert.Null(PlayerInfo.GetInstance().GetCurShip().GetSailor(502));
 		StepUntil(() => SailorRows().Length == 2, 5, "the roster without him");
 		run_.AssertCleanLog();
 	}
@@ -179,36 +172,47 @@ public class ShipJobsTests : IDisposable
 	}
 
 	// The roster's free bunk leads to the bar (21201): its sailors are shown, one is recruited into
-	// the living cabin (21204) for his price, and a free refresh brings new faces (21209).
+	// the living cabin (21204) for his price, a free refresh brings new faces (21209), and an
+	// advanced one (21212) story sailors' tokens.
 	[Fact]
 	public void TheBarIsReachedFromAFreeBunkAndASailorRecruited()
 	{
 		Configs();
-		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,\"coin\":500,\"coinCapacity\":10000},"
+		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,\"coin\":500,\"coinCapacity\":10000,\"money\":100},"
 			+ "\"cabins\":[" + LIVING + "],\"sailors\":[]}");
 		run_.Reply(21201, BAR_SAILORS);
 		run_.Reply(21204, "{\"sc\":0,\"costCoin\":200,\"sailor\":{\"id\":601,\"name\":\"Rook\",\"icon\":1,\"star\":2,\"dreamWork\":2001}}");
 		run_.Reply(21209, "{\"sc\":0,\"nextRefreshTime\":1400003600,\"sailors\":[{\"id\":603,\"name\":\"Hawk\",\"icon\":1,\"star\":2,\"costCoin\":150,\"dreamWork\":2001}]}");
+		run_.Reply(21212, "{\"sc\":0,\"costMoney\":30,\"advanceRefreshBarCount\":1,\"rewardInfo\":[{\"type\":4,\"num\":2,\"data\":\"9001\"}]}");
 		run_.StartToShip();
 
-		TapCabin(0);
+		Tap("Living0");
 		StepUntil(() => Find<SailorListController>("SailorListPanel(Clone)") != null && SailorRows().Length == 1, 5, "the roster");
-		SailorRows()[0].gameObject.SendMessage("OnButtonDown", SailorRows()[0].gameObject);
-		StepUntil(() => GameObject.Find("BarOrPrisonPanel(Clone)") != null, 5, "the bar or prison choice");
-		GameObject.Find("BarOrPrisonPanel(Clone)").SendMessage("OnBar");
+		Tap("NoData");
+		Tap("BarButton");
 		StepUntil(() => Find<BarController>("BarPanel(Clone)") != null && BarSailor(1) != null, 5, "the bar's sailors");
 		Assert.Equal(601, BarSailor(0).GetID());
 		Assert.Equal(602, BarSailor(1).GetID());
 
-		GameObject slot = Find<BarController>("BarPanel(Clone)").transform.FindChild("SailorPanel0").gameObject;
-		slot.SendMessage("OnButtonDown", slot);
+		Tap("SailorPanel0");
 		StepUntil(() => PlayerInfo.GetInstance().GetCurShip().GetSailor(601) != null, 5, "the sailor recruited");
 		Assert.Equal(300, PlayerInfo.GetInstance().GetCoin());
 		StepUntil(() => BarSailor(0) == null, 5, "his slot emptied");
 
-		Find<BarController>("BarPanel(Clone)").gameObject.SendMessage("OnRefreshBtn");
+		Tap("RefreshButton");
 		StepUntil(() => BarSailor(0) != null && BarSailor(0).GetID() == 603, 5, "the refreshed bar");
 		Assert.Null(BarSailor(1));
+
+		// The advanced refresh (21212) for money shows the sailor tokens won, one a slot.
+		Tap("AdvancedRefreshButton");
+		Tap("ConfirmButton");
+		Transform result = Panel<BarAdvancedResultController>("BarAdvancedResultPanel").transform;
+		Assert.Equal("x2", Text(result.Find("Token0/NumLabel")));
+		Assert.Equal(1, result.Find("Token0/StarPoint").childCount);
+		Assert.Equal("", Text(result.Find("Token1/NameLabel")));
+		Assert.False(result.Find("Token1/IconSprite").gameObject.activeSelf);
+		Assert.Equal(70, PlayerInfo.GetInstance().GetMoney());
+		Assert.Equal(1, PlayerInfo.GetInstance().GetAdvancedRefreshBarTimes());
 		run_.AssertCleanLog();
 	}
 
@@ -224,40 +228,36 @@ public class ShipJobsTests : IDisposable
 		return ids;
 	}
 
-	// The free bunk leads to the prison too (21202): a captive is recruited from his detail view
-	// (21216), and "free all" (21211) lets the low-star ones go while the 4-star one stays.
+	// The free bunk leads to the prison too (21202): the best captive is recruited from his detail
+	// view (21216), and "free all" (21211) lets the low-star ones go while the 4-star one stays.
 	[Fact]
 	public void ThePrisonRecruitsACaptiveAndFreesTheRest()
 	{
 		Configs();
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,\"coin\":500,\"coinCapacity\":10000},"
 			+ "\"cabins\":[" + LIVING + "],\"sailors\":[]}");
-		run_.Reply(21202, "{\"sc\":0,\"sailors\":[{\"id\":701,\"name\":\"Morgan\",\"icon\":1,\"star\":2,\"costCoin\":100,\"dreamWork\":2001},"
+		run_.Reply(21202, "{\"sc\":0,\"sailors\":[{\"id\":701,\"name\":\"Morgan\",\"icon\":1,\"star\":5,\"costCoin\":100,\"dreamWork\":2001},"
 			+ "{\"id\":702,\"name\":\"Anne\",\"icon\":1,\"star\":1,\"dreamWork\":2001},{\"id\":703,\"name\":\"Finn\",\"icon\":1,\"star\":4,\"dreamWork\":2001}]}");
-		run_.Reply(21216, "{\"sc\":0,\"costCoin\":100,\"sailor\":{\"id\":701,\"name\":\"Morgan\",\"icon\":1,\"star\":2,\"dreamWork\":2001}}");
+		run_.Reply(21216, "{\"sc\":0,\"costCoin\":100,\"sailor\":{\"id\":701,\"name\":\"Morgan\",\"icon\":1,\"star\":5,\"dreamWork\":2001}}");
 		run_.Reply(21211, "{\"sc\":0}");
 		run_.StartToShip();
 
-		TapCabin(0);
+		Tap("Living0");
 		StepUntil(() => Find<SailorListController>("SailorListPanel(Clone)") != null && SailorRows().Length == 1, 5, "the roster");
-		SailorRows()[0].gameObject.SendMessage("OnButtonDown", SailorRows()[0].gameObject);
-		StepUntil(() => GameObject.Find("BarOrPrisonPanel(Clone)") != null, 5, "the bar or prison choice");
-		GameObject.Find("BarOrPrisonPanel(Clone)").SendMessage("OnPrison");
+		Tap("NoData");
+		Tap("PrisonButton");
 		StepUntil(() => Find<PrisonController>("PrisonPanel(Clone)") != null && PrisonRows().Length == 3, 5, "the captives");
 		// The best first.
-		Assert.Equal(new long[] { 703, 701, 702 }, PrisonRows());
+		Assert.Equal(new long[] { 701, 703, 702 }, PrisonRows());
 
-		GameObject row = Find<PrisonController>("PrisonPanel(Clone)").uiGrid.transform.GetChild(1).gameObject;
-		row.SendMessage("OnButtonDown", row);
-		StepUntil(() => GameObject.Find("PrisonSailorDetailPanel(Clone)") != null, 5, "the captive's detail");
-		GameObject.Find("PrisonSailorDetailPanel(Clone)").SendMessage("OnRecruit");
+		Tap("PrisonListItem(Clone)");
+		Tap("RecruitButton");
 		StepUntil(() => PlayerInfo.GetInstance().GetCurShip().GetSailor(701) != null, 5, "the captive recruited");
 		Assert.Equal(400, PlayerInfo.GetInstance().GetCoin());
 		Assert.Equal(new long[] { 703, 702 }, PrisonRows());
 
-		Find<PrisonController>("PrisonPanel(Clone)").gameObject.SendMessage("OnFreeAll");
-		StepUntil(() => GameObject.Find("UIConfirmPanel(Clone)") != null, 5, "the confirmation");
-		GameObject.Find("UIConfirmPanel(Clone)").SendMessage("OnConfirm");
+		Tap("FreeAllButton");
+		Tap("ConfirmButton");
 		StepUntil(() => PrisonRows().Length == 1, 5, "the low-star captives freed");
 		Assert.Equal(new long[] { 703 }, PrisonRows());
 		run_.AssertCleanLog();
@@ -296,13 +296,12 @@ public class ShipJobsTests : IDisposable
 		run_.StartToShip();
 
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking taps");
-		Find<BaseUIPanelController>("BaseUIPanel").gameObject.SendMessage("OnEnterSkills");
+		Tap("SkillButton");
 		StepUntil(() => Find<SkillController>("SkillPanel(Clone)") != null && SkillInSlot(1) >= 0, 5, "the skills");
 		Assert.Equal(1, SkillInSlot(1));
 		Assert.Equal(0, SkillInSlot(2));
-		Find<SkillController>("SkillPanel(Clone)").gameObject.SendMessage("OnReset");
-		StepUntil(() => GameObject.Find("UIConfirmPanel(Clone)") != null, 5, "the confirmation");
-		GameObject.Find("UIConfirmPanel(Clone)").SendMessage("OnConfirm");
+		Tap("ResetButton");
+		Tap("ConfirmButton");
 		StepUntil(() => SkillInSlot(1) == 3, 5, "the new skills");
 		Assert.Equal(2, SkillInSlot(2));
 		Assert.Equal(new[] { 2, 3 }, PlayerInfo.GetInstance().GetSkills());
@@ -323,11 +322,11 @@ public class ShipJobsTests : IDisposable
 		ShipHeadEvent bell = Find<ShipHeadEvent>("ShipHead(Clone)");
 		StepUntil(() => !bell.lbTime.gameObject.activeSelf, 5, "the bell ready");
 
-		bell.gameObject.SendMessage("OnClickEvent");
+		Tap("ShipHead(Clone)");
 		StepUntil(() => PlayerInfo.GetInstance().GetCoin() == 550, 5, "the bell's reward");
 		Assert.Equal(1400003600, PlayerInfo.GetInstance().GetBellRecoverTime());
 		StepUntil(() => bell.lbTime.gameObject.activeSelf && bell.lbTime.text.StartsWith("00:59:"), 5, "the cooldown shown");
-		bell.gameObject.SendMessage("OnClickEvent");
+		Tap("ShipHead(Clone)");
 		StepFor(1);
 		Assert.Equal(550, PlayerInfo.GetInstance().GetCoin());
 		Assert.True(bell.lbTime.gameObject.activeSelf);
@@ -348,20 +347,19 @@ public class ShipJobsTests : IDisposable
 		CabinInfo cabin = PlayerInfo.GetInstance().GetCabinData(100);
 		SailorInfo bess = PlayerInfo.GetInstance().GetCurShip().GetSailor(502);
 
-		TapCabin(100);
-		StepUntil(() => GameObject.Find("CabinSailorItem(Clone)") != null, 5, "the cabin's panel");
-		GameObject.Find("CabinSailorItem(Clone)").SendMessage("OnButtonDown", GameObject.Find("CabinSailorItem(Clone)"));
+		Tap("Business0");
+		Tap("NoData");
 		StepUntil(() => Find<CabinSailorListController>("CabinSailorListPanel(Clone)") != null, 5, "the crew to hire");
 		Transform grid = Find<CabinSailorListController>("CabinSailorListPanel(Clone)").uiGrid.transform;
 		Assert.Equal(2, grid.childCount);
 		// The best first: Bess.
 		Assert.Same(bess, grid.GetChild(0).GetComponent<CabinSailorListItemController>().GetSailor());
-		grid.GetChild(0).gameObject.SendMessage("OnSelectItem", grid.GetChild(0).gameObject);
+		Tap("CabinSailorListItem(Clone)");
 		StepUntil(() => bess.IsWorking(), 5, "Bess at work");
 		Assert.Equal(502, cabin.GetSailorId());
 		StepUntil(() => Find<CabinSailorListController>("CabinSailorListPanel(Clone)") == null, 5, "the list closed");
 
-		GameObject.Find("CabinSailorItem(Clone)").SendMessage("OnSelectSailor", GameObject.Find("CabinSailorItem(Clone)"));
+		Tap("ExpelButton");
 		StepUntil(() => !bess.IsWorking(), 5, "Bess off duty");
 		Assert.Empty(cabin.GetSailors());
 		run_.AssertCleanLog();
@@ -386,19 +384,17 @@ public class ShipJobsTests : IDisposable
 		SailorInfo jack = PlayerInfo.GetInstance().GetCurShip().GetSailor(501);
 		Assert.Equal(1, jack.GetLevel());
 
-		TapCabin(0);
+		Tap("Living0");
 		// All its tabs loaded, the last one a few frames after the list.
 		StepUntil(() => HasChild("SailorTabPanel(Clone)", "SailorWorkResetPanel(Clone)"), 5, "the roster's tabs");
-		GameObject.Find("SailorTabPanel(Clone)").SendMessage("OnUpgradeTab");
+		Tap("UpgradeTab");
 		StepUntil(() => Find<SailorUpgradeController>("SailorUpgradePanel(Clone)") != null
 			&& Find<SailorUpgradeController>("SailorUpgradePanel(Clone)").uiGrid.transform.childCount == 1, 5, "the upgrade tab");
 		SailorUpgradeController tab = Find<SailorUpgradeController>("SailorUpgradePanel(Clone)");
-		GameObject row = tab.uiGrid.transform.GetChild(0).gameObject;
-		row.SendMessage("OnButtonDown", row);
+		Tap("SailorUpgradeListItem(Clone)");
 		Assert.Equal("1", tab.levelTrans.GetComponent<UILabel>().text);
-		tab.gameObject.SendMessage("OnUpgradeA");
-		StepUntil(() => GameObject.Find("UIMoneyConfirmPanel(Clone)") != null, 5, "the price asked");
-		GameObject.Find("UIMoneyConfirmPanel(Clone)").SendMessage("OnConfirm");
+		Tap("UpgradeAButton");
+		Tap("ConfirmButton");
 		StepUntil(() => jack.GetExp() == 120, 5, "the exp added");
 		Assert.Equal(2, jack.GetLevel());
 		Assert.Equal("2", tab.levelTrans.GetComponent<UILabel>().text);
@@ -419,19 +415,18 @@ public class ShipJobsTests : IDisposable
 		run_.StartToShip();
 		SailorInfo hawk = PlayerInfo.GetInstance().GetCurShip().GetSailor(503);
 
-		TapCabin(0);
+		Tap("Living0");
 		StepUntil(() => HasChild("SailorTabPanel(Clone)", "SailorWorkResetPanel(Clone)"), 5, "the roster's tabs");
-		GameObject.Find("SailorTabPanel(Clone)").SendMessage("OnTrain");
+		Tap("TrainTab");
 		StepUntil(() => Find<SailorTrainController>("SailorTrainPanel(Clone)") != null
 			&& Find<SailorTrainController>("SailorTrainPanel(Clone)").uiGrid.transform.childCount == 1, 5, "the training tab");
 		SailorTrainController tab = Find<SailorTrainController>("SailorTrainPanel(Clone)");
-		GameObject row = tab.uiGrid.transform.GetChild(0).gameObject;
-		row.SendMessage("OnButtonDown", row);
+		Tap("SailorTrainListItem(Clone)");
 		Assert.Equal("12", tab.attackTrans.GetComponent<UILabel>().text);
-		tab.gameObject.SendMessage("OnTrain");
+		Tap("TrainButton");
 		StepUntil(() => tab.attackTrans.GetComponent<UILabel>().text == "12 [8cc763]+5[-]", 5, "the roll shown");
 		Assert.Equal(12, hawk.GetAttack());
-		tab.gameObject.SendMessage("OnTrain");
+		Tap("TrainButton");
 		StepUntil(() => hawk.GetTrainCount() == 1, 5, "the training saved");
 		Assert.Equal(17, hawk.GetAttack());
 		Assert.Equal("17", tab.attackTrans.GetComponent<UILabel>().text);
@@ -452,20 +447,19 @@ public class ShipJobsTests : IDisposable
 		run_.StartToShip();
 		SailorInfo jack = PlayerInfo.GetInstance().GetCurShip().GetSailor(501);
 
-		TapCabin(0);
+		Tap("Living0");
 		StepUntil(() => HasChild("SailorTabPanel(Clone)", "SailorWorkResetPanel(Clone)"), 5, "the roster's tabs");
-		GameObject.Find("SailorTabPanel(Clone)").SendMessage("OnSkillTab");
+		Tap("SkillTab");
 		StepUntil(() => Find<SailorSkillResetController>("SailorSkillResetPanel(Clone)") != null
 			&& Find<SailorSkillResetController>("SailorSkillResetPanel(Clone)").uiGrid.transform.childCount == 1
 			&& PlayerInfo.GetInstance().GetRefreshSkillTimes() == 1, 5, "the skill tab");
 		SailorSkillResetController tab = Find<SailorSkillResetController>("SailorSkillResetPanel(Clone)");
-		GameObject row = tab.uiGrid.transform.GetChild(0).gameObject;
-		row.SendMessage("OnButtonDown", row);
+		Tap("SailorSmallListItem(Clone)");
 		Assert.Equal("Broadside", tab.currentSkillNameTrans.GetComponent<UILabel>().text);
-		tab.gameObject.SendMessage("OnSkillReset");
+		Tap("SkillResetButton");
 		StepUntil(() => tab.resetSkillNameTrans.GetComponent<UILabel>().text == "Boarding", 5, "the rolled skill");
 		Assert.Equal(1, jack.GetSkillId());
-		tab.gameObject.SendMessage("OnSave");
+		Tap("SkillSaveButton");
 		StepUntil(() => jack.GetSkillId() == 2, 5, "the new skill kept");
 		Assert.Equal("Boarding", tab.currentSkillNameTrans.GetComponent<UILabel>().text);
 		run_.AssertCleanLog();
@@ -484,22 +478,21 @@ public class ShipJobsTests : IDisposable
 		run_.StartToShip();
 		SailorInfo jack = PlayerInfo.GetInstance().GetCurShip().GetSailor(501);
 
-		TapCabin(0);
+		Tap("Living0");
 		StepUntil(() => HasChild("SailorTabPanel(Clone)", "SailorWorkResetPanel(Clone)"), 5, "the roster's tabs");
-		GameObject.Find("SailorTabPanel(Clone)").SendMessage("OnWorkTab");
+		Tap("WorkTab");
 		StepUntil(() => Find<SailorWorkResetController>("SailorWorkResetPanel(Clone)") != null
 			&& Find<SailorWorkResetController>("SailorWorkResetPanel(Clone)").uiGrid.transform.childCount == 1, 5, "the work tab");
 		SailorWorkResetController tab = Find<SailorWorkResetController>("SailorWorkResetPanel(Clone)");
-		GameObject row = tab.uiGrid.transform.GetChild(0).gameObject;
-		row.SendMessage("OnButtonDown", row);
+		Tap("SailorWorkResetListItem(Clone)");
 		string bar = tab.currentWorkNameTrans.GetComponent<UILabel>().text;
 		Assert.Equal(jack.GetDreamWorkText(), bar);
-		tab.gameObject.SendMessage("OnWorkReset");
+		Tap("WorkResetButton");
 		StepUntil(() => tab.resetWorkNameTrans.GetComponent<UILabel>().text != "", 5, "the rolled job");
 		string cheese = tab.resetWorkNameTrans.GetComponent<UILabel>().text;
 		Assert.NotEqual(bar, cheese);
 		Assert.Equal(2001, jack.GetDreamWork());
-		tab.gameObject.SendMessage("OnSave");
+		Tap("WorkSaveButton");
 		StepUntil(() => jack.GetDreamWork() == 2002, 5, "the new ideal job kept");
 		Assert.Equal(cheese, tab.currentWorkNameTrans.GetComponent<UILabel>().text);
 		run_.AssertCleanLog();
@@ -518,11 +511,10 @@ public class ShipJobsTests : IDisposable
 		Assert.IsType<EmptyCabinBehavior>(CabinManager.GetInstance().GetCabin(100));
 		Assert.Equal(1, PlayerInfo.GetInstance().GetBuildingCount());
 
-		TapCabin(100);
+		Tap("Business0");
 		StepUntil(() => Find<BusinessCabinController>("BusinessCabinPanel(Clone)") != null, 5, "the cabin's panel");
-		Find<BusinessCabinController>("BusinessCabinPanel(Clone)").gameObject.SendMessage("OnShowSpeedUpDialog");
-		StepUntil(() => Find<UIMoneyConfirmController>("UIMoneyConfirmPanel(Clone)") != null, 5, "the price asked");
-		Find<UIMoneyConfirmController>("UIMoneyConfirmPanel(Clone)").gameObject.SendMessage("OnConfirm");
+		Tap("SpeedUpButton");
+		Tap("ConfirmButton");
 		StepUntil(() => CabinManager.GetInstance().GetCabin(100) is BusinessCabinBehavior, 5, "the cabin at work");
 		Assert.Equal(94, PlayerInfo.GetInstance().GetMoney());
 		Assert.Equal(0, PlayerInfo.GetInstance().GetBuildingCount());
@@ -552,14 +544,14 @@ public class ShipJobsTests : IDisposable
 		CabinBehavior old = CabinManager.GetInstance().GetCabin(200);
 		Assert.IsType<MilitaryCabinBehavior>(old);
 
-		TapCabin(200);
+		Tap("Military0");
 		StepUntil(() => Find<MilitaryCabinController>("MilitaryCabinPanel(Clone)") != null, 5, "the cabin's panel");
-		Find<MilitaryCabinController>("MilitaryCabinPanel(Clone)").gameObject.SendMessage("OnResetCabin");
+		Tap("RebuildButton");
 		StepUntil(() => Find<CabinBuildListController>("CabinBuildListPanel(Clone)") != null, 5, "the kinds to choose");
 		Transform grid = Find<CabinBuildListController>("CabinBuildListPanel(Clone)").uiGrid.transform;
 		// Only the other kind is offered.
 		Assert.Equal(1, grid.childCount);
-		grid.GetChild(0).gameObject.SendMessage("OnButtonDown", grid.GetChild(0).gameObject);
+		Tap("CabinBuildListItem(Clone)");
 		StepUntil(() => PlayerInfo.GetInstance().GetCabinData(200).GetCabinNameId() == 3002, 5, "the cabin rebuilt");
 		Assert.Equal(80, PlayerInfo.GetInstance().GetMoney());
 		// The ship shows the cabin anew.
@@ -579,19 +571,58 @@ public class ShipJobsTests : IDisposable
 		run_.Reply(21107, "{\"sc\":0,\"buildEndTime\":1400000600,\"costCoin\":200}");
 		run_.StartToShip();
 
-		TapCabin(0);
+		Tap("Living0");
 		StepUntil(() => HasChild("SailorTabPanel(Clone)", "SailorWorkResetPanel(Clone)"), 5, "the roster's tabs");
 		SailorTabController roster = Find<SailorTabController>("SailorTabPanel(Clone)");
 		Assert.True(roster.upgradeBtnTrans_.gameObject.activeSelf);
-		roster.gameObject.SendMessage("OnUpgrade");
-		StepUntil(() => GameObject.Find("LivingExpandPanel(Clone)") != null, 5, "the expansion's price");
-		GameObject.Find("LivingExpandPanel(Clone)").SendMessage("OnConfirm");
+		Tap("ExpandButton");
+		Tap("ConfirmButton");
 		StepUntil(() => PlayerInfo.GetInstance().GetCoin() == 300, 5, "the expansion paid");
 		CabinInfo living = PlayerInfo.GetInstance().GetCabinData(0);
 		Assert.Equal(CabinState.upgrading, (CabinState)living.GetState());
 		Assert.Equal(1400000600, living.GetBuildEndTime());
 		Assert.IsType<EmptyCabinBehavior>(CabinManager.GetInstance().GetCabin(0));
 		Assert.True(roster.speedUpBtnTrans_.gameObject.activeSelf);
+		run_.AssertCleanLog();
+	}
+
+	// The shipped player, of level 2, with the shipped configs: the first military slot lists
+	// the kinds to build, the first is bought (21101), built (21102), and upgraded from its panel
+	// (21104).
+	[Fact]
+	public void AMilitarySlotIsBuiltAndUpgradedWithTheShippedData()
+	{
+		run_.Reply(20004, System.IO.File.ReadAllText(System.IO.Path.Combine(run_.DataDir, "20004.json")).Replace("\"exp\":40", "\"exp\":100"));
+		run_.Reply(21101, "{\"sc\":0,\"cabinNameId\":3001,\"buildEndTime\":1400000001,\"costCoin\":300}");
+		run_.Reply(21102, "{\"sc\":0,\"index\":200,\"state\":4,\"cabinNameId\":3001,\"level\":1}");
+		run_.Reply(21104, "{\"sc\":0,\"buildEndTime\":1400009999,\"costCoin\":400}");
+		run_.StartToShip();
+
+		Tap("Military0");
+		Assert.Equal(2, Panel<CabinBuildListController>("CabinBuildListPanel").uiGrid.transform.childCount);
+		Tap("CabinBuildListItem(Clone)");
+		StepUntil(() => CabinManager.GetInstance().GetCabin(200) is EmptyCabinBehavior, 5, "the cabin in building");
+		Assert.Equal(1, run_.RequestCount(21101, "\"cabinNameId\":3001"));
+		StepUntil(() => CabinManager.GetInstance().GetCabin(200) is MilitaryCabinBehavior, 10, "the cabin built");
+
+		Tap("Military0");
+		Tap("UpgradeButton");
+		StepUntil(() => CabinManager.GetInstance().GetCabin(200) is EmptyCabinBehavior, 5, "the cabin under works");
+		Assert.Equal(CabinState.upgrading, (CabinState)PlayerInfo.GetInstance().GetCabinData(200).GetState());
+		Assert.Equal(500, PlayerInfo.GetInstance().GetCoin());
+		run_.AssertCleanLog();
+	}
+
+	// In the shipped area (version 260) the divine cabin's feature button opens the divine page.
+	[Fact]
+	public void TheDivineCabinOpensItsPage()
+	{
+		Profile(",{\"index\":100,\"state\":4,\"cabinNameId\":2013,\"level\":1,\"profitsStatTime\":1400000000}");
+		run_.StartToShip();
+
+		Tap("Business0");
+		Tap("ExtraButton");
+		Panel<DivineController>("DivinePanel");
 		run_.AssertCleanLog();
 	}
 }
