@@ -62,8 +62,7 @@ public class FeedJobsTests : IDisposable
 	[Fact]
 	public void AnActivityAndTheStoresDiscountShowFromTheLogin()
 	{
-		run_.ReplyConfigs(Config("GameConfigPayEvent", "[{\"payActivityId\":5,\"activityType\":1,\"jumpPage\":\"PAGE_STORE\"}]"),
-			Config("GameConfigCabinName", "[{\"id\":2002,\"type\":201,\"name\":\"Cheese\",\"level\":1}]"));
+		run_.ReplyConfigs(Config("GameConfigPayEvent", "[{\"payActivityId\":5,\"activityType\":1,\"jumpPage\":\"PAGE_STORE\"}]"));
 		run_.Reply(20004, File.ReadAllText(Path.Combine(run_.DataDir, "20004.json")).Replace("\"tc\"", "\"newActivity\":1,\"discounts\":[100,100,80],\"tc\""));
 		run_.Reply(23002, "{\"sc\":0,\"eventList\":[{\"id\":1,\"type\":5,\"name_en\":\"Spring sale\",\"eventTime\":1400086400,\"receiveTime\":1400172800}]}");
 		run_.Reply(22500, "{\"sc\":0,\"refreshTime\":3600,\"data\":[{\"id\":9,\"type\":1,\"num\":2,\"currency\":300,\"currencyType\":1,\"isBuy\":0}]}");

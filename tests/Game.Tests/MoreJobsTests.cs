@@ -245,8 +245,8 @@ public class MoreJobsTests : IDisposable
 		Tap("UserInfoButton");
 		Tap("PropInfoButton");
 		BattleInfoCollectPanel stats = Panel<BattleInfoCollectPanel>("BattleInfoCollectPanel");
-		// total, base, cabins, sailors, training, crystals, armament, warship, tokens, guild, pets
-		Assert.Equal(11, stats.container.transform.childCount);
+		// total, base, cabins, sailors, training, crystals, armament, warship, tokens, guild, pets, artifacts, divine
+		Assert.Equal(13, stats.container.transform.childCount);
 		BattleInfoCollectItem total = stats.container.transform.GetChild(0).GetComponent<BattleInfoCollectItem>();
 		BattleInfoCollectItem basic = stats.container.transform.GetChild(1).GetComponent<BattleInfoCollectItem>();
 		Assert.Equal(LanguageManager.GetInstance().GetText("battle_info_total_intro"), total.nameLabel.text);
