@@ -16,15 +16,15 @@ public class BattleJobsTests : IDisposable
         run_.Dispose();
     }
 
-    // The story tables: one chapter (100) with one stage (101, 50 power) against one enemy, and its
-    // elite chapter (3 fights a day) against one enemy; the
+    // The story tables: two chapters (100, 200) of a stage each (101 and 201, 50 power) against one
+    // enemy, and chapter 100's elite chapter (3 fights a day) against one enemy; the
     // ship's suit (1, no bonus) that a player's battle strength reads; how long pillage info and a
     // found convoy ship stay fresh; the most arena attempts one may hold (5); an escort's inspire
     // bonus (10%).
     const string STORY_CONFIGS =
-        "{\"configId\":\"GameConfigStoryBigMap\",\"configVersion\":1,\"configMD5\":\"bigmap-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"name\":\"chapter_100\",\"mapX\":0,\"mapY\":0}]}}," +
-        "{\"configId\":\"GameConfigStorySmallMap\",\"configVersion\":1,\"configMD5\":\"smallmap-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"desc\":\"story_101_desc\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]}}," +
-        "{\"configId\":\"GameConfigStoryEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"storyId\":101,\"star\":3,\"order\":1}]}}," +
+        "{\"configId\":\"GameConfigStoryBigMap\",\"configVersion\":1,\"configMD5\":\"bigmap-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"name\":\"chapter_100\",\"mapX\":0,\"mapY\":0},{\"chapterId\":200,\"name\":\"chapter_200\",\"mapX\":0,\"mapY\":0}]}}," +
+        "{\"configId\":\"GameConfigStorySmallMap\",\"configVersion\":1,\"configMD5\":\"smallmap-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"desc\":\"story_101_desc\",\"costPp\":50,\"mapX\":10,\"mapY\":20},{\"chapterId\":200,\"storyId\":201,\"name\":\"story_201\",\"desc\":\"story_201_desc\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]}}," +
+        "{\"configId\":\"GameConfigStoryEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"storyId\":101,\"star\":3,\"order\":1},{\"enemyId\":2,\"storyId\":201,\"star\":3,\"order\":1}]}}," +
         "{\"configId\":\"ClientConfigEliteStory\",\"configVersion\":1,\"configMD5\":\"elite-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"availableCount\":3}]}}," +
         "{\"configId\":\"GameConfigEliteStoryEnemy\",\"configVersion\":1,\"configMD5\":\"eliteenemy-1\",\"configContent\":{\"root\":[{\"enemyId\":11,\"chapterId\":100,\"star\":4,\"order\":1}]}}," +
         "{\"configId\":\"GameConfigSuit\",\"configVersion\":1,\"configMD5\":\"suit-1\",\"configContent\":{\"root\":[{\"id\":1,\"addRate\":\"{}\",\"sailorAddRate\":\"{}\"}]}}," +
@@ -41,13 +41,6 @@ public class BattleJobsTests : IDisposable
         run_.StartToShip();
         // The ship's loading screen goes away before the player acts.
         StepFor(1.5);
-    }
-
-    static void Tap(string name, string message, object arg = null)
-    {
-        GameObject go = GameObject.Find(name);
-        Assert.NotNull(go);
-        go.SendMessage(message, arg);
     }
 
     // The requests of that code the server received, as the run's log shows them.
@@ -70,7 +63,7 @@ public class BattleJobsTests : IDisposable
     // The result's "back" leads to the ship.
     static void BackToShip(WarPrizeController prize)
     {
-        prize.gameObject.SendMessage("OnClose", prize.closeButtonTrans.gameObject);
+        Tap("BackButton");
         StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 10, "the ship");
     }
 
@@ -78,26 +71,25 @@ public class BattleJobsTests : IDisposable
     StoryController ToStage(int pp = 60, int storyId = 101)
     {
         ToShipWithStory(pp, storyId);
-        Tap("BaseUIPanel", "OnStory");
-        StepUntil(() => Find<MapNodeController>("ChapterNode(Clone)") != null, 5, "the chapter node");
-        Tap("ChapterNode(Clone)", "OnButtonDown", GameObject.Find("ChapterNode(Clone)"));
-        StepUntil(() => GameObject.Find("StoryNode_100_101") != null, 5, "the stage node");
-        Tap("MapStoryController(Clone)", "OnSelectNode", GameObject.Find("StoryNode_100_101"));
-        StepUntil(() => Find<StoryController>("StoryPanel(Clone)") != null, 5, "the stage panel");
-        return Find<StoryController>("StoryPanel(Clone)");
+        Tap("StoryButton");
+        Tap("ChapterNode(Clone)");
+        Tap("StoryNode_100_101");
+        return Panel<StoryController>("StoryPanel");
     }
 
     [Fact]
     public void StoryMapOpensAChapterAndFightsAStage()
     {
-        StoryController stage = ToStage();
+        ToStage();
         run_.Reply(21500, "{\"sc\":0,\"pp\":10,\"isWin\":1,\"addCoin\":50,\"log\":[{\"isWin\":1}]}");
-        stage.gameObject.SendMessage("OnBattle");
+        Tap("AttackButton");
         WarPrizeController prize = PlayBattle();
-        // The win took the power and opened the next stage; the result shows the coins won.
+        // The win took the power; the chapter's last stage won, the next chapter opened (its first
+        // stage). The result shows the coins won, on a line of its own panel.
         Assert.Equal(BattleSourceType.story, BattleManager.GetInstance().GetBattleParams().GetBattleType());
         Assert.Equal(10, PlayerInfo.GetInstance().GetPhysicalPower());
-        Assert.Equal(102, PlayerInfo.GetInstance().GetStoryId());
+        Assert.Equal(201, PlayerInfo.GetInstance().GetStoryId());
+        Assert.Equal(prize.transform, prize.contentObjs[0].transform.parent);
         Assert.Equal("50", prize.contentObjs[0].transform.Find("Value").GetComponent<UILabel>().text);
         BackToShip(prize);
         run_.AssertCleanLog();
@@ -108,19 +100,17 @@ public class BattleJobsTests : IDisposable
     [Fact]
     public void AChestFloatingUpInTheBattleIsPickedUp()
     {
-        StoryController stage = ToStage();
+        ToStage();
         // Four turns, the player's ship holding chest 77; two shots are played.
         string shot = "{\"type\":0,\"cast\":1,\"target\":101,\"hp\":-10,\"turnCount\":";
         run_.Reply(21500, "{\"sc\":0,\"pp\":10,\"isWin\":1,\"log\":[{\"isWin\":1,\"count\":4,\"attack\":{\"treasures\":[\"77\"]},\"turns\":[" + shot + "0}," + shot + "1}]}]}");
         run_.Reply(20011, "{\"sc\":0,\"addCoin\":30}");
         int coins = PlayerInfo.GetInstance().GetCoin();
-        stage.gameObject.SendMessage("OnBattle");
+        Tap("AttackButton");
         StepUntil(() => Find<BattleTreasureBehavior>("TreasureBox(Clone)") != null, 10, "the chest");
         Assert.Equal("OnBattle", Application.loadedLevelName);
-
-        // The tap, as the battle camera's touch sends it to the chest.
         BattleTreasureBehavior chest = Find<BattleTreasureBehavior>("TreasureBox(Clone)");
-        chest.gameObject.SendMessage("OnClickSelect", new TouchInfo(0, Vector2.zero));
+        Tap("TreasureBox(Clone)");
         StepUntil(() => PlayerInfo.GetInstance().GetCoin() == coins + 30, 5, "the chest's coins");
         Assert.Contains("\"id\":\"77\"", ServerGot(20011));
         Assert.Equal("+ 30", Find<CurrencyTipController>("CurrencyTipPanel(Clone)").labelSprite.text);
@@ -135,7 +125,7 @@ public class BattleJobsTests : IDisposable
     {
         ToShipWithStory();
         run_.Reply(21300, "{\"sc\":0,\"rank\":40,\"battleTimes\":5,\"remaindTime\":1400003600,\"ranks\":[{\"gpId\":\"7002\",\"name\":\"Red Bess\",\"rank\":12,\"fame\":300}]}");
-        Tap("BaseUIPanel", "OnEnterArena");
+        Tap("ArenaButton");
         StepUntil(() => Find<ArenaEnemyItemController>("ArenaEnemyItem(Clone)") != null, 5, "the opponents");
         ArenaEnemyItemController enemy = Find<ArenaEnemyItemController>("ArenaEnemyItem(Clone)");
         Assert.Equal("Red Bess", enemy.nameTxt_.GetComponent<UILabel>().text);
@@ -146,9 +136,8 @@ public class BattleJobsTests : IDisposable
         // and the better rank is kept.
         run_.Reply(21303, "{\"sc\":0,\"infos\":[{\"gpId\":\"7009\",\"name\":\"Grey Morgan\",\"rank\":1}]}");
         run_.Reply(21301, "{\"sc\":0,\"arenaTodayNum\":1,\"rank\":12,\"battleTimes\":4,\"isWin\":1,\"id\":9,\"log\":[{\"isWin\":1}]}");
-        enemy.gameObject.SendMessage("OnBattle");
-        StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the confirm dialog");
-        Tap("UIConfirmPanel(Clone)", "OnConfirm");
+        Tap("ArenaEnemyItem(Clone)/AttackButton");
+        Tap("ConfirmButton");
         WarPrizeController prize = PlayBattle();
         Assert.Contains("\"targetGpId\":\"7002\"", ServerGot(21301));
         Assert.Equal(BattleSourceType.arena, BattleManager.GetInstance().GetBattleParams().GetBattleType());
@@ -164,17 +153,14 @@ public class BattleJobsTests : IDisposable
     }
 
     // The pillage page from the ship, its own pillage info (21904, with those logs) pulled.
-    RobController ToPillagePage(string logs = "", int raids = 3)
+    RobController ToPillagePage(string logs = "", int raids = 3, string more = "")
     {
-        ToShipWithStory(60, 101, raids);
+        // The ship's head pulls the pillage info when the ship shows.
         run_.Reply(21904, "{\"sc\":0,\"pillageLogs\":[" + logs + "]}");
-        // The ship's head message (a part of the ship's art, which the stand-in's ship lacks)
-        // pulls the pillage info when the ship shows.
-        ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("ShipHeadRobMsg"))).GetComponent<ShipHeadRobMsg>();
+        ToShipWithStory(60, 101, raids, more);
         StepUntil(() => RobManager.GetInstance().GetMyRobPlayerInfo() != null, 5, "the pillage info");
-        Tap("BaseUIPanel", "OnRob");
-        StepUntil(() => Find<RobController>("RobPanel(Clone)") != null, 5, "the pillage page");
-        return Find<RobController>("RobPanel(Clone)");
+        Tap("RobButton");
+        return Panel<RobController>("RobPanel");
     }
 
     [Fact]
@@ -185,13 +171,13 @@ public class BattleJobsTests : IDisposable
 
         // The search finds a target holding 900 coins.
         run_.Reply(21901, "{\"sc\":0,\"player\":{\"gpId\":\"7003\",\"name\":\"Old Rook\",\"rank\":8,\"coin\":900}}");
-        rob.gameObject.SendMessage("OnQueryEnemy");
+        Tap("QueryButton");
         StepUntil(() => rob.state_ == RobController.RobState.hasCandidate, 5, "the target");
         Assert.Equal("900", rob.enemyRobPlayerView_.ownCoinTxt.GetComponent<UILabel>().text);
 
         // The raid: the fight plays, one raid is spent.
         run_.Reply(21902, "{\"sc\":0,\"addCoin\":120,\"availableCount\":2,\"recoverTime\":1400003600,\"isWin\":1,\"log\":[{\"isWin\":1}]}");
-        rob.gameObject.SendMessage("OnRob");
+        Tap("RaidButton");
         WarPrizeController prize = PlayBattle();
         Assert.Contains("\"targetGpId\":\"7003\"", ServerGot(21902));
         Assert.Equal(BattleSourceType.rob, BattleManager.GetInstance().GetBattleParams().GetBattleType());
@@ -207,25 +193,23 @@ public class BattleJobsTests : IDisposable
     public void ConvoyBuysAttemptsFindsAShipEscortsAndInspiresIt()
     {
         ToPillagePage();
-        Tap("RobTabPanel(Clone)", "OnTabConvoy");
-        StepUntil(() => Find<ConvoyController>("ConvoyPanel(Clone)") != null, 5, "the convoy tab");
-        ConvoyController convoy = Find<ConvoyController>("ConvoyPanel(Clone)");
+        Tap("ConvoyTab");
+        ConvoyController convoy = Panel<ConvoyController>("ConvoyPanel");
         StepUntil(() => convoy.state_ == ConvoyController.ConvoyState.noAvailCount, 5, "the convoy tab's state");
 
         // No attempts yet: two are bought.
         run_.Reply(21911, "{\"sc\":0,\"availCount\":2,\"buyCount\":1}");
-        convoy.gameObject.SendMessage("OnSpeedUp", convoy.upSide.speedUpBtnObj);
-        StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the buy confirm");
-        Tap("UIConfirmPanel(Clone)", "OnConfirm");
+        Tap("BuyConvoyButton");
+        Tap("ConfirmButton");
         StepUntil(() => convoy.state_ == ConvoyController.ConvoyState.noCandidate, 5, "the attempts bought");
         Assert.Equal(2, RobManager.GetInstance().GetConvoyCount());
 
         // The search finds a ship to escort; the escort starts and spends an attempt.
         run_.Reply(21907, "{\"sc\":0,\"player\":{\"gpId\":\"7004\",\"name\":\"Swift Gull\",\"addCoin\":300}}");
-        convoy.gameObject.SendMessage("OnQuery", convoy.gameObject);
+        Tap("QueryShipButton");
         StepUntil(() => convoy.state_ == ConvoyController.ConvoyState.hasCandidate, 5, "the ship found");
         run_.Reply(21909, "{\"sc\":0,\"endTime\":1900000000,\"availCount\":1}");
-        convoy.gameObject.SendMessage("OnConvoy", convoy.upSide.convoyBtnObj);
+        Tap("EscortButton");
         StepUntil(() => convoy.state_ == ConvoyController.ConvoyState.convoying, 5, "the escort");
         Assert.Contains("\"bGpId\":\"7004\"", ServerGot(21909));
         Assert.Equal(1, RobManager.GetInstance().GetConvoyCount());
@@ -233,9 +217,8 @@ public class BattleJobsTests : IDisposable
 
         // The escort is inspired.
         run_.Reply(21910, "{\"sc\":0,\"inspireCount\":1}");
-        convoy.gameObject.SendMessage("OnInspire", convoy.downSide.inspireBtnObj);
-        StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the inspire's confirm");
-        Tap("UIConfirmPanel(Clone)", "OnConfirm");
+        Tap("InspireButton");
+        Tap("ConfirmButton");
         StepUntil(() => RobManager.GetInstance().GetConvoyInfo().GetInspireCount() == 1, 5, "the inspire");
         Assert.Contains("\"bGpId\":\"7004\"", ServerGot(21910));
         run_.AssertCleanLog();
@@ -246,7 +229,7 @@ public class BattleJobsTests : IDisposable
     {
         ToShipWithStory();
         run_.Reply(21300, "{\"sc\":0,\"rank\":3,\"battleTimes\":0,\"ranks\":[],\"reward\":{\"rank\":3,\"addCoin\":200}}");
-        Tap("BaseUIPanel", "OnEnterArena");
+        Tap("ArenaButton");
         StepUntil(() => ArenaManager.GetInstance().IsReward(), 5, "the arena's reward");
         ArenaController arena = Find<ArenaController>("ArenaPanel(Clone)");
         Assert.True(arena.rewardBar_.activeSelf);
@@ -254,16 +237,15 @@ public class BattleJobsTests : IDisposable
 
         // Out of attempts: more are bought, confirmed.
         run_.Reply(21305, "{\"sc\":0,\"battleTimes\":5}");
-        arena.gameObject.SendMessage("OnBuyCount");
-        StepUntil(() => Find<UIMoneyConfirmController>("UIMoneyConfirmPanel(Clone)") != null, 5, "the buy's confirm");
-        Tap("UIMoneyConfirmPanel(Clone)", "OnConfirm");
+        Tap("BuyButton");
+        Tap("ConfirmButton");
         StepUntil(() => ArenaManager.GetInstance().GetBattleTimes() == 5, 5, "the attempts bought");
         Assert.Equal(1, PlayerInfo.GetInstance().GetBuyArenaCount());
 
         // The rank reward is claimed: its coins come in and the reward bar goes.
         int coins = PlayerInfo.GetInstance().GetCoin();
         run_.Reply(21304, "{\"sc\":0,\"remaindTime\":1400086400,\"addCoin\":200}");
-        arena.gameObject.SendMessage("OnRequstReward");
+        Tap("RewardButton");
         StepUntil(() => !ArenaManager.GetInstance().IsReward(), 5, "the reward claimed");
         Assert.Equal(coins + 200, PlayerInfo.GetInstance().GetCoin());
         Assert.False(arena.rewardBar_.activeSelf);
@@ -276,27 +258,24 @@ public class BattleJobsTests : IDisposable
         ToShipWithStory();
         run_.Reply(21300, "{\"sc\":0,\"rank\":40,\"battleTimes\":5,\"remaindTime\":1400003600,\"ranks\":[]," +
             "\"arenaLogs\":[{\"id\":9,\"battleGpId\":\"7002\",\"battleName\":\"Red Bess\",\"battleRank\":12,\"targetGpId\":\"7001\",\"targetName\":\"Captain Finn\",\"targetRank\":40,\"isWin\":0,\"createdAt\":1399999000,\"log\":\"\"}]}");
-        Tap("BaseUIPanel", "OnEnterArena");
+        Tap("ArenaButton");
         StepUntil(() => ArenaManager.GetInstance().GetArenaInfoCount() == 1, 5, "the arena's log");
-        ArenaController arena = Find<ArenaController>("ArenaPanel(Clone)");
 
         // The rank list shows the top of the arena.
         run_.Reply(21303, "{\"sc\":0,\"infos\":[{\"gpId\":\"7009\",\"name\":\"Grey Morgan\",\"rank\":1}]}");
-        arena.gameObject.SendMessage("OnRank");
+        Tap("RankButton");
         StepUntil(() => Find<RankListController>("RankListPanel(Clone)") != null && ServerGot(21303) != "", 5, "the rank list");
         StepUntil(() => GameObject.Find("First") != null, 5, "the rank list's first");
         Assert.Equal("Grey Morgan", Find<RankListItemController>("First").nameTxt_.text);
-        Tap("RankListPanel(Clone)", "OnConfirm");
+        Tap("RankListCloseButton");
 
         // The battle log.
-        arena.gameObject.SendMessage("OnMoreInfo");
-        ArenaInfoListUI list = Find<ArenaInfoListUI>(arena.preArenaInfoPanel_.name + "(Clone)");
-        AreaInfoListItemController item = Find<AreaInfoListItemController>(list.preItem.name + "(Clone)");
+        Tap("MoreInfoButton");
 
         // Replay: the fight's log is fetched and played as a video, the player (who defended and
         // held) on the attacking side.
         run_.Reply(21302, "{\"sc\":0,\"log\":\"{\\\"log\\\":[{\\\"isWin\\\":1}]}\"}");
-        item.gameObject.SendMessage("OnReplay", item.gameObject);
+        Tap("ReplayButton");
         WarPrizeController prize = PlayBattle();
         Assert.Contains("\"id\":\"9\"", ServerGot(21302));
         BattleParams battle = BattleManager.GetInstance().GetBattleParams();
@@ -310,21 +289,19 @@ public class BattleJobsTests : IDisposable
     [Fact]
     public void ShortOfPowerThePlayerClaimsTheDailyStaminaThenBuysSome()
     {
-        StoryController stage = ToStage(0);
+        ToStage(0);
         // First the free daily stamina is offered.
         run_.Reply(21400, "{\"sc\":0,\"addPp\":30}");
-        stage.gameObject.SendMessage("OnBattle");
-        StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the daily stamina offer");
-        Tap("UIConfirmPanel(Clone)", "OnConfirm");
+        Tap("AttackButton");
+        Tap("ConfirmButton");
         StepUntil(() => PlayerInfo.GetInstance().IsGetDailyPpTask(), 5, "the daily stamina");
         Assert.Contains("\"taskId\":5", ServerGot(21400));
         Assert.Equal(30, PlayerInfo.GetInstance().GetPhysicalPower());
 
         // Still short of the stage's 50: stamina is bought.
         run_.Reply(20008, "{\"sc\":0,\"pp\":80,\"buyTimes\":1}");
-        stage.gameObject.SendMessage("OnBattle");
-        StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the stamina offer");
-        Tap("UIConfirmPanel(Clone)", "OnConfirm");
+        Tap("AttackButton");
+        Tap("ConfirmButton");
         StepUntil(() => PlayerInfo.GetInstance().GetPhysicalPower() == 80, 5, "the stamina bought");
         Assert.Equal(1, PlayerInfo.GetInstance().GetBuyPpTimes());
         Assert.Equal("", ServerGot(21500));
@@ -338,17 +315,18 @@ public class BattleJobsTests : IDisposable
         Assert.True(stage.quickAttackObj.activeSelf);
         // The sweep costs money: the player confirms it.
         run_.Reply(21502, "{\"sc\":0,\"pp\":10,\"costMoney\":2,\"addCoin\":50}");
-        stage.gameObject.SendMessage("OnQuickBattle", stage.quickAttackObj);
-        StepUntil(() => Find<UIMoneyConfirmController>("UIMoneyConfirmPanel(Clone)") != null, 5, "the sweep's confirm");
-        Tap("UIMoneyConfirmPanel(Clone)", "OnConfirm");
-        StepUntil(() => Find<BattleSweepRewardController>("BattleSweepRewardPanel(Clone)") != null, 5, "the sweep's reward");
+        Tap("SweepButton");
+        Tap("ConfirmButton");
+        BattleSweepRewardController reward = Panel<BattleSweepRewardController>("BattleSweepRewardPanel");
         Assert.Contains("\"storyId\":101", ServerGot(21502));
         Assert.Equal(10, PlayerInfo.GetInstance().GetPhysicalPower());
-        BattleSweepRewardController reward = Find<BattleSweepRewardController>("BattleSweepRewardPanel(Clone)");
+        Assert.Equal(reward.transform, reward.contentObjs[0].parent);
         Assert.EndsWith("50", reward.contentObjs[0].GetComponent<UILabel>().text);
         // No battle is played.
+        Tap("SweepCloseButton");
         StepFor(1);
         Assert.Equal("ShipInside", Application.loadedLevelName);
+        Assert.NotNull(Find<StoryController>("StoryPanel(Clone)"));
         run_.AssertCleanLog();
     }
 
@@ -356,18 +334,14 @@ public class BattleJobsTests : IDisposable
     public void APillageLogLeadsToRevenge()
     {
         // Iron Hawk robbed the player.
-        RobController rob = ToPillagePage("{\"id\":21,\"isWin\":1,\"lossCoin\":80,\"createdAt\":1399999000," +
+        ToPillagePage("{\"id\":21,\"isWin\":1,\"lossCoin\":80,\"createdAt\":1399999000," +
             "\"battlePlayer\":{\"gpId\":\"7005\",\"name\":\"Iron Hawk\"},\"targetPlayer\":{\"gpId\":\"7001\",\"name\":\"Captain Finn\"}}");
         Assert.Single(RobManager.GetInstance().GetDefendRobLogInfoList());
-        rob.gameObject.SendMessage("OnMoreInfo");
-        RobInfoListController logs = Find<RobInfoListController>(Find<RobTabController>("RobTabPanel(Clone)").preRobInfoItem.name + "(Clone)");
-        string rowName = logs.scroller.preItemObj.name + "(Clone)";
-        StepUntil(() => Find<RobInfoItemController>(rowName) != null, 5, "the log's row");
-        RobInfoItemController row = Find<RobInfoItemController>(rowName);
+        Tap("RobLogButton");
 
         // Revenge on the robber: the fight plays, one raid is spent.
         run_.Reply(21902, "{\"sc\":0,\"addCoin\":60,\"availableCount\":2,\"recoverTime\":1400003600,\"isWin\":1,\"log\":[{\"isWin\":1}]}");
-        row.gameObject.SendMessage("OnRevenage");
+        Tap("RevengeButton");
         WarPrizeController prize = PlayBattle();
         string request = ServerGot(21902);
         Assert.Contains("\"targetGpId\":\"7005\"", request);
@@ -383,30 +357,27 @@ public class BattleJobsTests : IDisposable
     public void AnEliteChapterIsFoughtWithAHelper()
     {
         // The player is past chapter 100: its elite chapter is open.
+        // The player is in chapter 200: both chapters show, the path between them too.
         ToShipWithStory(60, 201);
-        Tap("BaseUIPanel", "OnStory");
-        StepUntil(() => Find<MapNodeController>("ChapterNode(Clone)") != null, 5, "the chapter node");
-        Tap("ChapterNode(Clone)", "OnButtonDown", GameObject.Find("ChapterNode(Clone)"));
-        StepUntil(() => GameObject.Find("EliteNode(Clone)") != null, 5, "the elite node");
+        Tap("StoryButton");
+        StepUntil(() => Find<MapPathController>("Path0") != null, 5, "the path to chapter 200");
+        Tap("ChapterNode(Clone)");
         run_.Reply(22300, "{\"sc\":0,\"members\":[{\"gpId\":\"7006\",\"name\":\"Lucky Anne\",\"level\":5}]}");
-        Tap("MapStoryController(Clone)", "OnSelectEliteNode", GameObject.Find("EliteNode(Clone)"));
+        Tap("EliteNode(Clone)");
         StepUntil(() => Find<EliteStoryController>("ElitePanel(Clone)") != null
             && Find<EliteStoryController>("ElitePanel(Clone)").GetMemberInfos().Count == 1, 5, "the elite panel's members");
         EliteStoryController elite = Find<EliteStoryController>("ElitePanel(Clone)");
         Assert.Contains("\"chapterId\":100", ServerGot(22300));
 
         // A helper is picked from the members offered, in a free place.
-        GameObject place = GameObject.Find(elite.preAddPlayerObject.name + "(Clone)");
-        place.SendMessage("OnButtonDown", place);
-        EliteStoryMemberController members = Find<EliteStoryMemberController>("EliteMemberPanel(Clone)");
-        GameObject member = GameObject.Find(members.preMemberItemObj.name + "(Clone)");
-        member.SendMessage("OnButtonDown", member);
+        Tap("PlayerSlot1/EliteAddItem(Clone)");
+        Tap("EliteMemberItem(Clone)");
         Assert.Equal("7006", elite.GetSelectMemberInfos()[1].GetUserId());
-        members.gameObject.SendMessage("OnClose");
+        Tap("MembersOkButton");
 
         // The fight with the helper plays; an elite fight of the day is spent.
         run_.Reply(22301, "{\"sc\":0,\"pp\":40,\"isWin\":1,\"availCount\":2,\"log\":[{\"isWin\":1}]}");
-        elite.gameObject.SendMessage("OnFight", elite.gameObject);
+        Tap("EliteFightButton");
         WarPrizeController prize = PlayBattle();
         Assert.Contains("\"gpIds\":[\"7001\",\"7006\"]", ServerGot(22301));
         Assert.Equal(BattleSourceType.story, BattleManager.GetInstance().GetBattleParams().GetBattleType());
@@ -417,7 +388,7 @@ public class BattleJobsTests : IDisposable
         BackToShip(prize);
         StepUntil(() => Find<InquireFriendController>("InquireFriendPanel(Clone)") != null, 5, "the friend question");
         Assert.NotNull(Find<EliteStoryController>("ElitePanel(Clone)"));
-        Tap("InquireFriendPanel(Clone)", "OnConfirm");
+        Tap("InquireConfirmButton");
         StepUntil(() => ServerGot(22003) != "", 5, "the friend request");
         Assert.Contains("\"fGpId\":\"7006\"", ServerGot(22003));
         run_.AssertCleanLog();
@@ -429,12 +400,26 @@ public class BattleJobsTests : IDisposable
         RobController rob = ToPillagePage("", 0);
         StepUntil(() => rob.state_ == RobController.RobState.noTime, 5, "no raids left");
         run_.Reply(21906, "{\"sc\":0,\"availableCount\":3,\"recoverTime\":1400003600}");
-        rob.gameObject.SendMessage("OnSpeedUpRob");
-        StepUntil(() => Find<UIConfirmController>("UIConfirmPanel(Clone)") != null, 5, "the speed-up's confirm");
-        Tap("UIConfirmPanel(Clone)", "OnConfirm");
+        Tap("SpeedUpButton");
+        Tap("ConfirmButton");
         StepUntil(() => rob.state_ == RobController.RobState.noCandidate, 5, "the raids back");
         Assert.Equal(3, PlayerInfo.GetInstance().GetRobAvailableCount());
         Assert.Equal(1, PlayerInfo.GetInstance().GetSpeedUpOfPillageCount());
+        run_.AssertCleanLog();
+    }
+
+    // A shield from the bag: the pillage page's shield button shows the shields held, the first
+    // held one picked; it is used (21912, its type) and its end time kept.
+    [Fact]
+    public void APillageShieldFromTheBagIsUsed()
+    {
+        ToPillagePage("", 3, ",\"knapsacks\":[{\"type\":2302,\"num\":1}]");
+        run_.Reply(21912, "{\"sc\":0,\"shieldTime\":1400028800}");
+        Tap("UseShieldButton");
+        Tap("ShieldConfirmButton");
+        StepUntil(() => PlayerInfo.GetInstance().GetShiledTime() == 1400028800, 5, "the shield");
+        Assert.Contains("\"type\":2302", ServerGot(21912));
+        StepUntil(() => GameObject.Find("RobShieldPanel(Clone)") == null, 5, "the shields closed");
         run_.AssertCleanLog();
     }
 
@@ -444,17 +429,15 @@ public class BattleJobsTests : IDisposable
     public void ATreasureMapIsHuntedFromTheStoryMap()
     {
         ToShipWithStory(60, 101, 3, ",\"availTreasureCount\":3,\"treasureCount\":5,\"knapsacks\":[{\"type\":1501,\"num\":2}]");
-        Tap("BaseUIPanel", "OnStory");
-        MapController map = Panel<MapController>("MapController");
-        map.gameObject.SendMessage("OnTreasure");
-        Panel<TreasureController>("TreasurePanel");
+        Tap("StoryButton");
+        Tap("TreasureButton");
         StepUntil(() => GameObject.Find("TreasureListItem(Clone)") != null, 5, "the treasure maps");
         TreasureListItemController item = Find<TreasureListItemController>("TreasureListItem(Clone)");
         Assert.EndsWith("x2[-]", Text(item.nameTrans));
 
         run_.Reply(22700, "{\"sc\":0,\"availCount\":2,\"addCoin\":300,\"costInfo\":[{\"type\":1501,\"num\":1}],\"isWin\":1,\"log\":[{\"isWin\":1}]}");
         int coins = PlayerInfo.GetInstance().GetCoin();
-        item.gameObject.SendMessage("OnButtonDown", item.gameObject);
+        Tap("TreasureListItem(Clone)");
         WarPrizeController prize = PlayBattle();
         Assert.Contains("\"type\":1501", ServerGot(22700));
         Assert.Equal(BattleSourceType.treasure, BattleManager.GetInstance().GetBattleParams().GetBattleType());
