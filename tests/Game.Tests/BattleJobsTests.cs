@@ -17,17 +17,15 @@ public class BattleJobsTests : IDisposable
     }
 
     // The story tables: two chapters (100, 200) of a stage each (101 and 201, 50 power) against one
-    // enemy, and chapter 100's elite chapter (3 fights a day) against one enemy; the
-    // ship's suit (1, no bonus) that a player's battle strength reads; how long pillage info and a
-    // found convoy ship stay fresh; the most arena attempts one may hold (5); an escort's inspire
-    // bonus (10%).
+    // enemy, and chapter 100's elite chapter (3 fights a day) against one enemy; how long pillage
+    // info and a found convoy ship stay fresh; the most arena attempts one may hold (5); an escort's
+    // inspire bonus (10%).
     const string STORY_CONFIGS =
         "{\"configId\":\"GameConfigStoryBigMap\",\"configVersion\":1,\"configMD5\":\"bigmap-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"name\":\"chapter_100\",\"mapX\":0,\"mapY\":0},{\"chapterId\":200,\"name\":\"chapter_200\",\"mapX\":0,\"mapY\":0}]}}," +
         "{\"configId\":\"GameConfigStorySmallMap\",\"configVersion\":1,\"configMD5\":\"smallmap-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"desc\":\"story_101_desc\",\"costPp\":50,\"mapX\":10,\"mapY\":20},{\"chapterId\":200,\"storyId\":201,\"name\":\"story_201\",\"desc\":\"story_201_desc\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]}}," +
         "{\"configId\":\"GameConfigStoryEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"storyId\":101,\"star\":3,\"order\":1},{\"enemyId\":2,\"storyId\":201,\"star\":3,\"order\":1}]}}," +
         "{\"configId\":\"ClientConfigEliteStory\",\"configVersion\":1,\"configMD5\":\"elite-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"availableCount\":3}]}}," +
         "{\"configId\":\"GameConfigEliteStoryEnemy\",\"configVersion\":1,\"configMD5\":\"eliteenemy-1\",\"configContent\":{\"root\":[{\"enemyId\":11,\"chapterId\":100,\"star\":4,\"order\":1}]}}," +
-        "{\"configId\":\"GameConfigSuit\",\"configVersion\":1,\"configMD5\":\"suit-1\",\"configContent\":{\"root\":[{\"id\":1,\"addRate\":\"{}\",\"sailorAddRate\":\"{}\"}]}}," +
         "{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{\"limit_rob_fetch_time\":600,\"limit_convoy_query_time\":120,\"max_pillage_times_of_arena\":5,\"convoy_add_rate_per_inspires\":[100]}}}";
 
     // The shipped configs and profile, with the tables above and a player at a stage (101, the
