@@ -240,7 +240,7 @@ public class StartTests : IDisposable
         foreach (string[] hud in new[]
         {
             new[] { "StoryButton", "MapController", "MapCloseButton" }, new[] { "UserInfoButton", "UserInfoPanel" }, new[] { "TaskButton", "TaskPanel" },
-            new[] { "SkillButton", "SkillPanel" }, new[] { "ArenaButton", "ArenaPanel" }, new[] { "ChapterButton", "MapController", "MapCloseButton" },
+            new[] { "SkillButton", "SkillPanel" }, new[] { "ArenaButton", "ArenaPanel", "ArenaCloseButton" }, new[] { "ChapterButton", "MapController", "MapCloseButton" },
             new[] { "FriendButton", "FriendTabPanel" }, new[] { "VipButton", "VIPRewardPanel" }, new[] { "SocietyButton", "UISociety" },
             new[] { "RobButton", "RobTabPanel", "RobCloseButton" }, new[] { "ChatButton", "ChatPanel" }, new[] { "ShopButton", "ShopPanel" },
             new[] { "FirstPayButton", "FirstPayPanel" }, new[] { "MoneyToCoinButton", "MoneyToCoinPanel" }, new[] { "WonActButton", "WonderfulActivityPanel" },
