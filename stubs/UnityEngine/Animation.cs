@@ -61,11 +61,32 @@ namespace UnityEngine
         public bool playAutomatically = true;
         public WrapMode wrapMode;
         readonly Dictionary<string, AnimationState> states_ = new Dictionary<string, AnimationState>();
+        // The clips the prefab's component holds (Unity serializes them with it), as a view gives them: name and length.
+        [SerializeField] ClipView[] clips;
+
+        [System.Serializable]
+        public struct ClipView
+        {
+            public string name;
+            public float length;
+        }
+
+        void AddViewClips()
+        {
+            foreach (ClipView c in clips ?? new ClipView[0])
+            {
+                if (!states_.ContainsKey(c.name))
+                {
+                    states_[c.name] = new AnimationState { name = c.name, wrapMode = wrapMode, clip = new AnimationClip { name = c.name, length = c.length } };
+                }
+            }
+        }
 
         public AnimationState this[string name]
         {
             get
             {
+                AddViewClips();
                 if (!states_.TryGetValue(name, out AnimationState s))
                 {
                     s = new AnimationState { name = name, wrapMode = wrapMode };
@@ -77,6 +98,7 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator()
         {
+            AddViewClips();
             return new List<AnimationState>(states_.Values).GetEnumerator();
         }
 

@@ -3,7 +3,7 @@
 // fields of the ScriptableObject named like the file, or else a text asset; PATH.txt / PATH.bytes: a text asset;
 // PATH.png: a texture. Anything else is missing art: a blank placeholder. In a prefab view, an object field's value
 // is an asset path, or "./child/path": that object (or its component) under the object the field is on, or "..":
-// that object's parent.
+// that object's parent ("../.." its grandparent).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,6 +17,8 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, Object> cache_ = new Dictionary<string, Object>();
         [ThreadStatic] static Transform viewNode_;
+        // A component of an object above (its own components are added after its children's): set once they are.
+        [ThreadStatic] static List<KeyValuePair<Transform, Action>> above_;
 
         public static Object Load(string path)
         {
@@ -146,6 +148,11 @@ namespace UnityEngine
                     Engine.FillBlank(component, go.blankDepth_, held);
                 }
             }
+            foreach (KeyValuePair<Transform, Action> set in (above_ ?? new List<KeyValuePair<Transform, Action>>()).FindAll(p => p.Key == go.transform_))
+            {
+                above_.Remove(set);
+                set.Value();
+            }
             return go;
         }
 
@@ -155,6 +162,16 @@ namespace UnityEngine
             {
                 if (values.TryGetProperty(f.Name, out JsonElement v))
                 {
+                    if (viewNode_ != null && typeof(Component).IsAssignableFrom(f.FieldType) && v.ValueKind == JsonValueKind.String && v.GetString().Trim('.', '/').Length == 0)
+                    {
+                        Transform node = viewNode_;
+                        for (string rel = v.GetString(); rel.StartsWith(".."); rel = rel.Length > 2 ? rel.Substring(3) : "")
+                        {
+                            node = node.parent;
+                        }
+                        (above_ = above_ ?? new List<KeyValuePair<Transform, Action>>()).Add(new KeyValuePair<Transform, Action>(node, () => f.SetValue(target, node.GetComponent(f.FieldType))));
+                        continue;
+                    }
                     f.SetValue(target, Convert(v, f.FieldType));
                 }
             }
@@ -200,9 +217,15 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(t))
             {
-                if (viewNode_ != null && (v.GetString().StartsWith("./") || v.GetString() == ".."))
+                string rel = v.GetString();
+                if (viewNode_ != null && (rel.StartsWith("./") || rel.StartsWith("..")))
                 {
-                    Transform node = v.GetString() == ".." ? viewNode_.parent : viewNode_.Find(v.GetString().Substring(2));
+                    Transform node = viewNode_;
+                    for (; rel.StartsWith(".."); rel = rel.Length > 2 ? rel.Substring(3) : "")
+                    {
+                        node = node.parent;
+                    }
+                    node = rel.Length == 0 ? node : node.Find(rel.StartsWith("./") ? rel.Substring(2) : rel);
                     return t == typeof(GameObject) ? node.gameObject : typeof(Component).IsAssignableFrom(t) ? node.GetComponent(t) : null;
                 }
                 return Load(v.GetString(), t);

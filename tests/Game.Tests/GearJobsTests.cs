@@ -44,13 +44,19 @@ public class GearJobsTests : IDisposable
 			+ ",\"level\":1,\"profitsStatTime\":1400000000}],\"sailors\":[]}";
 	}
 
-	// A tap on the feature cabin, then on its panel's feature button.
+	// A tap on the feature cabin (its slot, the first business one), then on its panel's feature button.
 	static void OpenCabinPage()
 	{
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
-		CabinManager.GetInstance().GetCabin(100).gameObject.SendMessage("Select");
-		StepUntil(() => Find<BusinessCabinController>("BusinessCabinPanel(Clone)") != null, 5, "the cabin's panel");
-		Find<BusinessCabinController>("BusinessCabinPanel(Clone)").gameObject.SendMessage("OnExtra");
+		Tap("Business0");
+		Tap("ExtraButton");
+	}
+
+	// On board, once the ship takes taps: a tap on the HUD's button.
+	static void TapOnShip(string button)
+	{
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+		Tap(button);
 	}
 
 	// The shipped player, with the profile fields given (and, when given, the rest of the reply from
@@ -70,13 +76,6 @@ public class GearJobsTests : IDisposable
 		}
 	}
 
-	static void Type(UIInput input, string text)
-	{
-		input.gameObject.SendMessage("OnSelect", true);
-		input.gameObject.SendMessage("OnInput", new string('\b', 30) + text);
-		input.gameObject.SendMessage("OnSelect", false);
-	}
-
 	// U1, U2: the profile shows the player; a rename card renames them (20012 with the card), and
 	// an owned avatar is chosen (21704): the profile and the ship's corner show both.
 	[Fact]
@@ -88,16 +87,13 @@ public class GearJobsTests : IDisposable
 		run_.Reply(21704, "{\"sc\":0,\"icon\":2,\"icons\":[1,2]}");
 		run_.StartToShip();
 
-		Ship().gameObject.SendMessage("OnUserInfo", Ship().gameObject);
-		StepUntil(() => Find<UserInfoController>("UserInfoPanel(Clone)") != null, 5, "the profile");
-		UserInfoController info = Find<UserInfoController>("UserInfoPanel(Clone)");
+		TapOnShip("UserInfoButton");
+		UserInfoController info = Panel<UserInfoController>("UserInfoPanel");
 		StepFor(0.5);
 		Assert.Contains("Captain Finn", Text(info.nameTrans));
-		info.gameObject.SendMessage("OnResetName");
-		StepUntil(() => Find<ResetNameController>("ResetNamePanel(Clone)") != null, 5, "the rename dialog");
-		ResetNameController rename = Find<ResetNameController>("ResetNamePanel(Clone)");
-		Type(rename.nameUIInput, "Bess");
-		rename.gameObject.SendMessage("OnConfirm");
+		Tap("ResetNameButton");
+		Type("NameInput", "Bess");
+		Tap("ConfirmButton");
 		StepUntil(() => Find<ResetNameController>("ResetNamePanel(Clone)") == null, 5, "the rename done");
 		StepFor(0.5);
 		Assert.Equal(1, run_.RequestCount(20012, "\"name\":\"Bess\",\"card\":1"));
@@ -105,11 +101,11 @@ public class GearJobsTests : IDisposable
 		Assert.Contains("Bess", Text(info.nameTrans));
 		Assert.False(KnapsackManager.GetInstance().HasItem(KnapsackType.NameResetCard));
 
-		info.gameObject.SendMessage("OnIconSelect");
+		Tap("IconButton");
 		StepUntil(() => GameObject.Find("2 2") != null, 5, "the avatars");
 		IconSelectItemController second = GameObject.Find("2 2").GetComponent<IconSelectItemController>();
 		Assert.False(second.selectObj_.activeSelf);
-		second.gameObject.SendMessage("OnSelectIcon");
+		Tap("2 2");
 		StepUntil(() => second.selectObj_.activeSelf, 5, "the avatar chosen");
 		Assert.Equal(1, run_.RequestCount(21704, "\"icon\":2"));
 		Assert.Equal(2, PlayerInfo.GetInstance().GetIcon());
@@ -126,26 +122,23 @@ public class GearJobsTests : IDisposable
 	{
 		string off = LanguageManager.GetInstance().GetText("dialog_label_off");
 		EnterGamePanelUI start = run_.StartToLoginScreen();
-		start.gameObject.SendMessage("OnSeting");
-		StepUntil(() => Find<SettingController>("SettingPanel(Clone)") != null, 5, "the settings");
-		SettingController settings = Find<SettingController>("SettingPanel(Clone)");
+		Tap("SettingButton");
+		SettingController settings = Panel<SettingController>("SettingPanel");
 		Assert.NotEqual(off, Text(settings.soundStateTrans));
-		settings.gameObject.SendMessage("OnSound");
+		Tap("SoundButton");
 		Assert.Equal(off, Text(settings.soundStateTrans));
 		Assert.Equal(0f, NGUITools.soundVolume);
-		settings.gameObject.SendMessage("OnClose");
+		Tap("CloseButton");
 		StepUntil(() => Find<SettingController>("SettingPanel(Clone)") == null, 5, "the settings closed");
 
 		run_.SignInByQuickPlay(start);
 		TapEnter(start);
 		StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance() != null && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 15, "the ship");
-		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
-		Ship().gameObject.SendMessage("OnOption");
-		StepUntil(() => Find<VelneViaOptionController>("VelneViaOptionPanel(Clone)") != null, 5, "the options");
-		VelneViaOptionController options = Find<VelneViaOptionController>("VelneViaOptionPanel(Clone)");
+		TapOnShip("OptionButton");
+		VelneViaOptionController options = Panel<VelneViaOptionController>("VelneViaOptionPanel");
 		Assert.Equal(off, Text(options.soundStateTrans));
 		Assert.NotEqual(off, Text(options.musicStateTrans));
-		options.gameObject.SendMessage("OnMusic");
+		Tap("MusicButton");
 		Assert.Equal(off, Text(options.musicStateTrans));
 		Assert.False(SessionManager.GetInstance().IsMusicOn());
 		Assert.Equal(0, PlayerPrefs.GetInt("session_music_on", 1));
@@ -166,7 +159,7 @@ public class GearJobsTests : IDisposable
 		StepUntil(() => Find<StoreTabController>("StoreTabPanel(Clone)") != null, 5, "the store");
 		StoreTabController store = Find<StoreTabController>("StoreTabPanel(Clone)");
 		StepFor(0.5);
-		store.gameObject.SendMessage("OnTabKnapsack");
+		Tap("KnapsackTab");
 		KnapsackInfoController bag = store.GetComponentInChildren<KnapsackInfoController>();
 		Assert.Equal("30", bag.lbDiamond.text);
 		Assert.Equal("700", bag.lbCoin.text);
@@ -178,16 +171,20 @@ public class GearJobsTests : IDisposable
 	}
 
 	// A1: the smithy's reinforce tab shows the selected piece and its next level's cost; reinforcing
-	// (22400 with the piece) raises it and takes the coins.
+	// (22400 with the piece) raises it and takes the coins. On the step tab, the piece's next step
+	// asks for a part held: the step upgrade (22401) takes it and raises the step.
 	[Fact]
-	public void ReinforcingAPieceRaisesItsLevelForCoins()
+	public void ReinforcingAPieceRaisesItsLevelForCoinsAndAStepForParts()
 	{
-		run_.ReplyConfigs(CABINS, Config("GameConfigArmament", "{\"id\":11,\"step\":0,\"name\":\"Cannon\",\"icon\":1,\"nextId\":0}"),
+		run_.ReplyConfigs(CABINS, Config("GameConfigArmament", "{\"id\":11,\"step\":0,\"name\":\"Cannon\",\"icon\":1,\"nextId\":0},"
+				+ "{\"id\":11,\"step\":1,\"name\":\"Cannon\",\"icon\":1,\"nextId\":0,\"upgradeInfo\":\"[{\\\"type\\\":17,\\\"num\\\":1}]\"}"),
 			Config("GameConfigArmamentLevel", "{\"id\":11,\"step\":0,\"level\":1,\"upgradeMul\":100,\"costCoin\":50,\"militaryType1\":1,\"militaryValue1\":5},"
 				+ "{\"id\":11,\"step\":0,\"level\":2,\"upgradeMul\":90,\"costCoin\":50,\"militaryType1\":1,\"militaryValue1\":5},"
-				+ "{\"id\":11,\"step\":0,\"level\":3,\"upgradeMul\":80,\"costCoin\":80,\"militaryType1\":1,\"militaryValue1\":9}"));
-		Profile(",\"exp\":100,\"coin\":500,\"armaments\":[{\"id\":11,\"step\":0,\"level\":1}]", Cabin(2003));
+				+ "{\"id\":11,\"step\":0,\"level\":3,\"upgradeMul\":80,\"costCoin\":80,\"militaryType1\":1,\"militaryValue1\":9},"
+				+ "{\"id\":11,\"step\":1,\"level\":1,\"upgradeMul\":100,\"costCoin\":60,\"militaryType1\":1,\"militaryValue1\":8}"));
+		Profile(",\"exp\":100,\"coin\":500,\"armaments\":[{\"id\":11,\"step\":0,\"level\":1}],\"knapsacks\":[{\"type\":17,\"num\":1}]", Cabin(2003));
 		run_.Reply(22400, "{\"sc\":0,\"costCoin\":50,\"id\":11,\"step\":0,\"level\":2}");
+		run_.Reply(22401, "{\"sc\":0,\"costInfo\":[{\"type\":17,\"num\":1}],\"id\":11,\"step\":1,\"level\":1}");
 		run_.StartToShip();
 
 		OpenCabinPage();
@@ -196,17 +193,29 @@ public class GearJobsTests : IDisposable
 		StepUntil(() => Text(reinforce.levelTrans) == "+1", 5, "the piece shown");
 		Assert.Equal("50", Text(reinforce.costCoinTrans));
 		Assert.Equal("90%", Text(reinforce.reinforceMulTrans));
-		reinforce.gameObject.SendMessage("OnReinforce");
+		Tap("ReinforceButton");
 		StepUntil(() => Text(reinforce.levelTrans) == "+2", 5, "the piece reinforced");
 		Assert.Equal(1, run_.RequestCount(22400, "\"id\":11"));
 		Assert.Equal(450, PlayerInfo.GetInstance().GetCoin());
 		Assert.Equal("80", Text(reinforce.costCoinTrans));
 		Assert.Equal(2, ArmamentManager.GetInstance().GetItems()[0].GetLevel());
+
+		StepUntil(() => reinforce.IsPermiteSwitch(), 5, "the reinforcement shown");
+		Tap("StepTab");
+		ArmamentStepController step = Panel<ArmamentStepController>("ArmamentStepPanel");
+		StepFor(0.5);
+		Tap("StepButton");
+		StepUntil(() => ArmamentManager.GetInstance().GetItems()[0].GetStep() == 1, 5, "the step raised");
+		Assert.Equal(1, run_.RequestCount(22401, "\"id\":11"));
+		Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.StepStone1));
+		StepUntil(() => step.IsPermiteSwitch(), 5, "the step upgrade shown");
+		Assert.Equal("+1", Text(step.levelTrans));
 		run_.AssertCleanLog();
 	}
 
 	// PE1: the pet cabin opens on the player's egg; hatching it (23400) and feeding the pet (23401)
 	// are heard by the pet page and its food button: the pet is focused, the food count goes down.
+	// The pet is then released (23403, confirmed): the page has no pet left.
 	[Fact]
 	public void AnEggIsHatchedAndThePetFed()
 	{
@@ -216,6 +225,7 @@ public class GearJobsTests : IDisposable
 		Profile(",\"knapsacks\":[{\"type\":2001,\"num\":1},{\"type\":2101,\"num\":3}]", Cabin(2004));
 		run_.Reply(23400, "{\"sc\":0,\"pets\":[{\"id\":\"p1\",\"pet_id\":301,\"level\":1,\"exp\":0}],\"costInfo\":[{\"type\":2001,\"num\":1}]}");
 		run_.Reply(23401, "{\"sc\":0,\"id\":\"p1\",\"exp\":30}");
+		run_.Reply(23403, "{\"sc\":0}");
 		run_.StartToShip();
 
 		OpenCabinPage();
@@ -225,17 +235,24 @@ public class GearJobsTests : IDisposable
 		StepFor(0.5);
 		Assert.Equal("x3", food.labNum.text);
 		Assert.Equal(LanguageManager.GetInstance().GetText(LanguagePetKey.pet_hatch.ToString()), page.labBtnName.text);
-		page.btnHatchPet.SendMessage("OnClick");
+		Tap("HatchButton");
 		StepUntil(() => PetManager.Instance.PetsCache.ContainsKey("p1"), 5, "the pet hatched");
 		Assert.Equal(1, run_.RequestCount(23400, "\"type\":2001"));
 		StepFor(1);
 		Assert.Equal(LanguageManager.GetInstance().GetText(LanguagePetKey.pet_free.ToString()), page.labBtnName.text);
 		Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.PetEgg));
 
-		food.gameObject.SendMessage("OnClick");
+		Tap("Food1");
 		StepUntil(() => food.labNum.text == "x2", 5, "the pet fed");
 		Assert.Equal(1, run_.RequestCount(23401, "\"petId\":\"p1\",\"type\":2101"));
 		Assert.Equal(30, PetManager.Instance.PetsCache["p1"].CurExp);
+
+		Tap("FreeButton");
+		Tap("ConfirmButton");
+		StepUntil(() => PetManager.Instance.PetsCache.Count == 0, 5, "the pet released");
+		Assert.Equal(1, run_.RequestCount(23403, "\"p1\""));
+		StepFor(1);
+		Assert.Null(GameObject.Find("p1"));
 		run_.AssertCleanLog();
 	}
 
@@ -246,19 +263,16 @@ public class GearJobsTests : IDisposable
 		run_.ReplyConfigs(CABINS, Config("GameConfigHelp_en", "{\"title\":\"FAQ\",\"content\":[{\"title\":\"Sailing\",\"content\":[{\"title\":\"Wind\",\"content\":[\"Raise the sails.\"]}]}]},"
 			+ "{\"title\":\"Guide\",\"content\":[{\"title\":\"Cabins\",\"content\":[]}]}"));
 		run_.StartToShip();
-		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
 
-		Ship().gameObject.SendMessage("OnHelp");
-		StepUntil(() => Find<HelpController>("HelpPanel(Clone)") != null, 5, "the help");
-		HelpController help = Find<HelpController>("HelpPanel(Clone)");
+		TapOnShip("HelpButton");
+		HelpController help = Panel<HelpController>("HelpPanel");
 		HelpItemController[] faq = help.uiFAQGrid.GetComponentsInChildren<HelpItemController>();
 		HelpItemController[] guide = help.uiGuideGrid.GetComponentsInChildren<HelpItemController>();
 		Assert.Equal(new[] { "Sailing" }, Array.ConvertAll(faq, item => Text(item.labelTrans)));
 		Assert.Equal(new[] { "Cabins" }, Array.ConvertAll(guide, item => Text(item.labelTrans)));
 
-		faq[0].gameObject.SendMessage("OnButtonDown", faq[0].gameObject);
-		StepUntil(() => Find<HelpInfoController>("HelpInfoPanel(Clone)") != null, 5, "the topic");
-		HelpInfoController topic = Find<HelpInfoController>("HelpInfoPanel(Clone)");
+		Tap("FAQGrid/HelpItem(Clone)");
+		HelpInfoController topic = Panel<HelpInfoController>("HelpInfoPanel");
 		Assert.Equal("Sailing", Text(topic.tilteTrans));
 		Assert.Single(topic.table.GetComponentsInChildren<HelpInfoItemController>());
 		run_.AssertCleanLog();
@@ -289,7 +303,7 @@ public class GearJobsTests : IDisposable
 		StepUntil(() => Find<GameCreateUI>("GameCreate") != null, 10, "the character creation");
 		GameCreateUI create = Find<GameCreateUI>("GameCreate");
 		StepUntil(() => create.nameUIInput.label.text != "", 5, "a name offered");
-		create.gameObject.SendMessage("OnConfirm", create.playButtonTrans.gameObject);
+		Tap("playButtonTrans");
 		StepUntil(() => run_.RequestCount(307, "\"type\":3") == 1, 10, "the creation counted");
 		Assert.Equal(1, run_.RequestCount(307, "\"type\":3,\"loginId\":\"" + LOGIN_ID + "\""));
 		Assert.Equal(1, run_.RequestCount(307, "\"type\":1,"));
@@ -329,11 +343,8 @@ public class GearJobsTests : IDisposable
 		run_.Reply(20015, "{\"sc\":0,\"infos\":[" + infos + "]}");
 		run_.Reply(20014, "{\"sc\":0,\"infos\":[" + infos + "]}");
 		run_.StartToShip();
-		Ship().gameObject.SendMessage("OnUserInfo", Ship().gameObject);
-		StepUntil(() => Find<UserInfoController>("UserInfoPanel(Clone)") != null, 5, "the profile");
-		UserInfoController info = Find<UserInfoController>("UserInfoPanel(Clone)");
-
-		info.gameObject.SendMessage("OnLike");
+		TapOnShip("UserInfoButton");
+		Tap("LikeRankButton");
 		StepUntil(() => run_.RequestCount(20015) == 1, 5, "the likes ranking asked");
 		StepFor(0.5);
 		RankListContainer likes = Find<LikeRankListController>("LikeRankListPanel(Clone)").GetComponentInChildren<RankListContainer>();
@@ -343,7 +354,9 @@ public class GearJobsTests : IDisposable
 		Assert.Equal("37", rest[0].coinTxt_.text);
 		Assert.Equal("4", rest[0].rankTxt_.text);
 
-		info.gameObject.SendMessage("OnFame");
+		Tap("CloseButton");
+		StepUntil(() => GameObject.Find("LikeRankListPanel(Clone)") == null, 5, "the likes closed");
+		Tap("FameRankButton");
 		StepUntil(() => run_.RequestCount(20014) == 1, 5, "the fame ranking asked");
 		StepFor(0.5);
 		RankListContainer fame = Find<FameRankListController>("FameRankListPanel(Clone)").GetComponentInChildren<RankListContainer>();
@@ -365,15 +378,14 @@ public class GearJobsTests : IDisposable
 
 		OpenCabinPage();
 		StepUntil(() => Find<WarShipController>("WarShipTab(Clone)") != null, 5, "the dock");
-		ShipTabsPanel dock = Find<ShipTabsPanel>("WarShipTabPanel(Clone)");
 		WarShipController suits = Find<WarShipController>("WarShipTab(Clone)");
 		StepUntil(() => suits.suitSide.selectedObj.activeSelf, 5, "the suit sailed shown");
 		Assert.False(suits.buyOrUseBtn.activeSelf);
 
-		dock.gameObject.SendMessage("OnRight", dock.gameObject);
+		Tap("NextShipButton");
 		StepUntil(() => suits.buyOrUseBtn.activeSelf, 5, "the next suit shown");
 		Assert.False(suits.suitSide.selectedObj.activeSelf);
-		suits.buyOrUseBtn.SendMessage("OnClick");
+		Tap("BuyOrUseButton");
 		StepUntil(() => suits.suitSide.selectedObj.activeSelf, 5, "the suit put on");
 		Assert.Equal(1, run_.RequestCount(21702, "\"suit\":2"));
 		Assert.Equal(2, WarShipManager.GetInstance().GetSelectedShipInfo().GetId());
