@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.Json;
 using UnityEngine;
 using Xunit;
 using static GameRun;
@@ -29,41 +31,60 @@ public class ForgeJobsTests : IDisposable
 		return "{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{" + fields + "}}}";
 	}
 
-	// The shipped player, with the profile fields given.
-	void Profile(string fields)
+	// The cabin name id of the model of that name in the start scene's CabinFactory.
+	static int CabinId(string model)
 	{
-		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1"
-			+ fields + "},\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
+		using (JsonDocument main = JsonDocument.Parse(File.ReadAllText(Path.Combine(FindRoot(), "src", "Resources", "Scenes", "Main.json"))))
+		{
+			JsonElement cabin = main.RootElement.GetProperty("components").GetProperty("CabinFactory").GetProperty("cabinModels").EnumerateArray()
+				.FirstOrDefault(c => c.GetProperty("modelName").GetString() == model);
+			Assert.True(cabin.ValueKind == JsonValueKind.Object, "no cabin model " + model);
+			return cabin.GetProperty("id").GetInt32();
+		}
 	}
 
-	// The area of the newest cut (25): the jobs of versions 23 and 25 are open.
+	// The business cabin of that model (the configs of its name and levels).
+	static string Cabin(string model)
+	{
+		return Config("GameConfigCabinName", "{\"id\":1001,\"type\":101,\"name\":\"Quarters\",\"level\":1,\"functionName\":\"\"},{\"id\":" + CabinId(model) + ",\"type\":201,\"name\":\"" + model
+			+ "\",\"level\":1,\"functionName\":\"\"}") + "," + Config("GameConfigCabin", "{\"type\":201,\"level\":1,\"businessProfitsAmount\":50,\"costCoin\":300,\"buildTime\":60,\"coinCapacity\":1000},"
+			+ "{\"type\":201,\"level\":2,\"businessProfitsAmount\":80,\"costCoin\":600,\"buildTime\":120,\"coinCapacity\":2000}");
+	}
+
+	// The shipped player, with the profile fields given, and the cabin of that model (just collected) in the first
+	// business slot.
+	void Profile(string fields, string model)
+	{
+		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,\"coinCapacity\":10000"
+			+ fields + "},\"cabins\":[{\"index\":0,\"state\":4},{\"index\":100,\"state\":4,\"cabinNameId\":" + CabinId(model)
+			+ ",\"level\":1,\"profitsStatTime\":1400000000}],\"sailors\":[]}");
+	}
+
+	// The area of the newest cut (260, GlobalConfig.VERSION_CODE_26): the cabins' version-gated pages are open.
 	void NewestCut()
 	{
-		run_.Reply(300, File.ReadAllText(Path.Combine(run_.DataDir, "300.json")).Replace("\"version\":22", "\"version\":25"));
+		run_.Reply(300, File.ReadAllText(Path.Combine(run_.DataDir, "300.json")).Replace("\"version\":22", "\"version\":260"));
 	}
 
-	// On board, the page the cabin's feature button opens (the navigator's page id).
-	static void OpenPage(int pageId)
+	// On board, a tap on the feature cabin (its slot, the first business one), then on its panel's feature button.
+	static void OpenCabinPage()
 	{
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
-		NavigatorManager.GetInstance().OpenPage(pageId);
+		Tap("Business0");
+		Tap("ExtraButton");
 	}
 
-	static void Confirm()
-	{
-		StepUntil(() => GameObject.Find("ConfirmDlg(Clone)") != null, 5, "the confirm dialog");
-		GameObject.Find("ConfirmDlg(Clone)").GetComponent<ConfirmDlg>().confirmBtn.SendMessage("OnClick");
-	}
-
-	// E1: the endless sea (29000) shows the floor and the resets left; the crew is inspired (29005,
-	// the stats raised by the bonus), then the sea is reset (29003): the resets used up, the button
-	// turns to buying one.
+	// E1: the endless sea cabin's page (29000) shows the floor and the resets left; the crew is inspired
+	// (29005, the stats raised by the bonus), then the sea is reset (29003): the resets used up, the
+	// button turns to buying one.
 	[Fact]
 	public void TheEndlessSeaIsInspiredAndReset()
 	{
 		string floor = "\"shipDef\":\"{\\\"id\\\":1,\\\"logo\\\":0,\\\"logoColor\\\":0}\",\"skipCostCoin\":0,\"addCoin\":10,\"costPp\":1";
-		run_.ReplyConfigs(SUIT, Global("\"encourage_sea_battle_prop\":500"), Config("GameConfigEndlessSea", "{\"seaId\":1," + floor + "},{\"seaId\":2," + floor + "}"),
+		// At this cut the crew's stats count the artifacts: artifact 1, which every player has, has its orbs.
+		run_.ReplyConfigs(SUIT, Cabin("EndlessSea"), Config("GameConfigArtifact", Artifact(1)), Config("GameConfigArtifactLevel", Orbs(1)), Global("\"encourage_sea_battle_prop\":500"), Config("GameConfigEndlessSea", "{\"seaId\":1," + floor + "},{\"seaId\":2," + floor + "}"),
 			Config("GameConfigPlayer", "{\"level\":1,\"exp\":0,\"cabinGroupNum\":1,\"hp\":200}"));
+		Profile("", "EndlessSea");
 		NewestCut();
 		string state = "\"totalRewardInfo\":[],\"maxSeaId\":2,\"reviveCount\":3,\"availableBuyCount\":1,\"endlessRecoverTime\":0,\"endlessRecoverCount\":0";
 		run_.Reply(29000, "{\"sc\":0," + state + ",\"resetCount\":1,\"isEncouraged\":0,\"curSeaId\":2}");
@@ -71,21 +92,20 @@ public class ForgeJobsTests : IDisposable
 		run_.Reply(29003, "{\"sc\":0," + state + ",\"resetCount\":0,\"isEncouraged\":0,\"curSeaId\":1}");
 		run_.StartToShip();
 
-		OpenPage(31000);
-		StepUntil(() => Find<EndlessSeaController>("EndlessSeaPanel(Clone)") != null, 5, "the endless sea");
-		EndlessSeaController sea = Find<EndlessSeaController>("EndlessSeaPanel(Clone)");
+		OpenCabinPage();
+		EndlessSeaController sea = Panel<EndlessSeaController>("EndlessSeaPanel");
 		StepUntil(() => EndlessSeaManager.GetInstance().GetCurFloor() == 2, 5, "the sea's state");
 		Assert.Equal("200", Text(sea.hpTrans));
 		Assert.Equal(LanguageManager.GetInstance().GetText("endless_sea_reset_name"), Text(sea.resetTrans));
 
-		sea.gameObject.SendMessage("OnInsprite");
-		Confirm();
+		Tap("InspireButton");
+		Tap("ConfirmButton");
 		StepUntil(() => EndlessSeaManager.GetInstance().GetIsInsprite(), 5, "the crew inspired");
 		Assert.Equal(1, run_.RequestCount(29005));
 		Assert.Equal("300", Text(sea.hpTrans));
 
-		sea.gameObject.SendMessage("OnResetOrBuy");
-		Confirm();
+		Tap("ResetButton");
+		Tap("ConfirmButton");
 		StepUntil(() => EndlessSeaManager.GetInstance().GetCurFloor() == 1, 5, "the sea reset");
 		Assert.Equal(1, run_.RequestCount(29003));
 		Assert.Equal(0, EndlessSeaManager.GetInstance().GetResetNum());
@@ -106,53 +126,50 @@ public class ForgeJobsTests : IDisposable
 			Config("GameConfigCrystal", "{\"id\":1101,\"type\":1,\"level\":1,\"nextId\":1102,\"militaryType\":1,\"militaryValue\":5},"
 				+ "{\"id\":1102,\"type\":1,\"level\":2,\"nextId\":0,\"militaryType\":1,\"militaryValue\":12}"));
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,\"coin\":200,\"coinCapacity\":10000,"
-			+ "\"knapsacks\":[{\"type\":1101,\"num\":4}]},\"cabins\":[{\"index\":0,\"state\":4},{\"index\":200,\"state\":4,\"cabinNameId\":3001,\"level\":1}],\"sailors\":[]}");
+			+ "\"knapsacks\":[{\"type\":1101,\"num\":3}]},\"cabins\":[{\"index\":0,\"state\":4},{\"index\":200,\"state\":4,\"cabinNameId\":3001,\"level\":1}],\"sailors\":[]}");
 		run_.Reply(21110, "{\"sc\":0,\"costCoin\":50,\"costInfo\":[{\"type\":1101,\"num\":3}],\"rewardInfo\":[{\"type\":1102,\"num\":1}]}");
 		run_.Reply(21111, "{\"sc\":0,\"costInfo\":[{\"type\":1102,\"num\":1}]}");
 		run_.StartToShip();
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
-		CabinManager.GetInstance().GetCabin(200).gameObject.SendMessage("Select");
-		StepUntil(() => Find<MilitaryCabinController>("MilitaryCabinPanel(Clone)") != null, 5, "the cabin's panel");
-		Find<MilitaryCabinController>("MilitaryCabinPanel(Clone)").gameObject.SendMessage("OnExtraInfo");
+		Tap("Military0");
+		Tap("ExtraInfoButton");
 
 		StepUntil(() => Find<CrystalInlayController>("CrystalInlayPanel(Clone)") != null, 5, "the crystal tabs, on the inlay");
-		CrystalTabController tabs = Find<CrystalTabController>("CrystalTabPanel(Clone)");
-		tabs.gameObject.SendMessage("OnTab", tabs.secObj);
+		Tap("SyntheticTab");
 		StepFor(0.5);
 		CrystalSyntheticController fuse = Find<CrystalSyntheticController>("CrystalSyntheticPanel(Clone)");
-		CrystalSyntheticListItemController row = Assert.Single(fuse.uiGrid.GetComponentsInChildren<CrystalSyntheticListItemController>());
-		row.gameObject.SendMessage("OnButtonDown", row.gameObject);
-		fuse.gameObject.SendMessage("OnSynthetic");
+		Assert.Single(fuse.uiGrid.GetComponentsInChildren<CrystalSyntheticListItemController>());
+		Tap("CrystalSyntheticPanel(Clone)/Grid/CrystalSyntheticListItem(Clone)");
+		Tap("SyntheticButton");
 		StepUntil(() => KnapsackManager.GetInstance().GetItemNum((KnapsackType)1102) == 1, 5, "the crystals fused");
 		Assert.Equal(1, run_.RequestCount(21110, "\"crystal\":1101"));
-		Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum((KnapsackType)1101));
+		Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum((KnapsackType)1101));
 		Assert.Equal(150, PlayerInfo.GetInstance().GetCoin());
 
 		StepUntil(() => fuse.IsPermiteSwitch(), 5, "the fusion shown");
-		tabs.gameObject.SendMessage("OnTab", tabs.firstObj);
+		Tap("InlayTab");
 		StepFor(0.5);
 		CrystalInlayController inlay = Find<CrystalInlayController>("CrystalInlayPanel(Clone)");
-		CrystalSyntheticListItemController fused = Array.Find(inlay.uiGrid.GetComponentsInChildren<CrystalSyntheticListItemController>(), item => item.GetItem().GetID() == 1102);
-		fused.gameObject.SendMessage("OnButtonDown", fused.gameObject);
-		inlay.gameObject.SendMessage("OnInlay");
+		Assert.Equal(1102, Assert.Single(inlay.uiGrid.GetComponentsInChildren<CrystalSyntheticListItemController>()).GetItem().GetID());
+		Tap("CrystalInlayPanel(Clone)/Grid/CrystalSyntheticListItem(Clone)");
+		Tap("InlayButton");
 		StepUntil(() => KnapsackManager.GetInstance().GetItemNum((KnapsackType)1102) == 0, 5, "the crystal inlaid");
 		Assert.Equal(1, run_.RequestCount(21111, "\"index\":200,\"slot\":1,\"crystal\":1102"));
 		Assert.Equal(1102, PlayerInfo.GetInstance().GetCabinData(200).GetCrystals()[1].GetID());
 		run_.AssertCleanLog();
 	}
 
-	// The dock (Navigator 150000), the player sailing warship 101 (the profile gives the suits
+	// The dock (the Convoy cabin's page), the player sailing warship 101 (the profile gives the suits
 	// owned after suit 1, and what follows), the given tab tapped.
-	void OpenDock(int tab, string configs, string profile)
+	void OpenDock(string tab, string configs, string profile)
 	{
-		run_.ReplyConfigs(SUIT, Config("GameConfigWarShip", "{\"id\":101,\"order\":1},{\"id\":102,\"order\":2}"), configs);
-		Profile(",\"suit\":101,\"suits\":[{\"id\":1}," + profile);
+		run_.ReplyConfigs(SUIT, Cabin("Convoy"), Config("GameConfigWarShip", "{\"id\":101,\"order\":1},{\"id\":102,\"order\":2}"), configs);
+		Profile(",\"suit\":101,\"suits\":[{\"id\":1}," + profile, "Convoy");
 		run_.StartToShip();
-		OpenPage(150000);
-		StepUntil(() => Find<ShipTabsPanel>("WarShipTabPanel(Clone)") != null, 5, "the dock");
-		ShipTabsPanel dock = Find<ShipTabsPanel>("WarShipTabPanel(Clone)");
+		OpenCabinPage();
+		Panel<ShipTabsPanel>("WarShipTabPanel");
 		StepFor(0.5);
-		dock.tabs[tab].collider.SendMessage("OnClick");
+		Tap(tab);
 		StepFor(0.5);
 	}
 
@@ -166,7 +183,7 @@ public class ForgeJobsTests : IDisposable
 	[Fact]
 	public void AWarshipStepIsFilledWithParts()
 	{
-		OpenDock(2, Global("\"max_warship_level\":5,\"max_warship_step\":5") + "," + Config("GameConfigWarShipLevel", Level(101, 1, 0, ",\"knapsack\":\"[{\\\"type\\\":17,\\\"num\\\":2}]\",\"currency\":30")
+		OpenDock("BuildTab", Global("\"max_warship_level\":5,\"max_warship_step\":5") + "," + Config("GameConfigWarShipLevel", Level(101, 1, 0, ",\"knapsack\":\"[{\\\"type\\\":17,\\\"num\\\":2}]\",\"currency\":30")
 			+ "," + Level(101, 1, 1, ",\"knapsack\":\"[{\\\"type\\\":17,\\\"num\\\":3}]\",\"currency\":40")
 			+ "," + Level(101, 1, 2, ",\"knapsack\":\"[]\"") + "," + Level(101, 1, 3, ",\"knapsack\":\"[]\"") + "," + Level(101, 1, 4, ",\"knapsack\":\"[]\"")
 			+ "," + Level(101, 1, 5, ",\"knapsack\":\"[]\"")), "{\"id\":101,\"level\":1,\"step\":0}],\"knapsacks\":[{\"type\":17,\"num\":2}]");
@@ -175,7 +192,7 @@ public class ForgeJobsTests : IDisposable
 		Assert.True(build.fillBtnObj.activeSelf);
 		Assert.False(build.highFillBtnObj.activeSelf);
 
-		build.fillBtnObj.SendMessage("OnClick");
+		Tap("FillButton");
 		StepUntil(() => WarShipManager.GetInstance().GetSelectedShipInfo().GetStep() == 1, 5, "the step filled");
 		Assert.Equal(1, run_.RequestCount(23500, "\"shipId\":101,\"type\":0"));
 		Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.StepStone1));
@@ -191,15 +208,14 @@ public class ForgeJobsTests : IDisposable
 	public void AWarshipsLevelsAreInherited()
 	{
 		run_.Reply(23501, "{\"sc\":0,\"costCoin\":80}");
-		OpenDock(3, Global("\"max_warship_level\":5,\"max_warship_step\":5,\"addition_exp_war_ship_inherit\":100") + ","
+		OpenDock("InheritTab", Global("\"max_warship_level\":5,\"max_warship_step\":5,\"addition_exp_war_ship_inherit\":100") + ","
 			+ Config("GameConfigWarShipLevel", Level(101, 1, 0, ",\"exp\":0") + "," + Level(101, 2, 0, ",\"exp\":100,\"inheritCoin\":80") + ","
 				+ Level(102, 1, 0, ",\"exp\":0") + "," + Level(102, 1, 1, ",\"exp\":50") + "," + Level(102, 2, 0, ",\"exp\":100") + "," + Level(102, 2, 1, ",\"exp\":150")),
-			"{\"id\":101,\"level\":2,\"step\":0},{\"id\":102,\"level\":1,\"step\":0}],\"coin\":500,\"coinCapacity\":10000");
-		WarShipInheritController inherit = Find<WarShipInheritController>("WarShipInheritTab(Clone)");
-		inherit.rightRrightBtnObj.SendMessage("OnClick");
+			"{\"id\":101,\"level\":2,\"step\":0},{\"id\":102,\"level\":1,\"step\":0}],\"coin\":500");
+		Tap("NextHeirButton");
 		StepFor(0.5);
-		inherit.inheritBtnObj.SendMessage("OnClick");
-		Confirm();
+		Tap("InheritButton");
+		Tap("ConfirmButton");
 		StepUntil(() => run_.RequestCount(23501) == 1, 5, "the inheritance asked");
 		StepFor(1);
 		Assert.Equal(1, run_.RequestCount(23501, "\"inheritShipId\":101,\"shipId\":102"));
@@ -214,21 +230,22 @@ public class ForgeJobsTests : IDisposable
 	[Fact]
 	public void AnItemIsDecomposedIntoAnElement()
 	{
-		run_.ReplyConfigs(Config("GameConfigKnapsackDecompose", "{\"bagType\":1,\"data\":\"\",\"MetallFire\":3}"));
-		Profile(",\"knapsacks\":[{\"type\":1,\"num\":2},{\"type\":27,\"num\":5}]");
+		run_.ReplyConfigs(Cabin("Metall"), Config("GameConfigKnapsackDecompose", "{\"bagType\":1,\"data\":\"\",\"MetallFire\":3}"));
+		Profile(",\"knapsacks\":[{\"type\":1,\"num\":2},{\"type\":27,\"num\":5}]", "Metall");
+		NewestCut();
 		run_.Reply(23703, "{\"sc\":0,\"taskScheduleInfo\":[]}");
 		run_.Reply(23701, "{\"sc\":0,\"costInfo\":[{\"type\":1,\"num\":1}],\"rewardInfo\":[{\"type\":27,\"num\":3}]}");
 		run_.StartToShip();
-		OpenPage(190000);
-		StepUntil(() => Find<ElementPanel>("ElementTab(Clone)") != null, 5, "the metallurgy page");
-		ElementPanel decompose = Find<ElementPanel>("ElementTab(Clone)");
+		OpenCabinPage();
+		ElementPanel decompose = Panel<ElementPanel>("ElementTab");
 		StepFor(0.5);
 		ElementBagItem book = Assert.Single(decompose.uiTable.GetComponentsInChildren<ElementBagItem>());
 		ElementItemController fire = Assert.Single(decompose.GetComponentsInChildren<ElementItemController>(), item => item.GetData().GetItemType() == KnapsackType.MetallFire);
 		Assert.Equal("5", fire.numTxt.text);
-		book.gameObject.SendMessage("OnBtnDown", book.gameObject);
-		fire.gameObject.SendMessage("OnBtnDown", fire.gameObject);
-		decompose.gameObject.SendMessage("OnDecompose");
+		Assert.Equal("BagItem(Clone)", book.name);
+		Tap("BagItem(Clone)");
+		Tap(fire.transform.parent.name + "/Element(Clone)");
+		Tap("DecomposeButton");
 		StepUntil(() => fire.numTxt.text == "8", 5, "the fire added");
 		Assert.Equal(1, run_.RequestCount(23701, "\"bagType\":1,\"data\":\"\",\"num\":1,\"elementId\":27"));
 		Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum(KnapsackType.ExpBook1));
@@ -243,22 +260,22 @@ public class ForgeJobsTests : IDisposable
 	{
 		run_.Reply(21705, "{\"sc\":0,\"sailLogos\":[5],\"currencyType\":2,\"costCurrency\":30}");
 		run_.Reply(21706, "{\"sc\":0}");
-		OpenDock(0, Config("GameConfigWarShipLevel", Level(101, 1, 0, ",\"knapsack\":\"[]\"")) + ","
+		OpenDock("LogoTab", Config("GameConfigWarShipLevel", Level(101, 1, 0, ",\"knapsack\":\"[]\"")) + ","
 			+ Config("GameConfigSailLogo", "{\"id\":5,\"order\":1,\"currencyType\":2,\"currency\":30}"), "{\"id\":101}],\"money\":100");
 		WarshipLogoPanel logos = Find<WarshipLogoPanel>("WarshipLogoTab(Clone)");
 		WarshipLogoContent logo = Array.Find(logos.container.GetComponentsInChildren<WarshipLogoContent>(), cell => cell.GetId() == 5);
 		Assert.True(logo.lockObj.activeSelf);
 		logo.gameObject.SendMessage("OnClick");
 		StepUntil(() => GameObject.Find("SailLogoItemBuyPanel(Clone)") != null, 5, "the logo's price");
-		GameObject.Find("SailLogoItemBuyPanel(Clone)").SendMessage("OnBuy");
+		Tap("BuyButton");
 		StepUntil(() => !logo.lockObj.activeSelf, 5, "the logo bought");
 		Assert.Equal(1, run_.RequestCount(21705, "\"sailLogo\":5"));
 		Assert.Equal(70, PlayerInfo.GetInstance().GetMoney());
 
 		logo.gameObject.SendMessage("OnClick");
 		Assert.True(logo.selectObj.activeSelf);
-		logos.gameObject.SendMessage("OnSelectColor", logos.palette.colorIds[1].gameObject);
-		logos.equipBtnObj.SendMessage("OnClick");
+		Tap("Color3");
+		Tap("EquipButton");
 		StepUntil(() => run_.RequestCount(21706) == 1, 5, "the logo applied");
 		StepFor(0.5);
 		Assert.Equal(1, run_.RequestCount(21706, "\"sailLogo\":5,\"color\":3,\"suitId\":101"));
@@ -276,27 +293,27 @@ public class ForgeJobsTests : IDisposable
 		run_.Reply(23601, "{\"sc\":0,\"currencyType\":2,\"costCurrency\":30}");
 		run_.Reply(23602, "{\"sc\":0}");
 		run_.Reply(23603, "{\"sc\":0}");
-		OpenDock(4, Config("GameConfigWarShipLevel", Level(101, 1, 0, ",\"knapsack\":\"[]\"")) + ","
+		OpenDock("ClothTab", Config("GameConfigWarShipLevel", Level(101, 1, 0, ",\"knapsack\":\"[]\"")) + ","
 			+ Config("GameConfigShipCloth", "{\"id\":1,\"order\":1,\"currencyType\":2,\"currency\":30}"), "{\"id\":101}],\"money\":100");
 		WarshipClothPanel cloth = Find<WarshipClothPanel>("WarshipClothTab(Clone)");
 		Assert.Equal(LanguageManager.GetInstance().GetText("cloth_1_name"), cloth.nameTxt.text);
 		Assert.True(cloth.buyHtml.activeSelf);
 
-		cloth.buyOrUseBtn.SendMessage("OnClick");
+		Tap("ClothButton");
 		StepUntil(() => GameObject.Find("ClothBuyPanel(Clone)") != null, 5, "the cloth's price");
-		GameObject.Find("ClothBuyPanel(Clone)").SendMessage("OnBuy");
+		Tap("BuyButton");
 		StepUntil(() => !cloth.buyHtml.activeSelf, 5, "the cloth bought");
 		Assert.Equal(1, run_.RequestCount(23601, "\"cloth\":1"));
 		Assert.Equal(70, PlayerInfo.GetInstance().GetMoney());
 		Assert.True(WarShipManager.GetInstance().HasWarship(1));
 		Assert.False(cloth.selectedFlag.activeSelf);
 
-		cloth.buyOrUseBtn.SendMessage("OnClick");
+		Tap("ClothButton");
 		StepUntil(() => cloth.selectedFlag.activeSelf, 5, "the cloth worn");
 		Assert.Equal(1, run_.RequestCount(23602, "\"cloth\":1"));
 		Assert.Equal(1, WarShipManager.GetInstance().GetClothId());
 
-		cloth.buyOrUseBtn.SendMessage("OnClick");
+		Tap("ClothButton");
 		StepUntil(() => !cloth.selectedFlag.activeSelf, 5, "the cloth taken off");
 		Assert.Equal(1, run_.RequestCount(23603, "\"cloth\":0"));
 		Assert.False(WarShipManager.GetInstance().IsEquipCloth());
@@ -321,31 +338,32 @@ public class ForgeJobsTests : IDisposable
 		return rows;
 	}
 
-	// A4: the artifact page (Navigator 330000) shows artifact 1's first orb not yet full (orb 2);
+	// A4: the artifact cabin's page shows artifact 1's first orb not yet full (orb 2);
 	// it is enchanted (26000) for coins, then the next artifact, locked, is unlocked (26001).
 	[Fact]
 	public void AnArtifactOrbIsEnchantedAndTheNextArtifactUnlocked()
 	{
-		run_.ReplyConfigs(Config("GameConfigArtifact", Artifact(1) + "," + Artifact(2)), Config("GameConfigArtifactLevel", Orbs(1) + "," + Orbs(2)));
-		Profile(",\"coin\":500,\"coinCapacity\":10000,\"artifacts\":[{\"id\":1,\"level\":1,\"exp1\":30,\"exp2\":10,\"exp3\":0,\"exp4\":0,\"exp5\":0,\"exp6\":0,\"exp7\":0}]");
+		run_.ReplyConfigs(Cabin("Artifact"), Config("GameConfigArtifact", Artifact(1) + "," + Artifact(2)), Config("GameConfigArtifactLevel", Orbs(1) + "," + Orbs(2)));
+		NewestCut();
+		Profile(",\"coin\":500,\"artifacts\":[{\"id\":1,\"level\":1,\"exp1\":30,\"exp2\":10,\"exp3\":0,\"exp4\":0,\"exp5\":0,\"exp6\":0,\"exp7\":0}]", "Artifact");
 		run_.Reply(26000, "{\"sc\":0,\"exp\":20,\"level\":1,\"addArtifactExp\":10,\"isCrit\":false,\"costCoin\":100}");
 		run_.Reply(26001, "{\"sc\":0,\"exp\":0,\"level\":1,\"addArtifactExp\":0,\"isCrit\":false,\"costCoin\":100}");
 		run_.StartToShip();
-		OpenPage(330000);
+		OpenCabinPage();
 		ArtifactController page = Panel<ArtifactController>("ArtifactPanel");
 		StepUntil(() => page.upgradeLabel.text == "10/30", 5, "orb 2 of artifact 1");
 		Assert.True(page.fumoBtnObj.activeSelf);
 
-		page.fumoBtnObj.SendMessage("OnClick");
+		Tap("EnchantButton");
 		StepUntil(() => page.upgradeLabel.text == "20/30", 5, "the orb enchanted");
 		Assert.Equal(1, run_.RequestCount(26000, "\"artifactId\":1,\"type\":0,\"ballId\":2"));
 		Assert.Equal(400, PlayerInfo.GetInstance().GetCoin());
 		Assert.Equal(20, ArtifactManager.GetInstance().GetFirstArtifactInfo().GetExpByBallId(2, 1));
 
-		page.rightBtnObj.SendMessage("OnClick");
+		Tap("RightButton");
 		StepUntil(() => page.lockBtnObj.activeSelf, 5, "artifact 2, locked");
 		Assert.False(page.fumoBtnObj.activeSelf);
-		page.lockBtnObj.SendMessage("OnClick");
+		Tap("UnlockButton");
 		StepUntil(() => ArtifactManager.GetInstance().IsArtifactUnlock(2), 5, "artifact 2 unlocked");
 		Assert.Equal(1, run_.RequestCount(26001, "\"artifactId\":2"));
 		Assert.Equal(300, PlayerInfo.GetInstance().GetCoin());

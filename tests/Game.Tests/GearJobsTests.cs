@@ -256,6 +256,27 @@ public class GearJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// PE2: the pet cabin's fight tab lists the player's pets by kind: the flying pet held is the first
+	// flier. (Deploying it is a drag, which needs the engine's physics.)
+	[Fact]
+	public void TheFightTabListsThePetsHeld()
+	{
+		run_.ReplyConfigs(CABINS, Config("GameConfigPet", "{\"id\":301,\"name\":\"pet_301\",\"starLevel\":1,\"species\":1,\"modelId\":101,\"battlePlace\":\"1\",\"minSkillCount\":0,\"maxSkillCount\":0}"),
+			Config("GameConfigPetLevel", "{\"level\":1,\"starLevel\":1,\"skillBattleRatio\":100,\"consumeExp\":100}"));
+		Profile(",\"pets\":[{\"id\":\"p1\",\"pet_id\":301,\"level\":1,\"exp\":0}]", Cabin(2004));
+		run_.StartToShip();
+
+		OpenCabinPage();
+		Panel<UIPetPageController>("UIPetPage");
+		Tap("FightPageButton");
+		UIPetFighterPageController fight = Panel<UIPetFighterPageController>("UIPetFighterPage");
+		StepFor(0.5);
+		Assert.False(Find<UIPetPageController>("UIPetPage(Clone)"));
+		Assert.Equal("p1", fight.grid.transform.Find("0").GetComponent<UIFightPetItem>().petInfo.ID);
+		Assert.Null(fight.grid.transform.Find("1").GetComponent<UIFightPetItem>().petInfo);
+		run_.AssertCleanLog();
+	}
+
 	// H1: the help button lists the FAQ and guide topics; a topic opens its text.
 	[Fact]
 	public void HelpListsTopicsAndOpensOne()
