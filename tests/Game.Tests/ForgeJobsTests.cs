@@ -265,6 +265,8 @@ public class ForgeJobsTests : IDisposable
 		WarshipLogoPanel logos = Find<WarshipLogoPanel>("WarshipLogoTab(Clone)");
 		WarshipLogoContent logo = Array.Find(logos.container.GetComponentsInChildren<WarshipLogoContent>(), cell => cell.GetId() == 5);
 		Assert.True(logo.lockObj.activeSelf);
+		// The cells share their prefab's name (the "no emblem" cell comes first), so no console line names
+		// logo 5's cell: it gets the tap's click itself.
 		logo.gameObject.SendMessage("OnClick");
 		StepUntil(() => GameObject.Find("SailLogoItemBuyPanel(Clone)") != null, 5, "the logo's price");
 		Tap("BuyButton");
