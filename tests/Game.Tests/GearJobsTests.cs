@@ -76,8 +76,9 @@ public class GearJobsTests : IDisposable
 		}
 	}
 
-	// U1, U2: the profile shows the player; a rename card renames them (20012 with the card), and
-	// an owned avatar is chosen (21704): the profile and the ship's corner show both.
+	// U1, U2: the profile shows the player and opens their battle statistics; a rename card renames
+	// them (20012 with the card), and an owned avatar is chosen (21704): the profile and the ship's
+	// corner show both.
 	[Fact]
 	public void TheProfileShowsThePlayerWhoRenamesAndChangesTheAvatar()
 	{
@@ -91,6 +92,8 @@ public class GearJobsTests : IDisposable
 		UserInfoController info = Panel<UserInfoController>("UserInfoPanel");
 		StepFor(0.5);
 		Assert.Contains("Captain Finn", Text(info.nameTrans));
+		Tap("BattleInfoButton");
+		Panel<BattleInfoCollectPanel>("BattleInfoCollectPanel");
 		Tap("ResetNameButton");
 		Type("NameInput", "Bess");
 		Tap("ConfirmButton");
