@@ -131,7 +131,7 @@ public class GearJobsTests : IDisposable
 		Tap("SoundButton");
 		Assert.Equal(off, Text(settings.soundStateTrans));
 		Assert.Equal(0f, NGUITools.soundVolume);
-		Tap("CloseButton");
+		Tap("SettingPanel(Clone)/CloseButton");
 		StepUntil(() => Find<SettingController>("SettingPanel(Clone)") == null, 5, "the settings closed");
 
 		run_.SignInByQuickPlay(start);
@@ -327,7 +327,7 @@ public class GearJobsTests : IDisposable
 		StepUntil(() => Find<GameCreateUI>("GameCreate") != null, 10, "the character creation");
 		GameCreateUI create = Find<GameCreateUI>("GameCreate");
 		StepUntil(() => create.nameUIInput.label.text != "", 5, "a name offered");
-		Tap("playButtonTrans");
+		Tap("PlayButton");
 		StepUntil(() => run_.RequestCount(307, "\"type\":3") == 1, 10, "the creation counted");
 		Assert.Equal(1, run_.RequestCount(307, "\"type\":3,\"loginId\":\"" + LOGIN_ID + "\""));
 		Assert.Equal(1, run_.RequestCount(307, "\"type\":1,"));
@@ -378,7 +378,7 @@ public class GearJobsTests : IDisposable
 		Assert.Equal("37", rest[0].coinTxt_.text);
 		Assert.Equal("4", rest[0].rankTxt_.text);
 
-		Tap("CloseButton");
+		Tap("LikeRankListPanel(Clone)/CloseButton");
 		StepUntil(() => GameObject.Find("LikeRankListPanel(Clone)") == null, 5, "the likes closed");
 		Tap("FameRankButton");
 		StepUntil(() => run_.RequestCount(20014) == 1, 5, "the fame ranking asked");
