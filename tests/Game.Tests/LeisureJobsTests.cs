@@ -44,16 +44,16 @@ public class LeisureJobsTests : IDisposable
     {
         run_.Reply(301, "{\"sc\":0,\"goods\":[{\"id\":5,\"name\":\"Chest\",\"desc\":\"\",\"price\":4.99,\"money\":100,\"icon\":1,\"iapId\":\"gem100\"}]}");
         run_.Reply(302, "{\"sc\":0,\"orderNo\":\"A1\",\"price\":4.99}");
-        run_.StartToShip();
+        run_.ToShip();
         int money = PlayerInfo.GetInstance().GetMoney();
 
-        Ship().OnShop();
-        ShopController shop = Find<ShopController>("ShopPanel(Clone)");
+        Tap("ShopButton");
+        ShopController shop = Panel<ShopController>("ShopPanel");
         StepUntil(() => shop.uiTable.GetComponentsInChildren<ShopItemController>().Length == 1, 5, "the goods row");
         ShopItemController row = shop.uiTable.GetComponentsInChildren<ShopItemController>()[0];
         Assert.Equal("100", row.moneyTrans.GetComponent<UILabel>().text);
         Assert.Equal("US$ 4.99", row.priceTrans.GetComponent<UILabel>().text);
-        row.gameObject.SendMessage("OnButtonDown", row.gameObject);
+        Tap("ShopItem(Clone)");
         StepFor(2);
         Assert.Contains("\"goodId\":5", Request(302));
         Assert.Contains("[MobileAndroidSDK] Pay", Log());
@@ -63,25 +63,26 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // P2: the VIP gifts by level: the player's VIP 1 gift is claimed (20007) and the profile synced
-    // again (20004) shows it claimed, with its repute; VIP 2's gift is still to be bought.
+    // P2: the VIP gifts by level: the player's VIP 1 gift (repute and books) is claimed (20007) and the
+    // profile synced again (20004) shows it claimed, with its repute; VIP 2's gift is still to be bought.
     [Fact]
     public void AVipGiftIsClaimed()
     {
         run_.Reply(20000, Configs("{\"configId\":\"GameConfigVip_en\",\"configVersion\":1,\"configMD5\":\"vip-1\",\"configContent\":{\"root\":[{\"level\":1,\"start\":1,\"end\":99},{\"level\":2,\"start\":100,\"end\":999}]}},"
-            + "{\"configId\":\"GameConfigVipItem\",\"configVersion\":1,\"configMD5\":\"vipitem-1\",\"configContent\":{\"root\":[{\"itemId\":1,\"level\":1,\"type\":10001,\"value\":100},{\"itemId\":2,\"level\":2,\"type\":10001,\"value\":300}]}}"));
+            + "{\"configId\":\"GameConfigVipItem\",\"configVersion\":1,\"configMD5\":\"vipitem-1\",\"configContent\":{\"root\":[{\"itemId\":1,\"level\":1,\"type\":10001,\"value\":100},{\"itemId\":3,\"level\":1,\"type\":10003,\"value\":2},{\"itemId\":2,\"level\":2,\"type\":10001,\"value\":300}]}}"));
         run_.Reply(20004, "[" + Profile("\"vipLevel\":1,\"vipScore\":60") + "," + Profile("\"vipLevel\":1,\"vipScore\":60,\"vipReward\":[1],\"repute\":100") + "]");
         run_.Reply(20007, "{\"sc\":0}");
-        run_.StartToShip();
+        run_.ToShip();
 
-        Ship().OnVipGift();
-        VIPRewardController panel = Find<VIPRewardController>("VIPRewardPanel(Clone)");
+        Tap("VipButton");
+        VIPRewardController panel = Panel<VIPRewardController>("VIPRewardPanel");
         StepUntil(() => panel.uiGrid.GetComponentsInChildren<VIPRewardListItemController>().Length == 2, 5, "the gifts");
         VIPRewardListItemController[] gifts = panel.uiGrid.GetComponentsInChildren<VIPRewardListItemController>();
         Assert.Equal(Text("dialog_button_get_reward"), gifts[0].buttonLabel.text);
         Assert.Equal(Text("dialog_vip_button_pay_title"), gifts[1].buttonLabel.text);
+        Assert.Equal(2, gifts[0].GetComponentsInChildren<StoryRewardController>().Length);
 
-        gifts[0].gameObject.SendMessage("OnReward");
+        Tap("VIPRewardListItem(Clone)/RewardButton");
         StepUntil(() => gifts[0].buttonLabel.text == Text("dialog_label_got_reward"), 5, "the gift claimed");
         Assert.Contains("\"vipLevel\":1", Request(20007));
         Assert.Equal(100, PlayerInfo.GetInstance().GetRepute());
@@ -97,15 +98,14 @@ public class LeisureJobsTests : IDisposable
         run_.Reply(20000, Configs("").Replace("{\"taskId\":1,\"type\":14}", "{\"taskId\":1,\"type\":14,\"addMoney\":50}"));
         run_.Reply(20004, Profile("\"vipScore\":60,\"coinCapacity\":5000"));
         run_.Reply(21400, "{\"sc\":0,\"addMoney\":50}");
-        run_.StartToShip();
-        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+        run_.ToShip();
         Assert.True(Ship().firstPayButtonObj.activeSelf);
 
-        Ship().OnFirstPay();
-        FirstPayController panel = Find<FirstPayController>("FirstPayPanel(Clone)");
+        Tap("FirstPayButton");
+        FirstPayController panel = Panel<FirstPayController>("FirstPayPanel");
         Assert.Equal(Text("arena_reward_btn"), panel.enterLabelTrans.GetComponent<UILabel>().text);
         Assert.NotNull(panel.slotObjs[0].GetComponentInChildren<StoryRewardController>());
-        panel.gameObject.SendMessage("OnEnter");
+        Tap("FirstPayPanel(Clone)/EnterButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 50, 5, "the reward");
         Assert.Contains("\"taskId\":1", Request(21400));
         StepFor(1);
@@ -121,15 +121,15 @@ public class LeisureJobsTests : IDisposable
     {
         run_.Reply(20009, "{\"sc\":0,\"gifts\":[{\"giftId\":5,\"type\":1,\"title\":\"Fair winds\",\"desc\":\"For a new captain.\",\"addMoney\":40}]}");
         run_.Reply(20010, "{\"sc\":0,\"addMoney\":40}");
-        run_.StartToShip();
+        run_.ToShip();
         StepUntil(() => Ship().giftButtonObj.activeSelf && Request(20009) != null, 5, "the gift button");
 
-        Ship().OnGift();
-        GiftController panel = Find<GiftController>("GiftPanel(Clone)");
+        Tap("GiftButton");
+        GiftController panel = Panel<GiftController>("GiftPanel");
         Assert.Equal("Fair winds", panel.titleLabelTrans.GetComponent<UILabel>().text);
         Assert.Equal("For a new captain.", panel.descLabelTrans.GetComponent<UILabel>().text);
         int money = PlayerInfo.GetInstance().GetMoney();
-        panel.gameObject.SendMessage("OnEnter");
+        Tap("GiftPanel(Clone)/EnterButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 40, 5, "the gift");
         Assert.Contains("\"giftId\":5", Request(20010));
         StepFor(1);
@@ -147,7 +147,7 @@ public class LeisureJobsTests : IDisposable
         run_.Reply(22500, "{\"sc\":0,\"refreshTime\":3600,\"data\":[{\"id\":9,\"type\":1,\"num\":2,\"currency\":300,\"currencyType\":1,\"isBuy\":0}]}");
         run_.Reply(22501, "{\"sc\":0,\"costCoin\":300}");
         run_.Reply(22502, "{\"sc\":0,\"refreshStoreCount\":1,\"refreshTime\":3600,\"data\":[{\"id\":10,\"type\":1,\"num\":1,\"currency\":200,\"currencyType\":1,\"isBuy\":0}]}");
-        run_.StartToShip();
+        run_.ToShip();
 
         NavigatorManager.GetInstance().OpenPage(130000);
         StepUntil(() => Find<StoreController>("StorePanel(Clone)") != null && Find<StoreController>("StorePanel(Clone)").uiStoreTable.GetComponentsInChildren<StoreListItemController>().Length == 1, 5, "the goods");
@@ -183,12 +183,10 @@ public class LeisureJobsTests : IDisposable
         run_.Reply(20000, Configs("").Replace("{\"taskId\":4,\"type\":100004}",
             "{\"taskId\":4,\"type\":100004},{\"taskId\":11,\"type\":1,\"targetValue\":5},{\"taskId\":10,\"type\":1,\"targetValue\":1,\"addMoney\":7}"));
         run_.Reply(21400, "{\"sc\":0,\"addMoney\":7}");
-        run_.StartToShip();
-        // The ship takes touches a moment after it is there.
-        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+        run_.ToShip();
 
-        Ship().OnDailyTasks();
-        TaskController panel = Find<TaskController>("TaskPanel(Clone)");
+        Tap("TaskButton");
+        TaskController panel = Panel<TaskController>("TaskPanel");
         StepUntil(() => panel.uiGrid.GetComponentsInChildren<TaskItemController>().Length > 0, 5, "the tasks");
         TaskItemController[] rows = panel.uiGrid.GetComponentsInChildren<TaskItemController>();
         Assert.Equal(new[] { 10, 11 }, rows.Select(r => r.GetTask().GetID()));
@@ -197,7 +195,7 @@ public class LeisureJobsTests : IDisposable
 
         // The panel's "top task" button claims the first row.
         int money = PlayerInfo.GetInstance().GetMoney();
-        panel.gameObject.SendMessage("OnGetTopTask");
+        Tap("TopTaskButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 7, 5, "the task's reward");
         Assert.Contains("\"taskId\":10", Request(21400));
         StepFor(0.5);
@@ -205,24 +203,25 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // T3: the newbie gifts by login day: day 1 is open to the player who logged in once and is
-    // claimed (21400); day 2 waits for the next login.
+    // T3: the newbie gifts by login day: day 1 (3 diamonds) is open to the player who logged in once
+    // and is claimed (21400); day 2 waits for the next login.
     [Fact]
     public void TheFirstNewbieGiftIsClaimed()
     {
-        run_.Reply(20000, Configs("").Replace("{\"taskId\":4,\"type\":100004}", "{\"taskId\":4,\"type\":100004},{\"taskId\":12,\"type\":12,\"targetValue\":2}"));
+        run_.Reply(20000, Configs("").Replace("{\"taskId\":2,\"type\":12,\"targetValue\":1}", "{\"taskId\":2,\"type\":12,\"targetValue\":1,\"addMoney\":3},{\"taskId\":12,\"type\":12,\"targetValue\":2}"));
         run_.Reply(20004, Profile("\"totalLoginCount\":1"));
         run_.Reply(21400, "{\"sc\":0,\"addMoney\":3}");
-        run_.StartToShip();
+        run_.ToShip();
 
-        Ship().OnNewbieTask();
-        NewbieTaskController panel = Find<NewbieTaskController>("NewbieTaskPanel(Clone)");
+        Tap("NewbieTaskButton");
+        NewbieTaskController panel = Panel<NewbieTaskController>("NewbieTaskPanel");
         StepUntil(() => panel.uiGrid.GetComponentsInChildren<NewbieTaskListItemController>().Length == 2, 5, "the gifts");
         NewbieTaskListItemController[] days = panel.uiGrid.GetComponentsInChildren<NewbieTaskListItemController>();
         Assert.Equal(Text("dialog_button_get_reward"), days[0].buttonLabelTrans.GetComponent<UILabel>().text);
         Assert.False(days[1].buttonObj.activeSelf);
+        Assert.Single(days[0].rewardObj[0].GetComponentsInChildren<TaskRewardItemController>());
 
-        days[0].gameObject.SendMessage("OnHunt");
+        Tap("HuntButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 3, 5, "the gift");
         Assert.Contains("\"taskId\":2", Request(21400));
         Assert.Equal(Text("dialog_label_got_reward"), days[0].buttonLabelTrans.GetComponent<UILabel>().text);
@@ -239,21 +238,21 @@ public class LeisureJobsTests : IDisposable
         run_.Reply(21400, "{\"sc\":0,\"addMoney\":10}");
         // The newbie-login gift (task 2) is already claimed.
         run_.Reply(20004, Profile("\"finishTaskIds\":[2]"));
-        run_.StartToShip();
+        run_.ToShip();
 
-        Ship().OnSignInTask();
-        SignInTaskController panel = Find<SignInTaskController>("SignInTaskPanel(Clone)");
+        Tap("SignInTaskButton");
+        SignInTaskController panel = Panel<SignInTaskController>("SignInTaskPanel");
         StepUntil(() => panel.uiGrid.GetComponentsInChildren<NewbieTaskListItemController>().Length == 1, 5, "the day's row");
         NewbieTaskListItemController day = panel.uiGrid.GetComponentsInChildren<NewbieTaskListItemController>()[0];
         Assert.Equal(Text("dialog_button_sign_in"), day.buttonLabelTrans.GetComponent<UILabel>().text);
-        day.gameObject.SendMessage("OnHunt");
+        Tap("HuntButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 10, 5, "the sign-in's reward");
         Assert.Contains("\"taskId\":4", Request(21400));
         Assert.False(day.buttonObj.activeSelf);
         Assert.Equal(1, PlayerInfo.GetInstance().GetContinuitySignInCount());
         Assert.Equal(1, PlayerInfo.GetInstance().GetTotalSignInCount());
 
-        panel.gameObject.SendMessage("OnGetTotal", new GameObject("box_0"));
+        Tap("Box_0");
         StepUntil(() => PlayerInfo.GetInstance().HasFinishedTask(3), 5, "the box claimed");
         Assert.Equal(20, PlayerInfo.GetInstance().GetMoney());
         run_.AssertCleanLog();
@@ -274,25 +273,25 @@ public class LeisureJobsTests : IDisposable
         run_.Reply(22600, "[{\"sc\":0,\"dailyTask\":7,\"dtv\":0,\"dailyTaskStatus\":0},{\"sc\":0,\"dailyTask\":7,\"dtv\":3,\"dailyTaskStatus\":1}]");
         run_.Reply(22601, "{\"sc\":0,\"dailyTask\":7,\"dtv\":0,\"dailyTaskStatus\":1,\"availDailyTaskCount\":2}");
         run_.Reply(22603, "{\"sc\":0,\"addMoney\":5,\"dailyTask\":0,\"dtv\":0,\"dailyTaskStatus\":0}");
-        run_.StartToShip();
+        run_.ToShip();
 
-        Ship().OnDailyTask();
-        DailyTaskController panel = Find<DailyTaskController>("DailyTaskPanel(Clone)");
+        Tap("DailyTaskButton");
+        DailyTaskController panel = Panel<DailyTaskController>("DailyTaskPanel");
         StepUntil(() => panel.taskTitleTrans.GetComponent<UILabel>().text == "Sink ships[0/3]", 5, "the bounty");
         Assert.Equal("Sink three pirate ships.", panel.contentTrans.GetComponent<UILabel>().text);
         Assert.Equal(Text("dialog_button_accept_task"), panel.buttonLabelTrans.GetComponent<UILabel>().text);
-        panel.gameObject.SendMessage("OnHunt");
+        Tap("HuntButton");
         StepUntil(() => panel.buttonLabelTrans.GetComponent<UILabel>().text == Text("dialog_button_give_up_task"), 5, "the bounty accepted");
         Assert.Equal(2, PlayerInfo.GetInstance().GetDailyTaskTimes());
-        panel.gameObject.SendMessage("OnClose");
+        Tap("DailyTaskPanel(Clone)/CloseButton");
         StepFor(1);
 
         // Three ships later the bounty is done: the panel offers the reward.
-        Ship().OnDailyTask();
-        panel = Find<DailyTaskController>("DailyTaskPanel(Clone)");
+        Tap("DailyTaskButton");
+        panel = Panel<DailyTaskController>("DailyTaskPanel");
         StepUntil(() => panel.taskTitleTrans.GetComponent<UILabel>().text == "Sink ships[3/3]", 5, "the bounty done");
         Assert.Equal(Text("arena_reward_btn"), panel.buttonLabelTrans.GetComponent<UILabel>().text);
-        panel.gameObject.SendMessage("OnHunt");
+        Tap("HuntButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 5, 5, "the bounty's reward");
         Assert.NotNull(Request(22603));
         Assert.False(DailyTaskManager.GetInstance().HasTask());
@@ -311,7 +310,7 @@ public class LeisureJobsTests : IDisposable
         run_.Reply(23103, "{\"sc\":0,\"freeTimes\":0}");
         run_.Reply(23100, "{\"sc\":0,\"id\":1,\"freeTimes\":0,\"costCoin\":100,\"addScore\":5,\"nums\":[1,1,1]}");
         run_.Reply(23101, "{\"sc\":0,\"costScore\":5,\"addMoney\":10}");
-        run_.StartToShip();
+        run_.ToShip();
 
         NavigatorManager.GetInstance().OpenPage(140000);
         SlotController slot = Find<SlotController>("SlotPanel(Clone)");
@@ -494,8 +493,7 @@ public class LeisureJobsTests : IDisposable
             + "{\"configId\":\"GameConfigStarEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"starId\":101,\"star\":1,\"level\":3}]}}"));
         run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000,\"starId\":101"));
         run_.Reply(23800, "{\"sc\":0,\"isWin\":1,\"costCoin\":100}");
-        run_.StartToShip();
-        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+        run_.ToShip();
 
         NavigatorManager.GetInstance().OpenPage(170000);
         DivineController divine = Find<DivineController>("DivinePanel(Clone)");
@@ -528,8 +526,7 @@ public class LeisureJobsTests : IDisposable
             + "{\"id\":1,\"type\":1,\"addCoin\":50,\"addExp\":20,\"timeLimit\":120,\"row\":1,\"column\":3,\"data\":\"[[4,0,5]]\"},"
             + "{\"id\":2,\"type\":2,\"addCoin\":90,\"addExp\":40,\"timeLimit\":90,\"row\":1,\"column\":3,\"data\":\"[[4,1,5]]\"}]}}"));
         run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000" + fields).Replace("\"sailors\":[]", "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":1,\"dreamWork\":99}]"));
-        run_.StartToShip();
-        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+        run_.ToShip();
 
         NavigatorManager.GetInstance().OpenPage(180000);
         StepUntil(() => Find<UIMazePanel>("UIMazePanel(Clone)") != null, 5, "the maze page");
@@ -551,8 +548,7 @@ public class LeisureJobsTests : IDisposable
         }
         run_.Reply(22200, "{\"sc\":0,\"infos\":[" + infos + "],\"rewards\":[" + rewards + "]}");
         run_.Reply(22201, "{\"sc\":0,\"id\":\"F1\",\"availableFishTimes\":1}");
-        run_.StartToShip();
-        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+        run_.ToShip();
 
         NavigatorManager.GetInstance().OpenPage(100000);
         FishUIPanelController panel = Find<FishUIPanelController>("FishPanel(Clone)");
