@@ -138,18 +138,19 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // P6: the cheese store (Navigator 130000) lists its goods (22500); one is bought with coins
+    // P6: the cheese cabin's store lists its goods (22500); one is bought with coins
     // (22501): the coins go and the row shows it bought; then the goods are refreshed (22502).
     [Fact]
     public void AStoreItemIsBoughtWithCoins()
     {
-        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000"));
+        run_.Reply(20000, Configs(CabinConfigs(2002, "Cheese")));
+        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000"), 2002));
         run_.Reply(22500, "{\"sc\":0,\"refreshTime\":3600,\"data\":[{\"id\":9,\"type\":1,\"num\":2,\"currency\":300,\"currencyType\":1,\"isBuy\":0}]}");
         run_.Reply(22501, "{\"sc\":0,\"costCoin\":300}");
         run_.Reply(22502, "{\"sc\":0,\"refreshStoreCount\":1,\"refreshTime\":3600,\"data\":[{\"id\":10,\"type\":1,\"num\":1,\"currency\":200,\"currencyType\":1,\"isBuy\":0}]}");
         run_.ToShip();
 
-        NavigatorManager.GetInstance().OpenPage(130000);
+        OpenCabinPage();
         StepUntil(() => Find<StoreController>("StorePanel(Clone)") != null && Find<StoreController>("StorePanel(Clone)").uiStoreTable.GetComponentsInChildren<StoreListItemController>().Length == 1, 5, "the goods");
         StoreController store = Find<StoreController>("StorePanel(Clone)");
         StoreListItemController row = store.uiStoreTable.GetComponentsInChildren<StoreListItemController>()[0];
@@ -157,7 +158,7 @@ public class LeisureJobsTests : IDisposable
         Assert.Equal(Text("dialog_button_buy"), row.buyLabelTrans.GetComponent<UILabel>().text);
         Assert.Equal("1000", store.totalCoinLabelTrans.GetComponent<UILabel>().text);
 
-        row.gameObject.SendMessage("OnBuy");
+        Tap("BuyButton");
         StepUntil(() => PlayerInfo.GetInstance().GetCoin() == 700, 5, "the purchase");
         Assert.Contains("\"id\":9,\"type\":1", Request(22501));
         Assert.Equal(Text("dialog_label_has_bought"), row.buyLabelTrans.GetComponent<UILabel>().text);
@@ -165,8 +166,8 @@ public class LeisureJobsTests : IDisposable
         Assert.Equal("700", store.totalCoinLabelTrans.GetComponent<UILabel>().text);
 
         // The goods are refreshed (22502), once confirmed: new goods, the count of refreshes kept.
-        store.gameObject.SendMessage("OnRefresh");
-        Find<UIMoneyConfirmController>("UIMoneyConfirmPanel(Clone)").gameObject.SendMessage("OnConfirm");
+        Tap("RefreshButton");
+        Tap("UIMoneyConfirmPanel(Clone)/ConfirmButton");
         StepUntil(() => PlayerInfo.GetInstance().GetRefreshStoreCount() == 1, 5, "the refresh");
         StepFor(0.2);
         StoreListItemController[] rows = store.uiStoreTable.GetComponentsInChildren<StoreListItemController>();
@@ -298,38 +299,36 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // SL1: the casino's page opens with its free spins (23103); a spin at the chosen stake (23100)
-    // turns the reels and, once they stop, pays its slot score and takes its coins; the score is
-    // then exchanged for diamonds (23101).
+    // SL1: the casino cabin's page opens with a free spin (23103); the free spin (23100) turns the
+    // reels and, once they stop and the big reward's lights have run, pays its 20 slot score; the fee
+    // shows the stake's cost again. The score is then exchanged for diamonds (23101).
     [Fact]
     public void TheSlotMachineSpinsAndPaysItsScore()
     {
-        run_.Reply(20000, Configs("{\"configId\":\"GameConfigSlotMachine\",\"configVersion\":1,\"configMD5\":\"slot-1\",\"configContent\":{\"root\":[{\"id\":1,\"score\":5,\"target\":\"1,1,1\"}]}},"
-            + "{\"configId\":\"GameConfigSlotReward\",\"configVersion\":1,\"configMD5\":\"slotreward-1\",\"configContent\":{\"root\":[{\"score\":5,\"knapsackType\":100002,\"dropNum\":10}]}}"));
-        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000"));
-        run_.Reply(23103, "{\"sc\":0,\"freeTimes\":0}");
-        run_.Reply(23100, "{\"sc\":0,\"id\":1,\"freeTimes\":0,\"costCoin\":100,\"addScore\":5,\"nums\":[1,1,1]}");
-        run_.Reply(23101, "{\"sc\":0,\"costScore\":5,\"addMoney\":10}");
+        run_.Reply(20000, Configs(CabinConfigs(2007, "Casino") + "," + Config("GameConfigSlotMachine", "[{\"id\":1,\"score\":20,\"target\":\"1,1,1\"}]")
+            + "," + Config("GameConfigSlotReward", "[{\"score\":20,\"knapsackType\":100002,\"dropNum\":10}]")));
+        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000"), 2007));
+        run_.Reply(23103, "{\"sc\":0,\"freeTimes\":1}");
+        run_.Reply(23100, "{\"sc\":0,\"id\":1,\"freeTimes\":0,\"addScore\":20,\"nums\":[1,1,1]}");
+        run_.Reply(23101, "{\"sc\":0,\"costScore\":20,\"addMoney\":10}");
         run_.ToShip();
 
-        NavigatorManager.GetInstance().OpenPage(140000);
-        SlotController slot = Find<SlotController>("SlotPanel(Clone)");
-        StepUntil(() => Request(23103) != null, 5, "the free spins asked");
+        OpenCabinPage();
+        SlotController slot = Panel<SlotController>("SlotPanel");
+        StepUntil(() => slot.feeTxt.label.text == Text("dialog_slot_free_slot_coin"), 5, "the free spin");
         Assert.Equal("1,000", slot.coinTxt.text);
-        Assert.Equal("0", slot.slotScoreTxt.text);
-        slot.gameObject.SendMessage("OnSpin", slot.spinHandlerObj);
-        StepUntil(() => slot.slotScoreTxt.text == "5", 10, "the spin's score");
+        Tap("SpinButton");
+        StepUntil(() => slot.slotScoreTxt.text == "20", 15, "the spin's score");
         Assert.Contains("\"scale\":1", Request(23100));
-        Assert.Equal("900", slot.coinTxt.text);
-        Assert.Equal(900, PlayerInfo.GetInstance().GetCoin());
-        Assert.Equal(5, PlayerInfo.GetInstance().GetSlotScore());
+        Assert.Equal(string.Format(Text("slot_cost_coin"), 0), slot.feeTxt.label.text);
+        Assert.Equal(20, PlayerInfo.GetInstance().GetSlotScore());
 
         // The score buys the exchange's 10 diamonds (23101).
-        slot.gameObject.SendMessage("OnExchange", slot.gameObject);
-        SlotExchangeController exchange = Find<SlotExchangeController>("SlotExchangePanel(Clone)");
+        Tap("ScoreExchangeButton");
+        SlotExchangeController exchange = Panel<SlotExchangeController>("SlotExchangePanel");
         SlotExchangeItem offer = exchange.exchangeTable.GetComponentsInChildren<SlotExchangeItem>()[0];
         Assert.True(offer.exchangeButtonObj.activeSelf);
-        offer.gameObject.SendMessage("OnExchange", offer.exchangeButtonObj);
+        Tap("SlotExchangeItem(Clone)/ExchangeButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 10, 5, "the exchange");
         Assert.Contains("\"type\":100002,\"num\":10", Request(23101));
         Assert.Equal("0", exchange.scoreLabel.text);
@@ -556,6 +555,28 @@ public class LeisureJobsTests : IDisposable
         FishSceneItemController spot = panel.container_.GetComponentsInChildren<FishSceneItemController>()[0];
         StepUntil(() => spot.center.bestScoreTxt.text == "120", 5, "the spot's ranks");
         return spot;
+    }
+
+    // A feature cabin of that name id and model, and the area's version that opens every page (260).
+    string CabinConfigs(int id, string model)
+    {
+        run_.Reply(300, "{\"sc\":0,\"areaList\":[{\"areaId\":1,\"areaName\":\"Harbour\",\"status\":1,\"host\":\"127.0.0.1\",\"port\":" + run_.server_.Port + ",\"version\":260}]}");
+        return Config("GameConfigCabinName", "[{\"id\":" + id + ",\"type\":201,\"name\":\"" + model + "\",\"level\":1}]")
+            + "," + Config("GameConfigCabin", "[{\"type\":201,\"level\":1,\"coinCapacity\":1000},{\"type\":201,\"level\":2,\"coinCapacity\":2000}]");
+    }
+
+    // The player's profile with that feature cabin in the first business slot, its coins just collected.
+    static string WithCabin(string profile, int id)
+    {
+        return profile.Replace("\"cabins\":[{\"index\":0,\"state\":4}]", "\"cabins\":[{\"index\":0,\"state\":4},{\"index\":100,\"state\":4,\"cabinNameId\":" + id
+            + ",\"level\":1,\"profitsStatTime\":1400000000}]");
+    }
+
+    // A tap on the feature cabin (the first business slot), then on its panel's feature button.
+    static void OpenCabinPage()
+    {
+        Tap("Business0");
+        Tap("BusinessCabinPanel(Clone)/EnterButton");
     }
 
     // The config sync's reply (20000): the shipped configs and these.
