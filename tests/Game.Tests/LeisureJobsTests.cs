@@ -346,11 +346,11 @@ public class LeisureJobsTests : IDisposable
         Assert.Equal("120", spot.center.bestScoreTxt.text);
         Assert.Equal("80", spot.center.myScoreTxt.text);
 
-        spot.gameObject.SendMessage("OnRequstReward");
+        Tap("RewardButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 20, 5, "the champion's reward");
         Assert.Contains("\"sceneId\":1", Request(22205));
 
-        spot.gameObject.SendMessage("OnButtonDown", spot.gameObject);
+        Tap("StartButton");
         StepUntil(() => Application.loadedLevelName == "Fish" && FishManager.GetInstance() != null && FishManager.GetInstance().GetFishInfo() != null, 10, "the fishing scene");
         Assert.Contains("\"sceneId\":1", Request(22201));
         Assert.Equal(1, PlayerInfo.GetInstance().GetAvailableFishTimes());
@@ -365,19 +365,19 @@ public class LeisureJobsTests : IDisposable
     {
         run_.Reply(22203, "{\"sc\":0,\"score\":30}");
         FishSceneItemController spot = OpenFishingSpots(2);
-        spot.gameObject.SendMessage("OnButtonDown", spot.gameObject);
+        Tap("StartButton");
         StepUntil(() => Application.loadedLevelName == "Fish" && FishManager.GetInstance() != null && FishManager.GetInstance().GetFishInfo() != null, 10, "the fishing scene");
-        FishPanelController cannon = FishManager.GetInstance().GetFishController();
 
-        cannon.gameObject.SendMessage("OnPress", true);
+        // A tap shoots once: its release comes within the cannon's cooldown.
+        Tap("FishPanel");
         Assert.Equal(1, FishManager.GetInstance().GetFishInfo().GetRemainBullet());
         StepFor(1);
-        cannon.gameObject.SendMessage("OnPress", true);
+        Tap("FishPanel");
         StepUntil(() => Find<FishResultPanel>("FishResultPanel(Clone)") != null, 5, "the round's result");
         Assert.Contains("\"usedBullet\":2", Request(22203));
         Assert.Equal(1030, PlayerInfo.GetInstance().GetCoin());
 
-        Find<FishResultPanel>("FishResultPanel(Clone)").gameObject.SendMessage("OnConfirm");
+        Tap("FishResultPanel(Clone)/ConfirmButton");
         StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 10, "the ship");
         run_.AssertCleanLog();
     }
@@ -532,13 +532,13 @@ public class LeisureJobsTests : IDisposable
         return Find<UITabsComponent>("UIMazeTabPanel(Clone)");
     }
 
-    // The ship's fishing spots (Navigator 100000) with their ranks; spot 1's champion last week
-    // is the player, and a round there has that many bullets.
+    // The fish cabin's fishing spots with their ranks; spot 1's champion last week is the player, and
+    // a round there has that many bullets.
     FishSceneItemController OpenFishingSpots(int bullets)
     {
-        run_.Reply(20000, Configs("{\"configId\":\"GameConfigFish\",\"configVersion\":1,\"configMD5\":\"fish-1\",\"configContent\":{\"root\":[{\"sceneId\":1,\"id\":2,\"score\":10,\"genRate\":1,\"caughtRate\":1}]}}")
-            .Replace("{\"sceneId\":1}", "{\"sceneId\":1,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30}"));
-        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000"));
+        run_.Reply(20000, Configs(CabinConfigs(2006, "Fish") + ",{\"configId\":\"GameConfigFish\",\"configVersion\":1,\"configMD5\":\"fish-1\",\"configContent\":{\"root\":[{\"sceneId\":1,\"id\":2,\"score\":10,\"genRate\":1,\"caughtRate\":1}]}}")
+            .Replace("{\"sceneId\":1}", "{\"sceneId\":1,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30,\"cannonCd\":0.5}"));
+        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000"), 2006));
         string infos = "", rewards = "";
         for (int id = 1; id <= 4; id++)
         {
@@ -549,8 +549,8 @@ public class LeisureJobsTests : IDisposable
         run_.Reply(22201, "{\"sc\":0,\"id\":\"F1\",\"availableFishTimes\":1}");
         run_.ToShip();
 
-        NavigatorManager.GetInstance().OpenPage(100000);
-        FishUIPanelController panel = Find<FishUIPanelController>("FishPanel(Clone)");
+        OpenCabinPage();
+        FishUIPanelController panel = Panel<FishUIPanelController>("FishPanel");
         StepUntil(() => Request(22200) != null && panel.container_.GetComponentsInChildren<FishSceneItemController>().Length == 4, 5, "the spots");
         FishSceneItemController spot = panel.container_.GetComponentsInChildren<FishSceneItemController>()[0];
         StepUntil(() => spot.center.bestScoreTxt.text == "120", 5, "the spot's ranks");
