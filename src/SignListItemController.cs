@@ -38,7 +38,7 @@ public class SignListItemController : MonoBehaviour
 		NGUITools.SetActive(currentObj, signId_ == curSignId);
 	}
 
-	public void OnSelect()
+	public void OnClick()
 	{
 		if (signId_ > GlobalConfig.CalSignId(PlayerInfo.GetInstance().GetStarId()))
 		{

@@ -382,98 +382,85 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // M1: the maze page (Navigator 180000) shows today's runs (23904) and the sailors who can go;
-    // one is picked and the run started (23900) sets off for the maze scene.
-    [Fact]
-    public void AMazeRunIsStartedWithASailor()
-    {
-        run_.Reply(23904, "{\"sc\":0,\"availCount\":2,\"hasBuyCount\":0}");
-        run_.Reply(23900, "{\"sc\":0,\"availCount\":1,\"treasureIds\":[\"t1\"]}");
-        UITabsComponent page = OpenMazePage();
-        UIMazePanel maze = Find<UIMazePanel>("UIMazePanel(Clone)");
-        StepUntil(() => maze.grid.GetComponentsInChildren<UIMazePlayerIcon>().Length == 1, 5, "the sailors");
-        StepUntil(() => Request(23904) != null && MazeManager.Instance.AvailCount == 2, 5, "the maze info");
-        Assert.Equal("50", maze.labContents[0].text);
-        UIMazePlayerIcon jack = maze.grid.GetComponentsInChildren<UIMazePlayerIcon>()[0];
-        Assert.Equal(501, jack.SailorData.GetID());
-
-        jack.gameObject.SendMessage("OnClick");
-        maze.btnStart.SendMessage("OnClick");
-        StepUntil(() => Application.loadedLevelName == "Loading" && HTSceneManager.GetInstance().GetWaitScene().GetName() == "MazePlay", 10, "the way to the maze");
-        Assert.Contains("\"mazeId\":1", Request(23900));
-        Assert.Equal(501, MazeManager.Instance.CurSailorID);
-        Assert.Equal(1, MazeManager.Instance.AvailCount);
-        run_.AssertCleanLog();
-    }
-
-    // M1: in the maze scene the sailor sprints on a rush item (27003), turns and walks the maze's
-    // row to its end; the run ends (27004), the result shows the reward and leads back to the ship.
+    // M1: the maze cabin's page shows today's runs (23904) and the sailors who can go; one is picked
+    // and the run started (23900). In the maze scene the sailor sprints on a rush item (27003), turns
+    // and walks the maze's row: its box is opened (27002) and the sailor goes on to the end; the run
+    // ends (27004), the result shows the reward and leads back to the ship.
     [Fact]
     public void AMazeRunIsWalkedToItsEnd()
     {
         run_.Reply(23904, "{\"sc\":0,\"availCount\":2,\"hasBuyCount\":0}");
-        run_.Reply(23900, "{\"sc\":0,\"availCount\":1,\"treasureIds\":[]}");
+        run_.Reply(23900, "{\"sc\":0,\"availCount\":1,\"treasureIds\":[\"t1\"]}");
+        run_.Reply(27002, "{\"sc\":0,\"addCoin\":30}");
         run_.Reply(27003, "{\"sc\":0,\"costInfo\":[{\"type\":30,\"num\":1}]}");
         run_.Reply(27004, "{\"sc\":0,\"addCoin\":50,\"addSailorExp\":20}");
         OpenMazePage(",\"knapsacks\":[{\"type\":30,\"num\":2}]");
         UIMazePanel maze = Find<UIMazePanel>("UIMazePanel(Clone)");
         StepUntil(() => maze.grid.GetComponentsInChildren<UIMazePlayerIcon>().Length == 1 && MazeManager.Instance.AvailCount == 2, 5, "the maze info");
-        maze.grid.GetComponentsInChildren<UIMazePlayerIcon>()[0].gameObject.SendMessage("OnClick");
-        maze.btnStart.SendMessage("OnClick");
+        Assert.Equal("50", maze.labContents[0].text);
+        Tap("SailorGrid/0");
+        Tap("StartButton");
         StepUntil(() => Application.loadedLevelName == "MazePlay" && MazeSceneBuilder.Instance != null, 10, "the maze scene");
+        Assert.Contains("\"mazeId\":1", Request(23900));
+        Assert.Equal(501, MazeManager.Instance.CurSailorID);
         StepFor(0.5);
         MazeControlPanel panel = MazeDocSaver.Instance.controller;
         MazePlayer sailor = MazeSceneBuilder.Instance.playerNode;
 
-        panel.btnRush.SendMessage("OnClick");
+        Tap("RushButton");
         StepUntil(() => KnapsackManager.GetInstance().Get(KnapsackType.MazeRushItem).GetNum() == 1, 5, "the rush item used");
         Assert.Contains("\"type\":30", Request(27003));
         Assert.Equal(string.Format(Text("maze_rush_tag_desc"), 1), panel.btnRush.transform.Find("speedup_num").GetComponent<UILabel>().text);
         StepFor(0.1);
         Assert.Equal(2f, sailor.MoveSpeed);
 
-        // The sailor starts facing off the maze's one row; a right turn faces its end, two cells on.
-        panel.btnRight.SendMessage("OnClick");
+        // The sailor starts facing off the maze's one row; a right turn faces its box and its end.
+        Tap("RightButton");
         StepFor(0.5);
-        panel.btnForward.SendMessage("OnPress", true);
+        Tap("ForwardButton");
+        StepUntil(() => sailor.CurStatus == MazePlayer.Status.normal && Mathf.RoundToInt(sailor.curPosIndex.y) == 1, 5, "the box's cell");
+        // The box touched (a trigger contact, which needs physics) opens and gives its coins.
+        GameObject box = GameObject.Find("box");
+        box.SendMessage("OnTriggerEnter", sailor.GetComponent<BoxCollider>());
+        StepUntil(() => PlayerInfo.GetInstance().GetCoin() == 1030, 5, "the box opened");
+        Assert.Contains("\"treasureId\":\"t1\"", Request(27002));
         StepUntil(() => panel.tipPanel.gameObject.activeSelf, 5, "the run's result");
+        Assert.False(box);
         Assert.True(MazeSceneBuilder.Instance.mapInfo.IsEnd(sailor.curPosIndex));
         Assert.Equal(MazePlayer.Status.happy, sailor.CurStatus);
         Assert.Contains("\"mazeId\":1,\"sailorId\":501", Request(27004));
         Assert.Equal(Text("maze_success_title_tag"), panel.tipPanel.titleName.text);
-        Assert.Equal("50", panel.tipPanel.labMoney.text);
+        // The run's coins with the box's.
+        Assert.Equal("80", panel.tipPanel.labMoney.text);
         Assert.Equal("20", panel.tipPanel.labExp.text);
-        Assert.Equal(1050, PlayerInfo.GetInstance().GetCoin());
+        Assert.Equal(1080, PlayerInfo.GetInstance().GetCoin());
         Assert.Equal(20, MazeManager.Instance.Sailors[501].GetExp());
 
-        panel.tipPanel.btnReturn.SendMessage("OnClick");
+        Tap("ResultPanel/ReturnButton");
         StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 15, "the ship");
         Assert.Equal(-1, MazeManager.Instance.CurSailorID);
         run_.AssertCleanLog();
     }
 
-    // M2: on the maze page's adventure tab (31003: runs left, the log), a sailor is sent out from
+    // M2: on the maze cabin page's adventure tab (31003: runs left, the log), a sailor is sent out from
     // slot 1 (31000): the slot shows him away, and a run is spent.
     [Fact]
     public void ASailorIsSentOnAnAdventure()
     {
         run_.Reply(31003, "{\"sc\":0,\"availCount\":3,\"riskInfo\":[]}");
         run_.Reply(31000, "{\"sc\":0,\"availCount\":2,\"isRisking\":1,\"riskEndTime\":1400003600,\"riskSlot\":1}");
-        UITabsComponent page = OpenMazePage();
-        page.tabs[1].collider.SendMessage("OnClick");
+        OpenMazePage();
+        Tap("AdventureTab");
         AdventureController adventure = Find<AdventureController>("AdventurePanel(Clone)");
         StepUntil(() => Request(31003) != null && AdventureManager.GetInstance().GetAvailCount() == 3, 5, "the adventures");
         AdventureSailorItem slot = adventure.slots[0].GetComponentInChildren<AdventureSailorItem>();
         Assert.Equal(Text("dialog_choose_sailor"), slot.lbAdventure.GetComponent<UILabel>().text);
 
-        slot.gameObject.SendMessage("IconClick");
-        AdventureSailorListController list = Find<AdventureSailorListController>("AdventureSailorListPanel(Clone)");
-        AdventureSailorListItem jack = list.uiGrid.GetComponentInChildren<AdventureSailorListItem>();
-        jack.gameObject.SendMessage("OnSendSailor", jack.gameObject);
+        Tap("AddSailorButton");
+        Tap("AdventureSailorListItem(Clone)/SendButton");
         Assert.Equal(Text("dialog_start_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
-        slot.gameObject.SendMessage("Adventure");
-        ConfirmDlg confirm = Find<ConfirmDlg>("ConfirmDlg(Clone)");
-        confirm.confirmBtn.SendMessage("OnClick");
+        Tap("AdventureButton");
+        Tap("ConfirmDlg(Clone)/ConfirmButton");
         StepUntil(() => AdventureManager.GetInstance().GetAvailCount() == 2, 5, "the sailor sent");
         Assert.Contains("\"sailorId\":501,\"riskSlot\":1", Request(31000));
         Assert.Equal(Text("dialog_cancle_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
@@ -481,34 +468,34 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // D1: the divine page (Navigator 170000) lists the star signs; the player's sign opens its star
+    // D1: the divine cabin's page lists the star signs; the player's sign opens its star
     // map, the current star shows its enemy, and its battle is fought (23800): the win opens the
     // next star and the battle scene follows.
     [Fact]
     public void TheCurrentStarIsFought()
     {
-        run_.Reply(20000, Configs("{\"configId\":\"GameConfigStarSign\",\"configVersion\":1,\"configMD5\":\"sign-1\",\"configContent\":{\"root\":[{\"id\":100,\"astrologyId\":1,\"name\":\"Ram\"}]}},"
+        run_.Reply(20000, Configs(CabinConfigs(2013, "Divine") + ",{\"configId\":\"GameConfigStarSign\",\"configVersion\":1,\"configMD5\":\"sign-1\",\"configContent\":{\"root\":[{\"id\":100,\"astrologyId\":1,\"name\":\"Ram\"}]}},"
             + "{\"configId\":\"GameConfigStar\",\"configVersion\":1,\"configMD5\":\"star-1\",\"configContent\":{\"root\":[{\"id\":101,\"levelType\":0,\"costCoin\":100},{\"id\":102,\"levelType\":0,\"costCoin\":200}]}},"
             + "{\"configId\":\"GameConfigStarEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"starId\":101,\"star\":1,\"level\":3}]}}"));
-        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000,\"starId\":101"));
+        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000,\"starId\":101"), 2013));
         run_.Reply(23800, "{\"sc\":0,\"isWin\":1,\"costCoin\":100}");
         run_.ToShip();
 
-        NavigatorManager.GetInstance().OpenPage(170000);
-        DivineController divine = Find<DivineController>("DivinePanel(Clone)");
+        OpenCabinPage();
+        DivineController divine = Panel<DivineController>("DivinePanel");
         SignListItemController ram = divine.uiGrid.GetComponentInChildren<SignListItemController>();
         Assert.Equal("100", ram.name);
         Assert.True(ram.currentObj.activeSelf);
-        ram.gameObject.SendMessage("OnSelect");
-        MapStarController map = Find<MapStarController>("MapStarPanel(Clone)");
+        Tap("SignGrid/100");
+        MapStarController map = Panel<MapStarController>("MapStarPanel");
         GameObject star1 = map.transform.Find("Sign_100(Clone)/StarNode_100_101").gameObject;
         Assert.True(star1.transform.Find("Node").gameObject.activeSelf);
         Assert.False(star1.transform.Find("Passed").gameObject.activeSelf);
 
-        map.gameObject.SendMessage("OnSelectNode", star1);
-        NormalStarController fight = Find<NormalStarController>("NormalStarPanel(Clone)");
+        Tap("StarNode_100_101");
+        NormalStarController fight = Panel<NormalStarController>("NormalStarPanel");
         Assert.Equal("3", fight.levelLabel.text);
-        fight.gameObject.SendMessage("OnBattle");
+        Tap("BattleButton");
         StepUntil(() => Application.loadedLevelName == "Loading" && HTSceneManager.GetInstance().GetWaitScene().GetName() == "OnBattle", 10, "the star battle");
         Assert.Contains("\"starId\":101", Request(23800));
         Assert.Equal(102, PlayerInfo.GetInstance().GetStarId());
@@ -516,20 +503,19 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // The maze page (Navigator 180000) of a player with one sailor, Jack (501), more profile fields
+    // The maze cabin's page of a player with one sailor, Jack (501), more profile fields
     // if given, and two mazes; the first is a row of three cells, from its start to its end.
-    UITabsComponent OpenMazePage(string fields = "")
+    void OpenMazePage(string fields = "")
     {
-        run_.Reply(20000, Configs("{\"configId\":\"GameConfigMazeLevel\",\"configVersion\":1,\"configMD5\":\"mazelevel-1\",\"configContent\":{\"root\":[{\"level\":\"1\",\"row\":3,\"column\":3}]}},"
+        run_.Reply(20000, Configs(CabinConfigs(2012, "Maze") + ",{\"configId\":\"GameConfigMazeLevel\",\"configVersion\":1,\"configMD5\":\"mazelevel-1\",\"configContent\":{\"root\":[{\"level\":\"1\",\"row\":3,\"column\":3}]}},"
             + "{\"configId\":\"GameConfigMaze\",\"configVersion\":1,\"configMD5\":\"maze-1\",\"configContent\":{\"root\":["
-            + "{\"id\":1,\"type\":1,\"addCoin\":50,\"addExp\":20,\"timeLimit\":120,\"row\":1,\"column\":3,\"data\":\"[[4,0,5]]\"},"
+            + "{\"id\":1,\"type\":1,\"addCoin\":50,\"addExp\":20,\"timeLimit\":120,\"row\":1,\"column\":3,\"data\":\"[[4,7,5]]\"},"
             + "{\"id\":2,\"type\":2,\"addCoin\":90,\"addExp\":40,\"timeLimit\":90,\"row\":1,\"column\":3,\"data\":\"[[4,1,5]]\"}]}}"));
-        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000" + fields).Replace("\"sailors\":[]", "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":1,\"dreamWork\":99}]"));
+        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000" + fields), 2012).Replace("\"sailors\":[]", "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":1,\"dreamWork\":99}]"));
         run_.ToShip();
 
-        NavigatorManager.GetInstance().OpenPage(180000);
+        OpenCabinPage();
         StepUntil(() => Find<UIMazePanel>("UIMazePanel(Clone)") != null, 5, "the maze page");
-        return Find<UITabsComponent>("UIMazeTabPanel(Clone)");
     }
 
     // The fish cabin's fishing spots with their ranks; spot 1's champion last week is the player, and
@@ -576,7 +562,7 @@ public class LeisureJobsTests : IDisposable
     static void OpenCabinPage()
     {
         Tap("Business0");
-        Tap("BusinessCabinPanel(Clone)/EnterButton");
+        Tap("BusinessCabinPanel(Clone)/ExtraButton");
     }
 
     // The config sync's reply (20000): the shipped configs and these.
