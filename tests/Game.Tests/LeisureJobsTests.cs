@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-// Leisure jobs played from the ship: shop, tasks, sign-in, slot, fishing, maze, divine, adventure.
+// Leisure jobs played from the ship as at the console, through the HUD's buttons and the feature cabins' pages:
+// shop, VIP, gifts, tasks, sign-in, cheese store, slot, fishing, maze, adventure, divine.
 public class LeisureJobsTests : IDisposable
 {
     readonly GameRun run_ = new GameRun();
