@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-// Leisure jobs played from the ship: shop, tasks, sign-in, slot, fishing, maze, divine, adventure.
+// Leisure jobs played from the ship as at the console, through the HUD's buttons and the feature cabins' pages:
+// shop, VIP, gifts, tasks, sign-in, cheese store, slot, fishing, maze, adventure, divine.
 public class LeisureJobsTests : IDisposable
 {
     readonly GameRun run_ = new GameRun();
@@ -44,16 +45,16 @@ public class LeisureJobsTests : IDisposable
     {
         run_.Reply(301, "{\"sc\":0,\"goods\":[{\"id\":5,\"name\":\"Chest\",\"desc\":\"\",\"price\":4.99,\"money\":100,\"icon\":1,\"iapId\":\"gem100\"}]}");
         run_.Reply(302, "{\"sc\":0,\"orderNo\":\"A1\",\"price\":4.99}");
-        run_.StartToShip();
+        run_.ToShip();
         int money = PlayerInfo.GetInstance().GetMoney();
 
-        Ship().OnShop();
-        ShopController shop = Find<ShopController>("ShopPanel(Clone)");
+        Tap("ShopButton");
+        ShopController shop = Panel<ShopController>("ShopPanel");
         StepUntil(() => shop.uiTable.GetComponentsInChildren<ShopItemController>().Length == 1, 5, "the goods row");
         ShopItemController row = shop.uiTable.GetComponentsInChildren<ShopItemController>()[0];
         Assert.Equal("100", row.moneyTrans.GetComponent<UILabel>().text);
         Assert.Equal("US$ 4.99", row.priceTrans.GetComponent<UILabel>().text);
-        row.gameObject.SendMessage("OnButtonDown", row.gameObject);
+        Tap("ShopItem(Clone)");
         StepFor(2);
         Assert.Contains("\"goodId\":5", Request(302));
         Assert.Contains("[MobileAndroidSDK] Pay", Log());
@@ -63,25 +64,26 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // P2: the VIP gifts by level: the player's VIP 1 gift is claimed (20007) and the profile synced
-    // again (20004) shows it claimed, with its repute; VIP 2's gift is still to be bought.
+    // P2: the VIP gifts by level: the player's VIP 1 gift (repute and books) is claimed (20007) and the
+    // profile synced again (20004) shows it claimed, with its repute; VIP 2's gift is still to be bought.
     [Fact]
     public void AVipGiftIsClaimed()
     {
         run_.Reply(20000, Configs("{\"configId\":\"GameConfigVip_en\",\"configVersion\":1,\"configMD5\":\"vip-1\",\"configContent\":{\"root\":[{\"level\":1,\"start\":1,\"end\":99},{\"level\":2,\"start\":100,\"end\":999}]}},"
-            + "{\"configId\":\"GameConfigVipItem\",\"configVersion\":1,\"configMD5\":\"vipitem-1\",\"configContent\":{\"root\":[{\"itemId\":1,\"level\":1,\"type\":10001,\"value\":100},{\"itemId\":2,\"level\":2,\"type\":10001,\"value\":300}]}}"));
+            + "{\"configId\":\"GameConfigVipItem\",\"configVersion\":1,\"configMD5\":\"vipitem-1\",\"configContent\":{\"root\":[{\"itemId\":1,\"level\":1,\"type\":10001,\"value\":100},{\"itemId\":3,\"level\":1,\"type\":10003,\"value\":2},{\"itemId\":2,\"level\":2,\"type\":10001,\"value\":300}]}}"));
         run_.Reply(20004, "[" + Profile("\"vipLevel\":1,\"vipScore\":60") + "," + Profile("\"vipLevel\":1,\"vipScore\":60,\"vipReward\":[1],\"repute\":100") + "]");
         run_.Reply(20007, "{\"sc\":0}");
-        run_.StartToShip();
+        run_.ToShip();
 
-        Ship().OnVipGift();
-        VIPRewardController panel = Find<VIPRewardController>("VIPRewardPanel(Clone)");
+        Tap("VipButton");
+        VIPRewardController panel = Panel<VIPRewardController>("VIPRewardPanel");
         StepUntil(() => panel.uiGrid.GetComponentsInChildren<VIPRewardListItemController>().Length == 2, 5, "the gifts");
         VIPRewardListItemController[] gifts = panel.uiGrid.GetComponentsInChildren<VIPRewardListItemController>();
         Assert.Equal(Text("dialog_button_get_reward"), gifts[0].buttonLabel.text);
         Assert.Equal(Text("dialog_vip_button_pay_title"), gifts[1].buttonLabel.text);
+        Assert.Equal(2, gifts[0].GetComponentsInChildren<StoryRewardController>().Length);
 
-        gifts[0].gameObject.SendMessage("OnReward");
+        Tap("VIPRewardListItem(Clone)/RewardButton");
         StepUntil(() => gifts[0].buttonLabel.text == Text("dialog_label_got_reward"), 5, "the gift claimed");
         Assert.Contains("\"vipLevel\":1", Request(20007));
         Assert.Equal(100, PlayerInfo.GetInstance().GetRepute());
@@ -97,15 +99,14 @@ public class LeisureJobsTests : IDisposable
         run_.Reply(20000, Configs("").Replace("{\"taskId\":1,\"type\":14}", "{\"taskId\":1,\"type\":14,\"addMoney\":50}"));
         run_.Reply(20004, Profile("\"vipScore\":60,\"coinCapacity\":5000"));
         run_.Reply(21400, "{\"sc\":0,\"addMoney\":50}");
-        run_.StartToShip();
-        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+        run_.ToShip();
         Assert.True(Ship().firstPayButtonObj.activeSelf);
 
-        Ship().OnFirstPay();
-        FirstPayController panel = Find<FirstPayController>("FirstPayPanel(Clone)");
+        Tap("FirstPayButton");
+        FirstPayController panel = Panel<FirstPayController>("FirstPayPanel");
         Assert.Equal(Text("arena_reward_btn"), panel.enterLabelTrans.GetComponent<UILabel>().text);
         Assert.NotNull(panel.slotObjs[0].GetComponentInChildren<StoryRewardController>());
-        panel.gameObject.SendMessage("OnEnter");
+        Tap("FirstPayPanel(Clone)/EnterButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 50, 5, "the reward");
         Assert.Contains("\"taskId\":1", Request(21400));
         StepFor(1);
@@ -121,15 +122,15 @@ public class LeisureJobsTests : IDisposable
     {
         run_.Reply(20009, "{\"sc\":0,\"gifts\":[{\"giftId\":5,\"type\":1,\"title\":\"Fair winds\",\"desc\":\"For a new captain.\",\"addMoney\":40}]}");
         run_.Reply(20010, "{\"sc\":0,\"addMoney\":40}");
-        run_.StartToShip();
+        run_.ToShip();
         StepUntil(() => Ship().giftButtonObj.activeSelf && Request(20009) != null, 5, "the gift button");
 
-        Ship().OnGift();
-        GiftController panel = Find<GiftController>("GiftPanel(Clone)");
+        Tap("GiftButton");
+        GiftController panel = Panel<GiftController>("GiftPanel");
         Assert.Equal("Fair winds", panel.titleLabelTrans.GetComponent<UILabel>().text);
         Assert.Equal("For a new captain.", panel.descLabelTrans.GetComponent<UILabel>().text);
         int money = PlayerInfo.GetInstance().GetMoney();
-        panel.gameObject.SendMessage("OnEnter");
+        Tap("GiftPanel(Clone)/EnterButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 40, 5, "the gift");
         Assert.Contains("\"giftId\":5", Request(20010));
         StepFor(1);
@@ -138,18 +139,19 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // P6: the cheese store (Navigator 130000) lists its goods (22500); one is bought with coins
+    // P6: the cheese cabin's store lists its goods (22500); one is bought with coins
     // (22501): the coins go and the row shows it bought; then the goods are refreshed (22502).
     [Fact]
     public void AStoreItemIsBoughtWithCoins()
     {
-        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000"));
+        run_.Reply(20000, Configs(CabinConfigs(2002, "Cheese")));
+        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000"), 2002));
         run_.Reply(22500, "{\"sc\":0,\"refreshTime\":3600,\"data\":[{\"id\":9,\"type\":1,\"num\":2,\"currency\":300,\"currencyType\":1,\"isBuy\":0}]}");
         run_.Reply(22501, "{\"sc\":0,\"costCoin\":300}");
         run_.Reply(22502, "{\"sc\":0,\"refreshStoreCount\":1,\"refreshTime\":3600,\"data\":[{\"id\":10,\"type\":1,\"num\":1,\"currency\":200,\"currencyType\":1,\"isBuy\":0}]}");
-        run_.StartToShip();
+        run_.ToShip();
 
-        NavigatorManager.GetInstance().OpenPage(130000);
+        OpenCabinPage();
         StepUntil(() => Find<StoreController>("StorePanel(Clone)") != null && Find<StoreController>("StorePanel(Clone)").uiStoreTable.GetComponentsInChildren<StoreListItemController>().Length == 1, 5, "the goods");
         StoreController store = Find<StoreController>("StorePanel(Clone)");
         StoreListItemController row = store.uiStoreTable.GetComponentsInChildren<StoreListItemController>()[0];
@@ -157,7 +159,7 @@ public class LeisureJobsTests : IDisposable
         Assert.Equal(Text("dialog_button_buy"), row.buyLabelTrans.GetComponent<UILabel>().text);
         Assert.Equal("1000", store.totalCoinLabelTrans.GetComponent<UILabel>().text);
 
-        row.gameObject.SendMessage("OnBuy");
+        Tap("BuyButton");
         StepUntil(() => PlayerInfo.GetInstance().GetCoin() == 700, 5, "the purchase");
         Assert.Contains("\"id\":9,\"type\":1", Request(22501));
         Assert.Equal(Text("dialog_label_has_bought"), row.buyLabelTrans.GetComponent<UILabel>().text);
@@ -165,8 +167,8 @@ public class LeisureJobsTests : IDisposable
         Assert.Equal("700", store.totalCoinLabelTrans.GetComponent<UILabel>().text);
 
         // The goods are refreshed (22502), once confirmed: new goods, the count of refreshes kept.
-        store.gameObject.SendMessage("OnRefresh");
-        Find<UIMoneyConfirmController>("UIMoneyConfirmPanel(Clone)").gameObject.SendMessage("OnConfirm");
+        Tap("RefreshButton");
+        Tap("UIMoneyConfirmPanel(Clone)/ConfirmButton");
         StepUntil(() => PlayerInfo.GetInstance().GetRefreshStoreCount() == 1, 5, "the refresh");
         StepFor(0.2);
         StoreListItemController[] rows = store.uiStoreTable.GetComponentsInChildren<StoreListItemController>();
@@ -183,12 +185,10 @@ public class LeisureJobsTests : IDisposable
         run_.Reply(20000, Configs("").Replace("{\"taskId\":4,\"type\":100004}",
             "{\"taskId\":4,\"type\":100004},{\"taskId\":11,\"type\":1,\"targetValue\":5},{\"taskId\":10,\"type\":1,\"targetValue\":1,\"addMoney\":7}"));
         run_.Reply(21400, "{\"sc\":0,\"addMoney\":7}");
-        run_.StartToShip();
-        // The ship takes touches a moment after it is there.
-        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+        run_.ToShip();
 
-        Ship().OnDailyTasks();
-        TaskController panel = Find<TaskController>("TaskPanel(Clone)");
+        Tap("TaskButton");
+        TaskController panel = Panel<TaskController>("TaskPanel");
         StepUntil(() => panel.uiGrid.GetComponentsInChildren<TaskItemController>().Length > 0, 5, "the tasks");
         TaskItemController[] rows = panel.uiGrid.GetComponentsInChildren<TaskItemController>();
         Assert.Equal(new[] { 10, 11 }, rows.Select(r => r.GetTask().GetID()));
@@ -197,7 +197,7 @@ public class LeisureJobsTests : IDisposable
 
         // The panel's "top task" button claims the first row.
         int money = PlayerInfo.GetInstance().GetMoney();
-        panel.gameObject.SendMessage("OnGetTopTask");
+        Tap("TopTaskButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 7, 5, "the task's reward");
         Assert.Contains("\"taskId\":10", Request(21400));
         StepFor(0.5);
@@ -205,24 +205,25 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // T3: the newbie gifts by login day: day 1 is open to the player who logged in once and is
-    // claimed (21400); day 2 waits for the next login.
+    // T3: the newbie gifts by login day: day 1 (3 diamonds) is open to the player who logged in once
+    // and is claimed (21400); day 2 waits for the next login.
     [Fact]
     public void TheFirstNewbieGiftIsClaimed()
     {
-        run_.Reply(20000, Configs("").Replace("{\"taskId\":4,\"type\":100004}", "{\"taskId\":4,\"type\":100004},{\"taskId\":12,\"type\":12,\"targetValue\":2}"));
+        run_.Reply(20000, Configs("").Replace("{\"taskId\":2,\"type\":12,\"targetValue\":1}", "{\"taskId\":2,\"type\":12,\"targetValue\":1,\"addMoney\":3},{\"taskId\":12,\"type\":12,\"targetValue\":2}"));
         run_.Reply(20004, Profile("\"totalLoginCount\":1"));
         run_.Reply(21400, "{\"sc\":0,\"addMoney\":3}");
-        run_.StartToShip();
+        run_.ToShip();
 
-        Ship().OnNewbieTask();
-        NewbieTaskController panel = Find<NewbieTaskController>("NewbieTaskPanel(Clone)");
+        Tap("NewbieTaskButton");
+        NewbieTaskController panel = Panel<NewbieTaskController>("NewbieTaskPanel");
         StepUntil(() => panel.uiGrid.GetComponentsInChildren<NewbieTaskListItemController>().Length == 2, 5, "the gifts");
         NewbieTaskListItemController[] days = panel.uiGrid.GetComponentsInChildren<NewbieTaskListItemController>();
         Assert.Equal(Text("dialog_button_get_reward"), days[0].buttonLabelTrans.GetComponent<UILabel>().text);
         Assert.False(days[1].buttonObj.activeSelf);
+        Assert.Single(days[0].rewardObj[0].GetComponentsInChildren<TaskRewardItemController>());
 
-        days[0].gameObject.SendMessage("OnHunt");
+        Tap("HuntButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 3, 5, "the gift");
         Assert.Contains("\"taskId\":2", Request(21400));
         Assert.Equal(Text("dialog_label_got_reward"), days[0].buttonLabelTrans.GetComponent<UILabel>().text);
@@ -239,21 +240,21 @@ public class LeisureJobsTests : IDisposable
         run_.Reply(21400, "{\"sc\":0,\"addMoney\":10}");
         // The newbie-login gift (task 2) is already claimed.
         run_.Reply(20004, Profile("\"finishTaskIds\":[2]"));
-        run_.StartToShip();
+        run_.ToShip();
 
-        Ship().OnSignInTask();
-        SignInTaskController panel = Find<SignInTaskController>("SignInTaskPanel(Clone)");
+        Tap("SignInTaskButton");
+        SignInTaskController panel = Panel<SignInTaskController>("SignInTaskPanel");
         StepUntil(() => panel.uiGrid.GetComponentsInChildren<NewbieTaskListItemController>().Length == 1, 5, "the day's row");
         NewbieTaskListItemController day = panel.uiGrid.GetComponentsInChildren<NewbieTaskListItemController>()[0];
         Assert.Equal(Text("dialog_button_sign_in"), day.buttonLabelTrans.GetComponent<UILabel>().text);
-        day.gameObject.SendMessage("OnHunt");
+        Tap("HuntButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 10, 5, "the sign-in's reward");
         Assert.Contains("\"taskId\":4", Request(21400));
         Assert.False(day.buttonObj.activeSelf);
         Assert.Equal(1, PlayerInfo.GetInstance().GetContinuitySignInCount());
         Assert.Equal(1, PlayerInfo.GetInstance().GetTotalSignInCount());
 
-        panel.gameObject.SendMessage("OnGetTotal", new GameObject("box_0"));
+        Tap("Box_0");
         StepUntil(() => PlayerInfo.GetInstance().HasFinishedTask(3), 5, "the box claimed");
         Assert.Equal(20, PlayerInfo.GetInstance().GetMoney());
         run_.AssertCleanLog();
@@ -274,63 +275,61 @@ public class LeisureJobsTests : IDisposable
         run_.Reply(22600, "[{\"sc\":0,\"dailyTask\":7,\"dtv\":0,\"dailyTaskStatus\":0},{\"sc\":0,\"dailyTask\":7,\"dtv\":3,\"dailyTaskStatus\":1}]");
         run_.Reply(22601, "{\"sc\":0,\"dailyTask\":7,\"dtv\":0,\"dailyTaskStatus\":1,\"availDailyTaskCount\":2}");
         run_.Reply(22603, "{\"sc\":0,\"addMoney\":5,\"dailyTask\":0,\"dtv\":0,\"dailyTaskStatus\":0}");
-        run_.StartToShip();
+        run_.ToShip();
 
-        Ship().OnDailyTask();
-        DailyTaskController panel = Find<DailyTaskController>("DailyTaskPanel(Clone)");
+        Tap("DailyTaskButton");
+        DailyTaskController panel = Panel<DailyTaskController>("DailyTaskPanel");
         StepUntil(() => panel.taskTitleTrans.GetComponent<UILabel>().text == "Sink ships[0/3]", 5, "the bounty");
         Assert.Equal("Sink three pirate ships.", panel.contentTrans.GetComponent<UILabel>().text);
         Assert.Equal(Text("dialog_button_accept_task"), panel.buttonLabelTrans.GetComponent<UILabel>().text);
-        panel.gameObject.SendMessage("OnHunt");
+        Tap("HuntButton");
         StepUntil(() => panel.buttonLabelTrans.GetComponent<UILabel>().text == Text("dialog_button_give_up_task"), 5, "the bounty accepted");
         Assert.Equal(2, PlayerInfo.GetInstance().GetDailyTaskTimes());
-        panel.gameObject.SendMessage("OnClose");
+        Tap("DailyTaskPanel(Clone)/CloseButton");
         StepFor(1);
 
         // Three ships later the bounty is done: the panel offers the reward.
-        Ship().OnDailyTask();
-        panel = Find<DailyTaskController>("DailyTaskPanel(Clone)");
+        Tap("DailyTaskButton");
+        panel = Panel<DailyTaskController>("DailyTaskPanel");
         StepUntil(() => panel.taskTitleTrans.GetComponent<UILabel>().text == "Sink ships[3/3]", 5, "the bounty done");
         Assert.Equal(Text("arena_reward_btn"), panel.buttonLabelTrans.GetComponent<UILabel>().text);
-        panel.gameObject.SendMessage("OnHunt");
+        Tap("HuntButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 5, 5, "the bounty's reward");
         Assert.NotNull(Request(22603));
         Assert.False(DailyTaskManager.GetInstance().HasTask());
         run_.AssertCleanLog();
     }
 
-    // SL1: the casino's page opens with its free spins (23103); a spin at the chosen stake (23100)
-    // turns the reels and, once they stop, pays its slot score and takes its coins; the score is
-    // then exchanged for diamonds (23101).
+    // SL1: the casino cabin's page opens with a free spin (23103); the free spin (23100) turns the
+    // reels and, once they stop and the big reward's lights have run, pays its 20 slot score; the fee
+    // shows the stake's cost again. The score is then exchanged for diamonds (23101).
     [Fact]
     public void TheSlotMachineSpinsAndPaysItsScore()
     {
-        run_.Reply(20000, Configs("{\"configId\":\"GameConfigSlotMachine\",\"configVersion\":1,\"configMD5\":\"slot-1\",\"configContent\":{\"root\":[{\"id\":1,\"score\":5,\"target\":\"1,1,1\"}]}},"
-            + "{\"configId\":\"GameConfigSlotReward\",\"configVersion\":1,\"configMD5\":\"slotreward-1\",\"configContent\":{\"root\":[{\"score\":5,\"knapsackType\":100002,\"dropNum\":10}]}}"));
-        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000"));
-        run_.Reply(23103, "{\"sc\":0,\"freeTimes\":0}");
-        run_.Reply(23100, "{\"sc\":0,\"id\":1,\"freeTimes\":0,\"costCoin\":100,\"addScore\":5,\"nums\":[1,1,1]}");
-        run_.Reply(23101, "{\"sc\":0,\"costScore\":5,\"addMoney\":10}");
-        run_.StartToShip();
+        run_.Reply(20000, Configs(CabinConfigs(2007, "Casino") + "," + Config("GameConfigSlotMachine", "[{\"id\":1,\"score\":20,\"target\":\"1,1,1\"}]")
+            + "," + Config("GameConfigSlotReward", "[{\"score\":20,\"knapsackType\":100002,\"dropNum\":10}]")));
+        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000"), 2007));
+        run_.Reply(23103, "{\"sc\":0,\"freeTimes\":1}");
+        run_.Reply(23100, "{\"sc\":0,\"id\":1,\"freeTimes\":0,\"addScore\":20,\"nums\":[1,1,1]}");
+        run_.Reply(23101, "{\"sc\":0,\"costScore\":20,\"addMoney\":10}");
+        run_.ToShip();
 
-        NavigatorManager.GetInstance().OpenPage(140000);
-        SlotController slot = Find<SlotController>("SlotPanel(Clone)");
-        StepUntil(() => Request(23103) != null, 5, "the free spins asked");
+        OpenCabinPage();
+        SlotController slot = Panel<SlotController>("SlotPanel");
+        StepUntil(() => slot.feeTxt.label.text == Text("dialog_slot_free_slot_coin"), 5, "the free spin");
         Assert.Equal("1,000", slot.coinTxt.text);
-        Assert.Equal("0", slot.slotScoreTxt.text);
-        slot.gameObject.SendMessage("OnSpin", slot.spinHandlerObj);
-        StepUntil(() => slot.slotScoreTxt.text == "5", 10, "the spin's score");
+        Tap("SpinButton");
+        StepUntil(() => slot.slotScoreTxt.text == "20", 15, "the spin's score");
         Assert.Contains("\"scale\":1", Request(23100));
-        Assert.Equal("900", slot.coinTxt.text);
-        Assert.Equal(900, PlayerInfo.GetInstance().GetCoin());
-        Assert.Equal(5, PlayerInfo.GetInstance().GetSlotScore());
+        Assert.Equal(string.Format(Text("slot_cost_coin"), 0), slot.feeTxt.label.text);
+        Assert.Equal(20, PlayerInfo.GetInstance().GetSlotScore());
 
         // The score buys the exchange's 10 diamonds (23101).
-        slot.gameObject.SendMessage("OnExchange", slot.gameObject);
-        SlotExchangeController exchange = Find<SlotExchangeController>("SlotExchangePanel(Clone)");
+        Tap("ScoreExchangeButton");
+        SlotExchangeController exchange = Panel<SlotExchangeController>("SlotExchangePanel");
         SlotExchangeItem offer = exchange.exchangeTable.GetComponentsInChildren<SlotExchangeItem>()[0];
         Assert.True(offer.exchangeButtonObj.activeSelf);
-        offer.gameObject.SendMessage("OnExchange", offer.exchangeButtonObj);
+        Tap("SlotExchangeItem(Clone)/ExchangeButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 10, 5, "the exchange");
         Assert.Contains("\"type\":100002,\"num\":10", Request(23101));
         Assert.Equal("0", exchange.scoreLabel.text);
@@ -348,11 +347,11 @@ public class LeisureJobsTests : IDisposable
         Assert.Equal("120", spot.center.bestScoreTxt.text);
         Assert.Equal("80", spot.center.myScoreTxt.text);
 
-        spot.gameObject.SendMessage("OnRequstReward");
+        Tap("RewardButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 20, 5, "the champion's reward");
         Assert.Contains("\"sceneId\":1", Request(22205));
 
-        spot.gameObject.SendMessage("OnButtonDown", spot.gameObject);
+        Tap("StartButton");
         StepUntil(() => Application.loadedLevelName == "Fish" && FishManager.GetInstance() != null && FishManager.GetInstance().GetFishInfo() != null, 10, "the fishing scene");
         Assert.Contains("\"sceneId\":1", Request(22201));
         Assert.Equal(1, PlayerInfo.GetInstance().GetAvailableFishTimes());
@@ -367,115 +366,102 @@ public class LeisureJobsTests : IDisposable
     {
         run_.Reply(22203, "{\"sc\":0,\"score\":30}");
         FishSceneItemController spot = OpenFishingSpots(2);
-        spot.gameObject.SendMessage("OnButtonDown", spot.gameObject);
+        Tap("StartButton");
         StepUntil(() => Application.loadedLevelName == "Fish" && FishManager.GetInstance() != null && FishManager.GetInstance().GetFishInfo() != null, 10, "the fishing scene");
-        FishPanelController cannon = FishManager.GetInstance().GetFishController();
 
-        cannon.gameObject.SendMessage("OnPress", true);
+        // A tap shoots once: its release comes within the cannon's cooldown.
+        Tap("FishPanel");
         Assert.Equal(1, FishManager.GetInstance().GetFishInfo().GetRemainBullet());
         StepFor(1);
-        cannon.gameObject.SendMessage("OnPress", true);
+        Tap("FishPanel");
         StepUntil(() => Find<FishResultPanel>("FishResultPanel(Clone)") != null, 5, "the round's result");
         Assert.Contains("\"usedBullet\":2", Request(22203));
         Assert.Equal(1030, PlayerInfo.GetInstance().GetCoin());
 
-        Find<FishResultPanel>("FishResultPanel(Clone)").gameObject.SendMessage("OnConfirm");
+        Tap("FishResultPanel(Clone)/ConfirmButton");
         StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 10, "the ship");
         run_.AssertCleanLog();
     }
 
-    // M1: the maze page (Navigator 180000) shows today's runs (23904) and the sailors who can go;
-    // one is picked and the run started (23900) sets off for the maze scene.
-    [Fact]
-    public void AMazeRunIsStartedWithASailor()
-    {
-        run_.Reply(23904, "{\"sc\":0,\"availCount\":2,\"hasBuyCount\":0}");
-        run_.Reply(23900, "{\"sc\":0,\"availCount\":1,\"treasureIds\":[\"t1\"]}");
-        UITabsComponent page = OpenMazePage();
-        UIMazePanel maze = Find<UIMazePanel>("UIMazePanel(Clone)");
-        StepUntil(() => maze.grid.GetComponentsInChildren<UIMazePlayerIcon>().Length == 1, 5, "the sailors");
-        StepUntil(() => Request(23904) != null && MazeManager.Instance.AvailCount == 2, 5, "the maze info");
-        Assert.Equal("50", maze.labContents[0].text);
-        UIMazePlayerIcon jack = maze.grid.GetComponentsInChildren<UIMazePlayerIcon>()[0];
-        Assert.Equal(501, jack.SailorData.GetID());
-
-        jack.gameObject.SendMessage("OnClick");
-        maze.btnStart.SendMessage("OnClick");
-        StepUntil(() => Application.loadedLevelName == "Loading" && HTSceneManager.GetInstance().GetWaitScene().GetName() == "MazePlay", 10, "the way to the maze");
-        Assert.Contains("\"mazeId\":1", Request(23900));
-        Assert.Equal(501, MazeManager.Instance.CurSailorID);
-        Assert.Equal(1, MazeManager.Instance.AvailCount);
-        run_.AssertCleanLog();
-    }
-
-    // M1: in the maze scene the sailor sprints on a rush item (27003), turns and walks the maze's
-    // row to its end; the run ends (27004), the result shows the reward and leads back to the ship.
+    // M1: the maze cabin's page shows today's runs (23904) and the sailors who can go; one is picked
+    // and the run started (23900). In the maze scene the sailor sprints on a rush item (27003), turns
+    // and walks the maze's row: its box is opened (27002) and the sailor goes on to the end; the run
+    // ends (27004), the result shows the reward and leads back to the ship.
     [Fact]
     public void AMazeRunIsWalkedToItsEnd()
     {
         run_.Reply(23904, "{\"sc\":0,\"availCount\":2,\"hasBuyCount\":0}");
-        run_.Reply(23900, "{\"sc\":0,\"availCount\":1,\"treasureIds\":[]}");
+        run_.Reply(23900, "{\"sc\":0,\"availCount\":1,\"treasureIds\":[\"t1\"]}");
+        run_.Reply(27002, "{\"sc\":0,\"addCoin\":30}");
         run_.Reply(27003, "{\"sc\":0,\"costInfo\":[{\"type\":30,\"num\":1}]}");
         run_.Reply(27004, "{\"sc\":0,\"addCoin\":50,\"addSailorExp\":20}");
         OpenMazePage(",\"knapsacks\":[{\"type\":30,\"num\":2}]");
         UIMazePanel maze = Find<UIMazePanel>("UIMazePanel(Clone)");
         StepUntil(() => maze.grid.GetComponentsInChildren<UIMazePlayerIcon>().Length == 1 && MazeManager.Instance.AvailCount == 2, 5, "the maze info");
-        maze.grid.GetComponentsInChildren<UIMazePlayerIcon>()[0].gameObject.SendMessage("OnClick");
-        maze.btnStart.SendMessage("OnClick");
+        Assert.Equal("50", maze.labContents[0].text);
+        Tap("SailorGrid/0");
+        Tap("StartButton");
         StepUntil(() => Application.loadedLevelName == "MazePlay" && MazeSceneBuilder.Instance != null, 10, "the maze scene");
+        Assert.Contains("\"mazeId\":1", Request(23900));
+        Assert.Equal(501, MazeManager.Instance.CurSailorID);
         StepFor(0.5);
         MazeControlPanel panel = MazeDocSaver.Instance.controller;
         MazePlayer sailor = MazeSceneBuilder.Instance.playerNode;
 
-        panel.btnRush.SendMessage("OnClick");
+        Tap("RushButton");
         StepUntil(() => KnapsackManager.GetInstance().Get(KnapsackType.MazeRushItem).GetNum() == 1, 5, "the rush item used");
         Assert.Contains("\"type\":30", Request(27003));
         Assert.Equal(string.Format(Text("maze_rush_tag_desc"), 1), panel.btnRush.transform.Find("speedup_num").GetComponent<UILabel>().text);
         StepFor(0.1);
         Assert.Equal(2f, sailor.MoveSpeed);
 
-        // The sailor starts facing off the maze's one row; a right turn faces its end, two cells on.
-        panel.btnRight.SendMessage("OnClick");
+        // The sailor starts facing off the maze's one row; a right turn faces its box and its end.
+        Tap("RightButton");
         StepFor(0.5);
-        panel.btnForward.SendMessage("OnPress", true);
+        Tap("ForwardButton");
+        StepUntil(() => sailor.CurStatus == MazePlayer.Status.normal && Mathf.RoundToInt(sailor.curPosIndex.y) == 1, 5, "the box's cell");
+        // The box touched (a trigger contact, which needs physics) opens and gives its coins.
+        GameObject box = GameObject.Find("box");
+        box.SendMessage("OnTriggerEnter", sailor.GetComponent<BoxCollider>());
+        StepUntil(() => PlayerInfo.GetInstance().GetCoin() == 1030, 5, "the box opened");
+        Assert.Contains("\"treasureId\":\"t1\"", Request(27002));
         StepUntil(() => panel.tipPanel.gameObject.activeSelf, 5, "the run's result");
+        Assert.False(box);
         Assert.True(MazeSceneBuilder.Instance.mapInfo.IsEnd(sailor.curPosIndex));
         Assert.Equal(MazePlayer.Status.happy, sailor.CurStatus);
         Assert.Contains("\"mazeId\":1,\"sailorId\":501", Request(27004));
         Assert.Equal(Text("maze_success_title_tag"), panel.tipPanel.titleName.text);
-        Assert.Equal("50", panel.tipPanel.labMoney.text);
+        // The run's coins with the box's.
+        Assert.Equal("80", panel.tipPanel.labMoney.text);
         Assert.Equal("20", panel.tipPanel.labExp.text);
-        Assert.Equal(1050, PlayerInfo.GetInstance().GetCoin());
+        Assert.Equal(1080, PlayerInfo.GetInstance().GetCoin());
         Assert.Equal(20, MazeManager.Instance.Sailors[501].GetExp());
 
-        panel.tipPanel.btnReturn.SendMessage("OnClick");
+        Tap("ResultPanel/ReturnButton");
         StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 15, "the ship");
         Assert.Equal(-1, MazeManager.Instance.CurSailorID);
         run_.AssertCleanLog();
     }
 
-    // M2: on the maze page's adventure tab (31003: runs left, the log), a sailor is sent out from
+    // M2: on the maze cabin page's adventure tab (31003: runs left, the log), a sailor is sent out from
     // slot 1 (31000): the slot shows him away, and a run is spent.
     [Fact]
     public void ASailorIsSentOnAnAdventure()
     {
         run_.Reply(31003, "{\"sc\":0,\"availCount\":3,\"riskInfo\":[]}");
         run_.Reply(31000, "{\"sc\":0,\"availCount\":2,\"isRisking\":1,\"riskEndTime\":1400003600,\"riskSlot\":1}");
-        UITabsComponent page = OpenMazePage();
-        page.tabs[1].collider.SendMessage("OnClick");
+        OpenMazePage();
+        Tap("AdventureTab");
         AdventureController adventure = Find<AdventureController>("AdventurePanel(Clone)");
         StepUntil(() => Request(31003) != null && AdventureManager.GetInstance().GetAvailCount() == 3, 5, "the adventures");
         AdventureSailorItem slot = adventure.slots[0].GetComponentInChildren<AdventureSailorItem>();
         Assert.Equal(Text("dialog_choose_sailor"), slot.lbAdventure.GetComponent<UILabel>().text);
 
-        slot.gameObject.SendMessage("IconClick");
-        AdventureSailorListController list = Find<AdventureSailorListController>("AdventureSailorListPanel(Clone)");
-        AdventureSailorListItem jack = list.uiGrid.GetComponentInChildren<AdventureSailorListItem>();
-        jack.gameObject.SendMessage("OnSendSailor", jack.gameObject);
+        Tap("AddSailorButton");
+        Tap("AdventureSailorListItem(Clone)/SendButton");
         Assert.Equal(Text("dialog_start_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
-        slot.gameObject.SendMessage("Adventure");
-        ConfirmDlg confirm = Find<ConfirmDlg>("ConfirmDlg(Clone)");
-        confirm.confirmBtn.SendMessage("OnClick");
+        Tap("AdventureButton");
+        Tap("ConfirmDlg(Clone)/ConfirmButton");
         StepUntil(() => AdventureManager.GetInstance().GetAvailCount() == 2, 5, "the sailor sent");
         Assert.Contains("\"sailorId\":501,\"riskSlot\":1", Request(31000));
         Assert.Equal(Text("dialog_cancle_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
@@ -483,35 +469,34 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // D1: the divine page (Navigator 170000) lists the star signs; the player's sign opens its star
+    // D1: the divine cabin's page lists the star signs; the player's sign opens its star
     // map, the current star shows its enemy, and its battle is fought (23800): the win opens the
     // next star and the battle scene follows.
     [Fact]
     public void TheCurrentStarIsFought()
     {
-        run_.Reply(20000, Configs("{\"configId\":\"GameConfigStarSign\",\"configVersion\":1,\"configMD5\":\"sign-1\",\"configContent\":{\"root\":[{\"id\":100,\"astrologyId\":1,\"name\":\"Ram\"}]}},"
+        run_.Reply(20000, Configs(CabinConfigs(2013, "Divine") + ",{\"configId\":\"GameConfigStarSign\",\"configVersion\":1,\"configMD5\":\"sign-1\",\"configContent\":{\"root\":[{\"id\":100,\"astrologyId\":1,\"name\":\"Ram\"}]}},"
             + "{\"configId\":\"GameConfigStar\",\"configVersion\":1,\"configMD5\":\"star-1\",\"configContent\":{\"root\":[{\"id\":101,\"levelType\":0,\"costCoin\":100},{\"id\":102,\"levelType\":0,\"costCoin\":200}]}},"
             + "{\"configId\":\"GameConfigStarEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"starId\":101,\"star\":1,\"level\":3}]}}"));
-        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000,\"starId\":101"));
+        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000,\"starId\":101"), 2013));
         run_.Reply(23800, "{\"sc\":0,\"isWin\":1,\"costCoin\":100}");
-        run_.StartToShip();
-        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+        run_.ToShip();
 
-        NavigatorManager.GetInstance().OpenPage(170000);
-        DivineController divine = Find<DivineController>("DivinePanel(Clone)");
+        OpenCabinPage();
+        DivineController divine = Panel<DivineController>("DivinePanel");
         SignListItemController ram = divine.uiGrid.GetComponentInChildren<SignListItemController>();
         Assert.Equal("100", ram.name);
         Assert.True(ram.currentObj.activeSelf);
-        ram.gameObject.SendMessage("OnSelect");
-        MapStarController map = Find<MapStarController>("MapStarPanel(Clone)");
+        Tap("SignGrid/100");
+        MapStarController map = Panel<MapStarController>("MapStarPanel");
         GameObject star1 = map.transform.Find("Sign_100(Clone)/StarNode_100_101").gameObject;
         Assert.True(star1.transform.Find("Node").gameObject.activeSelf);
         Assert.False(star1.transform.Find("Passed").gameObject.activeSelf);
 
-        map.gameObject.SendMessage("OnSelectNode", star1);
-        NormalStarController fight = Find<NormalStarController>("NormalStarPanel(Clone)");
+        Tap("StarNode_100_101");
+        NormalStarController fight = Panel<NormalStarController>("NormalStarPanel");
         Assert.Equal("3", fight.levelLabel.text);
-        fight.gameObject.SendMessage("OnBattle");
+        Tap("BattleButton");
         StepUntil(() => Application.loadedLevelName == "Loading" && HTSceneManager.GetInstance().GetWaitScene().GetName() == "OnBattle", 10, "the star battle");
         Assert.Contains("\"starId\":101", Request(23800));
         Assert.Equal(102, PlayerInfo.GetInstance().GetStarId());
@@ -519,30 +504,28 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // The maze page (Navigator 180000) of a player with one sailor, Jack (501), more profile fields
+    // The maze cabin's page of a player with one sailor, Jack (501), more profile fields
     // if given, and two mazes; the first is a row of three cells, from its start to its end.
-    UITabsComponent OpenMazePage(string fields = "")
+    void OpenMazePage(string fields = "")
     {
-        run_.Reply(20000, Configs("{\"configId\":\"GameConfigMazeLevel\",\"configVersion\":1,\"configMD5\":\"mazelevel-1\",\"configContent\":{\"root\":[{\"level\":\"1\",\"row\":3,\"column\":3}]}},"
+        run_.Reply(20000, Configs(CabinConfigs(2012, "Maze") + ",{\"configId\":\"GameConfigMazeLevel\",\"configVersion\":1,\"configMD5\":\"mazelevel-1\",\"configContent\":{\"root\":[{\"level\":\"1\",\"row\":3,\"column\":3}]}},"
             + "{\"configId\":\"GameConfigMaze\",\"configVersion\":1,\"configMD5\":\"maze-1\",\"configContent\":{\"root\":["
-            + "{\"id\":1,\"type\":1,\"addCoin\":50,\"addExp\":20,\"timeLimit\":120,\"row\":1,\"column\":3,\"data\":\"[[4,0,5]]\"},"
+            + "{\"id\":1,\"type\":1,\"addCoin\":50,\"addExp\":20,\"timeLimit\":120,\"row\":1,\"column\":3,\"data\":\"[[4,7,5]]\"},"
             + "{\"id\":2,\"type\":2,\"addCoin\":90,\"addExp\":40,\"timeLimit\":90,\"row\":1,\"column\":3,\"data\":\"[[4,1,5]]\"}]}}"));
-        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000" + fields).Replace("\"sailors\":[]", "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":1,\"dreamWork\":99}]"));
-        run_.StartToShip();
-        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000" + fields), 2012).Replace("\"sailors\":[]", "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":1,\"dreamWork\":99}]"));
+        run_.ToShip();
 
-        NavigatorManager.GetInstance().OpenPage(180000);
+        OpenCabinPage();
         StepUntil(() => Find<UIMazePanel>("UIMazePanel(Clone)") != null, 5, "the maze page");
-        return Find<UITabsComponent>("UIMazeTabPanel(Clone)");
     }
 
-    // The ship's fishing spots (Navigator 100000) with their ranks; spot 1's champion last week
-    // is the player, and a round there has that many bullets.
+    // The fish cabin's fishing spots with their ranks; spot 1's champion last week is the player, and
+    // a round there has that many bullets.
     FishSceneItemController OpenFishingSpots(int bullets)
     {
-        run_.Reply(20000, Configs("{\"configId\":\"GameConfigFish\",\"configVersion\":1,\"configMD5\":\"fish-1\",\"configContent\":{\"root\":[{\"sceneId\":1,\"id\":2,\"score\":10,\"genRate\":1,\"caughtRate\":1}]}}")
-            .Replace("{\"sceneId\":1}", "{\"sceneId\":1,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30}"));
-        run_.Reply(20004, Profile("\"coin\":1000,\"coinCapacity\":5000"));
+        run_.Reply(20000, Configs(CabinConfigs(2006, "Fish") + ",{\"configId\":\"GameConfigFish\",\"configVersion\":1,\"configMD5\":\"fish-1\",\"configContent\":{\"root\":[{\"sceneId\":1,\"id\":2,\"score\":10,\"genRate\":1,\"caughtRate\":1}]}}")
+            .Replace("{\"sceneId\":1}", "{\"sceneId\":1,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30,\"cannonCd\":0.5}"));
+        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000"), 2006));
         string infos = "", rewards = "";
         for (int id = 1; id <= 4; id++)
         {
@@ -551,15 +534,36 @@ public class LeisureJobsTests : IDisposable
         }
         run_.Reply(22200, "{\"sc\":0,\"infos\":[" + infos + "],\"rewards\":[" + rewards + "]}");
         run_.Reply(22201, "{\"sc\":0,\"id\":\"F1\",\"availableFishTimes\":1}");
-        run_.StartToShip();
-        StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship taking touches");
+        run_.ToShip();
 
-        NavigatorManager.GetInstance().OpenPage(100000);
-        FishUIPanelController panel = Find<FishUIPanelController>("FishPanel(Clone)");
+        OpenCabinPage();
+        FishUIPanelController panel = Panel<FishUIPanelController>("FishPanel");
         StepUntil(() => Request(22200) != null && panel.container_.GetComponentsInChildren<FishSceneItemController>().Length == 4, 5, "the spots");
         FishSceneItemController spot = panel.container_.GetComponentsInChildren<FishSceneItemController>()[0];
         StepUntil(() => spot.center.bestScoreTxt.text == "120", 5, "the spot's ranks");
         return spot;
+    }
+
+    // A feature cabin of that name id and model, and the area's version that opens every page (260).
+    string CabinConfigs(int id, string model)
+    {
+        run_.Reply(300, "{\"sc\":0,\"areaList\":[{\"areaId\":1,\"areaName\":\"Harbour\",\"status\":1,\"host\":\"127.0.0.1\",\"port\":" + run_.server_.Port + ",\"version\":260}]}");
+        return Config("GameConfigCabinName", "[{\"id\":" + id + ",\"type\":201,\"name\":\"" + model + "\",\"level\":1}]")
+            + "," + Config("GameConfigCabin", "[{\"type\":201,\"level\":1,\"coinCapacity\":1000},{\"type\":201,\"level\":2,\"coinCapacity\":2000}]");
+    }
+
+    // The player's profile with that feature cabin in the first business slot, its coins just collected.
+    static string WithCabin(string profile, int id)
+    {
+        return profile.Replace("\"cabins\":[{\"index\":0,\"state\":4}]", "\"cabins\":[{\"index\":0,\"state\":4},{\"index\":100,\"state\":4,\"cabinNameId\":" + id
+            + ",\"level\":1,\"profitsStatTime\":1400000000}]");
+    }
+
+    // A tap on the feature cabin (the first business slot), then on its panel's feature button.
+    static void OpenCabinPage()
+    {
+        Tap("Business0");
+        Tap("BusinessCabinPanel(Clone)/ExtraButton");
     }
 
     // The config sync's reply (20000): the shipped configs and these.
