@@ -182,7 +182,7 @@ public static class Program
             return;
         }
         KeyCode key;
-        if (Enum.TryParse(line, out key) && Enum.IsDefined(typeof(KeyCode), key))
+        if (!char.IsDigit(line[0]) && Enum.TryParse(line, out key) && Enum.IsDefined(typeof(KeyCode), key))
         {
             Engine.KeysDown.Add(key);
         }
@@ -221,16 +221,18 @@ public static class Program
         return answers;
     }
 
-    // The phone's keyboard: the shown field of that name is selected, takes the text and is left. False when it is no field.
+    // The phone's keyboard: the shown field of that name is selected, takes the text in place of what it held and is
+    // left. False when it is no field.
     public static bool Type(string name, string text)
     {
         GameObject field = GameObject.Find(name);
-        if (field == null || field.GetComponent<UIInput>() == null)
+        UIInput input = field != null ? field.GetComponent("UIInput") as UIInput : null;
+        if (input == null)
         {
             return false;
         }
         UICamera.selectedObject = field;
-        field.SendMessage("OnInput", text);
+        field.SendMessage("OnInput", new string('\b', input.text.Length) + text);
         UICamera.selectedObject = null;
         return true;
     }

@@ -110,7 +110,7 @@ public class StartTests : IDisposable
 
         // The portraits offered: the third is taken; then the name is typed over the one offered.
         Tap("Grid/3");
-        Type("NameInput", new string('\b', create.nameUIInput.label.text.Length) + "Anne");
+        Type("NameInput", "Anne");
         Assert.Equal("Anne", create.nameUIInput.label.text);
         Tap("PlayButton");
 
