@@ -56,6 +56,7 @@ public static class Program
             ["UIManager"] = new[] { "UIManager" },
             ["BaseUIPanel"] = new[] { "BaseUIPanelController", "PlayerInfoController" },
             ["CabinManager"] = new[] { "CabinManager" },
+            ["DriftBottle"] = new[] { "ShipDriftBottleEvent" },
         },
         ["OnBattle"] = new Dictionary<string, string[]>
         {
@@ -77,6 +78,7 @@ public static class Program
         {
             ["UIManager"] = new[] { "UIManager" },
             ["FriendPeepUIPanel"] = new[] { "FriendPeepUIPanelController" },
+            ["FriendPlayerInfo"] = new[] { "FriendPlayerInfoController" },
             ["CabinManager"] = new[] { "CabinManager" },
         },
         ["PlotScene"] = new Dictionary<string, string[]>

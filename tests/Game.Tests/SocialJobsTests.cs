@@ -15,18 +15,18 @@ public class SocialJobsTests : IDisposable
 		run_.Dispose();
 	}
 
-	// The friend panel (it opens on its message tab), on the tab of that button, once its three
-	// tabs are built.
-	static FriendTabController FriendTab(BaseUIPanelController hud, Func<FriendTabController, GameObject> button)
+	// The friend panel tapped open from the HUD (on its message tab), once its three tabs are
+	// built; then the tab of that name tapped.
+	static FriendTabController FriendTab(string tab)
 	{
-		hud.OnFriend();
-		FriendTabController tab = Panel<FriendTabController>("FriendTabPanel");
-		StepUntil(() => tab.GetComponentsInChildren<FriendRequestController>(true).Length == 1, 5, "the panel's tabs");
-		if (button != null)
+		Tap("FriendButton");
+		FriendTabController panel = Panel<FriendTabController>("FriendTabPanel");
+		StepUntil(() => panel.GetComponentsInChildren<FriendRequestController>(true).Length == 1, 5, "the panel's tabs");
+		if (tab != null)
 		{
-			tab.SendMessage("OnTab", button(tab));
+			Tap(tab);
 		}
-		return tab;
+		return panel;
 	}
 
 	// The chat lines shown, oldest first (the rows are named downwards).
@@ -36,36 +36,38 @@ public class SocialJobsTests : IDisposable
 			.Select(r => Text(r.nameTrans) + Text(r.contentTrans)).ToArray();
 	}
 
-	// F1: the friend tab lists the server's friends (sorted by level); a row collects the stamina
-	// a friend sent (22008), sends stamina (22007) and, confirmed, deletes the friend (22006).
+	// F1: the friend tab lists the server's friends (sorted by level); the first row's stamina
+	// button collects the stamina that friend sent (22008), then sends stamina (22007); the friend
+	// is deleted, confirmed (22006).
 	[Fact]
 	public void FriendListCollectsSendsAndDeletes()
 	{
 		run_.Reply(22001, "{\"sc\":0,\"friends\":[" +
-			"{\"id\":12,\"gpId\":\"8002\",\"name\":\"Rook\",\"level\":4,\"pp1\":0,\"pp2\":1}," +
-			"{\"id\":11,\"gpId\":\"8001\",\"name\":\"Bess\",\"level\":7,\"arenaRank\":3,\"hp\":120,\"pp1\":0,\"pp2\":0}]}");
+			"{\"id\":12,\"gpId\":\"8002\",\"name\":\"Rook\",\"level\":4,\"pp1\":0,\"pp2\":0}," +
+			"{\"id\":11,\"gpId\":\"8001\",\"name\":\"Bess\",\"level\":7,\"arenaRank\":3,\"hp\":120,\"pp1\":0,\"pp2\":1}]}");
 		run_.Reply(22008, "{\"sc\":0,\"addPp\":5}");
 		run_.Reply(22007, "{\"sc\":0}");
 		run_.Reply(22006, "{\"sc\":0}");
-		FriendController list = FriendTab(run_.ToShip(), t => t.friendObj).GetComponentInChildren<FriendController>();
+		run_.ToShip();
+		FriendController list = FriendTab("FriendTab").GetComponentInChildren<FriendController>();
 		StepUntil(() => list.GetComponentsInChildren<FriendListItemController>().Length == 2, 5, "the friend rows");
 		FriendListItemController[] rows = list.GetComponentsInChildren<FriendListItemController>();
 		Assert.Equal(new[] { "Bess", "Rook" }, rows.Select(r => Text(r.nameTrans)));
 		Assert.Equal(new[] { "7", "3", "120" }, new[] { Text(rows[0].levelTrans), Text(rows[0].arenaTrans), Text(rows[0].hpTrans) });
-		Assert.Equal("dialog_button_get_pp", Text(rows[1].getPpLabelTrans));
+		Assert.Equal("dialog_button_get_pp", Text(rows[0].getPpLabelTrans));
 
 		int pp = PlayerInfo.GetInstance().GetPhysicalPower();
-		rows[1].SendMessage("OnPeep");
-		StepUntil(() => Text(rows[1].getPpLabelTrans) == "dialog_button_send_pp", 5, "the stamina collected");
+		Tap("PpButton");
+		StepUntil(() => Text(rows[0].getPpLabelTrans) == "dialog_button_send_pp", 5, "the stamina collected");
 		Assert.Equal(pp + 5, PlayerInfo.GetInstance().GetPhysicalPower());
-		Assert.Contains("\"id\":12", run_.Requests(22008).Single());
+		Assert.Contains("\"id\":11", run_.Requests(22008).Single());
 
-		rows[0].SendMessage("OnPeep");
+		Tap("PpButton");
 		StepUntil(() => run_.Requests(22007).Length == 1, 5, "the stamina sent");
 		Assert.Contains("\"id\":11", run_.Requests(22007)[0]);
 
-		rows[0].SendMessage("OnDelete");
-		Panel<UIConfirmController>("UIConfirmPanel").SendMessage("OnConfirm");
+		Tap("DeleteButton");
+		Tap("EnterButton");
 		StepUntil(() => list.GetComponentsInChildren<FriendListItemController>().Length == 1, 5, "the row deleted");
 		Assert.Contains("\"id\":11", run_.Requests(22006).Single());
 		Assert.Equal("Rook", Text(list.GetComponentInChildren<FriendListItemController>().nameTrans));
@@ -74,7 +76,7 @@ public class SocialJobsTests : IDisposable
 	}
 
 	// F2: the request tab shows the player's id; an id typed is asked as a friend (22003); the
-	// requests received are listed, one accepted (22004), one rejected (22005).
+	// requests received are listed, one accepted (22004), the other rejected (22005).
 	[Fact]
 	public void FriendRequestsAddAcceptAndReject()
 	{
@@ -82,20 +84,22 @@ public class SocialJobsTests : IDisposable
 		run_.Reply(22003, "{\"sc\":0}");
 		run_.Reply(22004, "{\"sc\":0}");
 		run_.Reply(22005, "{\"sc\":0}");
-		FriendRequestController requests = FriendTab(run_.ToShip(), t => t.requestObj).GetComponentInChildren<FriendRequestController>();
+		run_.ToShip();
+		FriendRequestController requests = FriendTab("RequestTab").GetComponentInChildren<FriendRequestController>();
 		Assert.Equal("7001", Text(requests.gpIdTrans));
 		StepUntil(() => requests.uiGrid.GetComponentsInChildren<FriendRequestListItemController>().Length == 2, 5, "the requests");
 		FriendRequestListItemController[] rows = requests.uiGrid.GetComponentsInChildren<FriendRequestListItemController>();
 		Assert.Equal(new[] { "Hawk", "Gull" }, rows.Select(r => Text(r.nameTrans)));
 
-		TypeText(requests.gpIdUIInput, "8005");
-		requests.SendMessage("OnAdd");
+		Type("gpIdUIInput", "8005");
+		Tap("AddButton");
 		StepUntil(() => requests.gpIdUIInput.label.text == "dialog_friend_add_input_notify", 5, "the request sent");
 		Assert.Contains("\"fGpId\":\"8005\"", run_.Requests(22003).Single());
 
-		rows[0].SendMessage("OnEnter");
-		rows[1].SendMessage("OnDelete");
-		StepUntil(() => requests.uiGrid.GetComponentsInChildren<FriendRequestListItemController>().Length == 0, 5, "the requests answered");
+		Tap("AcceptButton");
+		StepUntil(() => requests.uiGrid.GetComponentsInChildren<FriendRequestListItemController>().Length == 1, 5, "the request accepted");
+		Tap("RejectButton");
+		StepUntil(() => requests.uiGrid.GetComponentsInChildren<FriendRequestListItemController>().Length == 0, 5, "the request rejected");
 		Assert.Contains("\"id\":21", run_.Requests(22004).Single());
 		Assert.Contains("\"id\":22", run_.Requests(22005).Single());
 		run_.AssertCleanLog();
@@ -109,43 +113,42 @@ public class SocialJobsTests : IDisposable
 		run_.Reply(22100, "{\"sc\":0,\"msgList\":[{\"id\":31,\"fromName\":\"Hawk\",\"fromGpId\":\"8003\",\"time\":1400000000,\"msg\":\"Fair winds\",\"type\":4}]}");
 		run_.Reply(22101, "{\"sc\":0}");
 		run_.Reply(22102, "{\"sc\":0}");
-		FriendMsgController mail = FriendTab(run_.ToShip(), null).GetComponentInChildren<FriendMsgController>();
+		run_.ToShip();
+		FriendMsgController mail = FriendTab(null).GetComponentInChildren<FriendMsgController>();
 		StepUntil(() => mail.uiGrid.GetComponentsInChildren<FriendMsgListItemController>().Length == 1, 5, "the mail");
 		FriendMsgListItemController row = mail.uiGrid.GetComponentInChildren<FriendMsgListItemController>();
 		Assert.Equal(new[] { "Hawk", "Fair winds" }, new[] { Text(row.nameTrans), Text(row.contentTrans) });
-		Assert.True(row.replyObj.activeSelf);
 
-		row.SendMessage("OnReply");
+		Tap("ReplyButton");
 		FriendSendMsgController send = Panel<FriendSendMsgController>("FriendSendMsgPanel");
 		Assert.Equal("dialog_label_receiver: Hawk", Text(send.titleTrans));
-		TypeText(send.contentUIInput, "Ahoy");
-		send.SendMessage("OnSend");
+		Type("contentUIInput", "Ahoy");
+		Tap("SendButton");
 		StepUntil(() => send == null, 5, "the reply sent");
 		Assert.Contains("\"toGpId\":\"8003\",\"toName\":\"Hawk\",\"content\":\"Ahoy\"", run_.Requests(22101).Single());
 
-		row.SendMessage("OnDelete");
-		Panel<UIConfirmController>("UIConfirmPanel").SendMessage("OnConfirm");
+		Tap("DeleteButton");
+		Tap("EnterButton");
 		StepUntil(() => mail.uiGrid.GetComponentsInChildren<FriendMsgListItemController>().Length == 0, 5, "the mail deleted");
 		Assert.Contains("\"id\":31", run_.Requests(22102).Single());
 		run_.AssertCleanLog();
 	}
 
-	// F5: the drift bottle on the ship (an object of the ship's scene, placed as it held it)
-	// sparkles while friends' help waits; tapped, it shows the tributes (22906), and the one a
-	// friend helped is collected (22908): its reward is the player's, the bottle goes still.
+	// F5: the drift bottle on the ship sparkles while friends' help waits; tapped, it shows the
+	// tributes (22906), and the one a friend helped is tapped and collected (22908): its reward is
+	// the player's, the bottle goes still.
 	[Fact]
 	public void DriftBottleTributeIsCollected()
 	{
-		string tributes = "{\"sc\":0,\"availHelpTaCount\":2,\"data\":[{\"id\":41,\"type\":1,\"num\":2,\"state\":1},{\"id\":42,\"type\":1,\"num\":1,\"state\":0}]}";
-		run_.Reply(22906, tributes);
+		run_.Reply(22906, "{\"sc\":0,\"availHelpTaCount\":2,\"data\":[{\"id\":41,\"type\":1,\"num\":2,\"state\":1},{\"id\":42,\"type\":1,\"num\":1,\"state\":0}]}");
 		run_.Reply(22908, "{\"sc\":0,\"addMoney\":30}");
 		run_.ToShip();
-		ShipDriftBottleEvent bottle = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Ship/DriftBottle"))).GetComponent<ShipDriftBottleEvent>();
+		ShipDriftBottleEvent bottle = Find<ShipDriftBottleEvent>("DriftBottle");
 		StepFor(0.2);
 		Assert.True(bottle.particle.activeSelf);
 		Assert.False(bottle.anim.isStop);
 
-		bottle.SendMessage("OnClickEvent");
+		Tap("DriftBottle");
 		MySocialTabController social = Panel<MySocialTabController>("MySocialTabPanel");
 		FriendTributeController tribute = social.GetComponentInChildren<FriendTributeController>();
 		StepUntil(() => tribute.GetComponentsInChildren<FriendTributeItem>().Length == 2, 5, "the tributes");
@@ -155,8 +158,7 @@ public class SocialJobsTests : IDisposable
 		Assert.Equal(new[] { true, false }, items.Select(i => i.imageBtn.isEnabled));
 
 		int money = PlayerInfo.GetInstance().GetMoney();
-		items[0].SendMessage("OnClick");
-		items[1].SendMessage("OnClick");
+		Tap("FriendTributeItem(Clone)");
 		StepUntil(() => !items[0].imageBtn.isEnabled, 5, "the tribute collected");
 		Assert.Contains("\"productId\":41", run_.Requests(22908).Single());
 		Assert.Equal(money + 30, PlayerInfo.GetInstance().GetMoney());
@@ -172,23 +174,22 @@ public class SocialJobsTests : IDisposable
 	public void ScreenshotShareThroughFacebookFails()
 	{
 		run_.Reply(304, "{\"sc\":0,\"openSocial\":1}");
-		SocialController button = run_.ToShip().GetComponentInChildren<SocialController>();
-		Assert.True(button.gameObject.activeInHierarchy);
-		button.SendMessage("OnFeed");
+		run_.ToShip();
+		Tap("SocialButton");
 		SocialShareController share = Panel<SocialShareController>("SocialSharePanel");
 		Assert.Equal(new[] { Screen.width, Screen.height }, new[] { share.shareTex_.mainTexture.width, share.shareTex_.mainTexture.height });
 		Assert.Equal("dialog_default_share_in_cabin", share.input_.text);
 		Assert.True(share.fShareTrans.gameObject.activeSelf && share.vkShareTrans.gameObject.activeSelf);
 
 		// Not signed in to FB: the tap signs in, the panel stays and nothing is posted.
-		share.SendMessage("OnShare", share.fShareTrans.gameObject);
+		Tap("FBButton");
 		StepUntil(() => FB.IsLoggedIn, 5, "the FB sign-in");
 		StepFor(0.2);
 		Assert.True(share != null);
 		Assert.DoesNotContain(run_.LogLines(), l => l.StartsWith("text is "));
 
 		int[] purse = { PlayerInfo.GetInstance().GetCoin(), PlayerInfo.GetInstance().GetMoney() };
-		share.SendMessage("OnShare", share.fShareTrans.gameObject);
+		Tap("FBButton");
 		WeakTipController tip = Panel<WeakTipController>("WeakTipPanel");
 		Assert.Equal("dialog_social_sharing_fail_notify", Text(tip.descTrans));
 		Assert.Contains("text is dialog_default_share_in_cabin", run_.LogLines());
@@ -208,32 +209,33 @@ public class SocialJobsTests : IDisposable
 		run_.Reply(23200, "{\"sc\":0,\"chat\":[{\"id\":\"c1\",\"fromGpId\":\"8001\",\"fromName\":\"Bess\",\"fromLevel\":7,\"content\":\"Ahoy all\",\"type\":1,\"time\":1400000000}," +
 			"{\"id\":\"c2\",\"content\":\"Storm ahead\",\"type\":3,\"time\":1400000001}]}");
 		run_.Reply(23201, "{\"sc\":0}");
-		run_.ToShip().OnChat();
+		run_.ToShip();
+		Tap("ChatButton");
 		ChatController chat = Panel<ChatController>("ChatPanel");
 		StepUntil(() => ChatRows(chat).Length == 2, 5, "the chat pulled");
 		Assert.Equal(new[] { "Bess:Ahoy all", "Storm ahead" }, ChatRows(chat));
 
-		chat.SendMessage("OnSystem", chat.tabObjs[2]);
+		Tap("SystemTab");
 		Assert.Equal(new[] { "Storm ahead" }, ChatRows(chat));
 		Assert.False(chat.chatObject.activeSelf);
-		chat.SendMessage("OnUnion", chat.tabObjs[1]);
+		Tap("UnionTab");
 		Assert.Equal(new[] { "Storm ahead" }, ChatRows(chat));
 
-		chat.SendMessage("OnWorld", chat.tabObjs[0]);
+		Tap("WorldTab");
 		Assert.True(chat.chatObject.activeSelf);
-		TypeText(chat.chatUIInput, "Fair winds");
-		chat.SendMessage("OnChat");
+		Type("chatUIInput", "Fair winds");
+		Tap("SendButton");
 		Assert.Equal("Captain Finn:Fair winds", ChatRows(chat).Last());
 		StepUntil(() => run_.Requests(23201).Length == 1, 5, "the line sent");
 		Assert.Contains("\"fromName\":\"Captain Finn\"", run_.Requests(23201)[0]);
 		Assert.Contains("\"content\":\"Fair winds\"", run_.Requests(23201)[0]);
 
-		ChatterListItemController bess = chat.chatterGrid.GetComponentsInChildren<ChatterListItemController>().Single(c => Text(c.nameTrans) == "Bess");
-		bess.SendMessage("OnShow", bess.gameObject);
-		Panel<ChatterWidgetController>("ChatterWidgetPanel").SendMessage("OnPrivateChat");
+		Assert.Equal("Bess", Text(chat.chatterGrid.GetComponentInChildren<ChatterListItemController>().nameTrans));
+		Tap("ChatterListItem(Clone)");
+		Tap("PrivateChatButton");
 		Assert.Contains("Bess", Text(chat.nameTrans));
-		TypeText(chat.chatUIInput, "Hi");
-		chat.SendMessage("OnChat");
+		Type("chatUIInput", "Hi");
+		Tap("SendButton");
 		StepUntil(() => run_.Requests(23201).Length == 2, 5, "the private line sent");
 		Assert.Contains("\"toGpId\":\"8001\"", run_.Requests(23201)[1]);
 		run_.AssertCleanLog();
@@ -363,31 +365,40 @@ public class SocialJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// F4 (from BU1's champion view): the champion's ship is visited: asked (22900), the
-	// friends loaded first (22001), the peep scene shows that player's ship; "return" sails home.
+	// F4: from the drift bottle's log (22904), the ship of a player who liked the player's is
+	// visited (22900, the friends loaded first: 22001): the peep scene shows that player's profile;
+	// the player likes it back (22903: the count the server gives), asks the stranger as a friend
+	// (22003), and sails home.
 	[Fact]
-	public void ChampionShipIsVisitedAndLeft()
+	public void LoggedPlayerShipIsVisitedLikedAndLeft()
 	{
-		run_.Reply(24002, "{\"sc\":0,\"session\":3,\"signUpCount\":11,\"champion\":{\"level\":30,\"name\":\"Morgan\",\"nobility\":1,\"gpId\":\"8009\"}}");
-		run_.Reply(22900, "{\"sc\":0,\"availPraisedCount\":1,\"gpId\":\"8009\",\"name\":\"Morgan\",\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
+		run_.Reply(22904, "{\"sc\":0,\"logs\":[{\"type\":4,\"fName\":\"Morgan\",\"fGpId\":\"8009\",\"createAt\":1399990000}]}");
 		run_.Reply(22001, "{\"sc\":0,\"friends\":[]}");
+		run_.Reply(22900, "{\"sc\":0,\"gpId\":\"8009\",\"name\":\"Morgan\",\"nobilityLevel\":1,\"praiseCount\":3,\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
+		run_.Reply(22903, "{\"sc\":0,\"praiseCount\":4}");
+		run_.Reply(22003, "{\"sc\":0}");
 		run_.ToShip();
-		NavigatorManager.GetInstance().OpenPage(320000);
-		UITabsComponent budo = Panel<UITabsComponent>("BudoTabPanel");
-		StepUntil(() => budo.GetComponentInChildren<BudoIntroController>() != null, 5, "the intro tab");
-		BudoIntroController intro = budo.GetComponentInChildren<BudoIntroController>();
-		StepUntil(() => intro.nameLabel.text == "Morgan", 5, "the champion");
-
-		intro.viewBtnObj.SendMessage("OnClick");
-		Panel<ConfirmDlg>("ConfirmDlg").confirmBtn.SendMessage("OnClick");
-		StepUntil(() => Application.loadedLevelName == "FriendPeep" && Find<FriendPeepUIPanelController>("FriendPeepUIPanel") != null, 10, "the champion's ship");
-		Assert.All(run_.Requests(22900), r => Assert.Contains("\"fGpId\":\"8009\"", r));
+		Tap("DriftBottle");
+		Tap("LogTab");
+		Tap("VisitButton");
+		StepUntil(() => Application.loadedLevelName == "FriendPeep" && Find<FriendPlayerInfoController>("FriendPlayerInfo") != null, 10, "the player's ship");
+		Assert.Contains("\"fGpId\":\"8009\"", run_.Requests(22900).Single());
 		Assert.Single(run_.Requests(22001));
-		Assert.True(FriendManager.GetInstance().IsFriendPeepMode());
 		Assert.Equal("Morgan", FriendManager.GetInstance().GetFriendPlayerInfo().GetUserName());
+		FriendPlayerInfoController profile = Find<FriendPlayerInfoController>("FriendPlayerInfo");
+		StepFor(0.2);
+		Assert.Equal("3", profile.likeCountLabel.text);
+		Assert.False(profile.infoObject.activeSelf);
 
-		StepFor(1);
-		Find<FriendPeepUIPanelController>("FriendPeepUIPanel").SendMessage("OnReturn");
+		Tap("LikeButton");
+		StepUntil(() => profile.likedObject.activeSelf, 5, "the like");
+		Assert.Contains("\"fGpId\":\"8009\"", run_.Requests(22903).Single());
+		Assert.Equal("4", profile.likeCountLabel.text);
+		Tap("AddButton");
+		Assert.Equal("dialog_friend_add_notify", Text(Panel<WeakTipController>("WeakTipPanel").descTrans));
+		Assert.Contains("\"fGpId\":\"8009\"", run_.Requests(22003).Single());
+
+		Tap("ReturnButton");
 		StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance() != null && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 10, "home");
 		Assert.False(FriendManager.GetInstance().IsFriendPeepMode());
 		run_.AssertCleanLog();
