@@ -29,6 +29,16 @@ public class SocialJobsTests : IDisposable
 		return panel;
 	}
 
+	// The budo cabin's feature page (its navigator, 320000, as the cabin's panel opens it), once its
+	// intro tab is up.
+	static UITabsComponent Budo()
+	{
+		NavigatorManager.GetInstance().OpenPage(320000);
+		UITabsComponent budo = Panel<UITabsComponent>("BudoTabPanel");
+		StepUntil(() => budo.GetComponentInChildren<BudoIntroController>() != null, 5, "the intro tab");
+		return budo;
+	}
+
 	// The chat lines shown, oldest first (the rows are named downwards).
 	static string[] ChatRows(ChatController chat)
 	{
@@ -241,36 +251,48 @@ public class SocialJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// G1: without a guild (23303 answers none) the guild panel shows the rank list (23301): each
-	// guild's rank, name, leader and members; one is viewed (23303 with its id) and applied to
-	// (23304).
+	// G1: without a guild (23303 answers none) the guild panel's rank tab shows the rank list
+	// (23301): each guild's rank, name, leader and members; one is viewed (23303 with its id); a
+	// name searched (23302) lists the guilds found, and one is applied to (23304).
 	[Fact]
-	public void GuildRankListViewAndApply()
+	public void GuildRankListViewSearchAndApply()
 	{
 		run_.Reply(23303, "[{\"sc\":0},{\"sc\":0,\"id\":\"s2\",\"name\":\"Gulls\",\"fame\":900,\"rank\":2,\"count\":12,\"maxCount\":30,\"des\":\"We fly\"}]");
-		run_.Reply(23301, "{\"sc\":0,\"tc\":1400000000,\"societys\":[{\"id\":\"s1\",\"name\":\"Krakens\",\"rank\":1,\"fame\":1200,\"societyLordName\":\"Morgan\",\"memberNum\":20,\"maxMemberNum\":30}," +
+		string krakens = "{\"id\":\"s1\",\"name\":\"Krakens\",\"rank\":1,\"fame\":1200,\"societyLordName\":\"Morgan\",\"memberNum\":20,\"maxMemberNum\":30}";
+		run_.Reply(23301, "{\"sc\":0,\"tc\":1400000000,\"societys\":[" + krakens + "," +
 			"{\"id\":\"s2\",\"name\":\"Gulls\",\"rank\":2,\"fame\":900,\"societyLordName\":\"Anne\",\"memberNum\":12,\"maxMemberNum\":30}]}");
+		run_.Reply(23302, "{\"sc\":0,\"societys\":[" + krakens + "]}");
 		run_.Reply(23304, "{\"sc\":0}");
-		run_.ToShip().OnEnterSociety();
+		run_.ToShip();
+		Tap("SocietyButton");
 		SocietyController society = Panel<SocietyController>("UISociety");
 		// The answer (no guild) puts the panel on its create page first.
 		StepUntil(() => run_.Requests(23303).Length == 1, 5, "my guild asked");
 		StepFor(0.5);
-		society.btnSocietyRank.SendMessage("OnClick");
+		Tap("RankTab");
 		SocietyRankController ranks = society.GetComponentInChildren<SocietyRankController>();
 		StepUntil(() => ranks.GetComponentsInChildren<SocietyRankItem>().Length == 2, 5, "the rank list");
 		SocietyRankItem[] rows = ranks.GetComponentsInChildren<SocietyRankItem>();
 		Assert.Equal(new[] { "1 Krakens Morgan 20/30", "2 Gulls Anne 12/30" },
 			rows.Select(r => r.labSocietyRank.text + " " + r.labSocietyName.text + " " + r.labSocietyOwnerName.text + " " + r.labSocietyCounter.text));
 
-		rows[1].btnSocietyView.SendMessage("OnClick");
+		Tap("2/btnSocietyView");
 		SocietyInfoViewer viewer = Panel<SocietyInfoViewer>("UISocietyInfoPanel");
 		Assert.Contains("\"societyId\":\"s2\"", run_.Requests(23303)[1]);
 		Assert.Equal(new[] { "Gulls", "900", "We fly" }, new[] { viewer.societyName.text, viewer.labFame.text, viewer.labDesc.text });
+		Tap("UISocietyInfoPanel(Clone)/btnClose");
+		StepUntil(() => viewer == null, 5, "the guild's info closed");
 
-		rows[1].btnSocietyRequest.SendMessage("OnClick");
+		Tap("SearchTab");
+		Type("labInput", "Kra");
+		Tap("SearchButton");
+		SocietySearchController search = society.societySearchPanel.GetComponent<SocietySearchController>();
+		StepUntil(() => search.GetComponentsInChildren<SocietyRankItem>().Length == 2, 5, "the guilds found");
+		Assert.Contains("\"name\":\"Kra\"", run_.Requests(23302).Single());
+		Assert.Equal("Krakens", search.GetComponentsInChildren<SocietyRankItem>().Single(r => r.name == "1").labSocietyName.text);
+		Tap("1/btnSocietyRequest");
 		StepUntil(() => run_.Requests(23304).Length == 1, 5, "the application");
-		Assert.Contains("\"societyId\":\"s2\"", run_.Requests(23304)[0]);
+		Assert.Contains("\"societyId\":\"s1\"", run_.Requests(23304)[0]);
 		run_.AssertCleanLog();
 	}
 
@@ -283,7 +305,8 @@ public class SocialJobsTests : IDisposable
 		run_.ReplyConfigs(Config("GameConfigSocietyBadge", "[{\"id\":3},{\"id\":5,\"currencyType\":2,\"currency\":100}]"));
 		run_.Reply(23303, "{\"sc\":0}");
 		run_.Reply(23300, "{\"sc\":0,\"id\":\"s9\",\"name\":\"Otters\",\"societyDuty\":0,\"count\":1,\"maxCount\":20}");
-		run_.ToShip().OnEnterSociety();
+		run_.ToShip();
+		Tap("SocietyButton");
 		SocietyController society = Panel<SocietyController>("UISociety");
 		StepUntil(() => run_.Requests(23303).Length == 1, 5, "my guild asked");
 		StepFor(0.5);
@@ -292,10 +315,10 @@ public class SocialJobsTests : IDisposable
 		Transform badges = create.logoPrefab.transform.parent;
 		Assert.Equal(new[] { "3" }, badges.Cast<Transform>().Where(b => b != create.logoPrefab.transform).Select(b => b.name));
 
-		TypeText(create.inputName, "Otters");
-		TypeText(create.inputDesc, "We swim");
-		badges.Find("3").SendMessage("OnClick");
-		create.btnCreate.SendMessage("OnClick");
+		Type("inputName", "Otters");
+		Type("inputDesc", "We swim");
+		Tap("Logos/3");
+		Tap("btnCreate");
 		StepUntil(() => society.societyManagerPanel.activeSelf, 5, "my guild shown");
 		Assert.Contains("\"name\":\"Otters\",\"logo\":3", run_.Requests(23300).Single());
 		Assert.Contains("\"des\":\"We swim\"", run_.Requests(23300)[0]);
@@ -314,7 +337,8 @@ public class SocialJobsTests : IDisposable
 		run_.Reply(23303, "{\"sc\":0,\"id\":\"s1\",\"name\":\"Krakens\",\"fame\":1200,\"rank\":1,\"count\":2,\"maxCount\":30,\"societyDuty\":2,\"members\":[" +
 			"{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"type\":2,\"level\":1,\"fame\":10},{\"gpId\":\"8009\",\"name\":\"Morgan\",\"type\":0,\"level\":30,\"fame\":900}]}");
 		run_.Reply(23309, "{\"sc\":0}");
-		run_.ToShip().OnEnterSociety();
+		run_.ToShip();
+		Tap("SocietyButton");
 		SocietyController society = Panel<SocietyController>("UISociety");
 		SocietyManagerController mine = society.societyManagerPanel.GetComponent<SocietyManagerController>();
 		StepUntil(() => society.societyManagerPanel.activeSelf && mine.societyName.text == "Krakens", 5, "my guild");
@@ -324,8 +348,8 @@ public class SocialJobsTests : IDisposable
 		Assert.Equal(new[] { "30", "1" }, members.Select(m => m.labLv.text));
 		Assert.False(society.societyCreatePanel.activeSelf);
 
-		mine.btnQuit.SendMessage("OnClick");
-		Panel<UIConfirmController>("UIConfirmPanel").SendMessage("OnConfirm");
+		Tap("btnQuit");
+		Tap("EnterButton");
 		StepUntil(() => society.societyCreatePanel.activeSelf, 5, "the guild left");
 		Assert.Contains("\"societyId\":\"s1\"", run_.Requests(23309).Single());
 		Assert.False(SocietyManager.GetInstance().IsJoinSociety());
@@ -344,19 +368,15 @@ public class SocialJobsTests : IDisposable
 			"\"champion\":{\"level\":30,\"name\":\"Morgan\",\"nobility\":1,\"16StrongerCount\":4,\"societyName\":\"Krakens\",\"gpId\":\"8009\"}}");
 		run_.Reply(24000, "{\"sc\":0,\"signUpCount\":12,\"costCoin\":200}");
 		run_.ToShip();
-		NavigatorManager.GetInstance().OpenPage(320000);
-		UITabsComponent budo = Panel<UITabsComponent>("BudoTabPanel");
-		StepUntil(() => budo.GetComponentInChildren<BudoIntroController>() != null, 5, "the intro tab");
-		BudoIntroController intro = budo.GetComponentInChildren<BudoIntroController>();
+		BudoIntroController intro = Budo().GetComponentInChildren<BudoIntroController>();
 		StepUntil(() => intro.applyNum.text == "11", 5, "the tournament info");
 		Assert.Equal(new[] { "Morgan", "30", "Krakens", "4" }, new[] { intro.nameLabel.text, intro.levelLabel.text, intro.societyNameLabel.text, intro.enterTimeLabel.text });
 		Assert.True(intro.applyBtnObj.activeSelf);
 		Assert.False(intro.getAttrBtnObj.activeSelf);
 
 		int coin = PlayerInfo.GetInstance().GetCoin();
-		intro.applyBtnObj.SendMessage("OnClick");
-		ConfirmDlg confirm = Panel<ConfirmDlg>("ConfirmDlg");
-		confirm.confirmBtn.SendMessage("OnClick");
+		Tap("applyBtnObj");
+		Tap("confirmBtn");
 		StepUntil(() => intro.applyNum.text == "12", 5, "the sign-up");
 		Assert.Contains("\"gpId\":\"7001\"", run_.Requests(24000).Single());
 		Assert.Equal(coin - 200, PlayerInfo.GetInstance().GetCoin());
@@ -414,10 +434,8 @@ public class SocialJobsTests : IDisposable
 		run_.Reply(24016, "{\"sc\":0}");
 		run_.Reply(24015, "{\"sc\":0,\"costPirateCoin\":50}");
 		run_.ToShip();
-		NavigatorManager.GetInstance().OpenPage(320000);
-		UITabsComponent budo = Panel<UITabsComponent>("BudoTabPanel");
-		StepUntil(() => budo.GetComponentInChildren<BudoIntroController>() != null, 5, "the intro tab");
-		budo.tabs[1].collider.SendMessage("OnClick");
+		UITabsComponent budo = Budo();
+		Tap("ExchangeTab");
 		StepUntil(() => budo.GetComponentsInChildren<BudoExchangeItem>().Length == 2, 5, "the rewards");
 		BudoExchangeController exchange = budo.GetComponentInChildren<BudoExchangeController>();
 		BudoExchangeItem[] items = budo.GetComponentsInChildren<BudoExchangeItem>();
@@ -425,7 +443,7 @@ public class SocialJobsTests : IDisposable
 		Assert.Equal(new[] { "50", "500" }, items.Select(i => i.valueLabel.text));
 		Assert.Equal(new[] { true, false }, items.Select(i => i.exchangeButtonObj.activeSelf));
 
-		items[0].SendMessage("OnExchange", items[0].exchangeButtonObj);
+		Tap("ExchangeButton");
 		StepUntil(() => exchange.scoreLabel.text == "70", 5, "the exchange");
 		Assert.Contains("\"knapsackType\":1,\"data\":\"\",\"num\":2", run_.Requests(24015).Single());
 		Assert.Equal(70, PlayerInfo.GetInstance().GetPirateCoin());
