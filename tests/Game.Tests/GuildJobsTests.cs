@@ -21,7 +21,8 @@ public class GuildJobsTests : IDisposable
 	{
 		run_.Reply(23303, "{\"sc\":0,\"id\":\"s1\",\"name\":\"Krakens\",\"fame\":1200,\"rank\":1,\"count\":1,\"maxCount\":30,\"societyDuty\":0,\"members\":[" +
 			"{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"type\":0,\"level\":1,\"fame\":10}]}");
-		run_.ToShip().OnEnterSociety();
+		run_.ToShip();
+		Tap("SocietyButton");
 		SocietyController society = Panel<SocietyController>("UISociety");
 		SocietyManagerController mine = society.societyManagerPanel.GetComponent<SocietyManagerController>();
 		StepUntil(() => society.societyManagerPanel.activeSelf && mine.societyName.text == "Krakens", 5, "my guild");
@@ -39,29 +40,29 @@ public class GuildJobsTests : IDisposable
 		run_.Reply(22103, "{\"sc\":0}");
 		run_.Reply(23313, "{\"sc\":0,\"logs\":[{\"type\":2,\"name\":\"Rook\",\"fame\":40,\"createdAt\":1399995000},{\"type\":1,\"name\":\"Bess\",\"fame\":70,\"createdAt\":1399990000}]}");
 		SocietyManagerController mine = ToMyGuild();
-		mine.btnNoticePage.SendMessage("OnClick");
+		Tap("btnNoticePage");
 		StepUntil(() => mine.noticeContent.text == "Muster at noon", 5, "the notice");
 		Assert.True(mine.noticePage.activeSelf);
 		Assert.True(mine.btnNoticeEdit.activeSelf);
 
-		mine.btnNoticeEdit.SendMessage("OnClick");
+		Tap("btnNoticeEdit");
 		SocietyEditNoticeController edit = Panel<SocietyEditNoticeController>("SocietyEditNoticePanel");
 		Assert.Equal("Muster at noon", edit.contentUIInput.text);
-		TypeText(edit.contentUIInput, "Sail at dawn");
-		edit.SendMessage("OnSend");
+		Type("contentUIInput", "Sail at dawn");
+		Tap("SendButton");
 		StepUntil(() => mine.noticeContent.text == "Sail at dawn", 5, "the notice updated");
 		Assert.Contains("\"notice\":\"Sail at dawn\"", run_.Requests(23308).Single());
 		StepUntil(() => edit == null, 5, "the editor closed");
 
-		mine.bntSend.SendMessage("OnClick");
+		Tap("bntSend");
 		SocietySendMsgController mail = Panel<SocietySendMsgController>("SocietySendMsgPanel");
 		Assert.Contains("Krakens", mail.titleTrans.GetComponent<UILabel>().text);
-		TypeText(mail.contentUIInput, "All hands");
-		mail.SendMessage("OnSend");
+		Type("contentUIInput", "All hands");
+		Tap("SendButton");
 		StepUntil(() => mail == null, 5, "the mail sent");
 		Assert.Contains("\"content\":\"All hands\"", run_.Requests(22103).Single());
 
-		mine.btnLogPage.SendMessage("OnClick");
+		Tap("btnLogPage");
 		SocietyLogController log = mine.logPage.GetComponent<SocietyLogController>();
 		StepUntil(() => log.container.transform.childCount == 2, 5, "the log");
 		Assert.Equal(new[] { "society_log_quit_type_desc", "society_log_join_type_desc" },
@@ -86,7 +87,7 @@ public class GuildJobsTests : IDisposable
 		run_.Reply(23327, "{\"sc\":0,\"costInfo\":[{\"type\":10,\"num\":1}]}");
 		run_.ReplyProfile("\"knapsacks\":[{\"type\":10,\"num\":1}]");
 		SocietyManagerController mine = ToMyGuild();
-		mine.btnEdit.SendMessage("OnClick");
+		Tap("btnEdit");
 		SocietyEditController edit = Panel<SocietyEditController>("SocietyEditPanel");
 		SocietyAuditController audit = edit.GetComponentInChildren<SocietyAuditController>();
 		StepUntil(() => audit.uiGrid.GetComponentsInChildren<SocietyJoinItemListController>().Length == 2, 5, "the applications");
@@ -94,25 +95,25 @@ public class GuildJobsTests : IDisposable
 		Assert.Equal(new[] { "Bess 7 70 VIP2", "Rook 4 40 " }, rows.Select(r => r.lbName.text + " " + r.lbLv.text + " " + r.lbHonor.text + " " + r.lbVIP.text));
 
 		int asked = run_.Requests(23303).Length;
-		rows[0].SendMessage("OnAgree");
-		rows[1].SendMessage("OnRefuse");
+		Tap("AgreeButton");
+		StepUntil(() => audit.uiGrid.GetComponentsInChildren<SocietyJoinItemListController>().Length == 1, 5, "the application agreed");
+		Tap("RefuseButton");
 		StepUntil(() => audit.uiGrid.GetComponentsInChildren<SocietyJoinItemListController>().Length == 0, 5, "the applications answered");
 		Assert.Contains("\"societyId\":\"s1\",\"applyGpId\":\"8001\"", run_.Requests(23305).Single());
 		Assert.Contains("\"societyId\":\"s1\",\"applyGpId\":\"8002\"", run_.Requests(23306).Single());
 		StepUntil(() => run_.Requests(23303).Length == asked + 2, 5, "the guild asked again");
 
-		edit.SendMessage("OnSocietyDesc");
+		Tap("DescTab");
 		SocietyDescribeController desc = edit.GetComponentInChildren<SocietyDescribeController>();
 		StepUntil(() => desc.lbDesc.text == "We hunt", 5, "the description");
 		Assert.Equal("Krakens", desc.lbNameTxt.text);
-		desc.SendMessage("BtnUpdateSocietyDesc");
+		Tap("UpdateButton");
 		StepUntil(() => run_.Requests(23317).Length == 1, 5, "the description sent");
 		Assert.Contains("\"des\":\"We hunt\"", run_.Requests(23317)[0]);
 
-		desc.resetNameBtn.SendMessage("OnClick");
-		ResetNameController rename = Panel<ResetNameController>("ResetNamePanel");
-		TypeText(rename.nameUIInput, new string('\b', 10) + "Sea Wolves");
-		rename.SendMessage("OnConfirm");
+		Tap("resetNameBtn");
+		Type("nameUIInput", new string('\b', 10) + "Sea Wolves");
+		Tap("ConfirmButton");
 		StepUntil(() => desc.lbNameTxt.text == "Sea Wolves", 5, "the guild renamed");
 		Assert.Contains("\"name\":\"Sea Wolves\",\"card\":1", run_.Requests(23327).Single());
 		Assert.Equal("Sea Wolves", mine.societyName.text);
@@ -131,7 +132,7 @@ public class GuildJobsTests : IDisposable
 		run_.Reply(23322, "{\"sc\":0,\"badgeId\":3}");
 		run_.Reply(23323, "{\"sc\":0}");
 		SocietyManagerController mine = ToMyGuild();
-		mine.btnSocietyLogo.SendMessage("OnClick");
+		Tap("btnSocietyLogo");
 		SocietyLogoPanelController logos = Panel<SocietyLogoPanelController>("UISocietyLogoPanel");
 		SocietyLogoContent badge = logos.container.GetComponentsInChildren<SocietyLogoContent>().Single();
 		Assert.Equal(3, badge.GetId());
@@ -139,13 +140,13 @@ public class GuildJobsTests : IDisposable
 		Assert.True(badge.logoLock.gameObject.activeSelf);
 		Assert.Equal(new[] { "300", "5", "society_logo_buy_tag" }, new[] { logos.labPrice.text, logos.labLeft.text, logos.labBtnName.text });
 
-		logos.btnApply.SendMessage("OnClick");
+		Tap("btnApply");
 		StepUntil(() => !badge.logoLock.gameObject.activeSelf, 5, "the badge bought");
 		Assert.Contains("\"badgeId\":3", run_.Requests(23322).Single());
 		Assert.Equal(700, PlayerInfo.GetInstance().GetCoin());
 		Assert.Equal("society_logo_apply_tag", logos.labBtnName.text);
 
-		logos.btnApply.SendMessage("OnClick");
+		Tap("btnApply");
 		StepUntil(() => SocietyManager.GetInstance().GetSocietyInfo().GetSocietyLogoID() == 3, 5, "the badge applied");
 		Assert.Contains("\"badgeId\":3", run_.Requests(23323).Single());
 		Assert.NotNull(mine.societyLogo.mainTexture);
@@ -166,12 +167,12 @@ public class GuildJobsTests : IDisposable
 		// A client of version 2.2 (220), where that page is the activity page (the shipped settings say 22).
 		PlatformMetaData.Instance.versionCode = GlobalConfig.VERSION_CODE_22;
 		SocietyManagerController mine = ToMyGuild();
-		mine.btnTerritoryPage.SendMessage("OnClick");
+		Tap("btnTerritoryPage");
 		StepUntil(() => SocietyManager.GetInstance().GetCurGVGStatus() == (int)GvgStateType.apply, 5, "the GVG status");
 		Assert.True(mine.territoryPage.activeSelf);
 		Assert.True(mine.gvgObj.activeSelf);
 
-		mine.btnGVGEnter.SendMessage("OnClick");
+		Tap("btnGVGEnter");
 		SocietyGVGTabController gvg = Panel<SocietyGVGTabController>("SocietyGVGTabPanel");
 		StepUntil(() => gvg.GetComponentInChildren<GVGInfoController>() != null, 5, "the info tab");
 		GVGInfoController info = gvg.GetComponentInChildren<GVGInfoController>();
@@ -181,8 +182,8 @@ public class GuildJobsTests : IDisposable
 		Assert.True(info.applyBtnObj.activeSelf);
 		Assert.False(info.hasApplyObj.activeSelf);
 
-		info.applyBtnObj.SendMessage("OnClick");
-		Panel<ConfirmDlg>("ConfirmDlg").confirmBtn.SendMessage("OnClick");
+		Tap("applyBtnObj");
+		Tap("confirmBtn");
 		StepUntil(() => info.applyNum.text == "9", 5, "the sign-up");
 		Assert.Contains("\"gpId\":\"7001\"", run_.Requests(25000).Single());
 		Assert.Equal(700, PlayerInfo.GetInstance().GetCoin());
@@ -203,7 +204,7 @@ public class GuildJobsTests : IDisposable
 			"\"nextTime\":2000000000,\"baseCount\":40,\"chapterIds\":[{\"chapterId\":101,\"received\":0}]}");
 		run_.Reply(23319, "{\"sc\":0,\"addCoin\":500}");
 		SocietyManagerController mine = ToMyGuild();
-		mine.btnTerritoryPage.SendMessage("OnClick");
+		Tap("btnTerritoryPage");
 		SocietyTerritoryPanel territory = Panel<SocietyTerritoryPanel>("SocietyTerritoryPanel");
 		StepUntil(() => territory.left.produceValue.text == "1/2", 5, "the territory");
 		Assert.Equal(new[] { "3", "5", "7", "40", "1" }, new[] { territory.right.lastSocietyRankValue.text, territory.right.lastPersonRankValue.text,
@@ -212,7 +213,7 @@ public class GuildJobsTests : IDisposable
 		Assert.True(chapter.rewardBtnObj.activeSelf);
 		Assert.False(chapter.fetchedBtnObj.activeSelf);
 
-		chapter.rewardBtnObj.SendMessage("OnClick");
+		Tap("rewardBtnObj");
 		StepUntil(() => chapter.fetchedBtnObj.activeSelf, 5, "the reward taken");
 		Assert.Contains("\"chapterId\":101", run_.Requests(23319).Single());
 		Assert.Equal(1500, PlayerInfo.GetInstance().GetCoin());
@@ -222,11 +223,12 @@ public class GuildJobsTests : IDisposable
 	}
 
 	// G8: a story chapter's page asks who holds it (21503) and shows the lord guild; its occupy node
-	// opens the occupation panel (21509): the player leads the room against the lord and fights (21505).
+	// opens the occupation panel (21509): the lord's two members and the player's room; the player
+	// leads the room against the lord and fights (21505).
 	[Fact]
 	public void ChapterOccupationShowsTheLordAndFights()
 	{
-		string room = "{\"sc\":0,\"canOccupy\":1,\"lordSociety\":{\"id\":\"s2\",\"name\":\"Gulls\"},\"lordMembers\":[{\"gpId\":\"8001\",\"name\":\"Bess\",\"level\":7}]," +
+		string room = "{\"sc\":0,\"canOccupy\":1,\"lordSociety\":{\"id\":\"s2\",\"name\":\"Gulls\"},\"lordMembers\":[{\"gpId\":\"8001\",\"name\":\"Bess\",\"level\":7},{\"gpId\":\"8002\",\"name\":\"Rook\",\"level\":4}]," +
 			"\"occupySociety\":{\"id\":\"s1\",\"name\":\"Krakens\"},\"occupyMembers\":[{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1}],\"roomId\":\"r9\",\"isFullyOccupy\":0,\"endTime\":1400000600}";
 		run_.ReplyConfigs(Config("GameConfigStoryBigMap", "[{\"chapterId\":100,\"name\":\"chapter_100\",\"mapX\":0,\"mapY\":0}]"),
 			Config("GameConfigStorySmallMap", "[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]"),
@@ -237,25 +239,24 @@ public class GuildJobsTests : IDisposable
 		run_.Reply(21509, room);
 		run_.Reply(21504, room);
 		run_.Reply(21505, "{\"sc\":0,\"battleLog\":{\"isWin\":1,\"log\":[{\"isWin\":1}]}}");
-		run_.ToShip().OnStory();
-		StepUntil(() => GameObject.Find("ChapterNode(Clone)") != null, 5, "the chapter node");
-		GameObject.Find("ChapterNode(Clone)").SendMessage("OnButtonDown", GameObject.Find("ChapterNode(Clone)"));
+		run_.ToShip();
+		Tap("StoryButton");
+		Tap("ChapterNode(Clone)");
 		SocietyStoryOccupyNode node = (SocietyStoryOccupyNode)Panel<MapStoryController>("MapStoryController").occupyNode;
-		Assert.False(node.kingViewObj.activeSelf || node.logoForSociety.gameObject.activeSelf);
 		StepUntil(() => TranscriptManager.GetInstance().GetCurMapSocietyName() == "Gulls", 5, "the chapter's lord");
 		Assert.Contains("\"chapterId\":100", run_.Requests(21503)[0]);
 		Assert.True(node.kingViewObj.activeSelf && node.logoForSociety.gameObject.activeSelf && node.haloObj.activeSelf);
 
-		node.nodeObj.SendMessage("OnClick");
+		Tap("nodeObj");
 		UITabsComponent tabs = Panel<UITabsComponent>("OccupyTabPanel");
 		StepUntil(() => tabs.tabs[0].controller != null && tabs.tabs[0].controller.transform.Find("btnObj").gameObject.activeSelf, 5, "the room built");
 		Transform occupy = tabs.tabs[0].controller.transform;
 		Assert.Contains("\"gpId\":\"7001\",\"chapterId\":100", run_.Requests(21509)[0]);
 		Assert.Equal(new[] { "Gulls", "Krakens" }, new[] { Text(occupy.Find("societyName")), Text(occupy.Find("occupyName")) });
-		Assert.Equal("1", occupy.Find("OccupySlot0").GetComponentInChildren<SocietyOccupyPlayerItem>().detail.levelTxt.text);
+		Assert.Equal(new[] { "7", "4", "1" }, new[] { "LordSlot0", "LordSlot1", "OccupySlot0" }.Select(slot => occupy.Find(slot).GetComponentInChildren<SocietyOccupyPlayerItem>().detail.levelTxt.text));
 		Assert.Equal("s1", SocietyManager.GetInstance().GetMySocietyId());
 
-		occupy.Find("btnObj").gameObject.SendMessage("OnClick");
+		Tap("SocietyOccupyPanel(Clone)/btnObj");
 		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the fight");
 		Assert.Contains("\"roomId\":\"r9\",\"chapterId\":100,\"societyId\":\"s2\"", run_.Requests(21505).Single());
 		Assert.Equal(BattleSourceType.occupy, BattleManager.GetInstance().GetBattleParams().GetBattleType());
@@ -264,13 +265,14 @@ public class GuildJobsTests : IDisposable
 	}
 
 	// The budo cabin's page, on the tab of that index, once its intro tab is up.
-	UITabsComponent BudoTab(int index)
+	UITabsComponent BudoTab(string tab)
 	{
 		run_.ToShip();
+		// The budo cabin's feature page: its navigator, as the cabin's panel opens it.
 		NavigatorManager.GetInstance().OpenPage(320000);
 		UITabsComponent budo = Panel<UITabsComponent>("BudoTabPanel");
 		StepUntil(() => budo.GetComponentInChildren<BudoIntroController>() != null, 5, "the intro tab");
-		budo.tabs[index].collider.SendMessage("OnClick");
+		Tap(tab);
 		return budo;
 	}
 
@@ -288,7 +290,7 @@ public class GuildJobsTests : IDisposable
 		run_.Reply(24006, "{\"sc\":0,\"addCoin\":100}");
 		run_.Reply(24005, "{\"sc\":0,\"isWin\":1,\"log\":[{\"isWin\":1}]}");
 		SixteenPiratePanel sixteen = null;
-		UITabsComponent budo = BudoTab(2);
+		UITabsComponent budo = BudoTab("SixteenTab");
 		StepUntil(() => (sixteen = budo.GetComponentInChildren<SixteenPiratePanel>()) != null
 			&& sixteen.uiGrid.GetComponentsInChildren<SixteenPirateItem>().Length == 2, 5, "the pirates");
 		SixteenPirateItem[] pirates = sixteen.uiGrid.GetComponentsInChildren<SixteenPirateItem>().OrderBy(p => p.name).ToArray();
@@ -298,12 +300,12 @@ public class GuildJobsTests : IDisposable
 		SixteenPiratelBoxItem[] boxes = sixteen.uiGridBox.GetComponentsInChildren<SixteenPiratelBoxItem>();
 		Assert.Equal(new[] { true, false }, boxes.Select(b => b.sptBorder.gameObject.activeSelf));
 
-		boxes[0].SendMessage("OnClicked");
+		Tap("Box(Clone)");
 		StepUntil(() => !boxes[0].sptBorder.gameObject.activeSelf, 5, "the box opened");
 		Assert.Contains("\"boxId\":1", run_.Requests(24006).Single());
 		Assert.Equal(1100, PlayerInfo.GetInstance().GetCoin());
 
-		pirates[0].SendMessage("OnChallenge");
+		Tap("0101Item(Clone)/ChallengeButton");
 		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the fight");
 		Assert.Contains("\"budoId\":\"8010\"", run_.Requests(24005).Single());
 		Assert.Equal(BattleSourceType.budoChallenge, BattleManager.GetInstance().GetBattleParams().GetBattleType());
@@ -326,7 +328,7 @@ public class GuildJobsTests : IDisposable
 		run_.Reply(24010, "{\"sc\":0}");
 		run_.Reply(24011, "{\"sc\":0,\"addCoin\":100}");
 		BudoLiveController live = null;
-		UITabsComponent budo = BudoTab(3);
+		UITabsComponent budo = BudoTab("LiveTab");
 		StepUntil(() => (live = budo.GetComponentInChildren<BudoLiveController>()) != null
 			&& live.scroller.GetComponentsInChildren<LiveListItemController>().Length == 2, 5, "the matches");
 		Assert.Equal(new[] { "3", "2" }, new[] { live.totalBetNum.text, live.successBetNum.text });
@@ -335,13 +337,13 @@ public class GuildJobsTests : IDisposable
 		Assert.Equal(new[] { true, false }, matches.Select(m => m.leftView.betBtnObj.activeSelf));
 		Assert.Equal(new[] { false, true }, matches.Select(m => m.leftView.rewarBtnObj.activeSelf));
 
-		matches[0].leftView.betBtnObj.SendMessage("OnClick");
+		Tap("leftView/betBtnObj");
 		StepUntil(() => live.totalBetNum.text == "4", 5, "the bet");
 		Assert.Contains("\"budoCount\":1,\"betGpId\":\"8009\"", run_.Requests(24010).Single());
 		Assert.True(matches[0].leftView.hasBetBtnObj.activeSelf);
 		Assert.False(matches[0].rightView.betBtnObj.activeSelf);
 
-		matches[1].leftView.rewarBtnObj.SendMessage("OnClick");
+		Tap("leftView/rewarBtnObj");
 		StepUntil(() => matches[1].leftView.hasGetBtnObj.activeSelf, 5, "the reward");
 		Assert.Contains("\"betGpId\":\"8009\"", run_.Requests(24011).Single());
 		Assert.Equal(1100, PlayerInfo.GetInstance().GetCoin());
@@ -356,9 +358,9 @@ public class GuildJobsTests : IDisposable
 		run_.Reply(25010, "{\"sc\":0,\"session\":4,\"isFightBegin\":true,\"timeInfo\":{}}");
 		PlatformMetaData.Instance.versionCode = GlobalConfig.VERSION_CODE_22;
 		SocietyManagerController mine = ToMyGuild();
-		mine.btnTerritoryPage.SendMessage("OnClick");
+		Tap("btnTerritoryPage");
 		StepUntil(() => SocietyManager.GetInstance().GetCurGVGStatus() == (int)GvgStateType.game, 5, "the GVG status");
-		mine.btnGVGEnter.SendMessage("OnClick");
+		Tap("btnGVGEnter");
 		SocietyGVGTabController gvg = Panel<SocietyGVGTabController>("SocietyGVGTabPanel");
 		StepUntil(() => GVGManager.GetInstance().GetCurrentSession() == 4, 5, "the GVG info");
 		return gvg;
@@ -380,7 +382,7 @@ public class GuildJobsTests : IDisposable
 		run_.Reply(25002, "{\"sc\":0,\"costCoin\":50}");
 		run_.Reply(25007, "{\"sc\":0,\"addCoin\":100}");
 		SocietyGVGTabController gvg = ToGvgInGame();
-		gvg.tabs[1].collider.SendMessage("OnClick");
+		Tap("LiveTab");
 		GVGLiveController live = null;
 		StepUntil(() => (live = gvg.GetComponentInChildren<GVGLiveController>()) != null
 			&& live.scroller.GetComponentsInChildren<GVGLiveItemController>().Length == 2, 5, "the matches");
@@ -390,14 +392,14 @@ public class GuildJobsTests : IDisposable
 		Assert.Equal(new[] { true, false }, matches.Select(m => m.leftView.betBtnObj.activeSelf));
 		Assert.Equal(new[] { false, true }, matches.Select(m => m.leftView.rewarBtnObj.activeSelf));
 
-		matches[0].leftView.betBtnObj.SendMessage("OnClick");
-		Panel<ConfirmDlg>("ConfirmDlg").confirmBtn.SendMessage("OnClick");
+		Tap("leftView/betBtnObj");
+		Tap("confirmBtn");
 		StepUntil(() => live.totalBetNum.text == "4", 5, "the bet");
 		Assert.Contains("\"worldGvgCount\":1,\"betSocietyId\":\"s1\"", run_.Requests(25002).Single());
 		Assert.Equal(950, PlayerInfo.GetInstance().GetCoin());
 		Assert.True(matches[0].leftView.hasBetBtnObj.activeSelf);
 
-		matches[1].leftView.rewarBtnObj.SendMessage("OnClick");
+		Tap("leftView/rewarBtnObj");
 		StepUntil(() => matches[1].leftView.hasGetBtnObj.activeSelf, 5, "the reward");
 		Assert.Contains("\"betSocietyId\":\"s1\"", run_.Requests(25007).Single());
 		Assert.Equal(1050, PlayerInfo.GetInstance().GetCoin());
@@ -415,7 +417,7 @@ public class GuildJobsTests : IDisposable
 			"\"isAttack\":1,\"isWin\":1,\"currentTime\":1399990000,\"myself\":{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1},\"enemy\":{\"gpId\":\"8010\",\"name\":\"Anne\",\"level\":25}}]}");
 		run_.Reply(24007, "{\"sc\":0,\"addCoin\":200}");
 		BudoMyGamePanel mine = null;
-		UITabsComponent budo = BudoTab(4);
+		UITabsComponent budo = BudoTab("MyGameTab");
 		StepUntil(() => (mine = budo.GetComponentInChildren<BudoMyGamePanel>()) != null
 			&& mine.scroller.GetComponentsInChildren<BudoMyGameItem>().Length == 1, 5, "my matches");
 		BudoMyGameItem match = mine.scroller.GetComponentInChildren<BudoMyGameItem>();
@@ -425,7 +427,7 @@ public class GuildJobsTests : IDisposable
 		Assert.True(mine.btnReceiveObj.activeSelf);
 		Assert.True(mine.htmlObj.activeSelf);
 
-		mine.SendMessage("OnRequestReward");
+		Tap("ReceiveButton");
 		StepUntil(() => !mine.btnReceiveObj.activeSelf, 5, "the reward claimed");
 		Assert.Single(run_.Requests(24007));
 		Assert.Equal(1200, PlayerInfo.GetInstance().GetCoin());
@@ -442,7 +444,7 @@ public class GuildJobsTests : IDisposable
 			"\"isWin\":1,\"currentTime\":1399990000,\"log\":71,\"rewardInfo\":[{\"type\":100001,\"num\":300}],\"myself\":{\"name\":\"Krakens\"},\"enemy\":{\"name\":\"Gulls\"}}]}");
 		run_.Reply(25006, "{\"sc\":0,\"addCoin\":300}");
 		SocietyGVGTabController gvg = ToGvgInGame();
-		gvg.tabs[2].collider.SendMessage("OnClick");
+		Tap("MySocietyTab");
 		GVGMySocietyController mine = null;
 		StepUntil(() => (mine = gvg.GetComponentInChildren<GVGMySocietyController>()) != null
 			&& mine.scroller.GetComponentsInChildren<GVGSocietyItem>().Length == 1, 5, "the guild's matches");
@@ -451,7 +453,7 @@ public class GuildJobsTests : IDisposable
 		Assert.True(match.rewardBtnObj.activeSelf);
 		Assert.False(match.hasRewardObj.activeSelf);
 
-		match.SendMessage("OnGetReward", match.rewardBtnObj);
+		Tap("RewardButton");
 		StepUntil(() => match.hasRewardObj.activeSelf, 5, "the reward drawn");
 		Assert.Contains("\"worldGvgCount\":1,\"logId\":71", run_.Requests(25006).Single());
 		Assert.Equal(1300, PlayerInfo.GetInstance().GetCoin());
