@@ -264,14 +264,10 @@ public class GuildJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// The budo cabin's page, on the tab of that index, once its intro tab is up.
+	// The budo page opened from its cabin by a player of 1,000 coins, on the tab of that name.
 	UITabsComponent BudoTab(string tab)
 	{
-		run_.ToShip();
-		// The budo cabin's feature page: its navigator, as the cabin's panel opens it.
-		NavigatorManager.GetInstance().OpenPage(320000);
-		UITabsComponent budo = Panel<UITabsComponent>("BudoTabPanel");
-		StepUntil(() => budo.GetComponentInChildren<BudoIntroController>() != null, 5, "the intro tab");
+		UITabsComponent budo = SocialJobsTests.ToBudo(run_, "\"coin\":1000,\"coinCapacity\":5000");
 		Tap(tab);
 		return budo;
 	}
@@ -284,7 +280,6 @@ public class GuildJobsTests : IDisposable
 	{
 		const string coins100 = "\"[{\\\"type\\\":100001,\\\"num\\\":100}]\"";
 		run_.ReplyConfigs(Config("GameConfigBudo", "[{\"operation\":3,\"type\":1,\"rewardInfo\":" + coins100 + ",\"costInfo\":\"0\"},{\"operation\":3,\"type\":3,\"rewardInfo\":" + coins100 + ",\"costInfo\":\"0\"}]"));
-		run_.ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
 		run_.Reply(24003, "{\"sc\":0,\"session\":3,\"remainCount\":4,\"successCount\":1,\"pirateArray\":[" +
 			"{\"gpId\":\"8009\",\"name\":\"Morgan\",\"level\":30,\"isWin\":1},{\"gpId\":\"8010\",\"name\":\"Anne\",\"level\":25,\"isWin\":0}]}");
 		run_.Reply(24006, "{\"sc\":0,\"addCoin\":100}");
@@ -320,7 +315,6 @@ public class GuildJobsTests : IDisposable
 	{
 		const string coins100 = "\"[{\\\"type\\\":100001,\\\"num\\\":100}]\"";
 		run_.ReplyConfigs(Config("GameConfigBudo", "[{\"operation\":1,\"type\":1,\"rewardInfo\":" + coins100 + ",\"costInfo\":\"0\"}]"));
-		run_.ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
 		string players = ",\"attack\":{\"gpId\":\"8009\",\"name\":\"Morgan\",\"level\":30,\"isWin\":1,\"betWin\":true,\"rewardInfo\":[{\"type\":100001,\"num\":100}]},\"defend\":{\"gpId\":\"8010\",\"name\":\"Anne\",\"level\":25}}";
 		run_.Reply(24012, "{\"sc\":0,\"betTotalCount\":3,\"betWinCount\":2,\"betFailCount\":1,\"beginBetTime\":1399990000,\"endBetTime\":1400090000,\"betInfo\":[" +
 			"{\"session\":3,\"budoType\":\"16\",\"groupNum\":1,\"isOver\":true,\"hasBet\":true,\"logId\":51" + players + "," +
@@ -412,7 +406,6 @@ public class GuildJobsTests : IDisposable
 	[Fact]
 	public void BudoMyMatchesRewardClaimed()
 	{
-		run_.ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
 		run_.Reply(24008, "{\"sc\":0,\"currentSession\":3,\"rewardInfo\":[{\"type\":100001,\"num\":200}],\"logs\":[{\"session\":3,\"budoType\":\"16\",\"groupNum\":2," +
 			"\"isAttack\":1,\"isWin\":1,\"currentTime\":1399990000,\"myself\":{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1},\"enemy\":{\"gpId\":\"8010\",\"name\":\"Anne\",\"level\":25}}]}");
 		run_.Reply(24007, "{\"sc\":0,\"addCoin\":200}");

@@ -29,11 +29,19 @@ public class SocialJobsTests : IDisposable
 		return panel;
 	}
 
-	// The budo cabin's feature page (its navigator, 320000, as the cabin's panel opens it), once its
-	// intro tab is up.
-	static UITabsComponent Budo()
+	// The player (with those profile fields) has the budo cabin (2015) in the first business slot,
+	// in an area of version 260 (which opens it); on board, the cabin tapped and its page button
+	// open the budo page, on its intro tab.
+	internal static UITabsComponent ToBudo(GameRun run, string fields)
 	{
-		NavigatorManager.GetInstance().OpenPage(320000);
+		run.ReplyConfigs(Config("GameConfigCabinName", "[{\"id\":2015,\"type\":201,\"name\":\"Budo\",\"level\":1}]"),
+			Config("GameConfigCabin", "[{\"type\":201,\"level\":1},{\"type\":201,\"level\":2}]"));
+		run.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1," + fields +
+			"},\"cabins\":[{\"index\":0,\"state\":4},{\"index\":100,\"state\":4,\"cabinNameId\":2015,\"level\":1,\"profitsStatTime\":1400000000}],\"sailors\":[]}");
+		run.Reply(300, "{\"sc\":0,\"areaList\":[{\"areaId\":1,\"areaName\":\"Harbour\",\"status\":1,\"host\":\"127.0.0.1\",\"port\":" + run.server_.Port + ",\"version\":260}]}");
+		run.ToShip();
+		Tap("Business0");
+		Tap("ExtraButton");
 		UITabsComponent budo = Panel<UITabsComponent>("BudoTabPanel");
 		StepUntil(() => budo.GetComponentInChildren<BudoIntroController>() != null, 5, "the intro tab");
 		return budo;
@@ -363,12 +371,10 @@ public class SocialJobsTests : IDisposable
 	[Fact]
 	public void BudoIntroShowsChampionAndSignsUp()
 	{
-		run_.ReplyProfile("\"coin\":1000,\"coinCapacity\":5000");
 		run_.Reply(24002, "{\"sc\":0,\"session\":3,\"signUp\":false,\"signUpCount\":11,\"begin\":false," +
 			"\"champion\":{\"level\":30,\"name\":\"Morgan\",\"nobility\":1,\"16StrongerCount\":4,\"societyName\":\"Krakens\",\"gpId\":\"8009\"}}");
 		run_.Reply(24000, "{\"sc\":0,\"signUpCount\":12,\"costCoin\":200}");
-		run_.ToShip();
-		BudoIntroController intro = Budo().GetComponentInChildren<BudoIntroController>();
+		BudoIntroController intro = ToBudo(run_, "\"coin\":1000,\"coinCapacity\":5000").GetComponentInChildren<BudoIntroController>();
 		StepUntil(() => intro.applyNum.text == "11", 5, "the tournament info");
 		Assert.Equal(new[] { "Morgan", "30", "Krakens", "4" }, new[] { intro.nameLabel.text, intro.levelLabel.text, intro.societyNameLabel.text, intro.enterTimeLabel.text });
 		Assert.True(intro.applyBtnObj.activeSelf);
@@ -430,11 +436,9 @@ public class SocialJobsTests : IDisposable
 	public void BudoExchangeTakesPirateCoins()
 	{
 		run_.ReplyConfigs(Config("GameConfigBudoReward", "[{\"knapsackType\":1,\"num\":2,\"score\":50},{\"knapsackType\":2,\"num\":1,\"score\":500}]"));
-		run_.ReplyProfile("\"pirateCoin\":120");
 		run_.Reply(24016, "{\"sc\":0}");
 		run_.Reply(24015, "{\"sc\":0,\"costPirateCoin\":50}");
-		run_.ToShip();
-		UITabsComponent budo = Budo();
+		UITabsComponent budo = ToBudo(run_, "\"pirateCoin\":120");
 		Tap("ExchangeTab");
 		StepUntil(() => budo.GetComponentsInChildren<BudoExchangeItem>().Length == 2, 5, "the rewards");
 		BudoExchangeController exchange = budo.GetComponentInChildren<BudoExchangeController>();
