@@ -112,7 +112,7 @@ public class GuildJobsTests : IDisposable
 		Assert.Contains("\"des\":\"We hunt\"", run_.Requests(23317)[0]);
 
 		Tap("resetNameBtn");
-		Type("nameUIInput", new string('\b', 10) + "Sea Wolves");
+		Type("NameInput", new string('\b', 10) + "Sea Wolves");
 		Tap("ConfirmButton");
 		StepUntil(() => desc.lbNameTxt.text == "Sea Wolves", 5, "the guild renamed");
 		Assert.Contains("\"name\":\"Sea Wolves\",\"card\":1", run_.Requests(23327).Single());

@@ -85,7 +85,7 @@ public class SocialJobsTests : IDisposable
 		Assert.Contains("\"id\":11", run_.Requests(22007)[0]);
 
 		Tap("DeleteButton");
-		Tap("EnterButton");
+		Tap("ConfirmButton");
 		StepUntil(() => list.GetComponentsInChildren<FriendListItemController>().Length == 1, 5, "the row deleted");
 		Assert.Contains("\"id\":11", run_.Requests(22006).Single());
 		Assert.Equal("Rook", Text(list.GetComponentInChildren<FriendListItemController>().nameTrans));
@@ -146,7 +146,7 @@ public class SocialJobsTests : IDisposable
 		Assert.Contains("\"toGpId\":\"8003\",\"toName\":\"Hawk\",\"content\":\"Ahoy\"", run_.Requests(22101).Single());
 
 		Tap("DeleteButton");
-		Tap("EnterButton");
+		Tap("ConfirmButton");
 		StepUntil(() => mail.uiGrid.GetComponentsInChildren<FriendMsgListItemController>().Length == 0, 5, "the mail deleted");
 		Assert.Contains("\"id\":31", run_.Requests(22102).Single());
 		run_.AssertCleanLog();
@@ -357,7 +357,7 @@ public class SocialJobsTests : IDisposable
 		Assert.False(society.societyCreatePanel.activeSelf);
 
 		Tap("btnQuit");
-		Tap("EnterButton");
+		Tap("ConfirmButton");
 		StepUntil(() => society.societyCreatePanel.activeSelf, 5, "the guild left");
 		Assert.Contains("\"societyId\":\"s1\"", run_.Requests(23309).Single());
 		Assert.False(SocietyManager.GetInstance().IsJoinSociety());
