@@ -30,15 +30,15 @@ public class SocialJobsTests : IDisposable
 	}
 
 	// The player (with those profile fields) has the budo cabin (2015) in the first business slot,
-	// in an area of version 260 (which opens it); on board, the cabin tapped and its page button
-	// open the budo page, on its intro tab.
+	// in an area of version 210 (the first that opens it); on board, the cabin tapped and its page
+	// button open the budo page, on its intro tab.
 	internal static UITabsComponent ToBudo(GameRun run, string fields)
 	{
 		run.ReplyConfigs(Config("GameConfigCabinName", "[{\"id\":2015,\"type\":201,\"name\":\"Budo\",\"level\":1}]"),
 			Config("GameConfigCabin", "[{\"type\":201,\"level\":1},{\"type\":201,\"level\":2}]"));
 		run.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1," + fields +
 			"},\"cabins\":[{\"index\":0,\"state\":4},{\"index\":100,\"state\":4,\"cabinNameId\":2015,\"level\":1,\"profitsStatTime\":1400000000}],\"sailors\":[]}");
-		run.Reply(300, "{\"sc\":0,\"areaList\":[{\"areaId\":1,\"areaName\":\"Harbour\",\"status\":1,\"host\":\"127.0.0.1\",\"port\":" + run.server_.Port + ",\"version\":260}]}");
+		run.Reply(300, "{\"sc\":0,\"areaList\":[{\"areaId\":1,\"areaName\":\"Harbour\",\"status\":1,\"host\":\"127.0.0.1\",\"port\":" + run.server_.Port + ",\"version\":210}]}");
 		run.ToShip();
 		Tap("Business0");
 		Tap("ExtraButton");
