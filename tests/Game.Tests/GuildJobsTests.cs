@@ -183,7 +183,7 @@ public class GuildJobsTests : IDisposable
 		Assert.False(info.hasApplyObj.activeSelf);
 
 		Tap("applyBtnObj");
-		Tap("confirmBtn");
+		Tap("ConfirmButton");
 		StepUntil(() => info.applyNum.text == "9", 5, "the sign-up");
 		Assert.Contains("\"gpId\":\"7001\"", run_.Requests(25000).Single());
 		Assert.Equal(700, PlayerInfo.GetInstance().GetCoin());
@@ -387,7 +387,7 @@ public class GuildJobsTests : IDisposable
 		Assert.Equal(new[] { false, true }, matches.Select(m => m.leftView.rewarBtnObj.activeSelf));
 
 		Tap("leftView/betBtnObj");
-		Tap("confirmBtn");
+		Tap("ConfirmButton");
 		StepUntil(() => live.totalBetNum.text == "4", 5, "the bet");
 		Assert.Contains("\"worldGvgCount\":1,\"betSocietyId\":\"s1\"", run_.Requests(25002).Single());
 		Assert.Equal(950, PlayerInfo.GetInstance().GetCoin());

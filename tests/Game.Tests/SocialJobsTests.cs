@@ -382,7 +382,7 @@ public class SocialJobsTests : IDisposable
 
 		int coin = PlayerInfo.GetInstance().GetCoin();
 		Tap("applyBtnObj");
-		Tap("confirmBtn");
+		Tap("ConfirmButton");
 		StepUntil(() => intro.applyNum.text == "12", 5, "the sign-up");
 		Assert.Contains("\"gpId\":\"7001\"", run_.Requests(24000).Single());
 		Assert.Equal(coin - 200, PlayerInfo.GetInstance().GetCoin());
@@ -427,6 +427,30 @@ public class SocialJobsTests : IDisposable
 		Tap("ReturnButton");
 		StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance() != null && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 10, "home");
 		Assert.False(FriendManager.GetInstance().IsFriendPeepMode());
+		run_.AssertCleanLog();
+	}
+
+	// RK1 (peep and return): on the profile's likes ranking (20015), the first player's ship is
+	// visited (the friends loaded first: 22001; then 22900); "return" sails home, where the profile
+	// and the ranking open again.
+	[Fact]
+	public void RankedPlayerShipIsVisitedAndTheRankingReopens()
+	{
+		run_.Reply(20015, "{\"sc\":0,\"infos\":[{\"gpId\":\"8009\",\"name\":\"Morgan\",\"rank\":1,\"count\":40}]}");
+		run_.Reply(22001, "{\"sc\":0,\"friends\":[]}");
+		run_.Reply(22900, "{\"sc\":0,\"gpId\":\"8009\",\"name\":\"Morgan\",\"nobilityLevel\":1,\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
+		run_.ToShip();
+		Tap("UserInfoButton");
+		Tap("LikeRankButton");
+		Tap("First/PeepButton");
+		StepUntil(() => Application.loadedLevelName == "FriendPeep" && Find<FriendPlayerInfoController>("FriendPlayerInfo") != null, 10, "the player's ship");
+		Assert.Contains("\"fGpId\":\"8009\"", run_.Requests(22900).Single());
+		Assert.Single(run_.Requests(22001));
+
+		StepFor(0.2);
+		Tap("ReturnButton");
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<LikeRankListController>("LikeRankListPanel(Clone)") != null, 10, "the ranking again");
+		Assert.NotNull(Find<UserInfoController>("UserInfoPanel(Clone)"));
 		run_.AssertCleanLog();
 	}
 
