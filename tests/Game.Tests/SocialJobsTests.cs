@@ -391,6 +391,35 @@ public class SocialJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// BU1 (the champion): not yet liked (22900: availPraisedCount 0), the last champion viewed is
+	// liked first (22903), then his ship is visited (22900 again), its profile liked; "return" sails
+	// home to the budo page.
+	[Fact]
+	public void BudoChampionIsLikedAndVisited()
+	{
+		run_.Reply(24002, "{\"sc\":0,\"session\":3,\"signUpCount\":11,\"champion\":{\"level\":30,\"name\":\"Morgan\",\"nobility\":1,\"gpId\":\"8009\"}}");
+		string morgan = "\"gpId\":\"8009\",\"name\":\"Morgan\",\"nobilityLevel\":1,\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}";
+		run_.Reply(22900, "[{\"sc\":0,\"availPraisedCount\":0," + morgan + ",{\"sc\":0,\"availPraisedCount\":1,\"praiseCount\":5," + morgan + "]");
+		run_.Reply(22903, "{\"sc\":0,\"praiseCount\":5}");
+		run_.Reply(22001, "{\"sc\":0,\"friends\":[]}");
+		BudoIntroController intro = ToBudo(run_, "\"coin\":1000").GetComponentInChildren<BudoIntroController>();
+		StepUntil(() => intro.nameLabel.text == "Morgan", 5, "the champion");
+
+		Tap("viewBtnObj");
+		Tap("ConfirmButton");
+		StepUntil(() => Application.loadedLevelName == "FriendPeep" && Find<FriendPlayerInfoController>("FriendPlayerInfo") != null, 10, "the champion's ship");
+		Assert.Contains("\"fGpId\":\"8009\"", run_.Requests(22903).Single());
+		Assert.All(run_.Requests(22900), r => Assert.Contains("\"fGpId\":\"8009\"", r));
+		FriendPlayerInfoController profile = Find<FriendPlayerInfoController>("FriendPlayerInfo");
+		StepFor(0.2);
+		Assert.True(profile.likedObject.activeSelf);
+		Assert.Equal("5", profile.likeCountLabel.text);
+
+		Tap("ReturnButton");
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<UITabsComponent>("BudoTabPanel(Clone)") != null, 10, "the budo page again");
+		run_.AssertCleanLog();
+	}
+
 	// F4: from the drift bottle's log (22904), the ship of a player who liked the player's is
 	// visited (22900, the friends loaded first: 22001): the peep scene shows that player's profile;
 	// the player likes it back (22903: the count the server gives), asks the stranger as a friend
