@@ -206,8 +206,8 @@ public static class Program
         nextInput_ = Time.time + INPUT_INTERVAL;
     }
 
-    // A touch on the shown object of that name or path, as NGUI's camera sends it: pressed (and selected), released,
-    // clicked. False when nothing on the object takes any of it.
+    // A touch on the shown object of that name or path, as NGUI's camera sends it: hit (its collider), pressed (and
+    // selected), released, clicked. False when nothing on the object takes any of it.
     public static bool Tap(string name)
     {
         GameObject tapped = GameObject.Find(name);
@@ -216,6 +216,7 @@ public static class Program
             return false;
         }
         bool answers = Engine.HasReceiver(tapped, "OnPress") || Engine.HasReceiver(tapped, "OnClick");
+        UICamera.lastHit = new RaycastHit { collider = tapped.GetComponent<Collider>() };
         tapped.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         UICamera.selectedObject = tapped;
         tapped.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);

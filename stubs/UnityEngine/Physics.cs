@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public struct RaycastHit
     {
-        public Collider collider { get; internal set; }
+        public Collider collider { get; set; }
         public Vector3 point { get; internal set; }
 
         public Transform transform

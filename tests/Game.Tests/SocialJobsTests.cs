@@ -337,13 +337,15 @@ public class SocialJobsTests : IDisposable
 	}
 
 	// G3: in a guild, the panel opens on the player's guild (23303): its name, fame and the
-	// members, leader first; the player quits, confirmed (23309), and the panel turns to the
-	// create page.
+	// members, leader first; the vice leader kicks a member from the member's popup, confirmed
+	// (23310); then quits, confirmed (23309), and the panel turns to the create page.
 	[Fact]
-	public void MyGuildShowsMembersAndIsLeft()
+	public void MyGuildShowsMembersKicksAndIsLeft()
 	{
-		run_.Reply(23303, "{\"sc\":0,\"id\":\"s1\",\"name\":\"Krakens\",\"fame\":1200,\"rank\":1,\"count\":2,\"maxCount\":30,\"societyDuty\":2,\"members\":[" +
-			"{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"type\":2,\"level\":1,\"fame\":10},{\"gpId\":\"8009\",\"name\":\"Morgan\",\"type\":0,\"level\":30,\"fame\":900}]}");
+		run_.Reply(23303, "{\"sc\":0,\"id\":\"s1\",\"name\":\"Krakens\",\"fame\":1200,\"rank\":1,\"count\":3,\"maxCount\":30,\"societyDuty\":1,\"members\":[" +
+			"{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"type\":1,\"level\":1,\"fame\":10},{\"gpId\":\"8009\",\"name\":\"Morgan\",\"type\":0,\"level\":30,\"fame\":900}," +
+			"{\"gpId\":\"8002\",\"name\":\"Rook\",\"type\":2,\"level\":4,\"fame\":40}]}");
+		run_.Reply(23310, "{\"sc\":0}");
 		run_.Reply(23309, "{\"sc\":0}");
 		run_.ToShip();
 		Tap("SocietyButton");
@@ -352,9 +354,15 @@ public class SocialJobsTests : IDisposable
 		StepUntil(() => society.societyManagerPanel.activeSelf && mine.societyName.text == "Krakens", 5, "my guild");
 		Assert.Equal("1200", mine.labFame.text);
 		SocietyMemberItem[] members = mine.memberPage.GetComponentsInChildren<SocietyMemberItem>().Where(m => m != mine.societyMemberItem).ToArray();
-		Assert.Equal(new[] { "8009", "7001" }, members.Select(m => m.GetGpID()));
-		Assert.Equal(new[] { "30", "1" }, members.Select(m => m.labLv.text));
+		Assert.Equal(new[] { "8009", "7001", "8002" }, members.Select(m => m.GetGpID()));
+		Assert.Equal(new[] { "30", "1", "4" }, members.Select(m => m.labLv.text));
 		Assert.False(society.societyCreatePanel.activeSelf);
+
+		Tap("Grid/2");
+		Tap("2/PopupDialog/btnKick");
+		Tap("ConfirmButton");
+		StepUntil(() => run_.Requests(23310).Length == 1, 5, "the kick");
+		Assert.Contains("\"sGpId\":\"8002\"", run_.Requests(23310)[0]);
 
 		Tap("btnQuit");
 		Tap("ConfirmButton");
