@@ -60,12 +60,6 @@ public class ForgeJobsTests : IDisposable
 			+ ",\"level\":1,\"profitsStatTime\":1400000000}],\"sailors\":[]}");
 	}
 
-	// The area of the newest cut (260, GlobalConfig.VERSION_CODE_26): the cabins' version-gated pages are open.
-	void NewestCut()
-	{
-		run_.Reply(300, File.ReadAllText(Path.Combine(run_.DataDir, "300.json")).Replace("\"version\":22", "\"version\":260"));
-	}
-
 	// On board, a tap on the feature cabin (its slot, the first business one), then on its panel's feature button.
 	static void OpenCabinPage()
 	{
@@ -85,7 +79,6 @@ public class ForgeJobsTests : IDisposable
 		run_.ReplyConfigs(SUIT, Cabin("EndlessSea"), Config("GameConfigArtifact", Artifact(1)), Config("GameConfigArtifactLevel", Orbs(1)), Global("\"encourage_sea_battle_prop\":500"), Config("GameConfigEndlessSea", "{\"seaId\":1," + floor + "},{\"seaId\":2," + floor + "}"),
 			Config("GameConfigPlayer", "{\"level\":1,\"exp\":0,\"cabinGroupNum\":1,\"hp\":200}"));
 		Profile("", "EndlessSea");
-		NewestCut();
 		string state = "\"totalRewardInfo\":[],\"maxSeaId\":2,\"reviveCount\":3,\"availableBuyCount\":1,\"endlessRecoverTime\":0,\"endlessRecoverCount\":0";
 		run_.Reply(29000, "{\"sc\":0," + state + ",\"resetCount\":1,\"isEncouraged\":0,\"curSeaId\":2}");
 		run_.Reply(29005, "{\"sc\":0}");
@@ -232,7 +225,6 @@ public class ForgeJobsTests : IDisposable
 	{
 		run_.ReplyConfigs(Cabin("Metall"), Config("GameConfigKnapsackDecompose", "{\"bagType\":1,\"data\":\"\",\"MetallFire\":3}"));
 		Profile(",\"knapsacks\":[{\"type\":1,\"num\":2},{\"type\":27,\"num\":5}]", "Metall");
-		NewestCut();
 		run_.Reply(23703, "{\"sc\":0,\"taskScheduleInfo\":[]}");
 		run_.Reply(23701, "{\"sc\":0,\"costInfo\":[{\"type\":1,\"num\":1}],\"rewardInfo\":[{\"type\":27,\"num\":3}]}");
 		run_.StartToShip();
@@ -346,7 +338,6 @@ public class ForgeJobsTests : IDisposable
 	public void AnArtifactOrbIsEnchantedAndTheNextArtifactUnlocked()
 	{
 		run_.ReplyConfigs(Cabin("Artifact"), Config("GameConfigArtifact", Artifact(1) + "," + Artifact(2)), Config("GameConfigArtifactLevel", Orbs(1) + "," + Orbs(2)));
-		NewestCut();
 		Profile(",\"coin\":500,\"artifacts\":[{\"id\":1,\"level\":1,\"exp1\":30,\"exp2\":10,\"exp3\":0,\"exp4\":0,\"exp5\":0,\"exp6\":0,\"exp7\":0}]", "Artifact");
 		run_.Reply(26000, "{\"sc\":0,\"exp\":20,\"level\":1,\"addArtifactExp\":10,\"isCrit\":false,\"costCoin\":100}");
 		run_.Reply(26001, "{\"sc\":0,\"exp\":0,\"level\":1,\"addArtifactExp\":0,\"isCrit\":false,\"costCoin\":100}");

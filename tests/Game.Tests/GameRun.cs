@@ -307,14 +307,6 @@ public sealed class GameRun : IDisposable
         return Find<T>(prefab + "(Clone)");
     }
 
-    // Text typed into a field.
-    public static void TypeText(UIInput input, string text)
-    {
-        input.gameObject.SendMessage("OnSelect", true);
-        input.gameObject.SendMessage("OnInput", text);
-        input.gameObject.SendMessage("OnSelect", false);
-    }
-
     public static string Text(Transform trans)
     {
         return trans.GetComponent<UILabel>().text;

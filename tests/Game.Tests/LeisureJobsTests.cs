@@ -544,10 +544,9 @@ public class LeisureJobsTests : IDisposable
         return spot;
     }
 
-    // A feature cabin of that name id and model, and the area's version that opens every page (260).
+    // A feature cabin of that name id and model (the shipped area's version opens every page).
     string CabinConfigs(int id, string model)
     {
-        run_.Reply(300, "{\"sc\":0,\"areaList\":[{\"areaId\":1,\"areaName\":\"Harbour\",\"status\":1,\"host\":\"127.0.0.1\",\"port\":" + run_.server_.Port + ",\"version\":260}]}");
         return Config("GameConfigCabinName", "[{\"id\":" + id + ",\"type\":201,\"name\":\"" + model + "\",\"level\":1}]")
             + "," + Config("GameConfigCabin", "[{\"type\":201,\"level\":1,\"coinCapacity\":1000},{\"type\":201,\"level\":2,\"coinCapacity\":2000}]");
     }
