@@ -260,6 +260,19 @@ public sealed class GameRun : IDisposable
         StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance() != null && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 15, "the ship");
     }
 
+    // A player without a captain (20004 answers exist 0) signs in and enters: the character creation, a name offered.
+    public GameCreateUI ToCharacterCreation()
+    {
+        Reply(20004, "{\"sc\":0,\"exist\":0}");
+        EnterGamePanelUI panel = StartToLoginScreen();
+        SignInByQuickPlay(panel);
+        TapEnter(panel);
+        StepUntil(() => Find<GameCreateUI>("GameCreate") != null, 10, "the character creation");
+        GameCreateUI create = Find<GameCreateUI>("GameCreate");
+        StepUntil(() => create.nameUIInput.label.text != "", 5, "a name offered");
+        return create;
+    }
+
     // On board, once the ship takes taps (a moment after it is there): the ship's HUD.
     public BaseUIPanelController ToShip()
     {

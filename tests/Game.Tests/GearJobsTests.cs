@@ -320,13 +320,7 @@ public class GearJobsTests : IDisposable
 	[Fact]
 	public void UsageAndErrorsAreReported()
 	{
-		run_.Reply(20004, "{\"sc\":0,\"exist\":0}");
-		EnterGamePanelUI start = run_.StartToLoginScreen();
-		run_.SignInByQuickPlay(start);
-		TapEnter(start);
-		StepUntil(() => Find<GameCreateUI>("GameCreate") != null, 10, "the character creation");
-		GameCreateUI create = Find<GameCreateUI>("GameCreate");
-		StepUntil(() => create.nameUIInput.label.text != "", 5, "a name offered");
+		run_.ToCharacterCreation();
 		Tap("PlayButton");
 		StepUntil(() => run_.RequestCount(307, "\"type\":3") == 1, 10, "the creation counted");
 		Assert.Equal(1, run_.RequestCount(307, "\"type\":3,\"loginId\":\"" + LOGIN_ID + "\""));

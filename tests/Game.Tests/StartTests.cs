@@ -45,15 +45,8 @@ public class StartTests : IDisposable
     [Fact]
     public void ANewPlayerIsTakenToCharacterCreation()
     {
-        run_.Reply(20004, "{\"sc\":0,\"exist\":0}");
-        EnterGamePanelUI panel = run_.StartToLoginScreen();
-        run_.SignInByQuickPlay(panel);
-
-        TapEnter(panel);
-        StepUntil(() => Find<GameCreateUI>("GameCreate") != null, 10, "the character creation");
-        GameCreateUI create = Find<GameCreateUI>("GameCreate");
         // It offers a name of the language's random names.
-        StepUntil(() => create.nameUIInput.label.text != "", 5, "a name offered");
+        GameCreateUI create = run_.ToCharacterCreation();
         Assert.Matches("^(Red|Old|Grey|Salty|Brave|Iron|Lucky|Swift)(Anne|Jack|Finn|Rook|Bess|Hawk|Gull|Morgan)$", create.nameUIInput.label.text);
         // The dice offers another.
         Tap("DiceButton");
@@ -100,13 +93,7 @@ public class StartTests : IDisposable
     [Fact]
     public void ANewCaptainSailsAfterThePlot()
     {
-        run_.Reply(20004, "{\"sc\":0,\"exist\":0}");
-        EnterGamePanelUI panel = run_.StartToLoginScreen();
-        run_.SignInByQuickPlay(panel);
-        TapEnter(panel);
-        StepUntil(() => Find<GameCreateUI>("GameCreate") != null, 10, "the character creation");
-        GameCreateUI create = Find<GameCreateUI>("GameCreate");
-        StepUntil(() => create.nameUIInput.label.text != "", 5, "a name offered");
+        GameCreateUI create = run_.ToCharacterCreation();
 
         // The portraits offered: the third is taken; then the name is typed over the one offered.
         Tap("Grid/3");
