@@ -2,14 +2,18 @@
 // writable folder, registers what each scene holds (the scenes themselves are not written: each is a
 // list of objects and the components on them, named as a scene names its scripts), loads StartupScene
 // and steps frames at a fixed delta until the program quits, or for the given number of frames. The console is
-// the phone's screen and keys: each line typed is a key pressed for a frame (a KeyCode name: Escape, Q), or
-// FIELD=text, the text typed into the shown field (a UIInput) of that name, or else the object tapped, by its name
-// or its path (Parent/Child, as GameObject.Find takes it), as NGUI's camera taps it (OnPress, OnClick). Input comes
-// at a player's pace: a line a second after the one before it, and a tap a second after its object shows.
+// the phone's screen and keys: each line typed is a key pressed for a frame (a KeyCode name: Escape, Q), or the
+// home button (:background, then :foreground), or FIELD=text, the text typed into the shown field (a UIInput) of that
+// name, or ?NAME, the shown labels of that object printed, or else the object tapped, by its name or its path
+// (Parent/Child, as GameObject.Find takes it; NAME#2 for the second of that name), as NGUI's camera taps it (OnPress,
+// OnClick). Input comes at a player's pace: a line a second after the one before it, and a tap a second after its
+// object shows.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Threading;
 using UnityEngine;
 
@@ -17,6 +21,9 @@ public static class Program
 {
     const float DELTA_TIME = 0.05f;
     const float INPUT_INTERVAL = 1f;
+    // The lines of the phone's home button: the game goes to the background, and comes back.
+    const string BACKGROUND = ":background";
+    const string FOREGROUND = ":foreground";
 
     static readonly ConcurrentQueue<string> typed_ = new ConcurrentQueue<string>();
     static float nextInput_;
@@ -183,34 +190,129 @@ public static class Program
         {
             return;
         }
+        if (Enter(line))
+        {
+            typed_.TryDequeue(out line);
+        }
+        nextInput_ = Time.time + INPUT_INTERVAL;
+    }
+
+    // One line of the console, taken now: false when the object it names doesn't show (yet).
+    public static bool Enter(string line)
+    {
         KeyCode key;
         if (!char.IsDigit(line[0]) && Enum.TryParse(line, out key) && Enum.IsDefined(typeof(KeyCode), key))
         {
             Engine.KeysDown.Add(key);
+            return true;
         }
-        else
+        if (line == BACKGROUND || line == FOREGROUND)
         {
-            int eq = line.IndexOf('=');
-            string name = eq > 0 ? line.Substring(0, eq).Trim() : line;
-            if (GameObject.Find(name) == null)
+            Engine.Pause(line == BACKGROUND);
+            return true;
+        }
+        int eq = line.IndexOf('=');
+        bool read = line[0] == '?';
+        string name = eq > 0 ? line.Substring(0, eq).Trim() : read ? line.Substring(1).Trim() : line;
+        if (Find(name) == null)
+        {
+            return false;
+        }
+        if (read)
+        {
+            Console.Write(Read(name));
+        }
+        else if (!(eq > 0 ? Type(name, line.Substring(eq + 1)) : Tap(name)))
+        {
+            Console.WriteLine("(nothing answers " + line + ")");
+        }
+        return true;
+    }
+
+    // The shown object of that name or path, as GameObject.Find takes it; NAME#N is the Nth of them (from 1), counted
+    // in the order they are laid out: down, then across, then as their parent holds them.
+    public static GameObject Find(string name)
+    {
+        int hash = name.LastIndexOf('#');
+        int nth;
+        if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out nth))
+        {
+            return GameObject.Find(name);
+        }
+        List<GameObject> shown = Engine.FindAll(name.Substring(0, hash));
+        shown = shown.OrderBy(go => go.transform, Comparer<Transform>.Create(LaidOut)).ToList();
+        return nth >= 1 && nth <= shown.Count ? shown[nth - 1] : null;
+    }
+
+    static int LaidOut(Transform a, Transform b)
+    {
+        List<Transform> left = Ancestry(a);
+        List<Transform> right = Ancestry(b);
+        for (int i = 0; i < left.Count && i < right.Count; i++)
+        {
+            if (left[i] != right[i])
             {
-                nextInput_ = Time.time + INPUT_INTERVAL;
-                return;
-            }
-            if (!(eq > 0 ? Type(name, line.Substring(eq + 1)) : Tap(name)))
-            {
-                Console.WriteLine("(nothing answers " + line + ")");
+                int order = (-left[i].localPosition.y).CompareTo(-right[i].localPosition.y);
+                order = order != 0 ? order : left[i].localPosition.x.CompareTo(right[i].localPosition.x);
+                return order != 0 ? order : Index(left[i]).CompareTo(Index(right[i]));
             }
         }
-        typed_.TryDequeue(out line);
-        nextInput_ = Time.time + INPUT_INTERVAL;
+        return left.Count.CompareTo(right.Count);
+    }
+
+    static List<Transform> Ancestry(Transform t)
+    {
+        List<Transform> list = new List<Transform>();
+        for (; t != null; t = t.parent)
+        {
+            list.Insert(0, t);
+        }
+        return list;
+    }
+
+    static int Index(Transform t)
+    {
+        for (int i = 0; t.parent != null && i < t.parent.childCount; i++)
+        {
+            if (t.parent.GetChild(i) == t)
+            {
+                return i;
+            }
+        }
+        return 0;
+    }
+
+    // What the player reads on the shown object of that name or path: each shown label in it, a line each (path = text).
+    public static string Read(string name)
+    {
+        StringBuilder text = new StringBuilder();
+        Read(Find(name).transform, "", text);
+        return text.ToString();
+    }
+
+    static void Read(Transform t, string path, StringBuilder text)
+    {
+        if (!t.gameObject.activeInHierarchy)
+        {
+            return;
+        }
+        path += (path.Length > 0 ? "/" : "") + t.name;
+        UILabel label = t.GetComponent("UILabel") as UILabel;
+        if (label != null)
+        {
+            text.Append(path).Append(" = ").Append(label.text).Append('\n');
+        }
+        for (int i = 0; i < t.childCount; i++)
+        {
+            Read(t.GetChild(i), path, text);
+        }
     }
 
     // A touch on the shown object of that name or path, as NGUI's camera sends it: hit (its collider), pressed (and
     // selected), released, clicked. False when nothing on the object takes any of it.
     public static bool Tap(string name)
     {
-        GameObject tapped = GameObject.Find(name);
+        GameObject tapped = Find(name);
         if (tapped == null)
         {
             return false;
@@ -228,7 +330,7 @@ public static class Program
     // left. False when it is no field.
     public static bool Type(string name, string text)
     {
-        GameObject field = GameObject.Find(name);
+        GameObject field = Find(name);
         UIInput input = field != null ? field.GetComponent("UIInput") as UIInput : null;
         if (input == null)
         {

@@ -297,12 +297,17 @@ namespace UnityEngine
             string[] path = name.Split('/');
             foreach (GameObject go in Engine.objects_)
             {
-                if (go.activeInHierarchy && !go.destroyed_ && EndsWith(go.transform_, path, path.Length - 1))
+                if (Shown(go, path))
                 {
                     return go;
                 }
             }
             return null;
+        }
+
+        internal static bool Shown(GameObject go, string[] path)
+        {
+            return go.activeInHierarchy && !go.destroyed_ && EndsWith(go.transform_, path, path.Length - 1);
         }
 
         static bool EndsWith(Transform t, string[] path, int last)

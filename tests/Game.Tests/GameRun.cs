@@ -198,10 +198,10 @@ public sealed class GameRun : IDisposable
         }
     }
 
-    // The component on the shown object of that name.
+    // The component on the shown object of that name (NAME#N: the Nth of them, as the console counts).
     public static T Find<T>(string name) where T : Component
     {
-        GameObject go = GameObject.Find(name);
+        GameObject go = Program.Find(name);
         return go != null ? go.GetComponent(typeof(T).Name) as T : null;
     }
 
@@ -221,15 +221,22 @@ public sealed class GameRun : IDisposable
     // console touches it. Fails when it doesn't show, or nothing on it answers the touch.
     public static void Tap(string name)
     {
-        StepUntil(() => GameObject.Find(name) != null, 5, name + " shown");
+        StepUntil(() => Program.Find(name) != null, 5, name + " shown");
         Assert.True(Program.Tap(name), "nothing answers a tap on " + name);
+        Engine.Step(0.05f);
+    }
+
+    // Any other line of the host's console (a key, the home button, ?NAME), once what it names shows.
+    public static void Line(string line)
+    {
+        StepUntil(() => Program.Enter(line), 5, line);
         Engine.Step(0.05f);
     }
 
     // A line of the host's console that types the text into the shown field of that name or path.
     public static void Type(string name, string text)
     {
-        StepUntil(() => GameObject.Find(name) != null, 5, name + " shown");
+        StepUntil(() => Program.Find(name) != null, 5, name + " shown");
         Assert.True(Program.Type(name, text), name + " takes no text");
     }
 

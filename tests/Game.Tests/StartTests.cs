@@ -119,22 +119,22 @@ public class StartTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // Back from the background (the engine's OnApplicationPause), the game asks the server's time
-    // (20001) and the player's data (20004) again, and takes touches once they are in.
+    // S10: the phone's home button (the console's :background and :foreground); back, the game asks the server's
+    // time (20001), the player's data (20004) and the gifts (20009) again, and takes touches once they are in.
     [Fact]
     public void BackFromTheBackgroundTheTimeAndThePlayerAreSynced()
     {
         run_.ToShip();
         run_.Reply(20001, "{\"sc\":0,\"tc\":1400003600}");
         run_.ReplyProfile("\"money\":60");
-        GameObject scenes = GameObject.Find("HTSceneManager");
-        scenes.SendMessage("OnApplicationPause", true);
-        scenes.SendMessage("OnApplicationPause", false);
-        Assert.True(GameManager.GetInstance().IsInPause());
+        int gifts = run_.Requests(20009).Length;
+        Line(":background");
+        Line(":foreground");
         StepUntil(() => !GameManager.GetInstance().IsInPause(), 5, "the player synced");
         Assert.Equal(60, PlayerInfo.GetInstance().GetMoney());
         Assert.Single(run_.Requests(20001));
         Assert.Equal(2, run_.Requests(20004).Length);
+        StepUntil(() => run_.Requests(20009).Length > gifts, 5, "the gifts pulled again");
         run_.AssertCleanLog();
     }
 
