@@ -11,7 +11,7 @@ public static class HTUtility
 	private const string NORMAL_EXT = ".json";
 	private const string CRYPT_EXT = ".bjs";
 	private const string BATTLE_LOG_FORMAT = "BattleLog/{0}";
-	private const string SPECIAL_CHARS = "\\\"'[]<>";
+	private const string SPECIAL_CHARS = "\"'[]<>";
 
 	private static readonly DateTime EPOCH = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
@@ -324,7 +324,7 @@ public static class HTUtility
 		return true;
 	}
 
-	// Trimmed, without control characters and the characters that break markup or quoting.
+	// Trimmed, without control characters, quotes and markup brackets; a backslash stays (the chat refuses it).
 	public static string EscapeSpecialString(string text)
 	{
 		if (string.IsNullOrEmpty(text))
