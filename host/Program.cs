@@ -87,6 +87,7 @@ public static class Program
             ["FriendPeepUIPanel"] = new[] { "FriendPeepUIPanelController" },
             ["FriendPlayerInfo"] = new[] { "FriendPlayerInfoController" },
             ["CabinManager"] = new[] { "CabinManager" },
+            ["DriftBottle"] = new[] { "ShipDriftBottleEvent" },
         },
         ["PlotScene"] = new Dictionary<string, string[]>
         {
