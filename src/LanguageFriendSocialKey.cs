@@ -11,5 +11,6 @@ public enum LanguageFriendSocialKey
 	friend_social_no_store,
 	friend_social_self_visit_warning,
 	friend_social_steal_coin_tip,
-	friend_social_tribute_help_state_fail
+	friend_social_tribute_help_state_fail,
+	friend_social_player_name
 }
