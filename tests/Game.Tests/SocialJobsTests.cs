@@ -54,15 +54,15 @@ public class SocialJobsTests : IDisposable
 			.Select(r => Text(r.nameTrans) + Text(r.contentTrans)).ToArray();
 	}
 
-	// F1: the friend tab lists the server's friends (sorted by level); the first row's stamina
+	// F1: the friend tab lists the server's friends (sorted by level); the second row's stamina
 	// button collects the stamina that friend sent (22008), then sends stamina (22007); the friend
 	// is deleted, confirmed (22006).
 	[Fact]
 	public void FriendListCollectsSendsAndDeletes()
 	{
 		run_.Reply(22001, "{\"sc\":0,\"friends\":[" +
-			"{\"id\":12,\"gpId\":\"8002\",\"name\":\"Rook\",\"level\":4,\"pp1\":0,\"pp2\":0}," +
-			"{\"id\":11,\"gpId\":\"8001\",\"name\":\"Bess\",\"level\":7,\"arenaRank\":3,\"hp\":120,\"pp1\":0,\"pp2\":1}]}");
+			"{\"id\":12,\"gpId\":\"8002\",\"name\":\"Rook\",\"level\":4,\"pp1\":0,\"pp2\":1}," +
+			"{\"id\":11,\"gpId\":\"8001\",\"name\":\"Bess\",\"level\":7,\"arenaRank\":3,\"hp\":120,\"pp1\":0,\"pp2\":0}]}");
 		run_.Reply(22008, "{\"sc\":0,\"addPp\":5}");
 		run_.Reply(22007, "{\"sc\":0}");
 		run_.Reply(22006, "{\"sc\":0}");
@@ -72,29 +72,29 @@ public class SocialJobsTests : IDisposable
 		FriendListItemController[] rows = list.GetComponentsInChildren<FriendListItemController>();
 		Assert.Equal(new[] { "Bess", "Rook" }, rows.Select(r => Text(r.nameTrans)));
 		Assert.Equal(new[] { "7", "3", "120" }, new[] { Text(rows[0].levelTrans), Text(rows[0].arenaTrans), Text(rows[0].hpTrans) });
-		Assert.Equal("dialog_button_get_pp", Text(rows[0].getPpLabelTrans));
+		Assert.Equal("dialog_button_get_pp", Text(rows[1].getPpLabelTrans));
 
 		int pp = PlayerInfo.GetInstance().GetPhysicalPower();
-		Tap("PpButton");
-		StepUntil(() => Text(rows[0].getPpLabelTrans) == "dialog_button_send_pp", 5, "the stamina collected");
+		Tap("PpButton#2");
+		StepUntil(() => Text(rows[1].getPpLabelTrans) == "dialog_button_send_pp", 5, "the stamina collected");
 		Assert.Equal(pp + 5, PlayerInfo.GetInstance().GetPhysicalPower());
-		Assert.Contains("\"id\":11", run_.Requests(22008).Single());
+		Assert.Contains("\"id\":12", run_.Requests(22008).Single());
 
-		Tap("PpButton");
+		Tap("PpButton#2");
 		StepUntil(() => run_.Requests(22007).Length == 1, 5, "the stamina sent");
-		Assert.Contains("\"id\":11", run_.Requests(22007)[0]);
+		Assert.Contains("\"id\":12", run_.Requests(22007)[0]);
 
-		Tap("DeleteButton");
+		Tap("DeleteButton#2");
 		Tap("ConfirmButton");
 		StepUntil(() => list.GetComponentsInChildren<FriendListItemController>().Length == 1, 5, "the row deleted");
-		Assert.Contains("\"id\":11", run_.Requests(22006).Single());
-		Assert.Equal("Rook", Text(list.GetComponentInChildren<FriendListItemController>().nameTrans));
+		Assert.Contains("\"id\":12", run_.Requests(22006).Single());
+		Assert.Equal("Bess", Text(list.GetComponentInChildren<FriendListItemController>().nameTrans));
 		Assert.StartsWith("dialog_label_friends: 1/", Text(list.countLabelTrans));
 		run_.AssertCleanLog();
 	}
 
 	// F2: the request tab shows the player's id; an id typed is asked as a friend (22003); the
-	// requests received are listed, one accepted (22004), the other rejected (22005).
+	// requests received are listed, the second accepted (22004), the first rejected (22005).
 	[Fact]
 	public void FriendRequestsAddAcceptAndReject()
 	{
@@ -114,30 +114,31 @@ public class SocialJobsTests : IDisposable
 		StepUntil(() => requests.gpIdUIInput.label.text == "dialog_friend_add_input_notify", 5, "the request sent");
 		Assert.Contains("\"fGpId\":\"8005\"", run_.Requests(22003).Single());
 
-		Tap("AcceptButton");
+		Tap("AcceptButton#2");
 		StepUntil(() => requests.uiGrid.GetComponentsInChildren<FriendRequestListItemController>().Length == 1, 5, "the request accepted");
 		Tap("RejectButton");
 		StepUntil(() => requests.uiGrid.GetComponentsInChildren<FriendRequestListItemController>().Length == 0, 5, "the request rejected");
-		Assert.Contains("\"id\":21", run_.Requests(22004).Single());
-		Assert.Contains("\"id\":22", run_.Requests(22005).Single());
+		Assert.Contains("\"id\":22", run_.Requests(22004).Single());
+		Assert.Contains("\"id\":21", run_.Requests(22005).Single());
 		run_.AssertCleanLog();
 	}
 
-	// F3: the message tab lists the friend mail (22100); a reply is written and sent (22101); a
-	// message deleted, confirmed, goes from the list and the server (22102).
+	// F3: the message tab lists the friend mail (22100), newest first; the second is answered (22101),
+	// then deleted, confirmed: it goes from the list and the server (22102).
 	[Fact]
 	public void FriendMailReadReplyAndDelete()
 	{
-		run_.Reply(22100, "{\"sc\":0,\"msgList\":[{\"id\":31,\"fromName\":\"Hawk\",\"fromGpId\":\"8003\",\"time\":1400000000,\"msg\":\"Fair winds\",\"type\":4}]}");
+		run_.Reply(22100, "{\"sc\":0,\"msgList\":[{\"id\":31,\"fromName\":\"Hawk\",\"fromGpId\":\"8003\",\"time\":1400000000,\"msg\":\"Fair winds\",\"type\":4}," +
+			"{\"id\":32,\"fromName\":\"Gull\",\"fromGpId\":\"8004\",\"time\":1400000100,\"msg\":\"Land ho\",\"type\":4}]}");
 		run_.Reply(22101, "{\"sc\":0}");
 		run_.Reply(22102, "{\"sc\":0}");
 		run_.ToShip();
 		FriendMsgController mail = FriendTab(null).GetComponentInChildren<FriendMsgController>();
-		StepUntil(() => mail.uiGrid.GetComponentsInChildren<FriendMsgListItemController>().Length == 1, 5, "the mail");
-		FriendMsgListItemController row = mail.uiGrid.GetComponentInChildren<FriendMsgListItemController>();
-		Assert.Equal(new[] { "Hawk", "Fair winds" }, new[] { Text(row.nameTrans), Text(row.contentTrans) });
+		StepUntil(() => mail.uiGrid.GetComponentsInChildren<FriendMsgListItemController>().Length == 2, 5, "the mail");
+		Assert.Equal(new[] { "Gull:Land ho", "Hawk:Fair winds" },
+			mail.uiGrid.GetComponentsInChildren<FriendMsgListItemController>().Select(r => Text(r.nameTrans) + ":" + Text(r.contentTrans)));
 
-		Tap("ReplyButton");
+		Tap("ReplyButton#2");
 		FriendSendMsgController send = Panel<FriendSendMsgController>("FriendSendMsgPanel");
 		Assert.Equal("dialog_label_receiver: Hawk", Text(send.titleTrans));
 		Type("contentUIInput", "Ahoy");
@@ -145,20 +146,21 @@ public class SocialJobsTests : IDisposable
 		StepUntil(() => send == null, 5, "the reply sent");
 		Assert.Contains("\"toGpId\":\"8003\",\"toName\":\"Hawk\",\"content\":\"Ahoy\"", run_.Requests(22101).Single());
 
-		Tap("DeleteButton");
+		Tap("DeleteButton#2");
 		Tap("ConfirmButton");
-		StepUntil(() => mail.uiGrid.GetComponentsInChildren<FriendMsgListItemController>().Length == 0, 5, "the mail deleted");
+		StepUntil(() => mail.uiGrid.GetComponentsInChildren<FriendMsgListItemController>().Length == 1, 5, "the mail deleted");
 		Assert.Contains("\"id\":31", run_.Requests(22102).Single());
+		Assert.Equal("Gull", Text(mail.uiGrid.GetComponentInChildren<FriendMsgListItemController>().nameTrans));
 		run_.AssertCleanLog();
 	}
 
 	// F5: the drift bottle on the ship sparkles while friends' help waits; tapped, it shows the
-	// tributes (22906), and the one a friend helped is tapped and collected (22908): its reward is
-	// the player's, the bottle goes still.
+	// tributes (22906), and the one a friend helped (the second) is tapped and collected (22908): its
+	// reward is the player's, the bottle goes still.
 	[Fact]
 	public void DriftBottleTributeIsCollected()
 	{
-		run_.Reply(22906, "{\"sc\":0,\"availHelpTaCount\":2,\"data\":[{\"id\":41,\"type\":1,\"num\":2,\"state\":1},{\"id\":42,\"type\":1,\"num\":1,\"state\":0}]}");
+		run_.Reply(22906, "{\"sc\":0,\"availHelpTaCount\":2,\"data\":[{\"id\":41,\"type\":1,\"num\":1,\"state\":0},{\"id\":42,\"type\":1,\"num\":2,\"state\":1}]}");
 		run_.Reply(22908, "{\"sc\":0,\"addMoney\":30}");
 		run_.ToShip();
 		ShipDriftBottleEvent bottle = Find<ShipDriftBottleEvent>("DriftBottle");
@@ -173,16 +175,67 @@ public class SocialJobsTests : IDisposable
 		// The panel activates its tab again a frame later: the list loads twice.
 		StepFor(0.5);
 		FriendTributeItem[] items = tribute.GetComponentsInChildren<FriendTributeItem>();
-		Assert.Equal(new[] { true, false }, items.Select(i => i.imageBtn.isEnabled));
+		Assert.Equal(new[] { false, true }, items.Select(i => i.imageBtn.isEnabled));
 
 		int money = PlayerInfo.GetInstance().GetMoney();
-		Tap("FriendTributeItem(Clone)");
-		StepUntil(() => !items[0].imageBtn.isEnabled, 5, "the tribute collected");
-		Assert.Contains("\"productId\":41", run_.Requests(22908).Single());
+		Tap("FriendTributeItem(Clone)#2");
+		StepUntil(() => !items[1].imageBtn.isEnabled, 5, "the tribute collected");
+		Assert.Contains("\"productId\":42", run_.Requests(22908).Single());
 		Assert.Equal(money + 30, PlayerInfo.GetInstance().GetMoney());
 		StepFor(0.2);
 		Assert.False(bottle.particle.activeSelf);
 		Assert.True(bottle.anim.isStop);
+		run_.AssertCleanLog();
+	}
+
+	// F5 and P6 (a friend's): on a friend's ship (visited from the bottle's log: 22904, 22001, 22900),
+	// the bottle shows the friend's tributes (22906 for the friend); the second, not yet helped, is
+	// helped for its coins (22907); the store tab shows the friend's store (22500), whose good is
+	// bought (22501 for the friend); the close leaves the panel.
+	[Fact]
+	public void FriendsDriftBottleIsHelpedAndItsStoreBoughtFrom()
+	{
+		run_.Reply(22904, "{\"sc\":0,\"logs\":[{\"type\":4,\"fName\":\"Morgan\",\"fGpId\":\"8009\",\"createAt\":1399990000}]}");
+		run_.Reply(22001, "{\"sc\":0,\"friends\":[{\"id\":11,\"gpId\":\"8009\",\"name\":\"Morgan\",\"level\":7}]}");
+		run_.Reply(22900, "{\"sc\":0,\"gpId\":\"8009\",\"name\":\"Morgan\",\"nobilityLevel\":1,\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
+		run_.Reply(22906, "{\"sc\":0,\"availHelpTaCount\":1,\"data\":[{\"id\":51,\"type\":1,\"num\":2,\"state\":1}," +
+			"{\"id\":52,\"type\":1,\"num\":1,\"currency\":20,\"currencyType\":1,\"state\":0}]}");
+		run_.Reply(22907, "{\"sc\":0,\"costCoin\":20}");
+		run_.Reply(22500, "{\"sc\":0,\"refreshTime\":3600,\"data\":[{\"id\":9,\"type\":1,\"num\":2,\"currency\":300,\"currencyType\":1,\"isBuy\":0}]}");
+		run_.Reply(22501, "{\"sc\":0,\"costCoin\":300}");
+		run_.ToShip();
+		Tap("DriftBottle");
+		Tap("LogTab");
+		Tap("VisitButton");
+		StepUntil(() => Application.loadedLevelName == "FriendPeep" && Find<FriendPlayerInfoController>("FriendPlayerInfo") != null, 10, "the friend's ship");
+
+		Tap("DriftBottle");
+		FriendSocialTabController social = Panel<FriendSocialTabController>("FriendSocialTabPanel");
+		FriendTributeController tribute = social.GetComponentsInChildren<FriendTributeController>(true).Single();
+		StepUntil(() => tribute.GetComponentsInChildren<FriendTributeItem>().Length == 2, 5, "the friend's tributes");
+		StepFor(0.5);
+		Assert.Contains("\"fGpId\":\"8009\"", run_.Requests(22906).Last());
+		FriendTributeItem[] items = tribute.GetComponentsInChildren<FriendTributeItem>();
+		Assert.Equal(new[] { false, true }, items.Select(i => i.imageBtn.isEnabled));
+
+		int coin = PlayerInfo.GetInstance().GetCoin();
+		Tap("FriendTributeItem(Clone)#2");
+		StepUntil(() => !items[1].imageBtn.isEnabled, 5, "the tribute helped");
+		Assert.Contains("\"fGpId\":\"8009\",\"productId\":52", run_.Requests(22907).Single());
+		Assert.Equal(coin - 20, PlayerInfo.GetInstance().GetCoin());
+		Assert.False(tribute.IsHelpTaAvailable());
+
+		Tap("StoreTab");
+		StoreController store = social.GetComponentsInChildren<StoreController>(true).Single();
+		StepUntil(() => store.uiStoreTable.GetComponentsInChildren<StoreListItemController>().Length == 1, 5, "the friend's store");
+		Assert.Contains("\"fGpId\":\"8009\"", run_.Requests(22500).Single());
+		Tap("StoreListItem(Clone)/BuyButton");
+		StepUntil(() => run_.Requests(22501).Length == 1, 5, "the good bought");
+		Assert.Contains("\"fGpId\":\"8009\"", run_.Requests(22501)[0]);
+		StepUntil(() => PlayerInfo.GetInstance().GetCoin() == coin - 320, 5, "the price paid");
+
+		Tap("FriendSocialTabPanel(Clone)/CloseButton");
+		StepUntil(() => social == null, 5, "the panel left");
 		run_.AssertCleanLog();
 	}
 
@@ -219,19 +272,21 @@ public class SocialJobsTests : IDisposable
 	}
 
 	// CH1: the chat panel pulls the chat (23200): the world tab shows every channel, the system
-	// tab only its own, without an input; the guild tab stays shut without a guild; a line typed
-	// on the world tab is shown and sent (23201); a speaker tapped is talked to in private.
+	// tab only its own, without an input; the guild tab stays shut without a guild; a line with a
+	// backslash is refused, a line typed on the world tab is shown and sent (23201); the second
+	// speaker tapped is talked to in private.
 	[Fact]
 	public void ChatShowsChannelsAndSends()
 	{
 		run_.Reply(23200, "{\"sc\":0,\"chat\":[{\"id\":\"c1\",\"fromGpId\":\"8001\",\"fromName\":\"Bess\",\"fromLevel\":7,\"content\":\"Ahoy all\",\"type\":1,\"time\":1400000000}," +
-			"{\"id\":\"c2\",\"content\":\"Storm ahead\",\"type\":3,\"time\":1400000001}]}");
+			"{\"id\":\"c2\",\"content\":\"Storm ahead\",\"type\":3,\"time\":1400000001}," +
+			"{\"id\":\"c3\",\"fromGpId\":\"8003\",\"fromName\":\"Hawk\",\"fromLevel\":5,\"content\":\"Land ho\",\"type\":1,\"time\":1400000002}]}");
 		run_.Reply(23201, "{\"sc\":0}");
 		run_.ToShip();
 		Tap("ChatButton");
 		ChatController chat = Panel<ChatController>("ChatPanel");
-		StepUntil(() => ChatRows(chat).Length == 2, 5, "the chat pulled");
-		Assert.Equal(new[] { "Bess:Ahoy all", "Storm ahead" }, ChatRows(chat));
+		StepUntil(() => ChatRows(chat).Length == 3, 5, "the chat pulled");
+		Assert.Equal(new[] { "Bess:Ahoy all", "Storm ahead", "Hawk:Land ho" }, ChatRows(chat));
 
 		Tap("SystemTab");
 		Assert.Equal(new[] { "Storm ahead" }, ChatRows(chat));
@@ -241,6 +296,11 @@ public class SocialJobsTests : IDisposable
 
 		Tap("WorldTab");
 		Assert.True(chat.chatObject.activeSelf);
+		StepUntil(() => Find<WeakTipController>("WeakTipPanel(Clone)") == null, 5, "the guild tab's tip gone");
+		Type("chatUIInput", "Fair\\winds");
+		Tap("SendButton");
+		Assert.Equal("dialog_illegal_character", Text(Panel<WeakTipController>("WeakTipPanel").descTrans));
+		Assert.Equal(3, ChatRows(chat).Length);
 		Type("chatUIInput", "Fair winds");
 		Tap("SendButton");
 		Assert.Equal("Captain Finn:Fair winds", ChatRows(chat).Last());
@@ -248,14 +308,33 @@ public class SocialJobsTests : IDisposable
 		Assert.Contains("\"fromName\":\"Captain Finn\"", run_.Requests(23201)[0]);
 		Assert.Contains("\"content\":\"Fair winds\"", run_.Requests(23201)[0]);
 
-		Assert.Equal("Bess", Text(chat.chatterGrid.GetComponentInChildren<ChatterListItemController>().nameTrans));
-		Tap("ChatterListItem(Clone)");
+		Assert.Equal(new[] { "Bess", "Hawk" }, chat.chatterGrid.GetComponentsInChildren<ChatterListItemController>().Select(r => Text(r.nameTrans)));
+		Tap("ChatterListItem(Clone)#2");
 		Tap("PrivateChatButton");
-		Assert.Contains("Bess", Text(chat.nameTrans));
+		Assert.Contains("Hawk", Text(chat.nameTrans));
 		Type("chatUIInput", "Hi");
 		Tap("SendButton");
 		StepUntil(() => run_.Requests(23201).Length == 2, 5, "the private line sent");
-		Assert.Contains("\"toGpId\":\"8001\"", run_.Requests(23201)[1]);
+		Assert.Contains("\"toGpId\":\"8003\"", run_.Requests(23201)[1]);
+		run_.AssertCleanLog();
+	}
+
+	// CH1 (the story map's widget): on the story map, the chat widget opens the chat (23200); its
+	// close leaves it for the map.
+	[Fact]
+	public void StoryMapChatWidgetOpensTheChat()
+	{
+		run_.Reply(23200, "{\"sc\":0,\"chat\":[{\"id\":\"c1\",\"fromGpId\":\"8001\",\"fromName\":\"Bess\",\"fromLevel\":7,\"content\":\"Ahoy all\",\"type\":1,\"time\":1400000000}]}");
+		run_.ToShip();
+		Tap("StoryButton");
+		Tap("ChatWidgetButton");
+		ChatController chat = Panel<ChatController>("ChatPanel");
+		StepUntil(() => ChatRows(chat).Length == 1, 5, "the chat pulled");
+		Assert.Equal("Bess:Ahoy all", ChatRows(chat)[0]);
+
+		Tap("ChatPanel(Clone)/CloseButton");
+		StepUntil(() => chat == null, 5, "the chat closed");
+		Assert.NotNull(Find<MapController>("MapController(Clone)"));
 		run_.AssertCleanLog();
 	}
 
@@ -429,9 +508,9 @@ public class SocialJobsTests : IDisposable
 	}
 
 	// F4: from the drift bottle's log (22904), the ship of a player who liked the player's is
-	// visited (22900, the friends loaded first: 22001): the peep scene shows that player's profile;
-	// the player likes it back (22903: the count the server gives), asks the stranger as a friend
-	// (22003), and sails home.
+	// visited (22900, the friends loaded first: 22001): the peep scene shows that player's profile,
+	// the name with its nobility; the player likes it back (22903: the count the server gives), asks
+	// the stranger as a friend (22003), and sails home.
 	[Fact]
 	public void LoggedPlayerShipIsVisitedLikedAndLeft()
 	{
@@ -450,6 +529,7 @@ public class SocialJobsTests : IDisposable
 		Assert.Equal("Morgan", FriendManager.GetInstance().GetFriendPlayerInfo().GetUserName());
 		FriendPlayerInfoController profile = Find<FriendPlayerInfoController>("FriendPlayerInfo");
 		StepFor(0.2);
+		Assert.StartsWith("Morgan ", profile.playerNameText.label.text);
 		Assert.Equal("3", profile.likeCountLabel.text);
 		Assert.False(profile.infoObject.activeSelf);
 
