@@ -136,14 +136,15 @@ public class ShipJobsTests : IDisposable
 		return rows.ToArray();
 	}
 
-	// The living cabin opens the sailor roster: a row per sailor and a free bunk; the first sailor
-	// is expelled after the confirmation (21217) and leaves the ship and the list.
+	// The living cabin opens the sailor roster: a row per sailor and a free bunk; the second sailor,
+	// of 4 stars, needs the code shown on the second confirmation: cancelled, he stays; the code
+	// read and typed, he is expelled (21217) and leaves the ship and the list.
 	[Fact]
 	public void TheRosterListsTheSailorsAndExpelsOne()
 	{
 		Configs();
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1},"
-			+ "\"cabins\":[" + LIVING + "],\"sailors\":[" + TWO_SAILORS + "]}");
+			+ "\"cabins\":[" + LIVING + "],\"sailors\":[{\"id\":503,\"name\":\"Hawk\",\"icon\":1,\"star\":4,\"dreamWork\":2001},{\"id\":504,\"name\":\"Morgan\",\"icon\":2,\"star\":5,\"dreamWork\":2001}]}");
 		run_.Reply(21217, "{\"sc\":0}");
 		run_.StartToShip();
 
@@ -151,13 +152,24 @@ public class ShipJobsTests : IDisposable
 		StepUntil(() => Find<SailorListController>("SailorListPanel(Clone)") != null && SailorRows().Length == 3, 5, "the roster");
 		SailorListItemController[] rows = SailorRows();
 		// The best first, then a free bunk.
-		Assert.Equal(502, rows[0].GetSailor().GetID());
-		Assert.Equal(501, rows[1].GetSailor().GetID());
+		Assert.Equal(504, rows[0].GetSailor().GetID());
+		Assert.Equal(503, rows[1].GetSailor().GetID());
 		Assert.True(rows[2].IsNoData());
-		Tap("ExpelButton");
-		Tap("ConfirmButton");
+		Tap("SailorListItem(Clone)/ExpelButton#2");
+		Tap("UIConfirmPanel(Clone)/ConfirmButton");
+		Tap("UIAuthConfirmPanel(Clone)/CancelButton");
+		StepUntil(() => Find<UIAuthConfirmController>("UIAuthConfirmPanel(Clone)") == null, 5, "the code's panel closed");
+		Assert.NotNull(PlayerInfo.GetInstance().GetCurShip().GetSailor(503));
+
+		Tap("SailorListItem(Clone)/ExpelButton#2");
+		Tap("UIConfirmPanel(Clone)/ConfirmButton");
+		string code = Find<UILabel>("UIAuthConfirmPanel(Clone)/authCodeLabel").text;
+		Assert.Equal(4, code.Length);
+		Type("authUIInput", code);
+		Tap("UIAuthConfirmPanel(Clone)/ConfirmButton");
 		StepUntil(() => PlayerInfo.GetInstance().GetCurShip().GetSailorCount() == 1, 5, "the sailor expelled");
-		Assert.Null(PlayerInfo.GetInstance().GetCurShip().GetSailor(502));
+		Assert.Contains("\"id\":503", Assert.Single(run_.Requests(21217)));
+		Assert.Null(PlayerInfo.GetInstance().GetCurShip().GetSailor(503));
 		StepUntil(() => SailorRows().Length == 2, 5, "the roster without him");
 		run_.AssertCleanLog();
 	}
