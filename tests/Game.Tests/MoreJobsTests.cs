@@ -262,37 +262,50 @@ public class MoreJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// SA6: the club cabin's page, the sailor tokens (Navigator 23000), lists the story sailor whose tokens the player
-	// holds (ten of Morgan's); the top one is exchanged (21210 with its id): Morgan joins the crew
-	// and his token shows him owned.
+	// SA6: the club cabin's page, the sailor tokens (Navigator 23000), lists the story sailors whose tokens the player
+	// holds, the most first; the second row's tokens are exchanged (21210 with its id): Morgan joins the crew and his
+	// token shows him owned. Then the first row's tokens are switched for the second of the others (21213): the
+	// switch's animation ends, its tip shows, and the switch panel closes.
 	[Fact]
-	public void SailorTokensAreExchangedForTheSailor()
+	public void SailorTokensAreExchangedAndSwitched()
 	{
 		Configs(ConfigsWithCabin(2010, "Club"), SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
-			+ "{\"id\":9001,\"sailorName\":\"Morgan\",\"sailorIcon\":7,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":50}]}},"
+			+ "{\"id\":9001,\"sailorName\":\"Morgan\",\"sailorIcon\":7,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":50},"
+			+ "{\"id\":9002,\"sailorName\":\"Hawk\",\"sailorIcon\":8,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":50},"
+			+ "{\"id\":9003,\"sailorName\":\"Anne\",\"sailorIcon\":9,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":50}]}},"
 			+ "{\"configId\":\"GameConfigPartner\",\"configVersion\":1,\"configMD5\":\"partner-1\",\"configContent\":{\"root\":[]}}");
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,"
-			+ "\"knapsacks\":[{\"type\":200,\"num\":10,\"data\":\"9001\"}]},\"cabins\":[{\"index\":0,\"state\":4,\"cabinNameId\":1001,\"level\":3},"
+			+ "\"knapsacks\":[{\"type\":200,\"num\":11,\"data\":\"9001\"},{\"type\":200,\"num\":12,\"data\":\"9002\"},{\"type\":200,\"num\":3,\"data\":\"9003\"}]},"
+			+ "\"cabins\":[{\"index\":0,\"state\":4,\"cabinNameId\":1001,\"level\":3},"
 			+ "{\"index\":100,\"state\":4,\"cabinNameId\":2010,\"level\":1,\"profitsStatTime\":1400000000}],\"sailors\":[]}");
 		run_.Reply(21210, "{\"sc\":0,\"sailor\":{\"id\":601,\"name\":\"Morgan\",\"icon\":7,\"star\":4,\"dreamWork\":99},\"costInfo\":[{\"type\":200,\"num\":10,\"data\":\"9001\"}]}");
+		run_.Reply(21213, "{\"sc\":0,\"availableTimes\":0}");
 		run_.StartToShip();
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
 
 		OpenCabinPage();
 		SailorTokenController tokens = Panel<SailorTokenController>("SailorTokenPanel");
-		SailorTokenItemController morgan = Assert.Single(tokens.uiGrid.GetComponentsInChildren<SailorTokenItemController>());
-		Assert.Equal(9001, morgan.GetItem().GetID());
-		Assert.Equal(10, morgan.GetItem().GetNum());
-		Assert.False(morgan.GetItem().HasSailor());
+		Assert.Equal(new long[] { 9002, 9001, 9003 }, tokens.uiGrid.GetComponentsInChildren<SailorTokenItemController>().Select(row => row.GetItem().GetID()).ToArray());
 
-		Tap("ExchangeButton");
+		Tap("SailorTokenItem(Clone)/ExchangeButton#2");
 		StepUntil(() => PlayerInfo.GetInstance().GetCurShip().HasSailorWithIcon(7), 5, "Morgan recruited");
 		Assert.Contains("\"id\":9001", Request(21210));
 		StepFor(0.5);
 		// (a 4-star sailor is offered to share: the share panel may hide the list)
-		SailorTokenItemController owned = Assert.Single(tokens.uiGrid.GetComponentsInChildren<SailorTokenItemController>(true));
+		SailorTokenItemController owned = tokens.uiGrid.GetComponentsInChildren<SailorTokenItemController>(true).Single(row => row.GetItem().GetID() == 9001);
 		Assert.True(owned.GetItem().HasSailor());
-		Assert.Equal(0, owned.GetItem().GetNum());
+		Assert.Equal(1, owned.GetItem().GetNum());
+
+		// Hawk's tokens, for the second of Anne (3) and Morgan (1).
+		Tap("SailorTokenItem(Clone)/SwitchButton");
+		Panel<SailorTokenSwitchController>("SailorTokenSwitchPanel");
+		Tap("SailorTokenSwitchListItem(Clone)#2");
+		Tap("SwitchTokenButton");
+		string success = LanguageManager.GetInstance().GetText("dialog_sailor_token_switch_success_notify");
+		StepUntil(() => Find<WeakTipController>("WeakTipPanel(Clone)") != null && Text(Find<WeakTipController>("WeakTipPanel(Clone)").descTrans) == success, 10, "the switch's tip");
+		Assert.Contains("\"sId\":9002,\"tId\":9001", Request(21213));
+		Tap("SailorTokenSwitchPanel(Clone)/CloseButton");
+		StepUntil(() => Find<SailorTokenSwitchController>("SailorTokenSwitchPanel(Clone)") == null, 5, "the switch panel closed");
 		run_.AssertCleanLog();
 	}
 
