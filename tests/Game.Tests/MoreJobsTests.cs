@@ -310,15 +310,15 @@ public class MoreJobsTests : IDisposable
 	}
 
 	// SA7: the library cabin's page, the sailor catalogue (Navigator 24000), lists the story sailors, the ones the
-	// player has counted, and, with the sailor ranking (21219), the player's rank; the ranking
-	// opens with its podium.
+	// player has counted, and, with the sailor ranking (21219), the player's rank; the second row chosen shows that
+	// sailor's detail (his bonus, his partners'); the ranking opens with its podium.
 	[Fact]
 	public void TheSailorCatalogueListsTheStorySailorsAndTheRanking()
 	{
 		Configs(ConfigsWithCabin(2011, "Library"), SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
 			+ "{\"id\":9001,\"sailorName\":\"Morgan\",\"sailorIcon\":7,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":20},"
-			+ "{\"id\":9002,\"sailorName\":\"Hawk\",\"sailorIcon\":8,\"sailorStar\":5,\"storyId\":102,\"sailorAddRate\":20}]}},"
-			+ "{\"configId\":\"GameConfigPartner\",\"configVersion\":1,\"configMD5\":\"partner-1\",\"configContent\":{\"root\":[]}}");
+			+ "{\"id\":9002,\"sailorName\":\"Hawk\",\"sailorIcon\":8,\"sailorStar\":5,\"storyId\":102,\"sailorAddRate\":40}]}},"
+			+ "{\"configId\":\"GameConfigPartner\",\"configVersion\":1,\"configMD5\":\"partner-1\",\"configContent\":{\"root\":[{\"id\":1,\"name\":\"Gunners\",\"addRate\":30,\"members\":\"[7,8]\"}]}}");
 		string players = "{\"gpId\":\"7005\",\"name\":\"Anne\",\"rank\":1,\"count\":2},{\"gpId\":\"7006\",\"name\":\"Bess\",\"rank\":2,\"count\":1}";
 		run_.Reply(21219, "{\"sc\":0,\"rank\":3,\"bossSailorCount\":0,\"players\":[" + players + "]}");
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1},\"cabins\":[{\"index\":0,\"state\":4},"
@@ -333,6 +333,11 @@ public class MoreJobsTests : IDisposable
 		Assert.Equal(new long[] { 9001, 9002 }, rows.Select(row => row.GetData().GetID()).OrderBy(id => id).ToArray());
 		Assert.Equal("My rank: 3", catalogue.myRankLabel.text);
 		Assert.Equal("Collected: 0/2", catalogue.sailorCountLabel.text);
+		Tap("SailorIllustratedItem(Clone)#2");
+		Assert.Equal("Hawk", Text(catalogue.nameLabelTrans));
+		Assert.Equal("4%", catalogue.middle.addRateLabels.sequenceLabels_[1].text);
+		Assert.Equal("3%", catalogue.middle.partnerAddRateLabels.sequenceLabels_[1].text);
+		Assert.Equal(2, catalogue.middle.icons.Count(icon => icon.gameObject.activeSelf));
 
 		Tap("RankButton");
 		StepUntil(() => Find<SailorRankListController>("SailorRankListPanel(Clone)") != null, 5, "the sailor ranking");
