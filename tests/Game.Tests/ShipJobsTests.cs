@@ -240,8 +240,8 @@ public class ShipJobsTests : IDisposable
 		return ids;
 	}
 
-	// The free bunk leads to the prison too (21202): the best captive is recruited from his detail
-	// view (21216), and "free all" (21211) lets the low-star ones go while the 4-star one stays.
+	// The free bunk leads to the prison too (21202): the second captive is recruited from his detail
+	// view (21216), and "free all" (21211) lets the low-star ones go while the 5-star one stays.
 	[Fact]
 	public void ThePrisonRecruitsACaptiveAndFreesTheRest()
 	{
@@ -250,7 +250,7 @@ public class ShipJobsTests : IDisposable
 			+ "\"cabins\":[" + LIVING + "],\"sailors\":[]}");
 		run_.Reply(21202, "{\"sc\":0,\"sailors\":[{\"id\":701,\"name\":\"Morgan\",\"icon\":1,\"star\":5,\"costCoin\":100,\"dreamWork\":2001},"
 			+ "{\"id\":702,\"name\":\"Anne\",\"icon\":1,\"star\":1,\"dreamWork\":2001},{\"id\":703,\"name\":\"Finn\",\"icon\":1,\"star\":4,\"dreamWork\":2001}]}");
-		run_.Reply(21216, "{\"sc\":0,\"costCoin\":100,\"sailor\":{\"id\":701,\"name\":\"Morgan\",\"icon\":1,\"star\":5,\"dreamWork\":2001}}");
+		run_.Reply(21216, "{\"sc\":0,\"costCoin\":100,\"sailor\":{\"id\":703,\"name\":\"Finn\",\"icon\":1,\"star\":4,\"dreamWork\":2001}}");
 		run_.Reply(21211, "{\"sc\":0}");
 		run_.StartToShip();
 
@@ -262,16 +262,17 @@ public class ShipJobsTests : IDisposable
 		// The best first.
 		Assert.Equal(new long[] { 701, 703, 702 }, PrisonRows());
 
-		Tap("PrisonListItem(Clone)");
+		Tap("PrisonListItem(Clone)#2");
 		Tap("RecruitButton");
-		StepUntil(() => PlayerInfo.GetInstance().GetCurShip().GetSailor(701) != null, 5, "the captive recruited");
+		StepUntil(() => PlayerInfo.GetInstance().GetCurShip().GetSailor(703) != null, 5, "the captive recruited");
+		Assert.Contains("\"id\":703", Assert.Single(run_.Requests(21216)));
 		Assert.Equal(400, PlayerInfo.GetInstance().GetCoin());
-		Assert.Equal(new long[] { 703, 702 }, PrisonRows());
+		Assert.Equal(new long[] { 701, 702 }, PrisonRows());
 
 		Tap("FreeAllButton");
 		Tap("ConfirmButton");
 		StepUntil(() => PrisonRows().Length == 1, 5, "the low-star captives freed");
-		Assert.Equal(new long[] { 703 }, PrisonRows());
+		Assert.Equal(new long[] { 701 }, PrisonRows());
 		run_.AssertCleanLog();
 	}
 
@@ -345,8 +346,8 @@ public class ShipJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// A business cabin's panel hires a sailor of the ship into it (21218) from the list of the
-	// crew, then fires him from the job (21207): he is back off duty.
+	// A business cabin's panel hires the second sailor of the crew's list into it (21218), then
+	// fires him from the job (21207): he is back off duty.
 	[Fact]
 	public void ASailorIsHiredIntoACabinAndFired()
 	{
@@ -358,6 +359,7 @@ public class ShipJobsTests : IDisposable
 		run_.StartToShip();
 		CabinInfo cabin = PlayerInfo.GetInstance().GetCabinData(100);
 		SailorInfo bess = PlayerInfo.GetInstance().GetCurShip().GetSailor(502);
+		SailorInfo jack = PlayerInfo.GetInstance().GetCurShip().GetSailor(501);
 
 		Tap("Business0");
 		Tap("NoData");
@@ -366,13 +368,14 @@ public class ShipJobsTests : IDisposable
 		Assert.Equal(2, grid.childCount);
 		// The best first: Bess.
 		Assert.Same(bess, grid.GetChild(0).GetComponent<CabinSailorListItemController>().GetSailor());
-		Tap("CabinSailorListItem(Clone)");
-		StepUntil(() => bess.IsWorking(), 5, "Bess at work");
-		Assert.Equal(502, cabin.GetSailorId());
+		Tap("CabinSailorListItem(Clone)#2");
+		StepUntil(() => jack.IsWorking(), 5, "Jack at work");
+		Assert.Equal(501, cabin.GetSailorId());
+		Assert.False(bess.IsWorking());
 		StepUntil(() => Find<CabinSailorListController>("CabinSailorListPanel(Clone)") == null, 5, "the list closed");
 
 		Tap("ExpelButton");
-		StepUntil(() => !bess.IsWorking(), 5, "Bess off duty");
+		StepUntil(() => !jack.IsWorking(), 5, "Jack off duty");
 		Assert.Empty(cabin.GetSailors());
 		run_.AssertCleanLog();
 	}
@@ -383,14 +386,15 @@ public class ShipJobsTests : IDisposable
 		+ "{\"level\":3,\"star\":2,\"exp\":300,\"military\":20,\"business\":14},"
 		+ "{\"level\":1,\"star\":4,\"exp\":0,\"military\":30,\"business\":30,\"trainMaxCount\":3},{\"level\":2,\"star\":4,\"exp\":200,\"military\":40,\"business\":40,\"trainMaxCount\":3}]}}";
 
-	// The roster's upgrade tab levels a sailor up; with no exp book the player pays money after a
-	// confirmation (21203 with useMoney): the exp is added and the new level shown.
+	// The roster's upgrade tab levels its second sailor up; with no exp book the player pays money
+	// after a confirmation (21203 with useMoney): the exp is added and the new level shown.
 	[Fact]
 	public void ASailorIsLevelledUpForMoney()
 	{
 		Configs(SAILOR_LEVELS);
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,\"exp\":100,\"money\":100},"
-			+ "\"cabins\":[" + LIVING + "],\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":2,\"exp\":0,\"dreamWork\":2001}]}");
+			+ "\"cabins\":[" + LIVING + "],\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":2,\"exp\":0,\"dreamWork\":2001},"
+			+ "{\"id\":503,\"name\":\"Hawk\",\"icon\":2,\"star\":4,\"exp\":0,\"dreamWork\":2001}]}");
 		run_.Reply(21203, "{\"sc\":0,\"addSailorExp\":120,\"costMoney\":10}");
 		run_.StartToShip();
 		SailorInfo jack = PlayerInfo.GetInstance().GetCurShip().GetSailor(501);
@@ -401,27 +405,29 @@ public class ShipJobsTests : IDisposable
 		StepUntil(() => HasChild("SailorTabPanel(Clone)", "SailorWorkResetPanel(Clone)"), 5, "the roster's tabs");
 		Tap("UpgradeTab");
 		StepUntil(() => Find<SailorUpgradeController>("SailorUpgradePanel(Clone)") != null
-			&& Find<SailorUpgradeController>("SailorUpgradePanel(Clone)").uiGrid.transform.childCount == 1, 5, "the upgrade tab");
+			&& Find<SailorUpgradeController>("SailorUpgradePanel(Clone)").uiGrid.transform.childCount == 2, 5, "the upgrade tab");
 		SailorUpgradeController tab = Find<SailorUpgradeController>("SailorUpgradePanel(Clone)");
-		Tap("SailorUpgradeListItem(Clone)");
+		Tap("SailorUpgradeListItem(Clone)#2");
 		Assert.Equal("1", tab.levelTrans.GetComponent<UILabel>().text);
 		Tap("UpgradeAButton");
 		Tap("ConfirmButton");
 		StepUntil(() => jack.GetExp() == 120, 5, "the exp added");
+		Assert.Contains("\"id\":501", Assert.Single(run_.Requests(21203)));
 		Assert.Equal(2, jack.GetLevel());
 		Assert.Equal("2", tab.levelTrans.GetComponent<UILabel>().text);
 		Assert.Equal(90, PlayerInfo.GetInstance().GetMoney());
 		run_.AssertCleanLog();
 	}
 
-	// The roster's training tab trains a 4-star sailor: a roll (21214, for his icon's tokens)
+	// The roster's training tab trains its second sailor, of 4 stars: a roll (21214, for his icon's tokens)
 	// shows the bonus to come, and saving it (21215) adds it to him and counts the training.
 	[Fact]
 	public void ASailorIsTrainedAndTheRollSaved()
 	{
 		Configs(SAILOR_LEVELS);
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1},\"cabins\":[" + LIVING + "],"
-			+ "\"sailors\":[{\"id\":503,\"name\":\"Hawk\",\"icon\":1,\"star\":4,\"exp\":0,\"dreamWork\":2001,\"prop\":{\"attack\":12,\"hp\":100}}]}");
+			+ "\"sailors\":[{\"id\":503,\"name\":\"Hawk\",\"icon\":1,\"star\":4,\"exp\":0,\"dreamWork\":2001,\"prop\":{\"attack\":12,\"hp\":100}},"
+			+ "{\"id\":504,\"name\":\"Morgan\",\"icon\":2,\"star\":4,\"exp\":200,\"dreamWork\":2001,\"prop\":{\"attack\":30,\"hp\":100}}]}");
 		run_.Reply(21214, "{\"sc\":0,\"attack\":5}");
 		run_.Reply(21215, "{\"sc\":0,\"trainCount\":1}");
 		run_.StartToShip();
@@ -431,9 +437,9 @@ public class ShipJobsTests : IDisposable
 		StepUntil(() => HasChild("SailorTabPanel(Clone)", "SailorWorkResetPanel(Clone)"), 5, "the roster's tabs");
 		Tap("TrainTab");
 		StepUntil(() => Find<SailorTrainController>("SailorTrainPanel(Clone)") != null
-			&& Find<SailorTrainController>("SailorTrainPanel(Clone)").uiGrid.transform.childCount == 1, 5, "the training tab");
+			&& Find<SailorTrainController>("SailorTrainPanel(Clone)").uiGrid.transform.childCount == 2, 5, "the training tab");
 		SailorTrainController tab = Find<SailorTrainController>("SailorTrainPanel(Clone)");
-		Tap("SailorTrainListItem(Clone)");
+		Tap("SailorTrainListItem(Clone)#2");
 		Assert.Equal("12", tab.attackTrans.GetComponent<UILabel>().text);
 		Tap("TrainButton");
 		StepUntil(() => tab.attackTrans.GetComponent<UILabel>().text == "12 [8cc763]+5[-]", 5, "the roll shown");
@@ -445,14 +451,14 @@ public class ShipJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// The roster's skill tab re-rolls a sailor's skill with a free roll (21602 counts them, 21603
-	// rolls) and keeps the new one (21604).
+	// The roster's skill tab re-rolls its second sailor's skill with a free roll (21602 counts them,
+	// 21603 rolls) and keeps the new one (21604).
 	[Fact]
 	public void ASailorsSkillIsRerolledAndKept()
 	{
 		Configs(SKILL_CONFIGS);
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1},\"cabins\":[" + LIVING + "],"
-			+ "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":2,\"skillId\":1,\"dreamWork\":2001}]}");
+			+ "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":2,\"skillId\":1,\"dreamWork\":2001},{\"id\":502,\"name\":\"Bess\",\"icon\":2,\"star\":3,\"skillId\":3,\"dreamWork\":2001}]}");
 		run_.Reply(21602, "{\"sc\":0,\"freeRefresh\":1}");
 		run_.Reply(21603, "{\"sc\":0,\"skillId\":2,\"freeRefresh\":0}");
 		run_.Reply(21604, "{\"sc\":0}");
@@ -463,10 +469,10 @@ public class ShipJobsTests : IDisposable
 		StepUntil(() => HasChild("SailorTabPanel(Clone)", "SailorWorkResetPanel(Clone)"), 5, "the roster's tabs");
 		Tap("SkillTab");
 		StepUntil(() => Find<SailorSkillResetController>("SailorSkillResetPanel(Clone)") != null
-			&& Find<SailorSkillResetController>("SailorSkillResetPanel(Clone)").uiGrid.transform.childCount == 1
+			&& Find<SailorSkillResetController>("SailorSkillResetPanel(Clone)").uiGrid.transform.childCount == 2
 			&& PlayerInfo.GetInstance().GetRefreshSkillTimes() == 1, 5, "the skill tab");
 		SailorSkillResetController tab = Find<SailorSkillResetController>("SailorSkillResetPanel(Clone)");
-		Tap("SailorSmallListItem(Clone)");
+		Tap("SailorSmallListItem(Clone)#2");
 		Assert.Equal("Broadside", tab.currentSkillNameTrans.GetComponent<UILabel>().text);
 		Tap("SkillResetButton");
 		StepUntil(() => tab.resetSkillNameTrans.GetComponent<UILabel>().text == "Boarding", 5, "the rolled skill");
@@ -477,14 +483,14 @@ public class ShipJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// The roster's work tab re-rolls a sailor's ideal job with a card (21206) and keeps the roll
-	// (21205).
+	// The roster's work tab re-rolls its second sailor's ideal job with a card (21206) and keeps
+	// the roll (21205).
 	[Fact]
 	public void ASailorsIdealJobIsRerolledWithACard()
 	{
 		Configs();
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,\"knapsacks\":[{\"type\":11,\"num\":2}]},"
-			+ "\"cabins\":[" + LIVING + "],\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":2,\"dreamWork\":2001}]}");
+			+ "\"cabins\":[" + LIVING + "],\"sailors\":[" + TWO_SAILORS + "]}");
 		run_.Reply(21206, "{\"sc\":0,\"dreamWorkId\":2002}");
 		run_.Reply(21205, "{\"sc\":0}");
 		run_.StartToShip();
@@ -494,9 +500,9 @@ public class ShipJobsTests : IDisposable
 		StepUntil(() => HasChild("SailorTabPanel(Clone)", "SailorWorkResetPanel(Clone)"), 5, "the roster's tabs");
 		Tap("WorkTab");
 		StepUntil(() => Find<SailorWorkResetController>("SailorWorkResetPanel(Clone)") != null
-			&& Find<SailorWorkResetController>("SailorWorkResetPanel(Clone)").uiGrid.transform.childCount == 1, 5, "the work tab");
+			&& Find<SailorWorkResetController>("SailorWorkResetPanel(Clone)").uiGrid.transform.childCount == 2, 5, "the work tab");
 		SailorWorkResetController tab = Find<SailorWorkResetController>("SailorWorkResetPanel(Clone)");
-		Tap("SailorWorkResetListItem(Clone)");
+		Tap("SailorWorkResetListItem(Clone)#2");
 		string bar = tab.currentWorkNameTrans.GetComponent<UILabel>().text;
 		Assert.Equal(jack.GetDreamWorkText(), bar);
 		Tap("WorkResetButton");
@@ -599,22 +605,22 @@ public class ShipJobsTests : IDisposable
 	}
 
 	// The shipped player, of level 2, with the shipped configs: the first military slot lists
-	// the kinds to build, the first is bought (21101), built (21102), and upgraded from its panel
+	// the kinds to build, the second is bought (21101), built (21102), and upgraded from its panel
 	// (21104).
 	[Fact]
 	public void AMilitarySlotIsBuiltAndUpgradedWithTheShippedData()
 	{
 		run_.Reply(20004, System.IO.File.ReadAllText(System.IO.Path.Combine(run_.DataDir, "20004.json")).Replace("\"exp\":40", "\"exp\":100"));
-		run_.Reply(21101, "{\"sc\":0,\"cabinNameId\":3001,\"buildEndTime\":1400000001,\"costCoin\":300}");
-		run_.Reply(21102, "{\"sc\":0,\"index\":200,\"state\":4,\"cabinNameId\":3001,\"level\":1}");
+		run_.Reply(21101, "{\"sc\":0,\"cabinNameId\":3002,\"buildEndTime\":1400000001,\"costCoin\":300}");
+		run_.Reply(21102, "{\"sc\":0,\"index\":200,\"state\":4,\"cabinNameId\":3002,\"level\":1}");
 		run_.Reply(21104, "{\"sc\":0,\"buildEndTime\":1400009999,\"costCoin\":400}");
 		run_.StartToShip();
 
 		Tap("Military0");
 		Assert.Equal(2, Panel<CabinBuildListController>("CabinBuildListPanel").uiGrid.transform.childCount);
-		Tap("CabinBuildListItem(Clone)");
+		Tap("CabinBuildListItem(Clone)#2");
 		StepUntil(() => CabinManager.GetInstance().GetCabin(200) is EmptyCabinBehavior, 5, "the cabin in building");
-		Assert.Equal(1, run_.RequestCount(21101, "\"cabinNameId\":3001"));
+		Assert.Equal(1, run_.RequestCount(21101, "\"cabinNameId\":3002"));
 		StepUntil(() => CabinManager.GetInstance().GetCabin(200) is MilitaryCabinBehavior, 10, "the cabin built");
 
 		Tap("Military0");
