@@ -95,8 +95,14 @@ public class StartTests : IDisposable
     {
         GameCreateUI create = run_.ToCharacterCreation();
 
-        // The portraits offered: the third is taken; then the name is typed over the one offered.
+        // The portraits offered: the third is taken. S6: the name offered emptied, "play" asks for a name.
         Tap("Grid/3");
+        Type("NameInput", "");
+        Tap("PlayButton");
+        Assert.Equal("Please enter a name.", Text(Panel<WeakTipController>("WeakTipPanel").descTrans));
+        StepFor(1.5);
+        Assert.Empty(run_.Requests(20005));
+        // Then the name is typed.
         Type("NameInput", "Anne");
         Assert.Equal("Anne", create.nameUIInput.label.text);
         Tap("PlayButton");

@@ -87,7 +87,8 @@ public class UIInput : MonoBehaviour
         }
     }
 
-    void Start()
+    // The field knows its default text (what its label held) from Awake, before other scripts' Start writes the label.
+    void Awake()
     {
         Init();
     }
