@@ -31,10 +31,11 @@ public class PetAnimationAuto : MonoBehaviour
 		StartCoroutine(_AutoPlay());
 	}
 
-	// Stands for a while, plays happy once, and stands again, in place.
+	// Stands for a while, plays happy once, and stands again, in place. A model without the stand clip
+	// (an egg, which shakes and breaks) is left to its own clips; happy is played where the model holds it.
 	IEnumerator _AutoPlay()
 	{
-		if (null == animComponent)
+		if (null == animComponent || null == animComponent[stand])
 		{
 			yield break;
 		}
@@ -45,6 +46,10 @@ public class PetAnimationAuto : MonoBehaviour
 			animComponent.CrossFade(stand);
 			yield return new WaitForSeconds(Random.Range(minStandTime, maxStandTime));
 
+			if (null == animComponent[happy])
+			{
+				continue;
+			}
 			animComponent[happy].wrapMode = WrapMode.Once;
 			animComponent.CrossFade(happy);
 			yield return 0;

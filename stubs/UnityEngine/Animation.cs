@@ -89,6 +89,12 @@ namespace UnityEngine
                 AddViewClips();
                 if (!states_.TryGetValue(name, out AnimationState s))
                 {
+                    // A view's clips are all that the component holds: there is no state for another name. A placeholder
+                    // (no clips given) has one for any name asked.
+                    if (clips != null && clips.Length > 0)
+                    {
+                        return null;
+                    }
                     s = new AnimationState { name = name, wrapMode = wrapMode };
                     states_[name] = s;
                 }
@@ -124,7 +130,8 @@ namespace UnityEngine
 
         public void AddClip(AnimationClip clip, string newName)
         {
-            this[newName].clip = clip;
+            AddViewClips();
+            states_[newName] = new AnimationState { name = newName, wrapMode = wrapMode, clip = clip };
         }
 
         public int GetClipCount()
@@ -147,10 +154,15 @@ namespace UnityEngine
             return clip != null && Play(clip.name);
         }
 
+        // A clip the component doesn't hold isn't played, and what plays goes on.
         public bool Play(string animation)
         {
-            Stop();
             AnimationState s = this[animation];
+            if (s == null)
+            {
+                return false;
+            }
+            Stop();
             s.start_ = Time.time;
             s.time = 0f;
             return true;
@@ -168,7 +180,11 @@ namespace UnityEngine
 
         public void Blend(string animation)
         {
-            this[animation].start_ = Time.time;
+            AnimationState s = this[animation];
+            if (s != null)
+            {
+                s.start_ = Time.time;
+            }
         }
 
         public void Blend(string animation, float targetWeight, float fadeLength)
@@ -178,7 +194,11 @@ namespace UnityEngine
 
         public void Rewind(string name)
         {
-            this[name].time = 0f;
+            AnimationState s = this[name];
+            if (s != null)
+            {
+                s.time = 0f;
+            }
         }
 
         public void Stop()
@@ -191,7 +211,11 @@ namespace UnityEngine
 
         public void Stop(string name)
         {
-            this[name].start_ = -1f;
+            AnimationState s = this[name];
+            if (s != null)
+            {
+                s.start_ = -1f;
+            }
         }
     }
 

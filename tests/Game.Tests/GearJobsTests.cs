@@ -238,10 +238,16 @@ public class GearJobsTests : IDisposable
 		StepFor(0.5);
 		Assert.Equal("x3", food.labNum.text);
 		Assert.Equal(LanguageManager.GetInstance().GetText(LanguagePetKey.pet_hatch.ToString()), page.labBtnName.text);
+		// The models' idle play (stand, then happy, at random times) made short on the egg, so that an idle
+		// move on it, which the egg doesn't hold, would fall within its breaking every run.
+		PetAnimationAuto idle = Find<PetAnimationAuto>("2001_0/Egg");
+		idle.minStandTime = idle.maxStandTime = 0.1f;
+		StepFor(6);
 		Tap("HatchButton");
 		StepUntil(() => PetManager.Instance.PetsCache.ContainsKey("p1"), 5, "the pet hatched");
 		Assert.Equal(1, run_.RequestCount(23400, "\"type\":2001"));
 		StepFor(1);
+		Assert.NotNull(GameObject.Find("p1"));
 		Assert.Equal(LanguageManager.GetInstance().GetText(LanguagePetKey.pet_free.ToString()), page.labBtnName.text);
 		Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.PetEgg));
 
