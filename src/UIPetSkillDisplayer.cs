@@ -99,6 +99,13 @@ public class UIPetSkillDisplayer : MonoBehaviour
 
         // Broadcast by a slot item when the player confirms giving up an unaccepted roll.
         EventNotificationCenter.GetInstance().AddListener("ClearRefreshInfoEvent", OnClearInfoEventHandler);
+        EventNotificationCenter.GetInstance().AddListener<string>(UIPetController.OPEN_PAGE_EVENT, OnOpenEventHandler);
+    }
+
+    // The pet panel's tabs show this page on its name and hide it on the others'.
+    void OnOpenEventHandler(string pageName)
+    {
+        gameObject.SetActive(pageName == "PET_SKILL_PAGE");
     }
 
     /// <summary>
@@ -169,6 +176,7 @@ public class UIPetSkillDisplayer : MonoBehaviour
         EventNotificationCenter.GetInstance().RemoveListener(((short)EventTypeEnum.PetRefreshSkill).ToString(), OnRefreshSuccessEventHandler);
         EventNotificationCenter.GetInstance().RemoveListener(((short)EventTypeEnum.PetLearnSkill).ToString(), OnLearnSuccessEventHanlder);
         EventNotificationCenter.GetInstance().RemoveListener("ClearRefreshInfoEvent", OnClearInfoEventHandler);
+        EventNotificationCenter.GetInstance().RemoveListener<string>(UIPetController.OPEN_PAGE_EVENT, OnOpenEventHandler);
     }
 
     void OnClearInfoEventHandler()

@@ -265,22 +265,40 @@ public class GearJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// PE2: the pet cabin's fight tab lists the player's pets by kind: the flying pet held is the first
-	// flier. (Deploying it is a drag, which needs the engine's physics.)
+	// PE1: the pet cabin's skill tab shows the pet held with its skill in the first slot; a refresh
+	// (23404) offers another skill, which is learnt (23405) in its place. PE2: the fight tab lists the
+	// pets by kind: the flying pet held is the first flier. (Deploying it is a drag, which needs the
+	// engine's physics.)
 	[Fact]
-	public void TheFightTabListsThePetsHeld()
+	public void TheSkillTabRefreshesASkillAndTheFightTabListsThePets()
 	{
 		run_.ReplyConfigs(CABINS, Config("GameConfigPet", "{\"id\":301,\"name\":\"pet_301\",\"starLevel\":1,\"species\":1,\"modelId\":101,\"battlePlace\":\"1\",\"minSkillCount\":0,\"maxSkillCount\":0}"),
-			Config("GameConfigPetLevel", "{\"level\":1,\"starLevel\":1,\"skillBattleRatio\":100,\"consumeExp\":100}"));
-		Profile(",\"pets\":[{\"id\":\"p1\",\"pet_id\":301,\"level\":1,\"exp\":0}]", Cabin(2004));
+			Config("GameConfigPetLevel", "{\"level\":1,\"starLevel\":1,\"skillBattleRatio\":100,\"consumeExp\":100}"),
+			Config("GameConfigPetSkill", "{\"id\":401,\"name\":\"Bite\",\"iconId\":1,\"minBattleProp\":10,\"maxBattleProp\":50,\"type\":1,\"desc\":\"\"},"
+				+ "{\"id\":402,\"name\":\"Dive\",\"iconId\":2,\"minBattleProp\":10,\"maxBattleProp\":50,\"type\":2,\"desc\":\"\"}"));
+		Profile(",\"pets\":[{\"id\":\"p1\",\"pet_id\":301,\"level\":1,\"exp\":0,\"skills\":[{\"id\":1,\"skill_id\":401,\"battle_prop\":20}]}]", Cabin(2004));
+		run_.Reply(23404, "{\"sc\":0,\"id\":\"p1\",\"skillId\":402,\"battleProp\":30}");
+		run_.Reply(23405, "{\"sc\":0}");
 		run_.StartToShip();
 
 		OpenCabinPage();
 		Panel<UIPetPageController>("UIPetPage");
+		Tap("SkillPageButton");
+		UIPetSkillDisplayer skills = Panel<UIPetSkillDisplayer>("UIPetSkillPage");
+		Assert.False(Find<UIPetPageController>("UIPetPage(Clone)"));
+		Assert.Equal("+22", skills.labPropNum.text);
+		Tap("RefreshButton");
+		StepUntil(() => skills.labNewPropNum.text == "+33", 5, "the skill offered");
+		Assert.Equal(1, run_.RequestCount(23404, "\"petId\":\"p1\",\"skillId\":401"));
+		Tap("LearnButton");
+		StepUntil(() => PetManager.Instance.PetsCache["p1"].SkillList[0].SkillID == 402, 5, "the skill learnt");
+		Assert.Equal(1, run_.RequestCount(23405, "\"skillId\":402,\"battleProp\":30,\"skillSeq\":1"));
+		Assert.Equal("+33", skills.labPropNum.text);
+		Assert.Equal("Dive+33", Text(skills.petSkillItem.slots[0].desc.transform));
 		Tap("FightPageButton");
 		UIPetFighterPageController fight = Panel<UIPetFighterPageController>("UIPetFighterPage");
 		StepFor(0.5);
-		Assert.False(Find<UIPetPageController>("UIPetPage(Clone)"));
+		Assert.False(Find<UIPetSkillDisplayer>("UIPetSkillPage(Clone)"));
 		Assert.Equal("p1", fight.grid.transform.Find("0").GetComponent<UIFightPetItem>().petInfo.ID);
 		Assert.Null(fight.grid.transform.Find("1").GetComponent<UIFightPetItem>().petInfo);
 		run_.AssertCleanLog();
