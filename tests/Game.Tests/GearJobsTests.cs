@@ -280,11 +280,12 @@ public class GearJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// H1: the help button lists the FAQ and guide topics; a topic opens its text.
+	// H1: the help button lists the FAQ and guide topics; the second topic opens its text; the topic
+	// and the help are closed.
 	[Fact]
 	public void HelpListsTopicsAndOpensOne()
 	{
-		run_.ReplyConfigs(CABINS, Config("GameConfigHelp_en", "{\"title\":\"FAQ\",\"content\":[{\"title\":\"Sailing\",\"content\":[{\"title\":\"Wind\",\"content\":[\"Raise the sails.\"]}]}]},"
+		run_.ReplyConfigs(CABINS, Config("GameConfigHelp_en", "{\"title\":\"FAQ\",\"content\":[{\"title\":\"Docking\",\"content\":[]},{\"title\":\"Sailing\",\"content\":[{\"title\":\"Wind\",\"content\":[\"Raise the sails.\"]}]}]},"
 			+ "{\"title\":\"Guide\",\"content\":[{\"title\":\"Cabins\",\"content\":[]}]}"));
 		run_.StartToShip();
 
@@ -292,13 +293,17 @@ public class GearJobsTests : IDisposable
 		HelpController help = Panel<HelpController>("HelpPanel");
 		HelpItemController[] faq = help.uiFAQGrid.GetComponentsInChildren<HelpItemController>();
 		HelpItemController[] guide = help.uiGuideGrid.GetComponentsInChildren<HelpItemController>();
-		Assert.Equal(new[] { "Sailing" }, Array.ConvertAll(faq, item => Text(item.labelTrans)));
+		Assert.Equal(new[] { "Docking", "Sailing" }, Array.ConvertAll(faq, item => Text(item.labelTrans)));
 		Assert.Equal(new[] { "Cabins" }, Array.ConvertAll(guide, item => Text(item.labelTrans)));
 
-		Tap("FAQGrid/HelpItem(Clone)");
+		Tap("FAQGrid/HelpItem(Clone)#2");
 		HelpInfoController topic = Panel<HelpInfoController>("HelpInfoPanel");
 		Assert.Equal("Sailing", Text(topic.tilteTrans));
 		Assert.Single(topic.table.GetComponentsInChildren<HelpInfoItemController>());
+		Tap("HelpInfoPanel(Clone)/CloseButton");
+		StepUntil(() => topic == null, 5, "the topic closed");
+		Tap("HelpPanel(Clone)/CloseButton");
+		StepUntil(() => help == null, 5, "the help closed");
 		run_.AssertCleanLog();
 	}
 
