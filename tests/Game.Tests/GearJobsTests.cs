@@ -76,16 +76,20 @@ public class GearJobsTests : IDisposable
 		}
 	}
 
-	// U1, U2: the profile shows the player and opens their battle statistics; a rename card renames
-	// them (20012 with the card), and an owned avatar is chosen (21704): the profile and the ship's
-	// corner show both.
+	// U1, U2: the profile shows the player and opens their battle statistics; the rename is cancelled,
+	// then a rename card renames them (20012 with the card), and an owned avatar is chosen (21704): the
+	// profile and the ship's corner show both. A priced avatar is bought (21703); one above the
+	// player's level shows what it needs, and is left; the avatars are closed. The profile opens the
+	// nobility (closed) and the VIP panel.
 	[Fact]
 	public void TheProfileShowsThePlayerWhoRenamesAndChangesTheAvatar()
 	{
-		run_.ReplyConfigs(SUIT, Config("GameConfigPlayerIcon", "{\"id\":1,\"order\":1},{\"id\":2,\"order\":2}"));
-		Profile(",\"icon\":1,\"icons\":[1,2],\"knapsacks\":[{\"type\":10,\"num\":1}]");
+		run_.ReplyConfigs(SUIT, Config("GameConfigPlayerIcon", "{\"id\":1,\"order\":1},{\"id\":2,\"order\":2},"
+			+ "{\"id\":3,\"order\":3,\"currencyType\":2,\"currency\":20},{\"id\":4,\"order\":4,\"level\":5}"));
+		Profile(",\"level\":1,\"money\":30,\"icon\":1,\"icons\":[1,2],\"knapsacks\":[{\"type\":10,\"num\":1}]");
 		run_.Reply(20012, "{\"sc\":0,\"costInfo\":[{\"type\":10,\"num\":1}]}");
 		run_.Reply(21704, "{\"sc\":0,\"icon\":2,\"icons\":[1,2]}");
+		run_.Reply(21703, "{\"sc\":0,\"icons\":[1,2,3],\"currencyType\":2,\"costCurrency\":20}");
 		run_.StartToShip();
 
 		TapOnShip("UserInfoButton");
@@ -94,6 +98,11 @@ public class GearJobsTests : IDisposable
 		Assert.Contains("Captain Finn", Text(info.nameTrans));
 		Tap("PropInfoButton");
 		Panel<BattleInfoCollectPanel>("BattleInfoCollectPanel");
+		Tap("BattleInfoCollectPanel(Clone)/CloseButton");
+		StepUntil(() => Find<BattleInfoCollectPanel>("BattleInfoCollectPanel(Clone)") == null, 5, "the statistics closed");
+		Tap("ResetNameButton");
+		Tap("CancelButton");
+		StepUntil(() => Find<ResetNameController>("ResetNamePanel(Clone)") == null, 5, "the rename cancelled");
 		Tap("ResetNameButton");
 		Type("NameInput", "Bess");
 		Tap("ConfirmButton");
@@ -115,6 +124,36 @@ public class GearJobsTests : IDisposable
 		Assert.False(GameObject.Find("1 1").GetComponent<IconSelectItemController>().selectObj_.activeSelf);
 		StepFor(0.5);
 		Assert.Equal(GlobalConfig.GetPhotoNameById(2), Ship().GetComponent<PlayerInfoController>().playerImage.GetComponent<UISprite>().spriteName);
+
+		IconSelectItemController priced = GameObject.Find("3 3").GetComponent<IconSelectItemController>();
+		Assert.True(priced.lockObj_.activeSelf);
+		Tap("3 3");
+		Tap("IconBuyPanel(Clone)/BuyButton");
+		StepUntil(() => Find<IconBuyPanel>("IconBuyPanel(Clone)") == null, 5, "the avatar bought");
+		Assert.Equal(1, run_.RequestCount(21703, "\"icon\":3"));
+		Assert.True(PlayerInfo.GetInstance().IsInIcons(3));
+		Assert.Equal(10, PlayerInfo.GetInstance().GetMoney());
+		Assert.False(priced.lockObj_.activeSelf);
+		Tap("4 4");
+		IconDetailPanel detail = Panel<IconDetailPanel>("IconDetailPanel");
+		Assert.Equal(string.Format(LanguageManager.GetInstance().GetText("dialog_require_level"), 5), detail.requireLabels1_[0].text);
+		Assert.True(detail.requireLabelsObj_.activeSelf);
+		Tap("IconDetailPanel(Clone)");
+		StepUntil(() => detail == null, 5, "the avatar's needs left");
+		Tap("IconSelectPanel(Clone)/CloseButton");
+		StepUntil(() => Find<IconSelectPanel>("IconSelectPanel(Clone)") == null, 5, "the avatars closed");
+
+		TapOnShip("UserInfoButton");
+		Tap("NobilityButton");
+		NobilityController nobility = Panel<NobilityController>("NobilityPanel");
+		Assert.Equal(LanguageManager.GetInstance().GetText("position_index_1"), Text(nobility.currentNameTrans));
+		Tap("NobilityPanel(Clone)/CloseButton");
+		StepUntil(() => nobility == null, 5, "the nobility closed");
+		TapOnShip("UserInfoButton");
+		Tap("UserInfoPanel(Clone)/VIPButton");
+		Panel<VIPController>("VIPPanel");
+		StepFor(0.5);
+		Assert.Null(Find<UserInfoController>("UserInfoPanel(Clone)"));
 		run_.AssertCleanLog();
 	}
 
