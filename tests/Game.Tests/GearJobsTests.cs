@@ -393,6 +393,24 @@ public class GearJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// F7: the friend mail polled on board (22100) has a new letter; the friend button shines once the
+	// HUD's nav is opened, and no longer once it is closed.
+	[Fact]
+	public void NewFriendMailShinesOnTheOpenedNav()
+	{
+		run_.Reply(22100, "{\"sc\":0,\"msgList\":[{\"id\":31,\"fromName\":\"Hawk\",\"fromGpId\":\"8003\",\"time\":1400000000,\"msg\":\"Ahoy\",\"type\":4}]}");
+		run_.ToShip();
+
+		StepUntil(() => FriendManager.GetInstance().HasNewMsg(), 5, "the new mail polled");
+		StepFor(0.5);
+		Assert.Null(GameObject.Find("FriendButton/shine"));
+		Tap("ExtendButton");
+		StepUntil(() => GameObject.Find("FriendButton/shine") != null, 5, "the friend button shining");
+		Tap("ExtendButton");
+		StepUntil(() => GameObject.Find("FriendButton/shine") == null, 5, "the shine gone");
+		run_.AssertCleanLog();
+	}
+
 	// RK1: from the profile, the likes ranking (20015) and the fame ranking (20014): the first three
 	// on the podium, the rest listed below.
 	[Fact]
