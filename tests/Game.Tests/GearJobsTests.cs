@@ -212,6 +212,28 @@ public class GearJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// K1: the sailors' quarters show the bag's cards: the rename cards held, by name and count; the
+	// list is closed.
+	[Fact]
+	public void TheQuartersListTheCardsHeld()
+	{
+		Profile(",\"knapsacks\":[{\"type\":10,\"num\":2},{\"type\":1,\"num\":5}]");
+		run_.StartToShip();
+
+		TapOnShip("Living0");
+		Panel<SailorTabController>("SailorTabPanel");
+		Tap("KnapsackButton");
+		KnapsackDetailController cards = Panel<KnapsackDetailController>("KnapsackDetailPanel");
+		StepFor(0.5);
+		KnapsackListItemController[] rows = cards.uiTable.GetComponentsInChildren<KnapsackListItemController>();
+		Assert.Equal(6, rows.Length);
+		KnapsackListItemController rename = Array.Find(rows, row => Text(row.nameLabelTrans) == KnapsackManager.GetInstance().GetItemName(KnapsackType.NameResetCard));
+		Assert.Equal("x2", Text(rename.numLabelTrans));
+		Tap("KnapsackDetailPanel(Clone)/CloseButton");
+		StepUntil(() => cards == null, 5, "the cards closed");
+		run_.AssertCleanLog();
+	}
+
 	// A1: the smithy's reinforce tab shows the selected piece and its next level's cost; reinforcing
 	// (22400 with the piece) raises it and takes the coins. On the step tab, the piece's next step
 	// asks for a part held: the step upgrade (22401) takes it and raises the step.
