@@ -188,6 +188,7 @@ public class SocialJobsTests : IDisposable
 
 	// F6: with social open (304), the HUD's share button shoots the screen into the share panel with
 	// the cabin text; FB share signs in first, then posts the shot, which, cancelled, shows the fail tip.
+	// A second shot is closed unshared.
 	[Fact]
 	public void ScreenshotShareThroughFacebookFails()
 	{
@@ -215,6 +216,14 @@ public class SocialJobsTests : IDisposable
 		StepFor(0.2);
 		Assert.True(share == null);
 		Assert.Equal(purse, new[] { PlayerInfo.GetInstance().GetCoin(), PlayerInfo.GetInstance().GetMoney() });
+
+		// The share button takes taps again 2 seconds after the last.
+		StepFor(2);
+		Tap("SocialButton");
+		share = Panel<SocialShareController>("SocialSharePanel");
+		Tap("SocialSharePanel(Clone)/CloseButton");
+		StepUntil(() => share == null, 5, "the share closed");
+		Assert.Single(run_.LogLines(), l => l.StartsWith("text is "));
 		run_.AssertCleanLog();
 	}
 
