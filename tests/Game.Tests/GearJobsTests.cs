@@ -78,9 +78,9 @@ public class GearJobsTests : IDisposable
 
 	// U1, U2: the profile shows the player and opens their battle statistics; the rename is cancelled,
 	// then a rename card renames them (20012 with the card), and an owned avatar is chosen (21704): the
-	// profile and the ship's corner show both. A priced avatar is bought (21703); one above the
-	// player's level shows what it needs, and is left; the avatars are closed. The profile opens the
-	// nobility (closed) and the VIP panel.
+	// profile and the ship's corner show both. A priced avatar, left once, is bought (21703); one above
+	// the player's level shows what it needs, and is left; the avatars are closed. The profile opens
+	// the nobility (closed) and the VIP panel.
 	[Fact]
 	public void TheProfileShowsThePlayerWhoRenamesAndChangesTheAvatar()
 	{
@@ -127,6 +127,9 @@ public class GearJobsTests : IDisposable
 
 		IconSelectItemController priced = GameObject.Find("3 3").GetComponent<IconSelectItemController>();
 		Assert.True(priced.lockObj_.activeSelf);
+		Tap("3 3");
+		Tap("IconBuyPanel(Clone)/CloseButton");
+		StepUntil(() => Find<IconBuyPanel>("IconBuyPanel(Clone)") == null, 5, "the purchase left");
 		Tap("3 3");
 		Tap("IconBuyPanel(Clone)/BuyButton");
 		StepUntil(() => Find<IconBuyPanel>("IconBuyPanel(Clone)") == null, 5, "the avatar bought");
