@@ -76,16 +76,20 @@ public class GearJobsTests : IDisposable
 		}
 	}
 
-	// U1, U2: the profile shows the player and opens their battle statistics; a rename card renames
-	// them (20012 with the card), and an owned avatar is chosen (21704): the profile and the ship's
-	// corner show both.
+	// U1, U2: the profile shows the player and opens their battle statistics; the rename is cancelled,
+	// then a rename card renames them (20012 with the card), and an owned avatar is chosen (21704): the
+	// profile and the ship's corner show both. A priced avatar, left once, is bought (21703); one above
+	// the player's level shows what it needs, and is left; the avatars are closed. The profile opens
+	// the nobility (closed) and the VIP panel.
 	[Fact]
 	public void TheProfileShowsThePlayerWhoRenamesAndChangesTheAvatar()
 	{
-		run_.ReplyConfigs(SUIT, Config("GameConfigPlayerIcon", "{\"id\":1,\"order\":1},{\"id\":2,\"order\":2}"));
-		Profile(",\"icon\":1,\"icons\":[1,2],\"knapsacks\":[{\"type\":10,\"num\":1}]");
+		run_.ReplyConfigs(SUIT, Config("GameConfigPlayerIcon", "{\"id\":1,\"order\":1},{\"id\":2,\"order\":2},"
+			+ "{\"id\":3,\"order\":3,\"currencyType\":2,\"currency\":20},{\"id\":4,\"order\":4,\"level\":5}"));
+		Profile(",\"level\":1,\"money\":30,\"icon\":1,\"icons\":[1,2],\"knapsacks\":[{\"type\":10,\"num\":1}]");
 		run_.Reply(20012, "{\"sc\":0,\"costInfo\":[{\"type\":10,\"num\":1}]}");
 		run_.Reply(21704, "{\"sc\":0,\"icon\":2,\"icons\":[1,2]}");
+		run_.Reply(21703, "{\"sc\":0,\"icons\":[1,2,3],\"currencyType\":2,\"costCurrency\":20}");
 		run_.StartToShip();
 
 		TapOnShip("UserInfoButton");
@@ -94,6 +98,11 @@ public class GearJobsTests : IDisposable
 		Assert.Contains("Captain Finn", Text(info.nameTrans));
 		Tap("PropInfoButton");
 		Panel<BattleInfoCollectPanel>("BattleInfoCollectPanel");
+		Tap("BattleInfoCollectPanel(Clone)/CloseButton");
+		StepUntil(() => Find<BattleInfoCollectPanel>("BattleInfoCollectPanel(Clone)") == null, 5, "the statistics closed");
+		Tap("ResetNameButton");
+		Tap("CancelButton");
+		StepUntil(() => Find<ResetNameController>("ResetNamePanel(Clone)") == null, 5, "the rename cancelled");
 		Tap("ResetNameButton");
 		Type("NameInput", "Bess");
 		Tap("ConfirmButton");
@@ -115,6 +124,39 @@ public class GearJobsTests : IDisposable
 		Assert.False(GameObject.Find("1 1").GetComponent<IconSelectItemController>().selectObj_.activeSelf);
 		StepFor(0.5);
 		Assert.Equal(GlobalConfig.GetPhotoNameById(2), Ship().GetComponent<PlayerInfoController>().playerImage.GetComponent<UISprite>().spriteName);
+
+		IconSelectItemController priced = GameObject.Find("3 3").GetComponent<IconSelectItemController>();
+		Assert.True(priced.lockObj_.activeSelf);
+		Tap("3 3");
+		Tap("IconBuyPanel(Clone)/CloseButton");
+		StepUntil(() => Find<IconBuyPanel>("IconBuyPanel(Clone)") == null, 5, "the purchase left");
+		Tap("3 3");
+		Tap("IconBuyPanel(Clone)/BuyButton");
+		StepUntil(() => Find<IconBuyPanel>("IconBuyPanel(Clone)") == null, 5, "the avatar bought");
+		Assert.Equal(1, run_.RequestCount(21703, "\"icon\":3"));
+		Assert.True(PlayerInfo.GetInstance().IsInIcons(3));
+		Assert.Equal(10, PlayerInfo.GetInstance().GetMoney());
+		Assert.False(priced.lockObj_.activeSelf);
+		Tap("4 4");
+		IconDetailPanel detail = Panel<IconDetailPanel>("IconDetailPanel");
+		Assert.Equal(string.Format(LanguageManager.GetInstance().GetText("dialog_require_level"), 5), detail.requireLabels1_[0].text);
+		Assert.True(detail.requireLabelsObj_.activeSelf);
+		Tap("IconDetailPanel(Clone)");
+		StepUntil(() => detail == null, 5, "the avatar's needs left");
+		Tap("IconSelectPanel(Clone)/CloseButton");
+		StepUntil(() => Find<IconSelectPanel>("IconSelectPanel(Clone)") == null, 5, "the avatars closed");
+
+		TapOnShip("UserInfoButton");
+		Tap("NobilityButton");
+		NobilityController nobility = Panel<NobilityController>("NobilityPanel");
+		Assert.Equal(LanguageManager.GetInstance().GetText("position_index_1"), Text(nobility.currentNameTrans));
+		Tap("NobilityPanel(Clone)/CloseButton");
+		StepUntil(() => nobility == null, 5, "the nobility closed");
+		TapOnShip("UserInfoButton");
+		Tap("UserInfoPanel(Clone)/VIPButton");
+		Panel<VIPController>("VIPPanel");
+		StepFor(0.5);
+		Assert.Null(Find<UserInfoController>("UserInfoPanel(Clone)"));
 		run_.AssertCleanLog();
 	}
 
@@ -170,6 +212,28 @@ public class GearJobsTests : IDisposable
 		Assert.Equal(2, rows.Length);
 		Assert.Contains(KnapsackManager.GetInstance().GetItemName(KnapsackType.NameResetCard), rows);
 		Assert.Contains(KnapsackManager.GetInstance().GetItemName(KnapsackType.ExpBook1), rows);
+		run_.AssertCleanLog();
+	}
+
+	// K1: the sailors' quarters show the bag's cards: the rename cards held, by name and count; the
+	// list is closed.
+	[Fact]
+	public void TheQuartersListTheCardsHeld()
+	{
+		Profile(",\"knapsacks\":[{\"type\":10,\"num\":2},{\"type\":1,\"num\":5}]");
+		run_.StartToShip();
+
+		TapOnShip("Living0");
+		Panel<SailorTabController>("SailorTabPanel");
+		Tap("KnapsackButton");
+		KnapsackDetailController cards = Panel<KnapsackDetailController>("KnapsackDetailPanel");
+		StepFor(0.5);
+		KnapsackListItemController[] rows = cards.uiTable.GetComponentsInChildren<KnapsackListItemController>();
+		Assert.Equal(6, rows.Length);
+		KnapsackListItemController rename = Array.Find(rows, row => Text(row.nameLabelTrans) == KnapsackManager.GetInstance().GetItemName(KnapsackType.NameResetCard));
+		Assert.Equal("x2", Text(rename.numLabelTrans));
+		Tap("KnapsackDetailPanel(Clone)/CloseButton");
+		StepUntil(() => cards == null, 5, "the cards closed");
 		run_.AssertCleanLog();
 	}
 
@@ -304,11 +368,12 @@ public class GearJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// H1: the help button lists the FAQ and guide topics; a topic opens its text.
+	// H1: the help button lists the FAQ and guide topics; the second topic opens its text; the topic
+	// and the help are closed.
 	[Fact]
 	public void HelpListsTopicsAndOpensOne()
 	{
-		run_.ReplyConfigs(CABINS, Config("GameConfigHelp_en", "{\"title\":\"FAQ\",\"content\":[{\"title\":\"Sailing\",\"content\":[{\"title\":\"Wind\",\"content\":[\"Raise the sails.\"]}]}]},"
+		run_.ReplyConfigs(CABINS, Config("GameConfigHelp_en", "{\"title\":\"FAQ\",\"content\":[{\"title\":\"Docking\",\"content\":[]},{\"title\":\"Sailing\",\"content\":[{\"title\":\"Wind\",\"content\":[\"Raise the sails.\"]}]}]},"
 			+ "{\"title\":\"Guide\",\"content\":[{\"title\":\"Cabins\",\"content\":[]}]}"));
 		run_.StartToShip();
 
@@ -316,13 +381,17 @@ public class GearJobsTests : IDisposable
 		HelpController help = Panel<HelpController>("HelpPanel");
 		HelpItemController[] faq = help.uiFAQGrid.GetComponentsInChildren<HelpItemController>();
 		HelpItemController[] guide = help.uiGuideGrid.GetComponentsInChildren<HelpItemController>();
-		Assert.Equal(new[] { "Sailing" }, Array.ConvertAll(faq, item => Text(item.labelTrans)));
+		Assert.Equal(new[] { "Docking", "Sailing" }, Array.ConvertAll(faq, item => Text(item.labelTrans)));
 		Assert.Equal(new[] { "Cabins" }, Array.ConvertAll(guide, item => Text(item.labelTrans)));
 
-		Tap("FAQGrid/HelpItem(Clone)");
+		Tap("FAQGrid/HelpItem(Clone)#2");
 		HelpInfoController topic = Panel<HelpInfoController>("HelpInfoPanel");
 		Assert.Equal("Sailing", Text(topic.tilteTrans));
 		Assert.Single(topic.table.GetComponentsInChildren<HelpInfoItemController>());
+		Tap("HelpInfoPanel(Clone)/CloseButton");
+		StepUntil(() => topic == null, 5, "the topic closed");
+		Tap("HelpPanel(Clone)/CloseButton");
+		StepUntil(() => help == null, 5, "the help closed");
 		run_.AssertCleanLog();
 	}
 
@@ -370,6 +439,24 @@ public class GearJobsTests : IDisposable
 		Assert.True(Ship().giftButtonObj.activeSelf);
 		Assert.False(Ship().giftEngButtonObj.activeSelf);
 		Assert.Single(GiftManager.GetInstance().GetBagGifts());
+		run_.AssertCleanLog();
+	}
+
+	// F7: the friend mail polled on board (22100) has a new letter; the friend button shines once the
+	// HUD's nav is opened, and no longer once it is closed.
+	[Fact]
+	public void NewFriendMailShinesOnTheOpenedNav()
+	{
+		run_.Reply(22100, "{\"sc\":0,\"msgList\":[{\"id\":31,\"fromName\":\"Hawk\",\"fromGpId\":\"8003\",\"time\":1400000000,\"msg\":\"Ahoy\",\"type\":4}]}");
+		run_.ToShip();
+
+		StepUntil(() => FriendManager.GetInstance().HasNewMsg(), 5, "the new mail polled");
+		StepFor(0.5);
+		Assert.Null(GameObject.Find("FriendButton/shine"));
+		Tap("ExtendButton");
+		StepUntil(() => GameObject.Find("FriendButton/shine") != null, 5, "the friend button shining");
+		Tap("ExtendButton");
+		StepUntil(() => GameObject.Find("FriendButton/shine") == null, 5, "the shine gone");
 		run_.AssertCleanLog();
 	}
 
