@@ -73,7 +73,7 @@ public class GuildJobsTests : IDisposable
 
 	// G4 (administration): the edit panel lists the join applications (23314); one is agreed
 	// (23305), one refused (23306), and the guild is asked again; the description tab shows the
-	// guild's description (23316) and sends it on update (23317); with a rename card the guild is
+	// guild's description (23316); a new one typed is sent on update (23317); with a rename card the guild is
 	// renamed (23327).
 	[Fact]
 	public void GuildApplicationsDescriptionAndName()
@@ -107,9 +107,10 @@ public class GuildJobsTests : IDisposable
 		SocietyDescribeController desc = edit.GetComponentInChildren<SocietyDescribeController>();
 		StepUntil(() => desc.lbDesc.text == "We hunt", 5, "the description");
 		Assert.Equal("Krakens", desc.lbNameTxt.text);
+		Type("lbDesc", new string('\b', 7) + "Sail east");
 		Tap("UpdateButton");
 		StepUntil(() => run_.Requests(23317).Length == 1, 5, "the description sent");
-		Assert.Contains("\"des\":\"We hunt\"", run_.Requests(23317)[0]);
+		Assert.Contains("\"des\":\"Sail east\"", run_.Requests(23317)[0]);
 
 		Tap("resetNameBtn");
 		Type("NameInput", new string('\b', 10) + "Sea Wolves");
