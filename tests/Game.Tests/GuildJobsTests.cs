@@ -275,7 +275,8 @@ public class GuildJobsTests : IDisposable
 
 	// BU2: the sixteen pirates tab (24003) lists the pirates, the beaten one's button off, the
 	// attempts left and wins, and the win boxes of the budo config: the one the wins reach is
-	// opened (24006) and its coins come; a pirate is challenged (24005) and the fight plays.
+	// opened (24006) and its coins come; the next box's detail shows its reward and is closed; a
+	// pirate is challenged (24005), the fight plays and its result leads back to the pirates' tab.
 	[Fact]
 	public void SixteenPiratesBoxOpenedAndPirateChallenged()
 	{
@@ -301,10 +302,20 @@ public class GuildJobsTests : IDisposable
 		Assert.Contains("\"boxId\":1", run_.Requests(24006).Single());
 		Assert.Equal(1100, PlayerInfo.GetInstance().GetCoin());
 
+		Tap("Box(Clone)#2");
+		BudoBoxRewardDetailPanel detail = Panel<BudoBoxRewardDetailPanel>("BudoBoxRewardDetailPanel");
+		Assert.Equal("x100", detail.uiTable.GetComponentInChildren<KnapsackListItemController>().numLabelTrans.GetComponent<UILabel>().text);
+		Assert.False(detail.lbRecieve.gameObject.activeSelf);
+		Tap("BudoBoxRewardDetailPanel(Clone)/CloseButton");
+		StepUntil(() => detail == null, 5, "the box's detail closed");
+		Assert.Single(run_.Requests(24006));
+
 		Tap("0101Item(Clone)/ChallengeButton");
 		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the fight");
 		Assert.Contains("\"budoId\":\"8010\"", run_.Requests(24005).Single());
 		Assert.Equal(BattleSourceType.budoChallenge, BattleManager.GetInstance().GetBattleParams().GetBattleType());
+		Tap("WarPrizePanel(Clone)/BackButton");
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<SixteenPiratePanel>("SixteenPiratePanel(Clone)") != null, 15, "back on the pirates' tab");
 		run_.AssertCleanLog();
 	}
 
