@@ -414,13 +414,14 @@ public class GuildJobsTests : IDisposable
 
 	// BU3 (my matches): the my-matches tab (24008) lists the player's budo matches, won and lost,
 	// and the reward they hold; the reward is claimed (24007): the coins come, the claim
-	// button goes.
+	// button goes; the match is replayed (24009) and its result leads back to my matches.
 	[Fact]
 	public void BudoMyMatchesRewardClaimed()
 	{
 		run_.Reply(24008, "{\"sc\":0,\"currentSession\":3,\"rewardInfo\":[{\"type\":100001,\"num\":200}],\"logs\":[{\"session\":3,\"budoType\":\"16\",\"groupNum\":2," +
-			"\"isAttack\":1,\"isWin\":1,\"currentTime\":1399990000,\"myself\":{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1},\"enemy\":{\"gpId\":\"8010\",\"name\":\"Anne\",\"level\":25}}]}");
+			"\"isAttack\":1,\"isWin\":1,\"currentTime\":1399990000,\"log\":81,\"myself\":{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1},\"enemy\":{\"gpId\":\"8010\",\"name\":\"Anne\",\"level\":25}}]}");
 		run_.Reply(24007, "{\"sc\":0,\"addCoin\":200}");
+		run_.Reply(24009, "{\"sc\":0,\"log\":\"[{\\\"isWin\\\":1}]\"}");
 		BudoMyGamePanel mine = null;
 		UITabsComponent budo = BudoTab("MyGameTab");
 		StepUntil(() => (mine = budo.GetComponentInChildren<BudoMyGamePanel>()) != null
@@ -436,6 +437,13 @@ public class GuildJobsTests : IDisposable
 		StepUntil(() => !mine.btnReceiveObj.activeSelf, 5, "the reward claimed");
 		Assert.Single(run_.Requests(24007));
 		Assert.Equal(1200, PlayerInfo.GetInstance().GetCoin());
+
+		Tap("ReplayButton");
+		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the replay");
+		Assert.Contains("\"logId\":81", run_.Requests(24009).Single());
+		Assert.Equal(BattleSourceType.budoMyGameLog, BattleManager.GetInstance().GetBattleParams().GetBattleType());
+		Tap("WarPrizePanel(Clone)/BackButton");
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<BudoMyGamePanel>("BudoMyGamePanel(Clone)") != null, 15, "back on my matches");
 		run_.AssertCleanLog();
 	}
 
