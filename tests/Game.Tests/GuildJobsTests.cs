@@ -448,7 +448,8 @@ public class GuildJobsTests : IDisposable
 	}
 
 	// G10 (my guild): the GVG panel's my-guild tab (25008) lists the guild's matches of this
-	// session with their reward; the reward is drawn (25006): the coins come, it shows drawn.
+	// session with their reward; the reward is drawn (25006): the coins come, it shows drawn; the
+	// match is replayed (25004), its result shows the guilds and leads back to the guild's matches.
 	[Fact]
 	public void WorldGvgMyGuildRewardDrawn()
 	{
@@ -456,6 +457,7 @@ public class GuildJobsTests : IDisposable
 		run_.Reply(25008, "{\"sc\":0,\"currentSession\":4,\"joinStatus\":true,\"logs\":[{\"session\":4,\"worldGvgType\":\"16\",\"groupNum\":1,\"isAttack\":1," +
 			"\"isWin\":1,\"currentTime\":1399990000,\"log\":71,\"rewardInfo\":[{\"type\":100001,\"num\":300}],\"myself\":{\"name\":\"Krakens\"},\"enemy\":{\"name\":\"Gulls\"}}]}");
 		run_.Reply(25006, "{\"sc\":0,\"addCoin\":300}");
+		run_.Reply(25004, "{\"sc\":0,\"log\":\"[{\\\"isWin\\\":1,\\\"attack\\\":{\\\"ship\\\":{\\\"areaName\\\":\\\"North\\\",\\\"memberCount\\\":3,\\\"society\\\":{\\\"name\\\":\\\"Krakens\\\"}}}}]\"}");
 		SocietyGVGTabController gvg = ToGvgInGame();
 		Tap("MySocietyTab");
 		GVGMySocietyController mine = null;
@@ -471,6 +473,14 @@ public class GuildJobsTests : IDisposable
 		Assert.Contains("\"worldGvgCount\":1,\"logId\":71", run_.Requests(25006).Single());
 		Assert.Equal(1300, PlayerInfo.GetInstance().GetCoin());
 		Assert.False(match.rewardBtnObj.activeSelf);
+
+		Tap("ReplayButton");
+		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the replay");
+		Assert.Contains("\"logId\":71", run_.Requests(25004).Single());
+		GVGWarPrizeController prize = Panel<GVGWarPrizeController>("GVGWarPrizePanel");
+		Assert.Equal("North•Krakens", prize.attackNameLab.text);
+		Tap("GVGWarPrizePanel(Clone)/closeBtn");
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<GVGMySocietyController>("GVGMySocietyPanel(Clone)") != null, 15, "back on the guild's matches");
 		run_.AssertCleanLog();
 	}
 }
