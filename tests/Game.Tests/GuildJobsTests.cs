@@ -224,8 +224,8 @@ public class GuildJobsTests : IDisposable
 	}
 
 	// G8: a story chapter's page asks who holds it (21503) and shows the lord guild; its occupy node
-	// opens the occupation panel (21509): the lord's two members and the player's room; the player
-	// leads the room against the lord and fights (21505).
+	// opens the occupation panel (21509): the lord's two members and the player's room; the second
+	// member's detail is opened and closed; the player leads the room against the lord and fights (21505).
 	[Fact]
 	public void ChapterOccupationShowsTheLordAndFights()
 	{
@@ -256,6 +256,13 @@ public class GuildJobsTests : IDisposable
 		Assert.Equal(new[] { "Gulls", "Krakens" }, new[] { Text(occupy.Find("societyName")), Text(occupy.Find("occupyName")) });
 		Assert.Equal(new[] { "7", "4", "1" }, new[] { "LordSlot0", "LordSlot1", "OccupySlot0" }.Select(slot => occupy.Find(slot).GetComponentInChildren<SocietyOccupyPlayerItem>().detail.levelTxt.text));
 		Assert.Equal("s1", SocietyManager.GetInstance().GetMySocietyId());
+
+		Tap("SocietyOccupyPlayerItem(Clone)#2");
+		UILabel level = null;
+		StepUntil(() => (level = Find<UILabel>("SocietyMemberDetailPanel(Clone)/levelText")) != null, 5, "the member's detail");
+		Assert.Equal("4", level.text);
+		Tap("SocietyMemberDetailPanel(Clone)/CloseButton");
+		StepUntil(() => level == null, 5, "the member's detail closed");
 
 		Tap("SocietyOccupyPanel(Clone)/btnObj");
 		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the fight");
