@@ -73,7 +73,7 @@ public class GuildJobsTests : IDisposable
 
 	// G4 (administration): the edit panel lists the join applications (23314); one is agreed
 	// (23305), one refused (23306), and the guild is asked again; the description tab shows the
-	// guild's description (23316) and sends it on update (23317); with a rename card the guild is
+	// guild's description (23316); a new one typed is sent on update (23317); with a rename card the guild is
 	// renamed (23327).
 	[Fact]
 	public void GuildApplicationsDescriptionAndName()
@@ -107,9 +107,10 @@ public class GuildJobsTests : IDisposable
 		SocietyDescribeController desc = edit.GetComponentInChildren<SocietyDescribeController>();
 		StepUntil(() => desc.lbDesc.text == "We hunt", 5, "the description");
 		Assert.Equal("Krakens", desc.lbNameTxt.text);
+		Type("lbDesc", new string('\b', 7) + "Sail east");
 		Tap("UpdateButton");
 		StepUntil(() => run_.Requests(23317).Length == 1, 5, "the description sent");
-		Assert.Contains("\"des\":\"We hunt\"", run_.Requests(23317)[0]);
+		Assert.Contains("\"des\":\"Sail east\"", run_.Requests(23317)[0]);
 
 		Tap("resetNameBtn");
 		Type("NameInput", new string('\b', 10) + "Sea Wolves");
@@ -223,8 +224,8 @@ public class GuildJobsTests : IDisposable
 	}
 
 	// G8: a story chapter's page asks who holds it (21503) and shows the lord guild; its occupy node
-	// opens the occupation panel (21509): the lord's two members and the player's room; the player
-	// leads the room against the lord and fights (21505).
+	// opens the occupation panel (21509): the lord's two members and the player's room; the second
+	// member's detail is opened and closed; the player leads the room against the lord and fights (21505).
 	[Fact]
 	public void ChapterOccupationShowsTheLordAndFights()
 	{
@@ -256,6 +257,13 @@ public class GuildJobsTests : IDisposable
 		Assert.Equal(new[] { "7", "4", "1" }, new[] { "LordSlot0", "LordSlot1", "OccupySlot0" }.Select(slot => occupy.Find(slot).GetComponentInChildren<SocietyOccupyPlayerItem>().detail.levelTxt.text));
 		Assert.Equal("s1", SocietyManager.GetInstance().GetMySocietyId());
 
+		Tap("SocietyOccupyPlayerItem(Clone)#2");
+		UILabel level = null;
+		StepUntil(() => (level = Find<UILabel>("SocietyMemberDetailPanel(Clone)/levelText")) != null, 5, "the member's detail");
+		Assert.Equal("4", level.text);
+		Tap("SocietyMemberDetailPanel(Clone)/CloseButton");
+		StepUntil(() => level == null, 5, "the member's detail closed");
+
 		Tap("SocietyOccupyPanel(Clone)/btnObj");
 		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the fight");
 		Assert.Contains("\"roomId\":\"r9\",\"chapterId\":100,\"societyId\":\"s2\"", run_.Requests(21505).Single());
@@ -274,7 +282,8 @@ public class GuildJobsTests : IDisposable
 
 	// BU2: the sixteen pirates tab (24003) lists the pirates, the beaten one's button off, the
 	// attempts left and wins, and the win boxes of the budo config: the one the wins reach is
-	// opened (24006) and its coins come; a pirate is challenged (24005) and the fight plays.
+	// opened (24006) and its coins come; the next box's detail shows its reward and is closed; a
+	// pirate is challenged (24005), the fight plays and its result leads back to the pirates' tab.
 	[Fact]
 	public void SixteenPiratesBoxOpenedAndPirateChallenged()
 	{
@@ -300,10 +309,20 @@ public class GuildJobsTests : IDisposable
 		Assert.Contains("\"boxId\":1", run_.Requests(24006).Single());
 		Assert.Equal(1100, PlayerInfo.GetInstance().GetCoin());
 
+		Tap("Box(Clone)#2");
+		BudoBoxRewardDetailPanel detail = Panel<BudoBoxRewardDetailPanel>("BudoBoxRewardDetailPanel");
+		Assert.Equal("x100", detail.uiTable.GetComponentInChildren<KnapsackListItemController>().numLabelTrans.GetComponent<UILabel>().text);
+		Assert.False(detail.lbRecieve.gameObject.activeSelf);
+		Tap("BudoBoxRewardDetailPanel(Clone)/CloseButton");
+		StepUntil(() => detail == null, 5, "the box's detail closed");
+		Assert.Single(run_.Requests(24006));
+
 		Tap("0101Item(Clone)/ChallengeButton");
 		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the fight");
 		Assert.Contains("\"budoId\":\"8010\"", run_.Requests(24005).Single());
 		Assert.Equal(BattleSourceType.budoChallenge, BattleManager.GetInstance().GetBattleParams().GetBattleType());
+		Tap("WarPrizePanel(Clone)/BackButton");
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<SixteenPiratePanel>("SixteenPiratePanel(Clone)") != null, 15, "back on the pirates' tab");
 		run_.AssertCleanLog();
 	}
 
@@ -402,13 +421,14 @@ public class GuildJobsTests : IDisposable
 
 	// BU3 (my matches): the my-matches tab (24008) lists the player's budo matches, won and lost,
 	// and the reward they hold; the reward is claimed (24007): the coins come, the claim
-	// button goes.
+	// button goes; the match is replayed (24009) and its result leads back to my matches.
 	[Fact]
 	public void BudoMyMatchesRewardClaimed()
 	{
 		run_.Reply(24008, "{\"sc\":0,\"currentSession\":3,\"rewardInfo\":[{\"type\":100001,\"num\":200}],\"logs\":[{\"session\":3,\"budoType\":\"16\",\"groupNum\":2," +
-			"\"isAttack\":1,\"isWin\":1,\"currentTime\":1399990000,\"myself\":{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1},\"enemy\":{\"gpId\":\"8010\",\"name\":\"Anne\",\"level\":25}}]}");
+			"\"isAttack\":1,\"isWin\":1,\"currentTime\":1399990000,\"log\":81,\"myself\":{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1},\"enemy\":{\"gpId\":\"8010\",\"name\":\"Anne\",\"level\":25}}]}");
 		run_.Reply(24007, "{\"sc\":0,\"addCoin\":200}");
+		run_.Reply(24009, "{\"sc\":0,\"log\":\"[{\\\"isWin\\\":1}]\"}");
 		BudoMyGamePanel mine = null;
 		UITabsComponent budo = BudoTab("MyGameTab");
 		StepUntil(() => (mine = budo.GetComponentInChildren<BudoMyGamePanel>()) != null
@@ -424,11 +444,19 @@ public class GuildJobsTests : IDisposable
 		StepUntil(() => !mine.btnReceiveObj.activeSelf, 5, "the reward claimed");
 		Assert.Single(run_.Requests(24007));
 		Assert.Equal(1200, PlayerInfo.GetInstance().GetCoin());
+
+		Tap("ReplayButton");
+		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the replay");
+		Assert.Contains("\"logId\":81", run_.Requests(24009).Single());
+		Assert.Equal(BattleSourceType.budoMyGameLog, BattleManager.GetInstance().GetBattleParams().GetBattleType());
+		Tap("WarPrizePanel(Clone)/BackButton");
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<BudoMyGamePanel>("BudoMyGamePanel(Clone)") != null, 15, "back on my matches");
 		run_.AssertCleanLog();
 	}
 
 	// G10 (my guild): the GVG panel's my-guild tab (25008) lists the guild's matches of this
-	// session with their reward; the reward is drawn (25006): the coins come, it shows drawn.
+	// session with their reward; the reward is drawn (25006): the coins come, it shows drawn; the
+	// match is replayed (25004), its result shows the guilds and leads back to the guild's matches.
 	[Fact]
 	public void WorldGvgMyGuildRewardDrawn()
 	{
@@ -436,6 +464,7 @@ public class GuildJobsTests : IDisposable
 		run_.Reply(25008, "{\"sc\":0,\"currentSession\":4,\"joinStatus\":true,\"logs\":[{\"session\":4,\"worldGvgType\":\"16\",\"groupNum\":1,\"isAttack\":1," +
 			"\"isWin\":1,\"currentTime\":1399990000,\"log\":71,\"rewardInfo\":[{\"type\":100001,\"num\":300}],\"myself\":{\"name\":\"Krakens\"},\"enemy\":{\"name\":\"Gulls\"}}]}");
 		run_.Reply(25006, "{\"sc\":0,\"addCoin\":300}");
+		run_.Reply(25004, "{\"sc\":0,\"log\":\"[{\\\"isWin\\\":1,\\\"attack\\\":{\\\"ship\\\":{\\\"areaName\\\":\\\"North\\\",\\\"memberCount\\\":3,\\\"society\\\":{\\\"name\\\":\\\"Krakens\\\"}}}}]\"}");
 		SocietyGVGTabController gvg = ToGvgInGame();
 		Tap("MySocietyTab");
 		GVGMySocietyController mine = null;
@@ -451,6 +480,14 @@ public class GuildJobsTests : IDisposable
 		Assert.Contains("\"worldGvgCount\":1,\"logId\":71", run_.Requests(25006).Single());
 		Assert.Equal(1300, PlayerInfo.GetInstance().GetCoin());
 		Assert.False(match.rewardBtnObj.activeSelf);
+
+		Tap("ReplayButton");
+		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the replay");
+		Assert.Contains("\"logId\":71", run_.Requests(25004).Single());
+		GVGWarPrizeController prize = Panel<GVGWarPrizeController>("GVGWarPrizePanel");
+		Assert.Equal("North•Krakens", prize.attackNameLab.text);
+		Tap("GVGWarPrizePanel(Clone)/closeBtn");
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<GVGMySocietyController>("GVGMySocietyPanel(Clone)") != null, 15, "back on the guild's matches");
 		run_.AssertCleanLog();
 	}
 }
