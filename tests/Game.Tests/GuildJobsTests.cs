@@ -107,13 +107,13 @@ public class GuildJobsTests : IDisposable
 		SocietyDescribeController desc = edit.GetComponentInChildren<SocietyDescribeController>();
 		StepUntil(() => desc.lbDesc.text == "We hunt", 5, "the description");
 		Assert.Equal("Krakens", desc.lbNameTxt.text);
-		Type("lbDesc", new string('\b', 7) + "Sail east");
+		Type("lbDesc", "Sail east");
 		Tap("UpdateButton");
 		StepUntil(() => run_.Requests(23317).Length == 1, 5, "the description sent");
 		Assert.Contains("\"des\":\"Sail east\"", run_.Requests(23317)[0]);
 
 		Tap("resetNameBtn");
-		Type("NameInput", new string('\b', 10) + "Sea Wolves");
+		Type("NameInput", "Sea Wolves");
 		Tap("ConfirmButton");
 		StepUntil(() => desc.lbNameTxt.text == "Sea Wolves", 5, "the guild renamed");
 		Assert.Contains("\"name\":\"Sea Wolves\",\"card\":1", run_.Requests(23327).Single());
