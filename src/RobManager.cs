@@ -205,6 +205,7 @@ public class RobManager : RootManager
         myRobPlayerInfo_ = new RobPlayerInfo();
         myRobPlayerInfo_.InitMyself(json);//init myself
         lastFetchBasicTime_ = GameManager.GetInstance().GetCurrentTime() - 2;
+        FetchConvoyPlayer(json);
         convoyInfo_.FetchInfo(json);
         AddRobLogInfos(json.Get("pillageLogs"));
 

@@ -150,11 +150,12 @@ public class BattleJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // The pillage page from the ship, its own pillage info (21904, with those logs) pulled.
-    RobController ToPillagePage(string logs = "", int raids = 3, string more = "")
+    // The pillage page from the ship, its own pillage info (21904, with those logs and the escort's
+    // fields) pulled.
+    RobController ToPillagePage(string logs = "", int raids = 3, string more = "", string convoy = "")
     {
         // The ship's head pulls the pillage info when the ship shows.
-        run_.Reply(21904, "{\"sc\":0,\"pillageLogs\":[" + logs + "]}");
+        run_.Reply(21904, "{\"sc\":0,\"pillageLogs\":[" + logs + "]" + convoy + "}");
         ToShipWithStory(60, 101, raids, more);
         StepUntil(() => RobManager.GetInstance().GetMyRobPlayerInfo() != null, 5, "the pillage info");
         Tap("RobButton");
@@ -219,6 +220,29 @@ public class BattleJobsTests : IDisposable
         Tap("ConfirmButton");
         StepUntil(() => RobManager.GetInstance().GetConvoyInfo().GetInspireCount() == 1, 5, "the inspire");
         Assert.Contains("\"bGpId\":\"7004\"", ServerGot(21910));
+        run_.AssertCleanLog();
+    }
+
+    // The pillage info pulled on board holds the escort counters and an escort that ended while
+    // the player was away: the convoy tab shows it ended, and its reward is collected (21908).
+    [Fact]
+    public void AnEscortEndedWhileAwayIsRestoredAndItsRewardCollected()
+    {
+        ToPillagePage("", 3, "", ",\"convoyAvailableCount\":2,\"convoyBuyCount\":1,\"convoyEndTime\":1399990000," +
+            "\"convoyInfo\":{\"gpId\":\"7004\",\"name\":\"Swift Gull\",\"addCoin\":300,\"successCount\":1}");
+        Assert.Equal(2, RobManager.GetInstance().GetConvoyCount());
+        Assert.Equal(1, RobManager.GetInstance().GetConvoyBuyCount());
+        Tap("ConvoyTab");
+        ConvoyController convoy = Panel<ConvoyController>("ConvoyPanel");
+        StepUntil(() => convoy.state_ == ConvoyController.ConvoyState.convoyFinish, 5, "the escort ended");
+
+        run_.Reply(21908, "{\"sc\":0,\"addCoin\":300}");
+        int coins = PlayerInfo.GetInstance().GetCoin();
+        Tap("ConvoyRewardButton");
+        StepUntil(() => convoy.state_ == ConvoyController.ConvoyState.noCandidate, 5, "the reward collected");
+        Assert.Contains("\"bGpId\":\"7004\"", ServerGot(21908));
+        Assert.Equal(coins + 300, PlayerInfo.GetInstance().GetCoin());
+        Assert.True(RobManager.GetInstance().GetConvoyInfo().IsClose());
         run_.AssertCleanLog();
     }
 
