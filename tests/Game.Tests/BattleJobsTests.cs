@@ -17,7 +17,7 @@ public class BattleJobsTests : IDisposable
     }
 
     // The story tables: two chapters (100, 200) of a stage each (101 and 201, 50 power) against one
-    // enemy, and chapter 100's elite chapter (3 fights a day) against one enemy; how long pillage
+    // enemy, and chapter 100's elite chapter (3 fights a day) against a fleet of two; how long pillage
     // info and a found convoy ship stay fresh; the most arena attempts one may hold (5); an escort's
     // inspire bonus (10%).
     const string STORY_CONFIGS =
@@ -25,7 +25,7 @@ public class BattleJobsTests : IDisposable
         "{\"configId\":\"GameConfigStorySmallMap\",\"configVersion\":1,\"configMD5\":\"smallmap-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"desc\":\"story_101_desc\",\"costPp\":50,\"mapX\":10,\"mapY\":20},{\"chapterId\":200,\"storyId\":201,\"name\":\"story_201\",\"desc\":\"story_201_desc\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]}}," +
         "{\"configId\":\"GameConfigStoryEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"storyId\":101,\"star\":3,\"order\":1},{\"enemyId\":2,\"storyId\":201,\"star\":3,\"order\":1}]}}," +
         "{\"configId\":\"ClientConfigEliteStory\",\"configVersion\":1,\"configMD5\":\"elite-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"availableCount\":3}]}}," +
-        "{\"configId\":\"GameConfigEliteStoryEnemy\",\"configVersion\":1,\"configMD5\":\"eliteenemy-1\",\"configContent\":{\"root\":[{\"enemyId\":11,\"chapterId\":100,\"star\":4,\"order\":1}]}}," +
+        "{\"configId\":\"GameConfigEliteStoryEnemy\",\"configVersion\":1,\"configMD5\":\"eliteenemy-1\",\"configContent\":{\"root\":[{\"enemyId\":11,\"chapterId\":100,\"star\":4,\"order\":1},{\"enemyId\":12,\"chapterId\":100,\"star\":4,\"order\":2}]}}," +
         "{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{\"limit_rob_fetch_time\":600,\"limit_convoy_query_time\":120,\"max_pillage_times_of_arena\":5,\"convoy_add_rate_per_inspires\":[100]}}}";
 
     // The shipped configs and profile, with the tables above and a player at a stage (101, the
@@ -90,6 +90,10 @@ public class BattleJobsTests : IDisposable
         Assert.Equal(prize.transform, prize.contentObjs[0].transform.parent);
         Assert.Equal("50", prize.contentObjs[0].transform.Find("Value").GetComponent<UILabel>().text);
         BackToShip(prize);
+        // Back on the map, the chapter opened is its second node: its stage is chosen.
+        Tap("ChapterNode(Clone)#2");
+        Tap("StoryNode_200_201");
+        StepUntil(() => Find<StoryController>("StoryPanel(Clone)") != null, 5, "the stage of chapter 200");
         run_.AssertCleanLog();
     }
 
@@ -384,16 +388,17 @@ public class BattleJobsTests : IDisposable
         Tap("StoryButton");
         StepUntil(() => Find<MapPathController>("Path0") != null, 5, "the path to chapter 200");
         Tap("ChapterNode(Clone)");
-        run_.Reply(22300, "{\"sc\":0,\"members\":[{\"gpId\":\"7006\",\"name\":\"Lucky Anne\",\"level\":5}]}");
+        run_.Reply(22300, "{\"sc\":0,\"members\":[{\"gpId\":\"7007\",\"name\":\"Salty Bill\",\"level\":4},{\"gpId\":\"7006\",\"name\":\"Lucky Anne\",\"level\":5}]}");
         Tap("EliteNode(Clone)");
         StepUntil(() => Find<EliteStoryController>("ElitePanel(Clone)") != null
-            && Find<EliteStoryController>("ElitePanel(Clone)").GetMemberInfos().Count == 1, 5, "the elite panel's members");
+            && Find<EliteStoryController>("ElitePanel(Clone)").GetMemberInfos().Count == 2, 5, "the elite panel's members");
         EliteStoryController elite = Find<EliteStoryController>("ElitePanel(Clone)");
         Assert.Contains("\"chapterId\":100", ServerGot(22300));
 
-        // A helper is picked from the members offered, in a free place.
+        // The enemy fleet's two ships show. The second helper offered is picked, in a free place.
+        Assert.NotNull(GameObject.Find("EnemySlot1/ElitePlayerItem(Clone)"));
         Tap("PlayerSlot1/EliteAddItem(Clone)");
-        Tap("EliteMemberItem(Clone)");
+        Tap("EliteMemberItem(Clone)#2");
         Assert.Equal("7006", elite.GetSelectMemberInfos()[1].GetUserId());
         Tap("MembersOkButton");
 
