@@ -359,15 +359,26 @@ public class BattleJobsTests : IDisposable
     [Fact]
     public void APillageLogLeadsToRevenge()
     {
-        // Iron Hawk robbed the player.
-        ToPillagePage("{\"id\":21,\"isWin\":1,\"lossCoin\":80,\"createdAt\":1399999000," +
-            "\"battlePlayer\":{\"gpId\":\"7005\",\"name\":\"Iron Hawk\"},\"targetPlayer\":{\"gpId\":\"7001\",\"name\":\"Captain Finn\"}}");
-        Assert.Single(RobManager.GetInstance().GetDefendRobLogInfoList());
+        // Iron Hawk, then Black Tom robbed the player; the player raided Old Rook.
+        string me = "{\"gpId\":\"7001\",\"name\":\"Captain Finn\"}";
+        ToPillagePage("{\"id\":21,\"isWin\":1,\"lossCoin\":80,\"createdAt\":1399999000,\"battlePlayer\":{\"gpId\":\"7005\",\"name\":\"Iron Hawk\"},\"targetPlayer\":" + me + "}," +
+            "{\"id\":22,\"isWin\":1,\"lossCoin\":50,\"createdAt\":1399999500,\"battlePlayer\":{\"gpId\":\"7008\",\"name\":\"Black Tom\"},\"targetPlayer\":" + me + "}," +
+            "{\"id\":23,\"isWin\":1,\"lossCoin\":90,\"createdAt\":1399999700,\"battlePlayer\":" + me + ",\"targetPlayer\":{\"gpId\":\"7003\",\"name\":\"Old Rook\"}}");
         Tap("RobLogButton");
+        RobInfoListController list = Panel<RobInfoListController>("RobInfoPanel");
+        StepUntil(() => list.infoCount_ == 2, 5, "the robbers' log");
 
-        // Revenge on the robber: the fight plays, one raid is spent.
+        // The player's own raids' tab shows that raid, with no revenge; then back to the robbers.
+        Tap("AttackLogTab");
+        StepUntil(() => list.infoCount_ == 1, 5, "the player's raids' log");
+        Assert.Null(GameObject.Find("RevengeButton"));
+        Tap("DefendLogTab");
+        StepUntil(() => list.infoCount_ == 2, 5, "the robbers' log again");
+
+        // Revenge on the first robber (the second row, the newest first): the fight plays, one
+        // raid is spent.
         run_.Reply(21902, "{\"sc\":0,\"addCoin\":60,\"availableCount\":2,\"recoverTime\":1400003600,\"isWin\":1,\"log\":[{\"isWin\":1}]}");
-        Tap("RevengeButton");
+        Tap("RevengeButton#2");
         WarPrizeController prize = PlayBattle();
         string request = ServerGot(21902);
         Assert.Contains("\"targetGpId\":\"7005\"", request);
