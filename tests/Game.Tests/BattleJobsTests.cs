@@ -126,7 +126,7 @@ public class BattleJobsTests : IDisposable
     public void ArenaListsOpponentsAndChallengesOne()
     {
         ToShipWithStory();
-        run_.Reply(21300, "{\"sc\":0,\"rank\":40,\"battleTimes\":5,\"remaindTime\":1400003600,\"ranks\":[{\"gpId\":\"7002\",\"name\":\"Red Bess\",\"rank\":12,\"fame\":300}]}");
+        run_.Reply(21300, "{\"sc\":0,\"rank\":40,\"battleTimes\":5,\"remaindTime\":1400003600,\"ranks\":[{\"gpId\":\"7002\",\"name\":\"Red Bess\",\"rank\":12,\"fame\":300},{\"gpId\":\"7010\",\"name\":\"Sea Wolf\",\"rank\":14,\"fame\":250}]}");
         Tap("ArenaButton");
         StepUntil(() => Find<ArenaEnemyItemController>("ArenaEnemyItem(Clone)") != null, 5, "the opponents");
         ArenaEnemyItemController enemy = Find<ArenaEnemyItemController>("ArenaEnemyItem(Clone)");
@@ -134,14 +134,14 @@ public class BattleJobsTests : IDisposable
         Assert.Equal("300", enemy.fameTxt_.text);
         Assert.Equal(40, PlayerInfo.GetInstance().GetRank());
 
-        // Attack, confirmed: the fight against that opponent plays under the arena's No.1 banner,
-        // and the better rank is kept.
+        // The second opponent is attacked, confirmed: the fight against him plays under the arena's
+        // No.1 banner, and the better rank is kept.
         run_.Reply(21303, "{\"sc\":0,\"infos\":[{\"gpId\":\"7009\",\"name\":\"Grey Morgan\",\"rank\":1}]}");
         run_.Reply(21301, "{\"sc\":0,\"arenaTodayNum\":1,\"rank\":12,\"battleTimes\":4,\"isWin\":1,\"id\":9,\"log\":[{\"isWin\":1}]}");
-        Tap("ArenaEnemyItem(Clone)/AttackButton");
+        Tap("ArenaEnemyItem(Clone)/AttackButton#2");
         Tap("ConfirmButton");
         WarPrizeController prize = PlayBattle();
-        Assert.Contains("\"targetGpId\":\"7002\"", ServerGot(21301));
+        Assert.Contains("\"targetGpId\":\"7010\"", ServerGot(21301));
         Assert.Equal(BattleSourceType.arena, BattleManager.GetInstance().GetBattleParams().GetBattleType());
         Assert.Equal("Grey Morgan", BattleManager.GetInstance().GetBattleParams().leaderJson_.Get("name").GetString());
         Assert.True(BattleManager.GetInstance().GetSceneManager().banner.gameObject.activeSelf);
@@ -283,9 +283,10 @@ public class BattleJobsTests : IDisposable
     {
         ToShipWithStory();
         run_.Reply(21300, "{\"sc\":0,\"rank\":40,\"battleTimes\":5,\"remaindTime\":1400003600,\"ranks\":[]," +
-            "\"arenaLogs\":[{\"id\":9,\"battleGpId\":\"7002\",\"battleName\":\"Red Bess\",\"battleRank\":12,\"targetGpId\":\"7001\",\"targetName\":\"Captain Finn\",\"targetRank\":40,\"isWin\":0,\"createdAt\":1399999000,\"log\":\"\"}]}");
+            "\"arenaLogs\":[{\"id\":9,\"battleGpId\":\"7002\",\"battleName\":\"Red Bess\",\"battleRank\":12,\"targetGpId\":\"7001\",\"targetName\":\"Captain Finn\",\"targetRank\":40,\"isWin\":0,\"createdAt\":1399999000,\"log\":\"\"}," +
+            "{\"id\":10,\"battleGpId\":\"7010\",\"battleName\":\"Sea Wolf\",\"battleRank\":14,\"targetGpId\":\"7001\",\"targetName\":\"Captain Finn\",\"targetRank\":40,\"isWin\":0,\"createdAt\":1399999500,\"log\":\"\"}]}");
         Tap("ArenaButton");
-        StepUntil(() => ArenaManager.GetInstance().GetArenaInfoCount() == 1, 5, "the arena's log");
+        StepUntil(() => ArenaManager.GetInstance().GetArenaInfoCount() == 2, 5, "the arena's log");
 
         // The rank list shows the top of the arena.
         run_.Reply(21303, "{\"sc\":0,\"infos\":[{\"gpId\":\"7009\",\"name\":\"Grey Morgan\",\"rank\":1}]}");
@@ -298,10 +299,10 @@ public class BattleJobsTests : IDisposable
         // The battle log.
         Tap("MoreInfoButton");
 
-        // Replay: the fight's log is fetched and played as a video, the player (who defended and
-        // held) on the attacking side.
+        // Replay of the older fight (the second row, the newest first): its log is fetched and
+        // played as a video, the player (who defended and held) on the attacking side.
         run_.Reply(21302, "{\"sc\":0,\"log\":\"{\\\"log\\\":[{\\\"isWin\\\":1}]}\"}");
-        Tap("ReplayButton");
+        Tap("ReplayButton#2");
         WarPrizeController prize = PlayBattle();
         Assert.Contains("\"id\":\"9\"", ServerGot(21302));
         BattleParams battle = BattleManager.GetInstance().GetBattleParams();
@@ -446,17 +447,19 @@ public class BattleJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // A shield from the bag: the pillage page's shield button shows the shields held, the first
-    // held one picked; it is used (21912, its type) and its end time kept.
+    // A shield from the bag: the pillage page's shield button shows the bronze, silver and gold
+    // shields, the first held (silver) picked; the gold one (the third row) is picked instead and
+    // used (21912, its type), and its end time kept.
     [Fact]
     public void APillageShieldFromTheBagIsUsed()
     {
-        ToPillagePage("", 3, ",\"knapsacks\":[{\"type\":2302,\"num\":1}]");
+        ToPillagePage("", 3, ",\"knapsacks\":[{\"type\":2302,\"num\":1},{\"type\":2303,\"num\":1}]");
         run_.Reply(21912, "{\"sc\":0,\"shieldTime\":1400028800}");
         Tap("UseShieldButton");
+        Tap("Shield(Clone)#3");
         Tap("ShieldConfirmButton");
         StepUntil(() => PlayerInfo.GetInstance().GetShiledTime() == 1400028800, 5, "the shield");
-        Assert.Contains("\"type\":2302", ServerGot(21912));
+        Assert.Contains("\"type\":2303", ServerGot(21912));
         StepUntil(() => GameObject.Find("RobShieldPanel(Clone)") == null, 5, "the shields closed");
         run_.AssertCleanLog();
     }
