@@ -17,7 +17,7 @@ public class BattleJobsTests : IDisposable
     }
 
     // The story tables: two chapters (100, 200) of a stage each (101 and 201, 50 power) against one
-    // enemy, and chapter 100's elite chapter (3 fights a day) against one enemy; how long pillage
+    // enemy, and chapter 100's elite chapter (3 fights a day) against a fleet of two; how long pillage
     // info and a found convoy ship stay fresh; the most arena attempts one may hold (5); an escort's
     // inspire bonus (10%).
     const string STORY_CONFIGS =
@@ -25,7 +25,7 @@ public class BattleJobsTests : IDisposable
         "{\"configId\":\"GameConfigStorySmallMap\",\"configVersion\":1,\"configMD5\":\"smallmap-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"desc\":\"story_101_desc\",\"costPp\":50,\"mapX\":10,\"mapY\":20},{\"chapterId\":200,\"storyId\":201,\"name\":\"story_201\",\"desc\":\"story_201_desc\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]}}," +
         "{\"configId\":\"GameConfigStoryEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"storyId\":101,\"star\":3,\"order\":1},{\"enemyId\":2,\"storyId\":201,\"star\":3,\"order\":1}]}}," +
         "{\"configId\":\"ClientConfigEliteStory\",\"configVersion\":1,\"configMD5\":\"elite-1\",\"configContent\":{\"root\":[{\"chapterId\":100,\"availableCount\":3}]}}," +
-        "{\"configId\":\"GameConfigEliteStoryEnemy\",\"configVersion\":1,\"configMD5\":\"eliteenemy-1\",\"configContent\":{\"root\":[{\"enemyId\":11,\"chapterId\":100,\"star\":4,\"order\":1}]}}," +
+        "{\"configId\":\"GameConfigEliteStoryEnemy\",\"configVersion\":1,\"configMD5\":\"eliteenemy-1\",\"configContent\":{\"root\":[{\"enemyId\":11,\"chapterId\":100,\"star\":4,\"order\":1},{\"enemyId\":12,\"chapterId\":100,\"star\":4,\"order\":2}]}}," +
         "{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{\"limit_rob_fetch_time\":600,\"limit_convoy_query_time\":120,\"max_pillage_times_of_arena\":5,\"convoy_add_rate_per_inspires\":[100]}}}";
 
     // The shipped configs and profile, with the tables above and a player at a stage (101, the
@@ -90,6 +90,10 @@ public class BattleJobsTests : IDisposable
         Assert.Equal(prize.transform, prize.contentObjs[0].transform.parent);
         Assert.Equal("50", prize.contentObjs[0].transform.Find("Value").GetComponent<UILabel>().text);
         BackToShip(prize);
+        // Back on the map, the chapter opened is its second node: its stage is chosen.
+        Tap("ChapterNode(Clone)#2");
+        Tap("StoryNode_200_201");
+        StepUntil(() => Find<StoryController>("StoryPanel(Clone)") != null, 5, "the stage of chapter 200");
         run_.AssertCleanLog();
     }
 
@@ -122,7 +126,7 @@ public class BattleJobsTests : IDisposable
     public void ArenaListsOpponentsAndChallengesOne()
     {
         ToShipWithStory();
-        run_.Reply(21300, "{\"sc\":0,\"rank\":40,\"battleTimes\":5,\"remaindTime\":1400003600,\"ranks\":[{\"gpId\":\"7002\",\"name\":\"Red Bess\",\"rank\":12,\"fame\":300}]}");
+        run_.Reply(21300, "{\"sc\":0,\"rank\":40,\"battleTimes\":5,\"remaindTime\":1400003600,\"ranks\":[{\"gpId\":\"7002\",\"name\":\"Red Bess\",\"rank\":12,\"fame\":300},{\"gpId\":\"7010\",\"name\":\"Sea Wolf\",\"rank\":14,\"fame\":250}]}");
         Tap("ArenaButton");
         StepUntil(() => Find<ArenaEnemyItemController>("ArenaEnemyItem(Clone)") != null, 5, "the opponents");
         ArenaEnemyItemController enemy = Find<ArenaEnemyItemController>("ArenaEnemyItem(Clone)");
@@ -130,14 +134,14 @@ public class BattleJobsTests : IDisposable
         Assert.Equal("300", enemy.fameTxt_.text);
         Assert.Equal(40, PlayerInfo.GetInstance().GetRank());
 
-        // Attack, confirmed: the fight against that opponent plays under the arena's No.1 banner,
-        // and the better rank is kept.
+        // The second opponent is attacked, confirmed: the fight against him plays under the arena's
+        // No.1 banner, and the better rank is kept.
         run_.Reply(21303, "{\"sc\":0,\"infos\":[{\"gpId\":\"7009\",\"name\":\"Grey Morgan\",\"rank\":1}]}");
         run_.Reply(21301, "{\"sc\":0,\"arenaTodayNum\":1,\"rank\":12,\"battleTimes\":4,\"isWin\":1,\"id\":9,\"log\":[{\"isWin\":1}]}");
-        Tap("ArenaEnemyItem(Clone)/AttackButton");
+        Tap("ArenaEnemyItem(Clone)/AttackButton#2");
         Tap("ConfirmButton");
         WarPrizeController prize = PlayBattle();
-        Assert.Contains("\"targetGpId\":\"7002\"", ServerGot(21301));
+        Assert.Contains("\"targetGpId\":\"7010\"", ServerGot(21301));
         Assert.Equal(BattleSourceType.arena, BattleManager.GetInstance().GetBattleParams().GetBattleType());
         Assert.Equal("Grey Morgan", BattleManager.GetInstance().GetBattleParams().leaderJson_.Get("name").GetString());
         Assert.True(BattleManager.GetInstance().GetSceneManager().banner.gameObject.activeSelf);
@@ -150,11 +154,12 @@ public class BattleJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // The pillage page from the ship, its own pillage info (21904, with those logs) pulled.
-    RobController ToPillagePage(string logs = "", int raids = 3, string more = "")
+    // The pillage page from the ship, its own pillage info (21904, with those logs and the escort's
+    // fields) pulled.
+    RobController ToPillagePage(string logs = "", int raids = 3, string more = "", string convoy = "")
     {
         // The ship's head pulls the pillage info when the ship shows.
-        run_.Reply(21904, "{\"sc\":0,\"pillageLogs\":[" + logs + "]}");
+        run_.Reply(21904, "{\"sc\":0,\"pillageLogs\":[" + logs + "]" + convoy + "}");
         ToShipWithStory(60, 101, raids, more);
         StepUntil(() => RobManager.GetInstance().GetMyRobPlayerInfo() != null, 5, "the pillage info");
         Tap("RobButton");
@@ -222,6 +227,29 @@ public class BattleJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
+    // The pillage info pulled on board holds the escort counters and an escort that ended while
+    // the player was away: the convoy tab shows it ended, and its reward is collected (21908).
+    [Fact]
+    public void AnEscortEndedWhileAwayIsRestoredAndItsRewardCollected()
+    {
+        ToPillagePage("", 3, "", ",\"convoyAvailableCount\":2,\"convoyBuyCount\":1,\"convoyEndTime\":1399990000," +
+            "\"convoyInfo\":{\"gpId\":\"7004\",\"name\":\"Swift Gull\",\"addCoin\":300,\"successCount\":1}");
+        Assert.Equal(2, RobManager.GetInstance().GetConvoyCount());
+        Assert.Equal(1, RobManager.GetInstance().GetConvoyBuyCount());
+        Tap("ConvoyTab");
+        ConvoyController convoy = Panel<ConvoyController>("ConvoyPanel");
+        StepUntil(() => convoy.state_ == ConvoyController.ConvoyState.convoyFinish, 5, "the escort ended");
+
+        run_.Reply(21908, "{\"sc\":0,\"addCoin\":300}");
+        int coins = PlayerInfo.GetInstance().GetCoin();
+        Tap("ConvoyRewardButton");
+        StepUntil(() => convoy.state_ == ConvoyController.ConvoyState.noCandidate, 5, "the reward collected");
+        Assert.Contains("\"bGpId\":\"7004\"", ServerGot(21908));
+        Assert.Equal(coins + 300, PlayerInfo.GetInstance().GetCoin());
+        Assert.True(RobManager.GetInstance().GetConvoyInfo().IsClose());
+        run_.AssertCleanLog();
+    }
+
     [Fact]
     public void ArenaBuysAttemptsAndClaimsTheRankReward()
     {
@@ -255,9 +283,10 @@ public class BattleJobsTests : IDisposable
     {
         ToShipWithStory();
         run_.Reply(21300, "{\"sc\":0,\"rank\":40,\"battleTimes\":5,\"remaindTime\":1400003600,\"ranks\":[]," +
-            "\"arenaLogs\":[{\"id\":9,\"battleGpId\":\"7002\",\"battleName\":\"Red Bess\",\"battleRank\":12,\"targetGpId\":\"7001\",\"targetName\":\"Captain Finn\",\"targetRank\":40,\"isWin\":0,\"createdAt\":1399999000,\"log\":\"\"}]}");
+            "\"arenaLogs\":[{\"id\":9,\"battleGpId\":\"7002\",\"battleName\":\"Red Bess\",\"battleRank\":12,\"targetGpId\":\"7001\",\"targetName\":\"Captain Finn\",\"targetRank\":40,\"isWin\":0,\"createdAt\":1399999000,\"log\":\"\"}," +
+            "{\"id\":10,\"battleGpId\":\"7010\",\"battleName\":\"Sea Wolf\",\"battleRank\":14,\"targetGpId\":\"7001\",\"targetName\":\"Captain Finn\",\"targetRank\":40,\"isWin\":0,\"createdAt\":1399999500,\"log\":\"\"}]}");
         Tap("ArenaButton");
-        StepUntil(() => ArenaManager.GetInstance().GetArenaInfoCount() == 1, 5, "the arena's log");
+        StepUntil(() => ArenaManager.GetInstance().GetArenaInfoCount() == 2, 5, "the arena's log");
 
         // The rank list shows the top of the arena.
         run_.Reply(21303, "{\"sc\":0,\"infos\":[{\"gpId\":\"7009\",\"name\":\"Grey Morgan\",\"rank\":1}]}");
@@ -270,10 +299,10 @@ public class BattleJobsTests : IDisposable
         // The battle log.
         Tap("MoreInfoButton");
 
-        // Replay: the fight's log is fetched and played as a video, the player (who defended and
-        // held) on the attacking side.
+        // Replay of the older fight (the second row, the newest first): its log is fetched and
+        // played as a video, the player (who defended and held) on the attacking side.
         run_.Reply(21302, "{\"sc\":0,\"log\":\"{\\\"log\\\":[{\\\"isWin\\\":1}]}\"}");
-        Tap("ReplayButton");
+        Tap("ReplayButton#2");
         WarPrizeController prize = PlayBattle();
         Assert.Contains("\"id\":\"9\"", ServerGot(21302));
         BattleParams battle = BattleManager.GetInstance().GetBattleParams();
@@ -331,15 +360,26 @@ public class BattleJobsTests : IDisposable
     [Fact]
     public void APillageLogLeadsToRevenge()
     {
-        // Iron Hawk robbed the player.
-        ToPillagePage("{\"id\":21,\"isWin\":1,\"lossCoin\":80,\"createdAt\":1399999000," +
-            "\"battlePlayer\":{\"gpId\":\"7005\",\"name\":\"Iron Hawk\"},\"targetPlayer\":{\"gpId\":\"7001\",\"name\":\"Captain Finn\"}}");
-        Assert.Single(RobManager.GetInstance().GetDefendRobLogInfoList());
+        // Iron Hawk, then Black Tom robbed the player; the player raided Old Rook.
+        string me = "{\"gpId\":\"7001\",\"name\":\"Captain Finn\"}";
+        ToPillagePage("{\"id\":21,\"isWin\":1,\"lossCoin\":80,\"createdAt\":1399999000,\"battlePlayer\":{\"gpId\":\"7005\",\"name\":\"Iron Hawk\"},\"targetPlayer\":" + me + "}," +
+            "{\"id\":22,\"isWin\":1,\"lossCoin\":50,\"createdAt\":1399999500,\"battlePlayer\":{\"gpId\":\"7008\",\"name\":\"Black Tom\"},\"targetPlayer\":" + me + "}," +
+            "{\"id\":23,\"isWin\":1,\"lossCoin\":90,\"createdAt\":1399999700,\"battlePlayer\":" + me + ",\"targetPlayer\":{\"gpId\":\"7003\",\"name\":\"Old Rook\"}}");
         Tap("RobLogButton");
+        RobInfoListController list = Panel<RobInfoListController>("RobInfoPanel");
+        StepUntil(() => list.infoCount_ == 2, 5, "the robbers' log");
 
-        // Revenge on the robber: the fight plays, one raid is spent.
+        // The player's own raids' tab shows that raid, with no revenge; then back to the robbers.
+        Tap("AttackLogTab");
+        StepUntil(() => list.infoCount_ == 1, 5, "the player's raids' log");
+        Assert.Null(GameObject.Find("RevengeButton"));
+        Tap("DefendLogTab");
+        StepUntil(() => list.infoCount_ == 2, 5, "the robbers' log again");
+
+        // Revenge on the first robber (the second row, the newest first): the fight plays, one
+        // raid is spent.
         run_.Reply(21902, "{\"sc\":0,\"addCoin\":60,\"availableCount\":2,\"recoverTime\":1400003600,\"isWin\":1,\"log\":[{\"isWin\":1}]}");
-        Tap("RevengeButton");
+        Tap("RevengeButton#2");
         WarPrizeController prize = PlayBattle();
         string request = ServerGot(21902);
         Assert.Contains("\"targetGpId\":\"7005\"", request);
@@ -360,16 +400,17 @@ public class BattleJobsTests : IDisposable
         Tap("StoryButton");
         StepUntil(() => Find<MapPathController>("Path0") != null, 5, "the path to chapter 200");
         Tap("ChapterNode(Clone)");
-        run_.Reply(22300, "{\"sc\":0,\"members\":[{\"gpId\":\"7006\",\"name\":\"Lucky Anne\",\"level\":5}]}");
+        run_.Reply(22300, "{\"sc\":0,\"members\":[{\"gpId\":\"7007\",\"name\":\"Salty Bill\",\"level\":4},{\"gpId\":\"7006\",\"name\":\"Lucky Anne\",\"level\":5}]}");
         Tap("EliteNode(Clone)");
         StepUntil(() => Find<EliteStoryController>("ElitePanel(Clone)") != null
-            && Find<EliteStoryController>("ElitePanel(Clone)").GetMemberInfos().Count == 1, 5, "the elite panel's members");
+            && Find<EliteStoryController>("ElitePanel(Clone)").GetMemberInfos().Count == 2, 5, "the elite panel's members");
         EliteStoryController elite = Find<EliteStoryController>("ElitePanel(Clone)");
         Assert.Contains("\"chapterId\":100", ServerGot(22300));
 
-        // A helper is picked from the members offered, in a free place.
+        // The enemy fleet's two ships show. The second helper offered is picked, in a free place.
+        Assert.NotNull(GameObject.Find("EnemySlot1/ElitePlayerItem(Clone)"));
         Tap("PlayerSlot1/EliteAddItem(Clone)");
-        Tap("EliteMemberItem(Clone)");
+        Tap("EliteMemberItem(Clone)#2");
         Assert.Equal("7006", elite.GetSelectMemberInfos()[1].GetUserId());
         Tap("MembersOkButton");
 
@@ -406,17 +447,19 @@ public class BattleJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // A shield from the bag: the pillage page's shield button shows the shields held, the first
-    // held one picked; it is used (21912, its type) and its end time kept.
+    // A shield from the bag: the pillage page's shield button shows the bronze, silver and gold
+    // shields, the first held (silver) picked; the gold one (the third row) is picked instead and
+    // used (21912, its type), and its end time kept.
     [Fact]
     public void APillageShieldFromTheBagIsUsed()
     {
-        ToPillagePage("", 3, ",\"knapsacks\":[{\"type\":2302,\"num\":1}]");
+        ToPillagePage("", 3, ",\"knapsacks\":[{\"type\":2302,\"num\":1},{\"type\":2303,\"num\":1}]");
         run_.Reply(21912, "{\"sc\":0,\"shieldTime\":1400028800}");
         Tap("UseShieldButton");
+        Tap("Shield(Clone)#3");
         Tap("ShieldConfirmButton");
         StepUntil(() => PlayerInfo.GetInstance().GetShiledTime() == 1400028800, 5, "the shield");
-        Assert.Contains("\"type\":2302", ServerGot(21912));
+        Assert.Contains("\"type\":2303", ServerGot(21912));
         StepUntil(() => GameObject.Find("RobShieldPanel(Clone)") == null, 5, "the shields closed");
         run_.AssertCleanLog();
     }
