@@ -57,14 +57,19 @@ public class FeedJobsTests : IDisposable
 	}
 
 	// P4: the login opens the activities, has a new one and takes a fifth off the store's goods
-	// (discount type 2): the ship's activity button shines, the activities list the event (23002),
-	// whose page jumps to the store, where a good of 300 coins costs 240.
+	// (discount type 2): the ship's activity button shines, the activities list the events (23002).
+	// The second pays by its tiers: its second tier (300 spent; the first tier claimed before) is
+	// claimed (23003) and its page closed. The first event's page jumps to the store, where a good
+	// of 300 coins costs 240.
 	[Fact]
 	public void AnActivityAndTheStoresDiscountShowFromTheLogin()
 	{
-		run_.ReplyConfigs(Config("GameConfigPayEvent", "[{\"payActivityId\":5,\"activityType\":1,\"jumpPage\":\"PAGE_STORE\"}]"));
+		run_.ReplyConfigs(Config("GameConfigPayEvent", "[{\"payActivityId\":5,\"activityType\":1,\"jumpPage\":\"PAGE_STORE\"},{\"payActivityId\":6,\"activityType\":0,\"jumpPage\":\"PAGE_SHOP\"}]"));
 		run_.Reply(20004, File.ReadAllText(Path.Combine(run_.DataDir, "20004.json")).Replace("\"tc\"", "\"newActivity\":1,\"discounts\":[100,100,80],\"tc\""));
-		run_.Reply(23002, "{\"sc\":0,\"eventList\":[{\"id\":1,\"type\":5,\"name_en\":\"Spring sale\",\"eventTime\":1400086400,\"receiveTime\":1400172800}]}");
+		run_.Reply(23002, "{\"sc\":0,\"eventList\":[{\"id\":1,\"type\":5,\"name_en\":\"Spring sale\",\"eventTime\":1400086400,\"receiveTime\":1400172800},"
+			+ "{\"id\":2,\"type\":6,\"name_en\":\"Big spender\",\"eventTime\":1400086400,\"receiveTime\":1400172800,\"value\":\"300\",\"eventIds\":[1],"
+			+ "\"events\":[{\"id\":1,\"targetValue\":\"100\",\"addMoney\":5},{\"id\":2,\"targetValue\":\"200\",\"addMoney\":8}]}]}");
+		run_.Reply(23003, "{\"sc\":0,\"addMoney\":8}");
 		run_.Reply(22500, "{\"sc\":0,\"refreshTime\":3600,\"data\":[{\"id\":9,\"type\":1,\"num\":2,\"currency\":300,\"currencyType\":1,\"isBuy\":0}]}");
 		BaseUIPanelController ship = run_.ToShip();
 
@@ -72,6 +77,21 @@ public class FeedJobsTests : IDisposable
 		Tap("WonActButton");
 		PayActivityItem row = Panel<PayActivityItem>("PayActivityItem");
 		Assert.Equal("Spring sale", row.lbTile.text);
+		Tap("PayActivityItem(Clone)#2");
+		PayEventController page = Panel<PayEventController>("PayEventPanel");
+		PayEventListItemController[] tiers = page.uiGrid.GetComponentsInChildren<PayEventListItemController>();
+		Assert.Equal(2, tiers.Length);
+		string got = LanguageManager.GetInstance().GetText("dialog_label_got_reward");
+		Assert.Equal(got, Text(tiers[0].buttonLabel));
+		Assert.Equal(LanguageManager.GetInstance().GetText("dialog_button_get_reward"), Text(tiers[1].buttonLabel));
+		int money = PlayerInfo.GetInstance().GetMoney();
+		Tap("PayEventListItem(Clone)/RewardButton#2");
+		StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 8, 5, "the tier's reward");
+		Assert.Contains("\"eventId\":2,\"id\":2", run_.Requests(23003).Single());
+		Assert.Equal(got, Text(tiers[1].buttonLabel));
+		Tap("PayEventPanel(Clone)/CloseButton");
+		StepUntil(() => Find<PayEventController>("PayEventPanel(Clone)") == null, 5, "the event's page closed");
+
 		Tap("PayActivityItem(Clone)");
 		Tap("PayEventPanel(Clone)/JumpButton");
 		StoreController store = Panel<StoreController>("StorePanel");
