@@ -38,29 +38,39 @@ public class LeisureJobsTests : IDisposable
         return (BaseUIPanelController)UIManager.GetInstance().GetBasePanel();
     }
 
-    // P1: the goods list (301) shows its rows; a row tapped orders it (302) and hands the order to
-    // the platform's billing, which answers unpaid: no diamond is granted.
+    // P1: the goods list (301) shows its rows; the second row tapped orders its good (302) and hands the
+    // order to the platform's billing, which answers unpaid: no diamond is granted. The shop then
+    // leads to the VIP page (P2), which is closed.
     [Fact]
     public void TheShopListsGoodsAndAnUnpaidPurchaseGrantsNothing()
     {
-        run_.Reply(301, "{\"sc\":0,\"goods\":[{\"id\":5,\"name\":\"Chest\",\"desc\":\"\",\"price\":4.99,\"money\":100,\"icon\":1,\"iapId\":\"gem100\"}]}");
+        run_.Reply(301, "{\"sc\":0,\"goods\":[{\"id\":4,\"name\":\"Pouch\",\"desc\":\"\",\"price\":0.99,\"money\":20,\"icon\":1,\"iapId\":\"gem20\"},"
+            + "{\"id\":5,\"name\":\"Chest\",\"desc\":\"\",\"price\":4.99,\"money\":100,\"icon\":1,\"iapId\":\"gem100\"}]}");
         run_.Reply(302, "{\"sc\":0,\"orderNo\":\"A1\",\"price\":4.99}");
         run_.ToShip();
         int money = PlayerInfo.GetInstance().GetMoney();
 
         Tap("ShopButton");
         ShopController shop = Panel<ShopController>("ShopPanel");
-        StepUntil(() => shop.uiTable.GetComponentsInChildren<ShopItemController>().Length == 1, 5, "the goods row");
-        ShopItemController row = shop.uiTable.GetComponentsInChildren<ShopItemController>()[0];
+        StepUntil(() => shop.uiTable.GetComponentsInChildren<ShopItemController>().Length == 2, 5, "the goods rows");
+        ShopItemController row = shop.uiTable.GetComponentsInChildren<ShopItemController>()[1];
         Assert.Equal("100", row.moneyTrans.GetComponent<UILabel>().text);
         Assert.Equal("US$ 4.99", row.priceTrans.GetComponent<UILabel>().text);
-        Tap("ShopItem(Clone)");
+        Tap("ShopItem(Clone)#2");
         StepFor(2);
         Assert.Contains("\"goodId\":5", Request(302));
         Assert.Contains("[MobileAndroidSDK] Pay", Log());
         // Billing never confirms: no receipt goes to be checked (305), no diamond comes.
         Assert.Null(Request(305));
         Assert.Equal(money, PlayerInfo.GetInstance().GetMoney());
+
+        Tap("ShopPanel(Clone)/VIPButton");
+        Panel<VIPController>("VIPPanel");
+        Assert.Null(Find<ShopController>("ShopPanel(Clone)"));
+        Tap("VIPPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<VIPController>("VIPPanel(Clone)"));
+        Assert.Equal(1, UIManager.GetInstance().GetUICount());
         run_.AssertCleanLog();
     }
 
@@ -115,15 +125,17 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // P5: a gift pulled after sign-in (20009) shows the ship's gift button; the gift is opened and
-    // claimed (20010): its diamonds come and the button goes.
+    // P5: gifts pulled after sign-in (20009), two in the bag and one of power, show the ship's gift
+    // buttons. The first bag gift is claimed (20010): its diamonds come and the panel shows the next,
+    // which is left for later: the panel closed, its button stays. The power gift is looked at and left.
     [Fact]
     public void APulledGiftIsClaimed()
     {
-        run_.Reply(20009, "{\"sc\":0,\"gifts\":[{\"giftId\":5,\"type\":1,\"title\":\"Fair winds\",\"desc\":\"For a new captain.\",\"addMoney\":40}]}");
+        run_.Reply(20009, "{\"sc\":0,\"gifts\":[{\"giftId\":5,\"type\":1,\"title\":\"Fair winds\",\"desc\":\"For a new captain.\",\"addMoney\":40},"
+            + "{\"giftId\":7,\"type\":1,\"title\":\"Calm seas\",\"addMoney\":10},{\"giftId\":6,\"type\":2,\"title\":\"Rum\",\"addPp\":20}]}");
         run_.Reply(20010, "{\"sc\":0,\"addMoney\":40}");
         run_.ToShip();
-        StepUntil(() => Ship().giftButtonObj.activeSelf && Request(20009) != null, 5, "the gift button");
+        StepUntil(() => Ship().giftButtonObj.activeSelf && Ship().giftEngButtonObj.activeSelf && Request(20009) != null, 5, "the gift buttons");
 
         Tap("GiftButton");
         GiftController panel = Panel<GiftController>("GiftPanel");
@@ -133,9 +145,19 @@ public class LeisureJobsTests : IDisposable
         Tap("GiftPanel(Clone)/EnterButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 40, 5, "the gift");
         Assert.Contains("\"giftId\":5", Request(20010));
+        StepUntil(() => panel.titleLabelTrans.GetComponent<UILabel>().text == "Calm seas", 5, "the next gift");
+        Tap("GiftPanel(Clone)/CloseButton");
         StepFor(1);
         Assert.Null(Find<GiftController>("GiftPanel(Clone)"));
-        Assert.False(Ship().giftButtonObj.activeSelf);
+        Assert.True(Ship().giftButtonObj.activeSelf);
+
+        Tap("GiftEngButton");
+        GiftEngController eng = Panel<GiftEngController>("GiftEngPanel");
+        Assert.Equal("+ 20", eng.engValueTrans.GetComponent<UILabel>().text);
+        Tap("GiftEngPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<GiftEngController>("GiftEngPanel(Clone)"));
+        Assert.Single(run_.Requests(20010));
         run_.AssertCleanLog();
     }
 
