@@ -162,7 +162,8 @@ public class LeisureJobsTests : IDisposable
     }
 
     // P6: the cheese cabin's store lists its goods (22500); one is bought with coins
-    // (22501): the coins go and the row shows it bought; then the goods are refreshed (22502).
+    // (22501): the coins go and the row shows it bought; then the goods are refreshed (22502) and
+    // the store closed.
     [Fact]
     public void AStoreItemIsBoughtWithCoins()
     {
@@ -196,31 +197,41 @@ public class LeisureJobsTests : IDisposable
         StoreListItemController[] rows = store.uiStoreTable.GetComponentsInChildren<StoreListItemController>();
         Assert.Equal(new[] { 10 }, rows.Select(r => r.GetItem().GetID()));
         Assert.Equal(Text("dialog_button_buy"), rows[0].buyLabelTrans.GetComponent<UILabel>().text);
+        Tap("StoreTabPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<StoreTabController>("StoreTabPanel(Clone)"));
         run_.AssertCleanLog();
     }
 
-    // T1: the task list shows the tasks in progress and those done, done first; a done task's
-    // reward is claimed (21400) and the task leaves the list.
+    // T1: the task list shows the tasks in progress and those done, done first; a done task's row is
+    // tapped and its reward claimed (21400), then the first row's by the panel's "top task" button;
+    // each claimed task leaves the list.
     [Fact]
     public void ADoneTaskIsClaimedFromTheTaskList()
     {
         run_.Reply(20000, Configs("").Replace("{\"taskId\":4,\"type\":100004}",
-            "{\"taskId\":4,\"type\":100004},{\"taskId\":11,\"type\":1,\"targetValue\":5},{\"taskId\":10,\"type\":1,\"targetValue\":1,\"addMoney\":7}"));
-        run_.Reply(21400, "{\"sc\":0,\"addMoney\":7}");
+            "{\"taskId\":4,\"type\":100004},{\"taskId\":11,\"type\":1,\"targetValue\":5},{\"taskId\":10,\"type\":1,\"targetValue\":1,\"addMoney\":7},{\"taskId\":13,\"type\":1,\"targetValue\":1,\"addMoney\":4}"));
+        run_.Reply(21400, "[{\"sc\":0,\"addMoney\":4},{\"sc\":0,\"addMoney\":7}]");
         run_.ToShip();
 
         Tap("TaskButton");
         TaskController panel = Panel<TaskController>("TaskPanel");
         StepUntil(() => panel.uiGrid.GetComponentsInChildren<TaskItemController>().Length > 0, 5, "the tasks");
         TaskItemController[] rows = panel.uiGrid.GetComponentsInChildren<TaskItemController>();
-        Assert.Equal(new[] { 10, 11 }, rows.Select(r => r.GetTask().GetID()));
-        Assert.True(rows[0].finishObj.activeSelf);
-        Assert.False(rows[1].finishObj.activeSelf);
+        Assert.Equal(new[] { 10, 13, 11 }, rows.Select(r => r.GetTask().GetID()));
+        Assert.True(rows[1].finishObj.activeSelf);
+        Assert.False(rows[2].finishObj.activeSelf);
+
+        int money = PlayerInfo.GetInstance().GetMoney();
+        Tap("TaskItem(Clone)#2");
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 4, 5, "the row's reward");
+        Assert.Contains("\"taskId\":13", Request(21400));
+        StepFor(0.5);
+        Assert.Equal(new[] { 10, 11 }, panel.uiGrid.GetComponentsInChildren<TaskItemController>().Select(r => r.GetTask().GetID()));
 
         // The panel's "top task" button claims the first row.
-        int money = PlayerInfo.GetInstance().GetMoney();
         Tap("TopTaskButton");
-        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 7, 5, "the task's reward");
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 11, 5, "the top task's reward");
         Assert.Contains("\"taskId\":10", Request(21400));
         StepFor(0.5);
         Assert.Equal(new[] { 11 }, panel.uiGrid.GetComponentsInChildren<TaskItemController>().Select(r => r.GetTask().GetID()));
@@ -228,7 +239,7 @@ public class LeisureJobsTests : IDisposable
     }
 
     // T3: the newbie gifts by login day: day 1 (3 diamonds) is open to the player who logged in once
-    // and is claimed (21400); day 2 waits for the next login.
+    // and is claimed (21400); day 2 waits for the next login, and the panel is closed.
     [Fact]
     public void TheFirstNewbieGiftIsClaimed()
     {
@@ -251,11 +262,14 @@ public class LeisureJobsTests : IDisposable
         Assert.Equal(Text("dialog_label_got_reward"), days[0].buttonLabelTrans.GetComponent<UILabel>().text);
         Assert.False(days[0].buttonObj.activeSelf);
         Assert.True(PlayerInfo.GetInstance().HasFinishedTask(2));
+        Tap("NewbieTaskPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<NewbieTaskController>("NewbieTaskPanel(Clone)"));
         run_.AssertCleanLog();
     }
 
     // T4: day 1 of the sign-in cycle is signed (21400 with its task): the diamonds come, the day
-    // shows signed, and the 1-sign-in box becomes claimable and is claimed.
+    // shows signed, and the 1-sign-in box becomes claimable and is claimed; the panel is closed.
     [Fact]
     public void TheDailySignInIsSignedAndItsBoxClaimed()
     {
@@ -279,6 +293,9 @@ public class LeisureJobsTests : IDisposable
         Tap("Box_0");
         StepUntil(() => PlayerInfo.GetInstance().HasFinishedTask(3), 5, "the box claimed");
         Assert.Equal(20, PlayerInfo.GetInstance().GetMoney());
+        Tap("SignInTaskPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<SignInTaskController>("SignInTaskPanel(Clone)"));
         run_.AssertCleanLog();
     }
 
