@@ -341,7 +341,8 @@ public class LeisureJobsTests : IDisposable
 
     // SL1: the casino cabin's page opens with a free spin (23103); the free spin (23100) turns the
     // reels and, once they stop and the big reward's lights have run, pays its 20 slot score; the fee
-    // shows the stake's cost again. The score is then exchanged for diamonds (23101).
+    // shows the stake's cost again. The score is then exchanged for diamonds (23101); the exchange
+    // and the slot machine are closed.
     [Fact]
     public void TheSlotMachineSpinsAndPaysItsScore()
     {
@@ -373,11 +374,16 @@ public class LeisureJobsTests : IDisposable
         Assert.Contains("\"type\":100002,\"num\":10", Request(23101));
         Assert.Equal("0", exchange.scoreLabel.text);
         Assert.False(offer.exchangeButtonObj.activeSelf);
+        Tap("SlotExchangePanel(Clone)/CloseButton");
+        Tap("SlotPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<SlotExchangeController>("SlotExchangePanel(Clone)"));
+        Assert.Null(Find<SlotController>("SlotPanel(Clone)"));
         run_.AssertCleanLog();
     }
 
-    // FI1: the fishing spots show this week's ranks (22200); last week's champion claims the
-    // spot's reward (22205), then starts fishing (22201) and sails to the fishing scene.
+    // FI1: the fishing spots show this week's ranks (22200); last week's champion claims the first
+    // spot's reward (22205), then starts fishing at the second spot (22201) and sails to the fishing scene.
     [Fact]
     public void AFishingSpotPaysItsChampionAndStartsFishing()
     {
@@ -390,16 +396,17 @@ public class LeisureJobsTests : IDisposable
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 20, 5, "the champion's reward");
         Assert.Contains("\"sceneId\":1", Request(22205));
 
-        Tap("StartButton");
+        Tap("StartButton#2");
         StepUntil(() => Application.loadedLevelName == "Fish" && FishManager.GetInstance() != null && FishManager.GetInstance().GetFishInfo() != null, 10, "the fishing scene");
-        Assert.Contains("\"sceneId\":1", Request(22201));
+        Assert.Contains("\"sceneId\":2", Request(22201));
         Assert.Equal(1, PlayerInfo.GetInstance().GetAvailableFishTimes());
         Assert.Equal(5, FishManager.GetInstance().GetFishInfo().GetRemainBullet());
         run_.AssertCleanLog();
     }
 
     // FI2: in the fishing scene the cannon fires the round's bullets; the last one ends the round,
-    // whose score is submitted (22203) and paid in coins, and the result leads back to the ship.
+    // whose score is submitted (22203) and paid in coins, and the result leads back to the ship, where
+    // the fishing spots open again and are closed.
     [Fact]
     public void AFishingRoundIsShotAndItsScoreSubmitted()
     {
@@ -419,6 +426,10 @@ public class LeisureJobsTests : IDisposable
 
         Tap("FishResultPanel(Clone)/ConfirmButton");
         StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 10, "the ship");
+        Panel<FishUIPanelController>("FishPanel");
+        Tap("FishPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<FishUIPanelController>("FishPanel(Clone)"));
         run_.AssertCleanLog();
     }
 
@@ -559,11 +570,12 @@ public class LeisureJobsTests : IDisposable
     }
 
     // The fish cabin's fishing spots with their ranks; spot 1's champion last week is the player, and
-    // a round there has that many bullets.
+    // a round at spot 1 or 2 has that many bullets.
     FishSceneItemController OpenFishingSpots(int bullets)
     {
-        run_.Reply(20000, Configs(CabinConfigs(2006, "Fish") + ",{\"configId\":\"GameConfigFish\",\"configVersion\":1,\"configMD5\":\"fish-1\",\"configContent\":{\"root\":[{\"sceneId\":1,\"id\":2,\"score\":10,\"genRate\":1,\"caughtRate\":1}]}}")
-            .Replace("{\"sceneId\":1}", "{\"sceneId\":1,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30,\"cannonCd\":0.5}"));
+        run_.Reply(20000, Configs(CabinConfigs(2006, "Fish") + ",{\"configId\":\"GameConfigFish\",\"configVersion\":1,\"configMD5\":\"fish-1\",\"configContent\":{\"root\":[{\"sceneId\":1,\"id\":2,\"score\":10,\"genRate\":1,\"caughtRate\":1},{\"sceneId\":2,\"id\":2,\"score\":10,\"genRate\":1,\"caughtRate\":1}]}}")
+            .Replace("{\"sceneId\":1}", "{\"sceneId\":1,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30,\"cannonCd\":0.5}")
+            .Replace("{\"sceneId\":2}", "{\"sceneId\":2,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30,\"cannonCd\":0.5}"));
         run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000"), 2006));
         string infos = "", rewards = "";
         for (int id = 1; id <= 4; id++)
