@@ -521,15 +521,17 @@ public class LeisureJobsTests : IDisposable
 
     // D1: the divine cabin's page lists the star signs; the player's sign opens its star
     // map, the current star shows its enemy, and its battle is fought (23800): the win opens the
-    // next star and the battle scene follows.
+    // next star and the battle plays to its result. Back on board the divine page opens again on the
+    // sign's map, whose next star, an elite one, shows its two enemies; the pages are closed.
     [Fact]
     public void TheCurrentStarIsFought()
     {
         run_.Reply(20000, Configs(CabinConfigs(2013, "Divine") + ",{\"configId\":\"GameConfigStarSign\",\"configVersion\":1,\"configMD5\":\"sign-1\",\"configContent\":{\"root\":[{\"id\":100,\"astrologyId\":1,\"name\":\"Ram\"}]}},"
-            + "{\"configId\":\"GameConfigStar\",\"configVersion\":1,\"configMD5\":\"star-1\",\"configContent\":{\"root\":[{\"id\":101,\"levelType\":0,\"costCoin\":100},{\"id\":102,\"levelType\":0,\"costCoin\":200}]}},"
-            + "{\"configId\":\"GameConfigStarEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"starId\":101,\"star\":1,\"level\":3}]}}"));
+            + "{\"configId\":\"GameConfigStar\",\"configVersion\":1,\"configMD5\":\"star-1\",\"configContent\":{\"root\":[{\"id\":101,\"levelType\":0,\"costCoin\":100},{\"id\":102,\"levelType\":1,\"costCoin\":200}]}},"
+            + "{\"configId\":\"GameConfigStarEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"starId\":101,\"star\":1,\"level\":3},"
+            + "{\"enemyId\":2,\"starId\":102,\"star\":1,\"level\":4},{\"enemyId\":3,\"starId\":102,\"star\":2,\"level\":5}]}}"));
         run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000,\"starId\":101"), 2013));
-        run_.Reply(23800, "{\"sc\":0,\"isWin\":1,\"costCoin\":100}");
+        run_.Reply(23800, "{\"sc\":0,\"isWin\":1,\"costCoin\":100,\"log\":[{\"isWin\":1}]}");
         run_.ToShip();
 
         OpenCabinPage();
@@ -551,6 +553,22 @@ public class LeisureJobsTests : IDisposable
         Assert.Contains("\"starId\":101", Request(23800));
         Assert.Equal(102, PlayerInfo.GetInstance().GetStarId());
         Assert.Equal(900, PlayerInfo.GetInstance().GetCoin());
+        StepUntil(() => Find<StarWarPrizeController>("StarWarPrizePanel(Clone)") != null, 15, "the battle's result");
+        StarWarPrizeController prize = Find<StarWarPrizeController>("StarWarPrizePanel(Clone)");
+        Assert.True(prize.winBgObj.activeSelf);
+        Assert.True(prize.nextButtonObj.activeSelf);
+
+        Tap("StarWarPrizePanel(Clone)/BackButton");
+        StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<MapStarController>("MapStarPanel(Clone)") != null, 15, "the sign's map on board");
+        Assert.NotNull(Find<DivineController>("DivinePanel(Clone)"));
+        Tap("StarNode_100_102");
+        EliteStarController elite = Panel<EliteStarController>("EliteStarPanel");
+        Assert.Equal(2, elite.GetComponentsInChildren<EliteStarPlayerItem>().Length);
+        Tap("EliteStarPanel(Clone)/CloseButton");
+        Tap("MapStarPanel(Clone)/CloseButton");
+        Tap("DivinePanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Equal(1, UIManager.GetInstance().GetUICount());
         run_.AssertCleanLog();
     }
 
