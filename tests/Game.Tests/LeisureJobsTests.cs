@@ -493,14 +493,14 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // M2: on the maze cabin page's adventure tab (31003: runs left, the log), a sailor is sent out from
-    // slot 1 (31000): the slot shows him away, and a run is spent.
+    // M2: on the maze cabin page's adventure tab (31003: runs left, the log), the second of two sailors
+    // is sent out from slot 1 (31000): the slot shows him away, and a run is spent.
     [Fact]
     public void ASailorIsSentOnAnAdventure()
     {
         run_.Reply(31003, "{\"sc\":0,\"availCount\":3,\"riskInfo\":[]}");
         run_.Reply(31000, "{\"sc\":0,\"availCount\":2,\"isRisking\":1,\"riskEndTime\":1400003600,\"riskSlot\":1}");
-        OpenMazePage();
+        OpenMazePage("", ",{\"id\":502,\"name\":\"Will\",\"icon\":1,\"star\":1,\"dreamWork\":99}");
         Tap("AdventureTab");
         AdventureController adventure = Find<AdventureController>("AdventurePanel(Clone)");
         StepUntil(() => Request(31003) != null && AdventureManager.GetInstance().GetAvailCount() == 3, 5, "the adventures");
@@ -508,12 +508,12 @@ public class LeisureJobsTests : IDisposable
         Assert.Equal(Text("dialog_choose_sailor"), slot.lbAdventure.GetComponent<UILabel>().text);
 
         Tap("AddSailorButton");
-        Tap("AdventureSailorListItem(Clone)/SendButton");
+        Tap("AdventureSailorListItem(Clone)/SendButton#2");
         Assert.Equal(Text("dialog_start_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
         Tap("AdventureButton");
         Tap("ConfirmDlg(Clone)/ConfirmButton");
         StepUntil(() => AdventureManager.GetInstance().GetAvailCount() == 2, 5, "the sailor sent");
-        Assert.Contains("\"sailorId\":501,\"riskSlot\":1", Request(31000));
+        Assert.Contains("\"sailorId\":502,\"riskSlot\":1", Request(31000));
         Assert.Equal(Text("dialog_cancle_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
         Assert.True(slot.TimeObj.activeSelf);
         run_.AssertCleanLog();
@@ -572,15 +572,15 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // The maze cabin's page of a player with one sailor, Jack (501), more profile fields
+    // The maze cabin's page of a player with one sailor, Jack (501), more sailors and profile fields
     // if given, and two mazes; the first is a row of three cells, from its start to its end.
-    void OpenMazePage(string fields = "")
+    void OpenMazePage(string fields = "", string sailors = "")
     {
         run_.Reply(20000, Configs(CabinConfigs(2012, "Maze") + ",{\"configId\":\"GameConfigMazeLevel\",\"configVersion\":1,\"configMD5\":\"mazelevel-1\",\"configContent\":{\"root\":[{\"level\":\"1\",\"row\":3,\"column\":3}]}},"
             + "{\"configId\":\"GameConfigMaze\",\"configVersion\":1,\"configMD5\":\"maze-1\",\"configContent\":{\"root\":["
             + "{\"id\":1,\"type\":1,\"addCoin\":50,\"addExp\":20,\"timeLimit\":120,\"row\":1,\"column\":3,\"data\":\"[[4,7,5]]\"},"
             + "{\"id\":2,\"type\":2,\"addCoin\":90,\"addExp\":40,\"timeLimit\":90,\"row\":1,\"column\":3,\"data\":\"[[4,1,5]]\"}]}}"));
-        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000" + fields), 2012).Replace("\"sailors\":[]", "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":1,\"dreamWork\":99}]"));
+        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000" + fields), 2012).Replace("\"sailors\":[]", "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":1,\"dreamWork\":99}" + sailors + "]"));
         run_.ToShip();
 
         OpenCabinPage();
