@@ -38,29 +38,39 @@ public class LeisureJobsTests : IDisposable
         return (BaseUIPanelController)UIManager.GetInstance().GetBasePanel();
     }
 
-    // P1: the goods list (301) shows its rows; a row tapped orders it (302) and hands the order to
-    // the platform's billing, which answers unpaid: no diamond is granted.
+    // P1: the goods list (301) shows its rows; the second row tapped orders its good (302) and hands the
+    // order to the platform's billing, which answers unpaid: no diamond is granted. The shop then
+    // leads to the VIP page (P2), which is closed.
     [Fact]
     public void TheShopListsGoodsAndAnUnpaidPurchaseGrantsNothing()
     {
-        run_.Reply(301, "{\"sc\":0,\"goods\":[{\"id\":5,\"name\":\"Chest\",\"desc\":\"\",\"price\":4.99,\"money\":100,\"icon\":1,\"iapId\":\"gem100\"}]}");
+        run_.Reply(301, "{\"sc\":0,\"goods\":[{\"id\":4,\"name\":\"Pouch\",\"desc\":\"\",\"price\":0.99,\"money\":20,\"icon\":1,\"iapId\":\"gem20\"},"
+            + "{\"id\":5,\"name\":\"Chest\",\"desc\":\"\",\"price\":4.99,\"money\":100,\"icon\":1,\"iapId\":\"gem100\"}]}");
         run_.Reply(302, "{\"sc\":0,\"orderNo\":\"A1\",\"price\":4.99}");
         run_.ToShip();
         int money = PlayerInfo.GetInstance().GetMoney();
 
         Tap("ShopButton");
         ShopController shop = Panel<ShopController>("ShopPanel");
-        StepUntil(() => shop.uiTable.GetComponentsInChildren<ShopItemController>().Length == 1, 5, "the goods row");
-        ShopItemController row = shop.uiTable.GetComponentsInChildren<ShopItemController>()[0];
+        StepUntil(() => shop.uiTable.GetComponentsInChildren<ShopItemController>().Length == 2, 5, "the goods rows");
+        ShopItemController row = shop.uiTable.GetComponentsInChildren<ShopItemController>()[1];
         Assert.Equal("100", row.moneyTrans.GetComponent<UILabel>().text);
         Assert.Equal("US$ 4.99", row.priceTrans.GetComponent<UILabel>().text);
-        Tap("ShopItem(Clone)");
+        Tap("ShopItem(Clone)#2");
         StepFor(2);
         Assert.Contains("\"goodId\":5", Request(302));
         Assert.Contains("[MobileAndroidSDK] Pay", Log());
         // Billing never confirms: no receipt goes to be checked (305), no diamond comes.
         Assert.Null(Request(305));
         Assert.Equal(money, PlayerInfo.GetInstance().GetMoney());
+
+        Tap("ShopPanel(Clone)/VIPButton");
+        Panel<VIPController>("VIPPanel");
+        Assert.Null(Find<ShopController>("ShopPanel(Clone)"));
+        Tap("VIPPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<VIPController>("VIPPanel(Clone)"));
+        Assert.Equal(1, UIManager.GetInstance().GetUICount());
         run_.AssertCleanLog();
     }
 
@@ -115,15 +125,17 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // P5: a gift pulled after sign-in (20009) shows the ship's gift button; the gift is opened and
-    // claimed (20010): its diamonds come and the button goes.
+    // P5: gifts pulled after sign-in (20009), two in the bag and one of power, show the ship's gift
+    // buttons. The first bag gift is claimed (20010): its diamonds come and the panel shows the next,
+    // which is left for later: the panel closed, its button stays. The power gift is looked at and left.
     [Fact]
     public void APulledGiftIsClaimed()
     {
-        run_.Reply(20009, "{\"sc\":0,\"gifts\":[{\"giftId\":5,\"type\":1,\"title\":\"Fair winds\",\"desc\":\"For a new captain.\",\"addMoney\":40}]}");
+        run_.Reply(20009, "{\"sc\":0,\"gifts\":[{\"giftId\":5,\"type\":1,\"title\":\"Fair winds\",\"desc\":\"For a new captain.\",\"addMoney\":40},"
+            + "{\"giftId\":7,\"type\":1,\"title\":\"Calm seas\",\"addMoney\":10},{\"giftId\":6,\"type\":2,\"title\":\"Rum\",\"addPp\":20}]}");
         run_.Reply(20010, "{\"sc\":0,\"addMoney\":40}");
         run_.ToShip();
-        StepUntil(() => Ship().giftButtonObj.activeSelf && Request(20009) != null, 5, "the gift button");
+        StepUntil(() => Ship().giftButtonObj.activeSelf && Ship().giftEngButtonObj.activeSelf && Request(20009) != null, 5, "the gift buttons");
 
         Tap("GiftButton");
         GiftController panel = Panel<GiftController>("GiftPanel");
@@ -133,14 +145,25 @@ public class LeisureJobsTests : IDisposable
         Tap("GiftPanel(Clone)/EnterButton");
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 40, 5, "the gift");
         Assert.Contains("\"giftId\":5", Request(20010));
+        StepUntil(() => panel.titleLabelTrans.GetComponent<UILabel>().text == "Calm seas", 5, "the next gift");
+        Tap("GiftPanel(Clone)/CloseButton");
         StepFor(1);
         Assert.Null(Find<GiftController>("GiftPanel(Clone)"));
-        Assert.False(Ship().giftButtonObj.activeSelf);
+        Assert.True(Ship().giftButtonObj.activeSelf);
+
+        Tap("GiftEngButton");
+        GiftEngController eng = Panel<GiftEngController>("GiftEngPanel");
+        Assert.Equal("+ 20", eng.engValueTrans.GetComponent<UILabel>().text);
+        Tap("GiftEngPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<GiftEngController>("GiftEngPanel(Clone)"));
+        Assert.Single(run_.Requests(20010));
         run_.AssertCleanLog();
     }
 
     // P6: the cheese cabin's store lists its goods (22500); one is bought with coins
-    // (22501): the coins go and the row shows it bought; then the goods are refreshed (22502).
+    // (22501): the coins go and the row shows it bought; then the goods are refreshed (22502) and
+    // the store closed.
     [Fact]
     public void AStoreItemIsBoughtWithCoins()
     {
@@ -174,31 +197,41 @@ public class LeisureJobsTests : IDisposable
         StoreListItemController[] rows = store.uiStoreTable.GetComponentsInChildren<StoreListItemController>();
         Assert.Equal(new[] { 10 }, rows.Select(r => r.GetItem().GetID()));
         Assert.Equal(Text("dialog_button_buy"), rows[0].buyLabelTrans.GetComponent<UILabel>().text);
+        Tap("StoreTabPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<StoreTabController>("StoreTabPanel(Clone)"));
         run_.AssertCleanLog();
     }
 
-    // T1: the task list shows the tasks in progress and those done, done first; a done task's
-    // reward is claimed (21400) and the task leaves the list.
+    // T1: the task list shows the tasks in progress and those done, done first; a done task's row is
+    // tapped and its reward claimed (21400), then the first row's by the panel's "top task" button;
+    // each claimed task leaves the list.
     [Fact]
     public void ADoneTaskIsClaimedFromTheTaskList()
     {
         run_.Reply(20000, Configs("").Replace("{\"taskId\":4,\"type\":100004}",
-            "{\"taskId\":4,\"type\":100004},{\"taskId\":11,\"type\":1,\"targetValue\":5},{\"taskId\":10,\"type\":1,\"targetValue\":1,\"addMoney\":7}"));
-        run_.Reply(21400, "{\"sc\":0,\"addMoney\":7}");
+            "{\"taskId\":4,\"type\":100004},{\"taskId\":11,\"type\":1,\"targetValue\":5},{\"taskId\":10,\"type\":1,\"targetValue\":1,\"addMoney\":7},{\"taskId\":13,\"type\":1,\"targetValue\":1,\"addMoney\":4}"));
+        run_.Reply(21400, "[{\"sc\":0,\"addMoney\":4},{\"sc\":0,\"addMoney\":7}]");
         run_.ToShip();
 
         Tap("TaskButton");
         TaskController panel = Panel<TaskController>("TaskPanel");
         StepUntil(() => panel.uiGrid.GetComponentsInChildren<TaskItemController>().Length > 0, 5, "the tasks");
         TaskItemController[] rows = panel.uiGrid.GetComponentsInChildren<TaskItemController>();
-        Assert.Equal(new[] { 10, 11 }, rows.Select(r => r.GetTask().GetID()));
-        Assert.True(rows[0].finishObj.activeSelf);
-        Assert.False(rows[1].finishObj.activeSelf);
+        Assert.Equal(new[] { 10, 13, 11 }, rows.Select(r => r.GetTask().GetID()));
+        Assert.True(rows[1].finishObj.activeSelf);
+        Assert.False(rows[2].finishObj.activeSelf);
+
+        int money = PlayerInfo.GetInstance().GetMoney();
+        Tap("TaskItem(Clone)#2");
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 4, 5, "the row's reward");
+        Assert.Contains("\"taskId\":13", Request(21400));
+        StepFor(0.5);
+        Assert.Equal(new[] { 10, 11 }, panel.uiGrid.GetComponentsInChildren<TaskItemController>().Select(r => r.GetTask().GetID()));
 
         // The panel's "top task" button claims the first row.
-        int money = PlayerInfo.GetInstance().GetMoney();
         Tap("TopTaskButton");
-        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 7, 5, "the task's reward");
+        StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 11, 5, "the top task's reward");
         Assert.Contains("\"taskId\":10", Request(21400));
         StepFor(0.5);
         Assert.Equal(new[] { 11 }, panel.uiGrid.GetComponentsInChildren<TaskItemController>().Select(r => r.GetTask().GetID()));
@@ -206,7 +239,7 @@ public class LeisureJobsTests : IDisposable
     }
 
     // T3: the newbie gifts by login day: day 1 (3 diamonds) is open to the player who logged in once
-    // and is claimed (21400); day 2 waits for the next login.
+    // and is claimed (21400); day 2 waits for the next login, and the panel is closed.
     [Fact]
     public void TheFirstNewbieGiftIsClaimed()
     {
@@ -229,11 +262,14 @@ public class LeisureJobsTests : IDisposable
         Assert.Equal(Text("dialog_label_got_reward"), days[0].buttonLabelTrans.GetComponent<UILabel>().text);
         Assert.False(days[0].buttonObj.activeSelf);
         Assert.True(PlayerInfo.GetInstance().HasFinishedTask(2));
+        Tap("NewbieTaskPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<NewbieTaskController>("NewbieTaskPanel(Clone)"));
         run_.AssertCleanLog();
     }
 
     // T4: day 1 of the sign-in cycle is signed (21400 with its task): the diamonds come, the day
-    // shows signed, and the 1-sign-in box becomes claimable and is claimed.
+    // shows signed, and the 1-sign-in box becomes claimable and is claimed; the panel is closed.
     [Fact]
     public void TheDailySignInIsSignedAndItsBoxClaimed()
     {
@@ -257,6 +293,9 @@ public class LeisureJobsTests : IDisposable
         Tap("Box_0");
         StepUntil(() => PlayerInfo.GetInstance().HasFinishedTask(3), 5, "the box claimed");
         Assert.Equal(20, PlayerInfo.GetInstance().GetMoney());
+        Tap("SignInTaskPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<SignInTaskController>("SignInTaskPanel(Clone)"));
         run_.AssertCleanLog();
     }
 
@@ -302,7 +341,8 @@ public class LeisureJobsTests : IDisposable
 
     // SL1: the casino cabin's page opens with a free spin (23103); the free spin (23100) turns the
     // reels and, once they stop and the big reward's lights have run, pays its 20 slot score; the fee
-    // shows the stake's cost again. The score is then exchanged for diamonds (23101).
+    // shows the stake's cost again. The score is then exchanged for diamonds (23101); the exchange
+    // and the slot machine are closed.
     [Fact]
     public void TheSlotMachineSpinsAndPaysItsScore()
     {
@@ -334,11 +374,16 @@ public class LeisureJobsTests : IDisposable
         Assert.Contains("\"type\":100002,\"num\":10", Request(23101));
         Assert.Equal("0", exchange.scoreLabel.text);
         Assert.False(offer.exchangeButtonObj.activeSelf);
+        Tap("SlotExchangePanel(Clone)/CloseButton");
+        Tap("SlotPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<SlotExchangeController>("SlotExchangePanel(Clone)"));
+        Assert.Null(Find<SlotController>("SlotPanel(Clone)"));
         run_.AssertCleanLog();
     }
 
-    // FI1: the fishing spots show this week's ranks (22200); last week's champion claims the
-    // spot's reward (22205), then starts fishing (22201) and sails to the fishing scene.
+    // FI1: the fishing spots show this week's ranks (22200); last week's champion claims the first
+    // spot's reward (22205), then starts fishing at the second spot (22201) and sails to the fishing scene.
     [Fact]
     public void AFishingSpotPaysItsChampionAndStartsFishing()
     {
@@ -351,16 +396,17 @@ public class LeisureJobsTests : IDisposable
         StepUntil(() => PlayerInfo.GetInstance().GetMoney() == 20, 5, "the champion's reward");
         Assert.Contains("\"sceneId\":1", Request(22205));
 
-        Tap("StartButton");
+        Tap("StartButton#2");
         StepUntil(() => Application.loadedLevelName == "Fish" && FishManager.GetInstance() != null && FishManager.GetInstance().GetFishInfo() != null, 10, "the fishing scene");
-        Assert.Contains("\"sceneId\":1", Request(22201));
+        Assert.Contains("\"sceneId\":2", Request(22201));
         Assert.Equal(1, PlayerInfo.GetInstance().GetAvailableFishTimes());
         Assert.Equal(5, FishManager.GetInstance().GetFishInfo().GetRemainBullet());
         run_.AssertCleanLog();
     }
 
     // FI2: in the fishing scene the cannon fires the round's bullets; the last one ends the round,
-    // whose score is submitted (22203) and paid in coins, and the result leads back to the ship.
+    // whose score is submitted (22203) and paid in coins, and the result leads back to the ship, where
+    // the fishing spots open again and are closed.
     [Fact]
     public void AFishingRoundIsShotAndItsScoreSubmitted()
     {
@@ -380,6 +426,10 @@ public class LeisureJobsTests : IDisposable
 
         Tap("FishResultPanel(Clone)/ConfirmButton");
         StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 10, "the ship");
+        Panel<FishUIPanelController>("FishPanel");
+        Tap("FishPanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Null(Find<FishUIPanelController>("FishPanel(Clone)"));
         run_.AssertCleanLog();
     }
 
@@ -443,14 +493,14 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // M2: on the maze cabin page's adventure tab (31003: runs left, the log), a sailor is sent out from
-    // slot 1 (31000): the slot shows him away, and a run is spent.
+    // M2: on the maze cabin page's adventure tab (31003: runs left, the log), the second of two sailors
+    // is sent out from slot 1 (31000): the slot shows him away, and a run is spent.
     [Fact]
     public void ASailorIsSentOnAnAdventure()
     {
         run_.Reply(31003, "{\"sc\":0,\"availCount\":3,\"riskInfo\":[]}");
         run_.Reply(31000, "{\"sc\":0,\"availCount\":2,\"isRisking\":1,\"riskEndTime\":1400003600,\"riskSlot\":1}");
-        OpenMazePage();
+        OpenMazePage("", ",{\"id\":502,\"name\":\"Will\",\"icon\":1,\"star\":1,\"dreamWork\":99}");
         Tap("AdventureTab");
         AdventureController adventure = Find<AdventureController>("AdventurePanel(Clone)");
         StepUntil(() => Request(31003) != null && AdventureManager.GetInstance().GetAvailCount() == 3, 5, "the adventures");
@@ -458,12 +508,12 @@ public class LeisureJobsTests : IDisposable
         Assert.Equal(Text("dialog_choose_sailor"), slot.lbAdventure.GetComponent<UILabel>().text);
 
         Tap("AddSailorButton");
-        Tap("AdventureSailorListItem(Clone)/SendButton");
+        Tap("AdventureSailorListItem(Clone)/SendButton#2");
         Assert.Equal(Text("dialog_start_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
         Tap("AdventureButton");
         Tap("ConfirmDlg(Clone)/ConfirmButton");
         StepUntil(() => AdventureManager.GetInstance().GetAvailCount() == 2, 5, "the sailor sent");
-        Assert.Contains("\"sailorId\":501,\"riskSlot\":1", Request(31000));
+        Assert.Contains("\"sailorId\":502,\"riskSlot\":1", Request(31000));
         Assert.Equal(Text("dialog_cancle_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
         Assert.True(slot.TimeObj.activeSelf);
         run_.AssertCleanLog();
@@ -471,15 +521,17 @@ public class LeisureJobsTests : IDisposable
 
     // D1: the divine cabin's page lists the star signs; the player's sign opens its star
     // map, the current star shows its enemy, and its battle is fought (23800): the win opens the
-    // next star and the battle scene follows.
+    // next star and the battle plays to its result. Back on board the divine page opens again on the
+    // sign's map, whose next star, an elite one, shows its two enemies; the pages are closed.
     [Fact]
     public void TheCurrentStarIsFought()
     {
         run_.Reply(20000, Configs(CabinConfigs(2013, "Divine") + ",{\"configId\":\"GameConfigStarSign\",\"configVersion\":1,\"configMD5\":\"sign-1\",\"configContent\":{\"root\":[{\"id\":100,\"astrologyId\":1,\"name\":\"Ram\"}]}},"
-            + "{\"configId\":\"GameConfigStar\",\"configVersion\":1,\"configMD5\":\"star-1\",\"configContent\":{\"root\":[{\"id\":101,\"levelType\":0,\"costCoin\":100},{\"id\":102,\"levelType\":0,\"costCoin\":200}]}},"
-            + "{\"configId\":\"GameConfigStarEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"starId\":101,\"star\":1,\"level\":3}]}}"));
+            + "{\"configId\":\"GameConfigStar\",\"configVersion\":1,\"configMD5\":\"star-1\",\"configContent\":{\"root\":[{\"id\":101,\"levelType\":0,\"costCoin\":100},{\"id\":102,\"levelType\":1,\"costCoin\":200}]}},"
+            + "{\"configId\":\"GameConfigStarEnemy\",\"configVersion\":1,\"configMD5\":\"enemy-1\",\"configContent\":{\"root\":[{\"enemyId\":1,\"starId\":101,\"star\":1,\"level\":3},"
+            + "{\"enemyId\":2,\"starId\":102,\"star\":1,\"level\":4},{\"enemyId\":3,\"starId\":102,\"star\":2,\"level\":5}]}}"));
         run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000,\"starId\":101"), 2013));
-        run_.Reply(23800, "{\"sc\":0,\"isWin\":1,\"costCoin\":100}");
+        run_.Reply(23800, "{\"sc\":0,\"isWin\":1,\"costCoin\":100,\"log\":[{\"isWin\":1}]}");
         run_.ToShip();
 
         OpenCabinPage();
@@ -501,18 +553,34 @@ public class LeisureJobsTests : IDisposable
         Assert.Contains("\"starId\":101", Request(23800));
         Assert.Equal(102, PlayerInfo.GetInstance().GetStarId());
         Assert.Equal(900, PlayerInfo.GetInstance().GetCoin());
+        StepUntil(() => Find<StarWarPrizeController>("StarWarPrizePanel(Clone)") != null, 15, "the battle's result");
+        StarWarPrizeController prize = Find<StarWarPrizeController>("StarWarPrizePanel(Clone)");
+        Assert.True(prize.winBgObj.activeSelf);
+        Assert.True(prize.nextButtonObj.activeSelf);
+
+        Tap("StarWarPrizePanel(Clone)/BackButton");
+        StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<MapStarController>("MapStarPanel(Clone)") != null, 15, "the sign's map on board");
+        Assert.NotNull(Find<DivineController>("DivinePanel(Clone)"));
+        Tap("StarNode_100_102");
+        EliteStarController elite = Panel<EliteStarController>("EliteStarPanel");
+        Assert.Equal(2, elite.GetComponentsInChildren<EliteStarPlayerItem>().Length);
+        Tap("EliteStarPanel(Clone)/CloseButton");
+        Tap("MapStarPanel(Clone)/CloseButton");
+        Tap("DivinePanel(Clone)/CloseButton");
+        StepFor(1);
+        Assert.Equal(1, UIManager.GetInstance().GetUICount());
         run_.AssertCleanLog();
     }
 
-    // The maze cabin's page of a player with one sailor, Jack (501), more profile fields
+    // The maze cabin's page of a player with one sailor, Jack (501), more sailors and profile fields
     // if given, and two mazes; the first is a row of three cells, from its start to its end.
-    void OpenMazePage(string fields = "")
+    void OpenMazePage(string fields = "", string sailors = "")
     {
         run_.Reply(20000, Configs(CabinConfigs(2012, "Maze") + ",{\"configId\":\"GameConfigMazeLevel\",\"configVersion\":1,\"configMD5\":\"mazelevel-1\",\"configContent\":{\"root\":[{\"level\":\"1\",\"row\":3,\"column\":3}]}},"
             + "{\"configId\":\"GameConfigMaze\",\"configVersion\":1,\"configMD5\":\"maze-1\",\"configContent\":{\"root\":["
             + "{\"id\":1,\"type\":1,\"addCoin\":50,\"addExp\":20,\"timeLimit\":120,\"row\":1,\"column\":3,\"data\":\"[[4,7,5]]\"},"
             + "{\"id\":2,\"type\":2,\"addCoin\":90,\"addExp\":40,\"timeLimit\":90,\"row\":1,\"column\":3,\"data\":\"[[4,1,5]]\"}]}}"));
-        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000" + fields), 2012).Replace("\"sailors\":[]", "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":1,\"dreamWork\":99}]"));
+        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000" + fields), 2012).Replace("\"sailors\":[]", "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":1,\"dreamWork\":99}" + sailors + "]"));
         run_.ToShip();
 
         OpenCabinPage();
@@ -520,11 +588,12 @@ public class LeisureJobsTests : IDisposable
     }
 
     // The fish cabin's fishing spots with their ranks; spot 1's champion last week is the player, and
-    // a round there has that many bullets.
+    // a round at spot 1 or 2 has that many bullets.
     FishSceneItemController OpenFishingSpots(int bullets)
     {
-        run_.Reply(20000, Configs(CabinConfigs(2006, "Fish") + ",{\"configId\":\"GameConfigFish\",\"configVersion\":1,\"configMD5\":\"fish-1\",\"configContent\":{\"root\":[{\"sceneId\":1,\"id\":2,\"score\":10,\"genRate\":1,\"caughtRate\":1}]}}")
-            .Replace("{\"sceneId\":1}", "{\"sceneId\":1,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30,\"cannonCd\":0.5}"));
+        run_.Reply(20000, Configs(CabinConfigs(2006, "Fish") + ",{\"configId\":\"GameConfigFish\",\"configVersion\":1,\"configMD5\":\"fish-1\",\"configContent\":{\"root\":[{\"sceneId\":1,\"id\":2,\"score\":10,\"genRate\":1,\"caughtRate\":1},{\"sceneId\":2,\"id\":2,\"score\":10,\"genRate\":1,\"caughtRate\":1}]}}")
+            .Replace("{\"sceneId\":1}", "{\"sceneId\":1,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30,\"cannonCd\":0.5}")
+            .Replace("{\"sceneId\":2}", "{\"sceneId\":2,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30,\"cannonCd\":0.5}"));
         run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000"), 2006));
         string infos = "", rewards = "";
         for (int id = 1; id <= 4; id++)
