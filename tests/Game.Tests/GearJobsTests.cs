@@ -173,46 +173,73 @@ public class GearJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// A1: the smithy's reinforce tab shows the selected piece and its next level's cost; reinforcing
-	// (22400 with the piece) raises it and takes the coins. On the step tab, the piece's next step
-	// asks for a part held: the step upgrade (22401) takes it and raises the step.
+	// A piece's steps 0 and 1 (the next step asks for a part), and its levels 1 to 3 of step 0 and 1 of step 1.
+	static string Steps(int id, string name)
+	{
+		return "{\"id\":" + id + ",\"step\":0,\"name\":\"" + name + "\",\"icon\":1,\"nextId\":0},{\"id\":" + id + ",\"step\":1,\"name\":\"" + name
+			+ "\",\"icon\":1,\"nextId\":0,\"upgradeInfo\":\"[{\\\"type\\\":17,\\\"num\\\":1}]\"}";
+	}
+
+	static string Levels(int id)
+	{
+		string piece = "{\"id\":" + id + ",\"step\":";
+		return piece + "0,\"level\":1,\"upgradeMul\":100,\"costCoin\":50,\"militaryType1\":1,\"militaryValue1\":5},"
+			+ piece + "0,\"level\":2,\"upgradeMul\":90,\"costCoin\":50,\"militaryType1\":1,\"militaryValue1\":5},"
+			+ piece + "0,\"level\":3,\"upgradeMul\":80,\"costCoin\":80,\"militaryType1\":1,\"militaryValue1\":9},"
+			+ piece + "1,\"level\":1,\"upgradeMul\":100,\"costCoin\":60,\"militaryType1\":1,\"militaryValue1\":8}";
+	}
+
+	// A1: the smithy's reinforce tab lists the pieces; the second is chosen and shows its next level's
+	// cost; reinforcing it with a reinforce stone (22400 with the piece and the card) raises it and takes
+	// the coins and the stone. On the step tab, the second piece's next step is raised with a step stone
+	// (22401 with the card). The bag's armament list opens from the page, which is then closed.
 	[Fact]
 	public void ReinforcingAPieceRaisesItsLevelForCoinsAndAStepForParts()
 	{
-		run_.ReplyConfigs(CABINS, Config("GameConfigArmament", "{\"id\":11,\"step\":0,\"name\":\"Cannon\",\"icon\":1,\"nextId\":0},"
-				+ "{\"id\":11,\"step\":1,\"name\":\"Cannon\",\"icon\":1,\"nextId\":0,\"upgradeInfo\":\"[{\\\"type\\\":17,\\\"num\\\":1}]\"}"),
-			Config("GameConfigArmamentLevel", "{\"id\":11,\"step\":0,\"level\":1,\"upgradeMul\":100,\"costCoin\":50,\"militaryType1\":1,\"militaryValue1\":5},"
-				+ "{\"id\":11,\"step\":0,\"level\":2,\"upgradeMul\":90,\"costCoin\":50,\"militaryType1\":1,\"militaryValue1\":5},"
-				+ "{\"id\":11,\"step\":0,\"level\":3,\"upgradeMul\":80,\"costCoin\":80,\"militaryType1\":1,\"militaryValue1\":9},"
-				+ "{\"id\":11,\"step\":1,\"level\":1,\"upgradeMul\":100,\"costCoin\":60,\"militaryType1\":1,\"militaryValue1\":8}"));
-		Profile(",\"exp\":100,\"coin\":500,\"armaments\":[{\"id\":11,\"step\":0,\"level\":1}],\"knapsacks\":[{\"type\":17,\"num\":1}]", Cabin(2003));
-		run_.Reply(22400, "{\"sc\":0,\"costCoin\":50,\"id\":11,\"step\":0,\"level\":2}");
-		run_.Reply(22401, "{\"sc\":0,\"costInfo\":[{\"type\":17,\"num\":1}],\"id\":11,\"step\":1,\"level\":1}");
+		run_.ReplyConfigs(CABINS, "{\"configId\":\"GameConfigGlobal\",\"configVersion\":1,\"configMD5\":\"global-1\",\"configContent\":{\"root\":{\"armament_primary_reinforce_max_level\":10}}}",
+			Config("GameConfigArmament", Steps(11, "Cannon") + "," + Steps(12, "Mortar")), Config("GameConfigArmamentLevel", Levels(11) + "," + Levels(12)));
+		Profile(",\"exp\":100,\"coin\":500,\"armaments\":[{\"id\":11,\"step\":0,\"level\":1},{\"id\":12,\"step\":0,\"level\":1}],\"knapsacks\":[{\"type\":17,\"num\":1},{\"type\":22,\"num\":1}]", Cabin(2003));
+		run_.Reply(22400, "{\"sc\":0,\"costCoin\":50,\"costInfo\":[{\"type\":22,\"num\":1}],\"id\":12,\"step\":0,\"level\":2}");
+		run_.Reply(22401, "{\"sc\":0,\"costInfo\":[{\"type\":17,\"num\":1}],\"id\":12,\"step\":1,\"level\":1}");
 		run_.StartToShip();
 
 		OpenCabinPage();
 		StepUntil(() => Find<ArmamentLevelController>("ArmamentLevelPanel(Clone)") != null, 5, "the smithy");
 		ArmamentLevelController reinforce = Find<ArmamentLevelController>("ArmamentLevelPanel(Clone)");
-		StepUntil(() => Text(reinforce.levelTrans) == "+1", 5, "the piece shown");
+		StepUntil(() => Text(reinforce.nameTrans) == "Cannon ", 5, "the first piece shown");
+		Tap("ArmamentListItem(Clone)#2");
+		Assert.Equal("Mortar ", Text(reinforce.nameTrans));
+		Assert.Equal("+1", Text(reinforce.levelTrans));
 		Assert.Equal("50", Text(reinforce.costCoinTrans));
 		Assert.Equal("90%", Text(reinforce.reinforceMulTrans));
+		Tap("UseStoneButton");
 		Tap("ReinforceButton");
 		StepUntil(() => Text(reinforce.levelTrans) == "+2", 5, "the piece reinforced");
-		Assert.Equal(1, run_.RequestCount(22400, "\"id\":11"));
+		Assert.Equal(1, run_.RequestCount(22400, "\"card\":1,\"id\":12"));
 		Assert.Equal(450, PlayerInfo.GetInstance().GetCoin());
 		Assert.Equal("80", Text(reinforce.costCoinTrans));
-		Assert.Equal(2, ArmamentManager.GetInstance().GetItems()[0].GetLevel());
+		Assert.Equal(new[] { 1, 2 }, ArmamentManager.GetInstance().GetItems().ConvertAll(piece => piece.GetLevel()));
+		Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.ArmamentReinforceStone1));
 
 		StepUntil(() => reinforce.IsPermiteSwitch(), 5, "the reinforcement shown");
 		Tap("StepTab");
 		ArmamentStepController step = Panel<ArmamentStepController>("ArmamentStepPanel");
 		StepFor(0.5);
+		Tap("ArmamentListItem(Clone)#2");
+		Tap("UseStoneButton");
 		Tap("StepButton");
-		StepUntil(() => ArmamentManager.GetInstance().GetItems()[0].GetStep() == 1, 5, "the step raised");
-		Assert.Equal(1, run_.RequestCount(22401, "\"id\":11"));
+		StepUntil(() => ArmamentManager.GetInstance().GetItems()[1].GetStep() == 1, 5, "the step raised");
+		Assert.Equal(1, run_.RequestCount(22401, "\"card\":1,\"id\":12"));
+		Assert.Equal(0, ArmamentManager.GetInstance().GetItems()[0].GetStep());
 		Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum(KnapsackType.StepStone1));
 		StepUntil(() => step.IsPermiteSwitch(), 5, "the step upgrade shown");
+		Assert.Equal("Mortar ", Text(step.nameTrans));
 		Assert.Equal("+1", Text(step.levelTrans));
+
+		Tap("KnapsackButton");
+		Panel<KnapsackDetailController>("KnapsackDetailPanel");
+		Tap("ArmamentTabPanel(Clone)/CloseButton");
+		StepUntil(() => Find<ArmamentTabController>("ArmamentTabPanel(Clone)") == null, 5, "the smithy closed");
 		run_.AssertCleanLog();
 	}
 
