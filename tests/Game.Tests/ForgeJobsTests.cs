@@ -107,8 +107,9 @@ public class ForgeJobsTests : IDisposable
 	}
 
 	// A2: a gunnery cabin's crystals: the level 1 crystals held are listed on the synthesis tab; three
-	// are fused into one of level 2 (21110 with the crystal) for coins; the new one is inlaid in the
-	// cabin's first slot (21111).
+	// are fused into one of level 2 (21110 with the crystal) for coins; the new one, the second row of
+	// the inlay tab, is inlaid in the cabin's second slot (21111), taken out again (21112), and the
+	// crystals' page is closed.
 	[Fact]
 	public void CrystalsAreFusedAndInlaid()
 	{
@@ -119,9 +120,10 @@ public class ForgeJobsTests : IDisposable
 			Config("GameConfigCrystal", "{\"id\":1101,\"type\":1,\"level\":1,\"nextId\":1102,\"militaryType\":1,\"militaryValue\":5},"
 				+ "{\"id\":1102,\"type\":1,\"level\":2,\"nextId\":0,\"militaryType\":1,\"militaryValue\":12}"));
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,\"coin\":200,\"coinCapacity\":10000,"
-			+ "\"knapsacks\":[{\"type\":1101,\"num\":3}]},\"cabins\":[{\"index\":0,\"state\":4},{\"index\":200,\"state\":4,\"cabinNameId\":3001,\"level\":1}],\"sailors\":[]}");
+			+ "\"knapsacks\":[{\"type\":1101,\"num\":4}]},\"cabins\":[{\"index\":0,\"state\":4},{\"index\":200,\"state\":4,\"cabinNameId\":3001,\"level\":1}],\"sailors\":[]}");
 		run_.Reply(21110, "{\"sc\":0,\"costCoin\":50,\"costInfo\":[{\"type\":1101,\"num\":3}],\"rewardInfo\":[{\"type\":1102,\"num\":1}]}");
 		run_.Reply(21111, "{\"sc\":0,\"costInfo\":[{\"type\":1102,\"num\":1}]}");
+		run_.Reply(21112, "{\"sc\":0,\"rewardInfo\":[{\"type\":1102,\"num\":1}]}");
 		run_.StartToShip();
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
 		Tap("Military0");
@@ -136,19 +138,27 @@ public class ForgeJobsTests : IDisposable
 		Tap("SyntheticButton");
 		StepUntil(() => KnapsackManager.GetInstance().GetItemNum((KnapsackType)1102) == 1, 5, "the crystals fused");
 		Assert.Equal(1, run_.RequestCount(21110, "\"crystal\":1101"));
-		Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum((KnapsackType)1101));
+		Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum((KnapsackType)1101));
 		Assert.Equal(150, PlayerInfo.GetInstance().GetCoin());
 
 		StepUntil(() => fuse.IsPermiteSwitch(), 5, "the fusion shown");
 		Tap("InlayTab");
 		StepFor(0.5);
 		CrystalInlayController inlay = Find<CrystalInlayController>("CrystalInlayPanel(Clone)");
-		Assert.Equal(1102, Assert.Single(inlay.uiGrid.GetComponentsInChildren<CrystalSyntheticListItemController>()).GetItem().GetID());
-		Tap("CrystalInlayPanel(Clone)/Grid/CrystalSyntheticListItem(Clone)");
+		Assert.Equal(new[] { 1101, 1102 }, Array.ConvertAll(inlay.uiGrid.GetComponentsInChildren<CrystalSyntheticListItemController>(), row => row.GetItem().GetID()));
+		Tap("Slot2");
+		Tap("CrystalInlayPanel(Clone)/Grid/CrystalSyntheticListItem(Clone)#2");
 		Tap("InlayButton");
 		StepUntil(() => KnapsackManager.GetInstance().GetItemNum((KnapsackType)1102) == 0, 5, "the crystal inlaid");
-		Assert.Equal(1, run_.RequestCount(21111, "\"index\":200,\"slot\":1,\"crystal\":1102"));
-		Assert.Equal(1102, PlayerInfo.GetInstance().GetCabinData(200).GetCrystals()[1].GetID());
+		Assert.Equal(1, run_.RequestCount(21111, "\"index\":200,\"slot\":2,\"crystal\":1102"));
+		Assert.Equal(1102, PlayerInfo.GetInstance().GetCabinData(200).GetCrystals()[2].GetID());
+
+		Tap("RemoveButton");
+		StepUntil(() => KnapsackManager.GetInstance().GetItemNum((KnapsackType)1102) == 1, 5, "the crystal taken out");
+		Assert.Equal(1, run_.RequestCount(21112, "\"index\":200,\"slot\":2"));
+		Assert.Null(PlayerInfo.GetInstance().GetCabinData(200).GetCrystals()[2]);
+		Tap("CrystalTabPanel(Clone)/CloseButton");
+		StepUntil(() => Find<CrystalTabController>("CrystalTabPanel(Clone)") == null, 5, "the crystals closed");
 		run_.AssertCleanLog();
 	}
 
