@@ -255,8 +255,9 @@ public class ForgeJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// W4 (sail logo): the logo tab lists the sail logos; logo 5, not owned, is bought (21705), chosen
-	// with the palette's colour 3 and applied to the warship sailed (21706).
+	// W4 (sail logo): the logo tab lists the sail logos; logo 5's price is shown and closed, then logo 5,
+	// not owned, is bought (21705), chosen with the palette's colour 3 and applied to the warship sailed
+	// (21706).
 	[Fact]
 	public void ASailLogoIsBoughtAndApplied()
 	{
@@ -267,16 +268,17 @@ public class ForgeJobsTests : IDisposable
 		WarshipLogoPanel logos = Find<WarshipLogoPanel>("WarshipLogoTab(Clone)");
 		WarshipLogoContent logo = Array.Find(logos.container.GetComponentsInChildren<WarshipLogoContent>(), cell => cell.GetId() == 5);
 		Assert.True(logo.lockObj.activeSelf);
-		// The cells share their prefab's name (the "no emblem" cell comes first), so no console line names
-		// logo 5's cell: it gets the tap's click itself.
-		logo.gameObject.SendMessage("OnClick");
-		StepUntil(() => GameObject.Find("SailLogoItemBuyPanel(Clone)") != null, 5, "the logo's price");
-		Tap("BuyButton");
+		// The "no emblem" cell comes first.
+		Tap("container/preLogoItem(Clone)#2");
+		Tap("SailLogoItemBuyPanel(Clone)/CloseButton");
+		StepUntil(() => GameObject.Find("SailLogoItemBuyPanel(Clone)") == null, 5, "the logo's price closed");
+		Tap("container/preLogoItem(Clone)#2");
+		Tap("SailLogoItemBuyPanel(Clone)/BuyButton");
 		StepUntil(() => !logo.lockObj.activeSelf, 5, "the logo bought");
 		Assert.Equal(1, run_.RequestCount(21705, "\"sailLogo\":5"));
 		Assert.Equal(70, PlayerInfo.GetInstance().GetMoney());
 
-		logo.gameObject.SendMessage("OnClick");
+		Tap("container/preLogoItem(Clone)#2");
 		Assert.True(logo.selectObj.activeSelf);
 		Tap("Color3");
 		Tap("EquipButton");
@@ -289,8 +291,8 @@ public class ForgeJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// W4 (cloth): the dock's cloth tab offers cloth 1, not owned; it is bought (23601, the price
-	// taken off the diamonds), worn (23602) and taken off again (23603, cloth 0).
+	// W4 (cloth): the dock's cloth tab offers cloth 1, not owned; its price is shown and closed; it is
+	// bought (23601, the price taken off the diamonds), worn (23602) and taken off again (23603, cloth 0).
 	[Fact]
 	public void AShipClothIsBoughtWornAndTakenOff()
 	{
@@ -304,8 +306,10 @@ public class ForgeJobsTests : IDisposable
 		Assert.True(cloth.buyHtml.activeSelf);
 
 		Tap("ClothButton");
-		StepUntil(() => GameObject.Find("ClothBuyPanel(Clone)") != null, 5, "the cloth's price");
-		Tap("BuyButton");
+		Tap("ClothBuyPanel(Clone)/CloseButton");
+		StepUntil(() => GameObject.Find("ClothBuyPanel(Clone)") == null, 5, "the cloth's price closed");
+		Tap("ClothButton");
+		Tap("ClothBuyPanel(Clone)/BuyButton");
 		StepUntil(() => !cloth.buyHtml.activeSelf, 5, "the cloth bought");
 		Assert.Equal(1, run_.RequestCount(23601, "\"cloth\":1"));
 		Assert.Equal(70, PlayerInfo.GetInstance().GetMoney());
