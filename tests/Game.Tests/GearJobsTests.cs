@@ -411,14 +411,16 @@ public class GearJobsTests : IDisposable
 	}
 
 	// W1: the dock (open with a warship owned) shows the suit sailed as equipped; the next one in
-	// the carousel is put on (21702).
+	// the carousel is put on (21702); after warship 101, warship 102, not owned, has its price shown and
+	// closed, then is bought (21701, the price taken off the diamonds).
 	[Fact]
 	public void TheDockPutsOnAnotherSuit()
 	{
-		run_.ReplyConfigs(CABINS, Config("GameConfigWarShip", "{\"id\":101,\"order\":1}"),
-			Config("GameConfigWarShipLevel", "{\"id\":101,\"level\":1,\"step\":0,\"knapsack\":\"[]\"}"));
-		Profile(",\"suit\":1,\"suits\":[{\"id\":1},{\"id\":2},{\"id\":101}]", Cabin(2005));
+		run_.ReplyConfigs(CABINS, Config("GameConfigWarShip", "{\"id\":101,\"order\":1},{\"id\":102,\"order\":2,\"currencyType\":2,\"currency\":30}"),
+			Config("GameConfigWarShipLevel", "{\"id\":101,\"level\":1,\"step\":0,\"knapsack\":\"[]\"},{\"id\":102,\"level\":1,\"step\":0,\"knapsack\":\"[]\"}"));
+		Profile(",\"money\":100,\"suit\":1,\"suits\":[{\"id\":1},{\"id\":2},{\"id\":101}]", Cabin(2005));
 		run_.Reply(21702, "{\"sc\":0}");
+		run_.Reply(21701, "{\"sc\":0,\"currencyType\":2,\"costCurrency\":30}");
 		run_.StartToShip();
 
 		OpenCabinPage();
@@ -435,6 +437,21 @@ public class GearJobsTests : IDisposable
 		Assert.Equal(1, run_.RequestCount(21702, "\"suit\":2"));
 		Assert.Equal(2, WarShipManager.GetInstance().GetSelectedShipInfo().GetId());
 		Assert.False(suits.buyOrUseBtn.activeSelf);
+
+		Tap("NextShipButton");
+		StepFor(1);
+		Tap("NextShipButton");
+		StepFor(1);
+		Tap("BuyOrUseButton");
+		Tap("SuitBuyPanel(Clone)/CloseButton");
+		StepUntil(() => Find<SuitBuyPanel>("SuitBuyPanel(Clone)") == null, 5, "the price closed");
+		Tap("BuyOrUseButton");
+		Tap("SuitBuyPanel(Clone)/BuyButton");
+		StepUntil(() => WarShipManager.GetInstance().HasWarship(102), 5, "the warship bought");
+		Assert.Equal(1, run_.RequestCount(21701, "\"suit\":102"));
+		Assert.Equal(70, PlayerInfo.GetInstance().GetMoney());
+		StepUntil(() => Find<SuitBuyPanel>("SuitBuyPanel(Clone)") == null, 5, "the price closed");
+		Assert.False(suits.warShipSide.buyHtml.activeSelf);
 		run_.AssertCleanLog();
 	}
 
