@@ -228,15 +228,20 @@ public class ForgeJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// A3: the metallurgy page's decompose tab lists the bag's items and the elements held; an exp
-	// book broken down into fire (23701 with the item, the count and the element) adds the fire.
+	// A3: the metallurgy page's decompose tab lists the bag's items and the elements held; two of three
+	// exp books are broken down into fire (23701 with the item, the count chosen and the element). The
+	// compose tab lists the recipe held (the exp book's): composed (23702), it takes the fire and gives a
+	// book. The page's help opens and is closed.
 	[Fact]
 	public void AnItemIsDecomposedIntoAnElement()
 	{
-		run_.ReplyConfigs(Cabin("Metall"), Config("GameConfigKnapsackDecompose", "{\"bagType\":1,\"data\":\"\",\"MetallFire\":3}"));
-		Profile(",\"knapsacks\":[{\"type\":1,\"num\":2},{\"type\":27,\"num\":5}]", "Metall");
+		run_.ReplyConfigs(Cabin("Metall"), Config("GameConfigKnapsackDecompose", "{\"bagType\":1,\"data\":\"\",\"MetallFire\":3}"),
+			Config("GameConfigKnapsackRecipe", "{\"id\":1000001,\"data\":\"\",\"MetallFire\":3}"),
+			Config("GameConfigWidgetHelper_en", "{\"key\":\"PAGE_METALLURY\",\"title\":\"Metallurgy\",\"content\":[{\"title\":\"Fire\",\"content\":\"Books burn.\"}]}"));
+		Profile(",\"knapsacks\":[{\"type\":1,\"num\":3},{\"type\":27,\"num\":5},{\"type\":1000001,\"num\":1}]", "Metall");
 		run_.Reply(23703, "{\"sc\":0,\"taskScheduleInfo\":[]}");
-		run_.Reply(23701, "{\"sc\":0,\"costInfo\":[{\"type\":1,\"num\":1}],\"rewardInfo\":[{\"type\":27,\"num\":3}]}");
+		run_.Reply(23701, "{\"sc\":0,\"costInfo\":[{\"type\":1,\"num\":2}],\"rewardInfo\":[{\"type\":27,\"num\":6}]}");
+		run_.Reply(23702, "{\"sc\":0,\"costInfo\":[{\"type\":27,\"num\":3}],\"rewardInfo\":[{\"type\":1,\"num\":1}]}");
 		run_.StartToShip();
 		OpenCabinPage();
 		ElementPanel decompose = Panel<ElementPanel>("ElementTab");
@@ -247,11 +252,36 @@ public class ForgeJobsTests : IDisposable
 		Assert.Equal("BagItem(Clone)", book.name);
 		Tap("BagItem(Clone)");
 		Tap(fire.transform.parent.name + "/Element(Clone)");
+		Assert.Equal("1", decompose.lbTextLeft.text);
+		Tap("AddButton");
+		Assert.Equal("2", decompose.lbTextLeft.text);
+		Tap("MaxButton");
+		Assert.Equal("3", decompose.lbTextLeft.text);
+		Tap("SubButton");
+		Assert.Equal("2", decompose.lbTextLeft.text);
 		Tap("DecomposeButton");
-		StepUntil(() => fire.numTxt.text == "8", 5, "the fire added");
-		Assert.Equal(1, run_.RequestCount(23701, "\"bagType\":1,\"data\":\"\",\"num\":1,\"elementId\":27"));
+		StepUntil(() => fire.numTxt.text == "11", 5, "the fire added");
+		Assert.Equal(1, run_.RequestCount(23701, "\"bagType\":1,\"data\":\"\",\"num\":2,\"elementId\":27"));
 		Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum(KnapsackType.ExpBook1));
+		Assert.Equal(11, KnapsackManager.GetInstance().GetItemNum(KnapsackType.MetallFire));
+
+		StepFor(1);
+		Tap("ComposeTab");
+		Panel<MetallCompPanel>("MetallCompTab");
+		StepFor(1);
+		Tap("0RecipeItem(Clone)");
+		StepFor(0.5);
+		Tap("CompButton");
+		StepUntil(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.ExpBook1) == 2, 5, "the book composed");
+		Assert.Equal(1, run_.RequestCount(23702, "\"bagType\":1,\"data\":\"\""));
 		Assert.Equal(8, KnapsackManager.GetInstance().GetItemNum(KnapsackType.MetallFire));
+
+		Tap("HelperButton");
+		WidgetHelperController help = Panel<WidgetHelperController>("WidgetHelperPanel");
+		Assert.Contains("Metallurgy", help.lbTitle.text);
+		Assert.Equal("[eea642]Fire[-]", Assert.Single(help.uiTable.GetComponentsInChildren<WidgetHelperItemController>()).lbValue.text);
+		Tap("WidgetHelperPanel(Clone)/CloseButton");
+		StepUntil(() => Find<WidgetHelperController>("WidgetHelperPanel(Clone)") == null, 5, "the help closed");
 		run_.AssertCleanLog();
 	}
 
