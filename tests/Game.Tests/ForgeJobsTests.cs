@@ -70,19 +70,22 @@ public class ForgeJobsTests : IDisposable
 
 	// E1: the endless sea cabin's page (29000) shows the floor and the resets left; the crew is inspired
 	// (29005, the stats raised by the bonus), then the sea is reset (29003): the resets used up, the
-	// button turns to buying one.
+	// button turns to buying one. A floor is swept (29006), which starts a cooldown; the cooldown is
+	// then bought off (29008).
 	[Fact]
 	public void TheEndlessSeaIsInspiredAndReset()
 	{
 		string floor = "\"shipDef\":\"{\\\"id\\\":1,\\\"logo\\\":0,\\\"logoColor\\\":0}\",\"skipCostCoin\":0,\"addCoin\":10,\"costPp\":1";
 		// At this cut the crew's stats count the artifacts: artifact 1, which every player has, has its orbs.
-		run_.ReplyConfigs(SUIT, Cabin("EndlessSea"), Config("GameConfigArtifact", Artifact(1)), Config("GameConfigArtifactLevel", Orbs(1)), Global("\"encourage_sea_battle_prop\":500"), Config("GameConfigEndlessSea", "{\"seaId\":1," + floor + "},{\"seaId\":2," + floor + "}"),
+		run_.ReplyConfigs(SUIT, Cabin("EndlessSea"), Config("GameConfigArtifact", Artifact(1)), Config("GameConfigArtifactLevel", Orbs(1)), Global("\"encourage_sea_battle_prop\":500,\"normal_num_of_endless_sea\":1"), Config("GameConfigEndlessSea", "{\"seaId\":1," + floor + "},{\"seaId\":2," + floor + "}"),
 			Config("GameConfigPlayer", "{\"level\":1,\"exp\":0,\"cabinGroupNum\":1,\"hp\":200}"));
-		Profile("", "EndlessSea");
+		Profile(",\"pp\":10", "EndlessSea");
 		string state = "\"totalRewardInfo\":[],\"maxSeaId\":2,\"reviveCount\":3,\"availableBuyCount\":1,\"endlessRecoverTime\":0,\"endlessRecoverCount\":0";
 		run_.Reply(29000, "{\"sc\":0," + state + ",\"resetCount\":1,\"isEncouraged\":0,\"curSeaId\":2}");
 		run_.Reply(29005, "{\"sc\":0}");
 		run_.Reply(29003, "{\"sc\":0," + state + ",\"resetCount\":0,\"isEncouraged\":0,\"curSeaId\":1}");
+		run_.Reply(29006, "{\"sc\":0,\"totalRewardInfo\":[],\"curSeaId\":2,\"endlessRecoverTime\":1400000600,\"endlessRecoverCount\":0}");
+		run_.Reply(29008, "{\"sc\":0,\"endlessRecoverTime\":0,\"endlessRecoverCount\":1}");
 		run_.StartToShip();
 
 		OpenCabinPage();
@@ -103,6 +106,72 @@ public class ForgeJobsTests : IDisposable
 		Assert.Equal(1, run_.RequestCount(29003));
 		Assert.Equal(0, EndlessSeaManager.GetInstance().GetResetNum());
 		Assert.Equal(LanguageManager.GetInstance().GetText("dialog_button_buy"), Text(sea.resetTrans));
+
+		Tap("SkipButton");
+		Tap("ConfirmButton");
+		StepUntil(() => EndlessSeaManager.GetInstance().GetCurFloor() == 2, 5, "the floor swept");
+		Assert.Equal(1, run_.RequestCount(29006));
+		StepFor(0.5);
+		Assert.Equal(LanguageManager.GetInstance().GetText("endless_sea_remove_cool"), Text(sea.skipTrans));
+		Tap("SkipButton");
+		Tap("ConfirmButton");
+		StepUntil(() => EndlessSeaManager.GetInstance().GetRecoverCount() == 1, 5, "the cooldown bought off");
+		Assert.Equal(1, run_.RequestCount(29008));
+		StepFor(0.5);
+		Assert.NotEqual(LanguageManager.GetInstance().GetText("endless_sea_remove_cool"), Text(sea.skipTrans));
+		run_.AssertCleanLog();
+	}
+
+	// E1: on the endless sea's page (29000: floor 1 of 2, coins held from earlier floors), the rank list
+	// (29007) is opened and closed; the held rewards are collected (29004). A tap on the enemy's ship
+	// fights the floor (29002), won; the result's "back" leads to the ship, where the sea's page opens
+	// again; it is closed (20001).
+	[Fact]
+	public void AnEndlessSeaFloorIsFoughtAndThePageLeft()
+	{
+		string floor = "\"shipDef\":\"{\\\"id\\\":1,\\\"logo\\\":0,\\\"logoColor\\\":0}\",\"skipCostCoin\":0,\"addCoin\":10,\"costPp\":1";
+		run_.ReplyConfigs(SUIT, Cabin("EndlessSea"), Config("GameConfigArtifact", Artifact(1)), Config("GameConfigArtifactLevel", Orbs(1)), Config("GameConfigEndlessSea", "{\"seaId\":1," + floor + "},{\"seaId\":2," + floor + "}"),
+			Config("GameConfigPlayer", "{\"level\":1,\"exp\":0,\"cabinGroupNum\":1,\"hp\":200}"));
+		Profile(",\"coin\":100", "EndlessSea");
+		run_.Reply(29000, "{\"sc\":0,\"totalRewardInfo\":[{\"type\":1,\"num\":2}],\"maxSeaId\":1,\"reviveCount\":3,\"availableBuyCount\":1,\"endlessRecoverTime\":0,\"endlessRecoverCount\":0,\"resetCount\":1,\"isEncouraged\":0,\"curSeaId\":1}");
+		run_.Reply(29007, "{\"sc\":0,\"infos\":[],\"myRank\":3}");
+		run_.Reply(29004, "{\"sc\":0,\"rewardInfo\":[{\"type\":1,\"num\":2}],\"totalRewardInfo\":[]}");
+		run_.Reply(29002, "{\"sc\":0,\"isWin\":1,\"seaId\":2,\"log\":[{\"isWin\":1}]}");
+		run_.StartToShip();
+
+		OpenCabinPage();
+		Panel<EndlessSeaController>("EndlessSeaPanel");
+		StepUntil(() => EndlessSeaManager.GetInstance().GetCurFloor() == 1, 5, "the sea's state");
+		Tap("RankButton");
+		EndlessSeaRankController rank = Panel<EndlessSeaRankController>("EndlessSeaRankPanel");
+		StepUntil(() => rank.myRankLbale_.text != "", 5, "the rank list");
+		Assert.Equal(1, run_.RequestCount(29007, "\"start\":0,\"num\":30"));
+		Tap("EndlessSeaRankPanel(Clone)/CloseButton");
+		StepUntil(() => Find<EndlessSeaRankController>("EndlessSeaRankPanel(Clone)") == null, 5, "the rank list closed");
+
+		Tap("TotalRewardButton");
+		Panel<EndlessSeaTotalRewardController>("EndlessSeaTotalRewardPanel");
+		Tap("GetRewardButton");
+		StepUntil(() => Find<EndlessSeaTotalRewardController>("EndlessSeaTotalRewardPanel(Clone)") == null, 5, "the rewards collected");
+		Assert.Equal(1, run_.RequestCount(29004));
+		Assert.Equal(2, KnapsackManager.GetInstance().GetItemNum(KnapsackType.ExpBook1));
+		Assert.Empty(EndlessSeaManager.GetInstance().GetTotalRewardInfo().GetItems());
+
+		// The enemy's ship sails in before it takes a tap.
+		StepFor(2);
+		Tap("EnemyShip");
+		StepUntil(() => Application.loadedLevelName == "OnBattle", 5, "the battle scene");
+		Assert.Equal(1, run_.RequestCount(29002, "\"seaId\":1"));
+		EndlessSeaPrizeController prize = Panel<EndlessSeaPrizeController>("EndlessSeaPrizePanel");
+		Assert.True(prize.layoutLong.activeSelf);
+		Assert.Equal(2, EndlessSeaManager.GetInstance().GetNextSeaFloor());
+		StepFor(1.5);
+		Tap("BackButton");
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<EndlessSeaController>("EndlessSeaPanel(Clone)") != null, 10, "the ship, the sea's page again");
+		StepUntil(() => run_.RequestCount(29000) == 2, 5, "the sea's state again");
+		Tap("EndlessSeaPanel(Clone)/CloseButton");
+		StepUntil(() => Find<EndlessSeaController>("EndlessSeaPanel(Clone)") == null, 5, "the sea's page closed");
+		StepUntil(() => run_.RequestCount(20001) == 1, 5, "the close's 20001");
 		run_.AssertCleanLog();
 	}
 
