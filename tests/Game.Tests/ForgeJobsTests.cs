@@ -177,8 +177,8 @@ public class ForgeJobsTests : IDisposable
 
 	// A2: a gunnery cabin's crystals: the level 1 crystals held are listed on the synthesis tab; three
 	// are fused into one of level 2 (21110 with the crystal) for coins; the new one, the second row of
-	// the inlay tab, is inlaid in the cabin's second slot (21111), taken out again (21112), and the
-	// crystals' page is closed.
+	// the inlay tab, is inlaid in the cabin's second slot (21111) and taken out again (21112); the bag's
+	// crystals open, and the crystals' page is closed.
 	[Fact]
 	public void CrystalsAreFusedAndInlaid()
 	{
@@ -226,6 +226,8 @@ public class ForgeJobsTests : IDisposable
 		StepUntil(() => KnapsackManager.GetInstance().GetItemNum((KnapsackType)1102) == 1, 5, "the crystal taken out");
 		Assert.Equal(1, run_.RequestCount(21112, "\"index\":200,\"slot\":2"));
 		Assert.Null(PlayerInfo.GetInstance().GetCabinData(200).GetCrystals()[2]);
+		Tap("KnapsackButton");
+		Panel<KnapsackDetailController>("KnapsackDetailPanel");
 		Tap("CrystalTabPanel(Clone)/CloseButton");
 		StepUntil(() => Find<CrystalTabController>("CrystalTabPanel(Clone)") == null, 5, "the crystals closed");
 		run_.AssertCleanLog();
