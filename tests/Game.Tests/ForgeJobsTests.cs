@@ -70,19 +70,22 @@ public class ForgeJobsTests : IDisposable
 
 	// E1: the endless sea cabin's page (29000) shows the floor and the resets left; the crew is inspired
 	// (29005, the stats raised by the bonus), then the sea is reset (29003): the resets used up, the
-	// button turns to buying one.
+	// button turns to buying one. A floor is swept (29006), which starts a cooldown; the cooldown is
+	// then bought off (29008).
 	[Fact]
 	public void TheEndlessSeaIsInspiredAndReset()
 	{
 		string floor = "\"shipDef\":\"{\\\"id\\\":1,\\\"logo\\\":0,\\\"logoColor\\\":0}\",\"skipCostCoin\":0,\"addCoin\":10,\"costPp\":1";
 		// At this cut the crew's stats count the artifacts: artifact 1, which every player has, has its orbs.
-		run_.ReplyConfigs(SUIT, Cabin("EndlessSea"), Config("GameConfigArtifact", Artifact(1)), Config("GameConfigArtifactLevel", Orbs(1)), Global("\"encourage_sea_battle_prop\":500"), Config("GameConfigEndlessSea", "{\"seaId\":1," + floor + "},{\"seaId\":2," + floor + "}"),
+		run_.ReplyConfigs(SUIT, Cabin("EndlessSea"), Config("GameConfigArtifact", Artifact(1)), Config("GameConfigArtifactLevel", Orbs(1)), Global("\"encourage_sea_battle_prop\":500,\"normal_num_of_endless_sea\":1"), Config("GameConfigEndlessSea", "{\"seaId\":1," + floor + "},{\"seaId\":2," + floor + "}"),
 			Config("GameConfigPlayer", "{\"level\":1,\"exp\":0,\"cabinGroupNum\":1,\"hp\":200}"));
-		Profile("", "EndlessSea");
+		Profile(",\"pp\":10", "EndlessSea");
 		string state = "\"totalRewardInfo\":[],\"maxSeaId\":2,\"reviveCount\":3,\"availableBuyCount\":1,\"endlessRecoverTime\":0,\"endlessRecoverCount\":0";
 		run_.Reply(29000, "{\"sc\":0," + state + ",\"resetCount\":1,\"isEncouraged\":0,\"curSeaId\":2}");
 		run_.Reply(29005, "{\"sc\":0}");
 		run_.Reply(29003, "{\"sc\":0," + state + ",\"resetCount\":0,\"isEncouraged\":0,\"curSeaId\":1}");
+		run_.Reply(29006, "{\"sc\":0,\"totalRewardInfo\":[],\"curSeaId\":2,\"endlessRecoverTime\":1400000600,\"endlessRecoverCount\":0}");
+		run_.Reply(29008, "{\"sc\":0,\"endlessRecoverTime\":0,\"endlessRecoverCount\":1}");
 		run_.StartToShip();
 
 		OpenCabinPage();
@@ -103,12 +106,79 @@ public class ForgeJobsTests : IDisposable
 		Assert.Equal(1, run_.RequestCount(29003));
 		Assert.Equal(0, EndlessSeaManager.GetInstance().GetResetNum());
 		Assert.Equal(LanguageManager.GetInstance().GetText("dialog_button_buy"), Text(sea.resetTrans));
+
+		Tap("SkipButton");
+		Tap("ConfirmButton");
+		StepUntil(() => EndlessSeaManager.GetInstance().GetCurFloor() == 2, 5, "the floor swept");
+		Assert.Equal(1, run_.RequestCount(29006));
+		StepFor(0.5);
+		Assert.Equal(LanguageManager.GetInstance().GetText("endless_sea_remove_cool"), Text(sea.skipTrans));
+		Tap("SkipButton");
+		Tap("ConfirmButton");
+		StepUntil(() => EndlessSeaManager.GetInstance().GetRecoverCount() == 1, 5, "the cooldown bought off");
+		Assert.Equal(1, run_.RequestCount(29008));
+		StepFor(0.5);
+		Assert.NotEqual(LanguageManager.GetInstance().GetText("endless_sea_remove_cool"), Text(sea.skipTrans));
+		run_.AssertCleanLog();
+	}
+
+	// E1: on the endless sea's page (29000: floor 1 of 2, coins held from earlier floors), the rank list
+	// (29007) is opened and closed; the held rewards are collected (29004). A tap on the enemy's ship
+	// fights the floor (29002), won; the result's "back" leads to the ship, where the sea's page opens
+	// again; it is closed (20001).
+	[Fact]
+	public void AnEndlessSeaFloorIsFoughtAndThePageLeft()
+	{
+		string floor = "\"shipDef\":\"{\\\"id\\\":1,\\\"logo\\\":0,\\\"logoColor\\\":0}\",\"skipCostCoin\":0,\"addCoin\":10,\"costPp\":1";
+		run_.ReplyConfigs(SUIT, Cabin("EndlessSea"), Config("GameConfigArtifact", Artifact(1)), Config("GameConfigArtifactLevel", Orbs(1)), Config("GameConfigEndlessSea", "{\"seaId\":1," + floor + "},{\"seaId\":2," + floor + "}"),
+			Config("GameConfigPlayer", "{\"level\":1,\"exp\":0,\"cabinGroupNum\":1,\"hp\":200}"));
+		Profile(",\"coin\":100", "EndlessSea");
+		run_.Reply(29000, "{\"sc\":0,\"totalRewardInfo\":[{\"type\":1,\"num\":2}],\"maxSeaId\":1,\"reviveCount\":3,\"availableBuyCount\":1,\"endlessRecoverTime\":0,\"endlessRecoverCount\":0,\"resetCount\":1,\"isEncouraged\":0,\"curSeaId\":1}");
+		run_.Reply(29007, "{\"sc\":0,\"infos\":[],\"myRank\":3}");
+		run_.Reply(29004, "{\"sc\":0,\"rewardInfo\":[{\"type\":1,\"num\":2}],\"totalRewardInfo\":[]}");
+		run_.Reply(29002, "{\"sc\":0,\"isWin\":1,\"seaId\":2,\"log\":[{\"isWin\":1}]}");
+		run_.StartToShip();
+
+		OpenCabinPage();
+		Panel<EndlessSeaController>("EndlessSeaPanel");
+		StepUntil(() => EndlessSeaManager.GetInstance().GetCurFloor() == 1, 5, "the sea's state");
+		Tap("RankButton");
+		EndlessSeaRankController rank = Panel<EndlessSeaRankController>("EndlessSeaRankPanel");
+		StepUntil(() => rank.myRankLbale_.text != "", 5, "the rank list");
+		Assert.Equal(1, run_.RequestCount(29007, "\"start\":0,\"num\":30"));
+		Tap("EndlessSeaRankPanel(Clone)/CloseButton");
+		StepUntil(() => Find<EndlessSeaRankController>("EndlessSeaRankPanel(Clone)") == null, 5, "the rank list closed");
+
+		Tap("TotalRewardButton");
+		Panel<EndlessSeaTotalRewardController>("EndlessSeaTotalRewardPanel");
+		Tap("GetRewardButton");
+		StepUntil(() => Find<EndlessSeaTotalRewardController>("EndlessSeaTotalRewardPanel(Clone)") == null, 5, "the rewards collected");
+		Assert.Equal(1, run_.RequestCount(29004));
+		Assert.Equal(2, KnapsackManager.GetInstance().GetItemNum(KnapsackType.ExpBook1));
+		Assert.Empty(EndlessSeaManager.GetInstance().GetTotalRewardInfo().GetItems());
+
+		// The enemy's ship sails in before it takes a tap.
+		StepFor(2);
+		Tap("EnemyShip");
+		StepUntil(() => Application.loadedLevelName == "OnBattle", 5, "the battle scene");
+		Assert.Equal(1, run_.RequestCount(29002, "\"seaId\":1"));
+		EndlessSeaPrizeController prize = Panel<EndlessSeaPrizeController>("EndlessSeaPrizePanel");
+		Assert.True(prize.layoutLong.activeSelf);
+		Assert.Equal(2, EndlessSeaManager.GetInstance().GetNextSeaFloor());
+		StepFor(1.5);
+		Tap("BackButton");
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<EndlessSeaController>("EndlessSeaPanel(Clone)") != null, 10, "the ship, the sea's page again");
+		StepUntil(() => run_.RequestCount(29000) == 2, 5, "the sea's state again");
+		Tap("EndlessSeaPanel(Clone)/CloseButton");
+		StepUntil(() => Find<EndlessSeaController>("EndlessSeaPanel(Clone)") == null, 5, "the sea's page closed");
+		StepUntil(() => run_.RequestCount(20001) == 1, 5, "the close's 20001");
 		run_.AssertCleanLog();
 	}
 
 	// A2: a gunnery cabin's crystals: the level 1 crystals held are listed on the synthesis tab; three
-	// are fused into one of level 2 (21110 with the crystal) for coins; the new one is inlaid in the
-	// cabin's first slot (21111).
+	// are fused into one of level 2 (21110 with the crystal) for coins; the new one, the second row of
+	// the inlay tab, is inlaid in the cabin's second slot (21111) and taken out again (21112); the bag's
+	// crystals open, and the crystals' page is closed.
 	[Fact]
 	public void CrystalsAreFusedAndInlaid()
 	{
@@ -119,9 +189,10 @@ public class ForgeJobsTests : IDisposable
 			Config("GameConfigCrystal", "{\"id\":1101,\"type\":1,\"level\":1,\"nextId\":1102,\"militaryType\":1,\"militaryValue\":5},"
 				+ "{\"id\":1102,\"type\":1,\"level\":2,\"nextId\":0,\"militaryType\":1,\"militaryValue\":12}"));
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,\"coin\":200,\"coinCapacity\":10000,"
-			+ "\"knapsacks\":[{\"type\":1101,\"num\":3}]},\"cabins\":[{\"index\":0,\"state\":4},{\"index\":200,\"state\":4,\"cabinNameId\":3001,\"level\":1}],\"sailors\":[]}");
+			+ "\"knapsacks\":[{\"type\":1101,\"num\":4}]},\"cabins\":[{\"index\":0,\"state\":4},{\"index\":200,\"state\":4,\"cabinNameId\":3001,\"level\":1}],\"sailors\":[]}");
 		run_.Reply(21110, "{\"sc\":0,\"costCoin\":50,\"costInfo\":[{\"type\":1101,\"num\":3}],\"rewardInfo\":[{\"type\":1102,\"num\":1}]}");
 		run_.Reply(21111, "{\"sc\":0,\"costInfo\":[{\"type\":1102,\"num\":1}]}");
+		run_.Reply(21112, "{\"sc\":0,\"rewardInfo\":[{\"type\":1102,\"num\":1}]}");
 		run_.StartToShip();
 		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
 		Tap("Military0");
@@ -136,19 +207,29 @@ public class ForgeJobsTests : IDisposable
 		Tap("SyntheticButton");
 		StepUntil(() => KnapsackManager.GetInstance().GetItemNum((KnapsackType)1102) == 1, 5, "the crystals fused");
 		Assert.Equal(1, run_.RequestCount(21110, "\"crystal\":1101"));
-		Assert.Equal(0, KnapsackManager.GetInstance().GetItemNum((KnapsackType)1101));
+		Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum((KnapsackType)1101));
 		Assert.Equal(150, PlayerInfo.GetInstance().GetCoin());
 
 		StepUntil(() => fuse.IsPermiteSwitch(), 5, "the fusion shown");
 		Tap("InlayTab");
 		StepFor(0.5);
 		CrystalInlayController inlay = Find<CrystalInlayController>("CrystalInlayPanel(Clone)");
-		Assert.Equal(1102, Assert.Single(inlay.uiGrid.GetComponentsInChildren<CrystalSyntheticListItemController>()).GetItem().GetID());
-		Tap("CrystalInlayPanel(Clone)/Grid/CrystalSyntheticListItem(Clone)");
+		Assert.Equal(new[] { 1101, 1102 }, Array.ConvertAll(inlay.uiGrid.GetComponentsInChildren<CrystalSyntheticListItemController>(), row => row.GetItem().GetID()));
+		Tap("Slot2");
+		Tap("CrystalInlayPanel(Clone)/Grid/CrystalSyntheticListItem(Clone)#2");
 		Tap("InlayButton");
 		StepUntil(() => KnapsackManager.GetInstance().GetItemNum((KnapsackType)1102) == 0, 5, "the crystal inlaid");
-		Assert.Equal(1, run_.RequestCount(21111, "\"index\":200,\"slot\":1,\"crystal\":1102"));
-		Assert.Equal(1102, PlayerInfo.GetInstance().GetCabinData(200).GetCrystals()[1].GetID());
+		Assert.Equal(1, run_.RequestCount(21111, "\"index\":200,\"slot\":2,\"crystal\":1102"));
+		Assert.Equal(1102, PlayerInfo.GetInstance().GetCabinData(200).GetCrystals()[2].GetID());
+
+		Tap("RemoveButton");
+		StepUntil(() => KnapsackManager.GetInstance().GetItemNum((KnapsackType)1102) == 1, 5, "the crystal taken out");
+		Assert.Equal(1, run_.RequestCount(21112, "\"index\":200,\"slot\":2"));
+		Assert.Null(PlayerInfo.GetInstance().GetCabinData(200).GetCrystals()[2]);
+		Tap("KnapsackButton");
+		Panel<KnapsackDetailController>("KnapsackDetailPanel");
+		Tap("CrystalTabPanel(Clone)/CloseButton");
+		StepUntil(() => Find<CrystalTabController>("CrystalTabPanel(Clone)") == null, 5, "the crystals closed");
 		run_.AssertCleanLog();
 	}
 
@@ -218,15 +299,20 @@ public class ForgeJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// A3: the metallurgy page's decompose tab lists the bag's items and the elements held; an exp
-	// book broken down into fire (23701 with the item, the count and the element) adds the fire.
+	// A3: the metallurgy page's decompose tab lists the bag's items and the elements held; two of three
+	// exp books are broken down into fire (23701 with the item, the count chosen and the element). The
+	// compose tab lists the recipe held (the exp book's): composed (23702), it takes the fire and gives a
+	// book. The page's help opens and is closed.
 	[Fact]
 	public void AnItemIsDecomposedIntoAnElement()
 	{
-		run_.ReplyConfigs(Cabin("Metall"), Config("GameConfigKnapsackDecompose", "{\"bagType\":1,\"data\":\"\",\"MetallFire\":3}"));
-		Profile(",\"knapsacks\":[{\"type\":1,\"num\":2},{\"type\":27,\"num\":5}]", "Metall");
+		run_.ReplyConfigs(Cabin("Metall"), Config("GameConfigKnapsackDecompose", "{\"bagType\":1,\"data\":\"\",\"MetallFire\":3}"),
+			Config("GameConfigKnapsackRecipe", "{\"id\":1000001,\"data\":\"\",\"MetallFire\":3}"),
+			Config("GameConfigWidgetHelper_en", "{\"key\":\"PAGE_METALLURY\",\"title\":\"Metallurgy\",\"content\":[{\"title\":\"Fire\",\"content\":\"Books burn.\"}]}"));
+		Profile(",\"knapsacks\":[{\"type\":1,\"num\":3},{\"type\":27,\"num\":5},{\"type\":1000001,\"num\":1}]", "Metall");
 		run_.Reply(23703, "{\"sc\":0,\"taskScheduleInfo\":[]}");
-		run_.Reply(23701, "{\"sc\":0,\"costInfo\":[{\"type\":1,\"num\":1}],\"rewardInfo\":[{\"type\":27,\"num\":3}]}");
+		run_.Reply(23701, "{\"sc\":0,\"costInfo\":[{\"type\":1,\"num\":2}],\"rewardInfo\":[{\"type\":27,\"num\":6}]}");
+		run_.Reply(23702, "{\"sc\":0,\"costInfo\":[{\"type\":27,\"num\":3}],\"rewardInfo\":[{\"type\":1,\"num\":1}]}");
 		run_.StartToShip();
 		OpenCabinPage();
 		ElementPanel decompose = Panel<ElementPanel>("ElementTab");
@@ -237,16 +323,42 @@ public class ForgeJobsTests : IDisposable
 		Assert.Equal("BagItem(Clone)", book.name);
 		Tap("BagItem(Clone)");
 		Tap(fire.transform.parent.name + "/Element(Clone)");
+		Assert.Equal("1", decompose.lbTextLeft.text);
+		Tap("AddButton");
+		Assert.Equal("2", decompose.lbTextLeft.text);
+		Tap("MaxButton");
+		Assert.Equal("3", decompose.lbTextLeft.text);
+		Tap("SubButton");
+		Assert.Equal("2", decompose.lbTextLeft.text);
 		Tap("DecomposeButton");
-		StepUntil(() => fire.numTxt.text == "8", 5, "the fire added");
-		Assert.Equal(1, run_.RequestCount(23701, "\"bagType\":1,\"data\":\"\",\"num\":1,\"elementId\":27"));
+		StepUntil(() => fire.numTxt.text == "11", 5, "the fire added");
+		Assert.Equal(1, run_.RequestCount(23701, "\"bagType\":1,\"data\":\"\",\"num\":2,\"elementId\":27"));
 		Assert.Equal(1, KnapsackManager.GetInstance().GetItemNum(KnapsackType.ExpBook1));
+		Assert.Equal(11, KnapsackManager.GetInstance().GetItemNum(KnapsackType.MetallFire));
+
+		StepFor(1);
+		Tap("ComposeTab");
+		Panel<MetallCompPanel>("MetallCompTab");
+		StepFor(1);
+		Tap("0RecipeItem(Clone)");
+		StepFor(0.5);
+		Tap("CompButton");
+		StepUntil(() => KnapsackManager.GetInstance().GetItemNum(KnapsackType.ExpBook1) == 2, 5, "the book composed");
+		Assert.Equal(1, run_.RequestCount(23702, "\"bagType\":1,\"data\":\"\""));
 		Assert.Equal(8, KnapsackManager.GetInstance().GetItemNum(KnapsackType.MetallFire));
+
+		Tap("HelperButton");
+		WidgetHelperController help = Panel<WidgetHelperController>("WidgetHelperPanel");
+		Assert.Contains("Metallurgy", help.lbTitle.text);
+		Assert.Equal("[eea642]Fire[-]", Assert.Single(help.uiTable.GetComponentsInChildren<WidgetHelperItemController>()).lbValue.text);
+		Tap("WidgetHelperPanel(Clone)/CloseButton");
+		StepUntil(() => Find<WidgetHelperController>("WidgetHelperPanel(Clone)") == null, 5, "the help closed");
 		run_.AssertCleanLog();
 	}
 
-	// W4 (sail logo): the logo tab lists the sail logos; logo 5, not owned, is bought (21705), chosen
-	// with the palette's colour 3 and applied to the warship sailed (21706).
+	// W4 (sail logo): the logo tab lists the sail logos; logo 5's price is shown and closed, then logo 5,
+	// not owned, is bought (21705), chosen with the palette's colour 3 and applied to the warship sailed
+	// (21706).
 	[Fact]
 	public void ASailLogoIsBoughtAndApplied()
 	{
@@ -257,16 +369,17 @@ public class ForgeJobsTests : IDisposable
 		WarshipLogoPanel logos = Find<WarshipLogoPanel>("WarshipLogoTab(Clone)");
 		WarshipLogoContent logo = Array.Find(logos.container.GetComponentsInChildren<WarshipLogoContent>(), cell => cell.GetId() == 5);
 		Assert.True(logo.lockObj.activeSelf);
-		// The cells share their prefab's name (the "no emblem" cell comes first), so no console line names
-		// logo 5's cell: it gets the tap's click itself.
-		logo.gameObject.SendMessage("OnClick");
-		StepUntil(() => GameObject.Find("SailLogoItemBuyPanel(Clone)") != null, 5, "the logo's price");
-		Tap("BuyButton");
+		// The "no emblem" cell comes first.
+		Tap("container/preLogoItem(Clone)#2");
+		Tap("SailLogoItemBuyPanel(Clone)/CloseButton");
+		StepUntil(() => GameObject.Find("SailLogoItemBuyPanel(Clone)") == null, 5, "the logo's price closed");
+		Tap("container/preLogoItem(Clone)#2");
+		Tap("SailLogoItemBuyPanel(Clone)/BuyButton");
 		StepUntil(() => !logo.lockObj.activeSelf, 5, "the logo bought");
 		Assert.Equal(1, run_.RequestCount(21705, "\"sailLogo\":5"));
 		Assert.Equal(70, PlayerInfo.GetInstance().GetMoney());
 
-		logo.gameObject.SendMessage("OnClick");
+		Tap("container/preLogoItem(Clone)#2");
 		Assert.True(logo.selectObj.activeSelf);
 		Tap("Color3");
 		Tap("EquipButton");
@@ -279,8 +392,8 @@ public class ForgeJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// W4 (cloth): the dock's cloth tab offers cloth 1, not owned; it is bought (23601, the price
-	// taken off the diamonds), worn (23602) and taken off again (23603, cloth 0).
+	// W4 (cloth): the dock's cloth tab offers cloth 1, not owned; its price is shown and closed; it is
+	// bought (23601, the price taken off the diamonds), worn (23602) and taken off again (23603, cloth 0).
 	[Fact]
 	public void AShipClothIsBoughtWornAndTakenOff()
 	{
@@ -294,8 +407,10 @@ public class ForgeJobsTests : IDisposable
 		Assert.True(cloth.buyHtml.activeSelf);
 
 		Tap("ClothButton");
-		StepUntil(() => GameObject.Find("ClothBuyPanel(Clone)") != null, 5, "the cloth's price");
-		Tap("BuyButton");
+		Tap("ClothBuyPanel(Clone)/CloseButton");
+		StepUntil(() => GameObject.Find("ClothBuyPanel(Clone)") == null, 5, "the cloth's price closed");
+		Tap("ClothButton");
+		Tap("ClothBuyPanel(Clone)/BuyButton");
 		StepUntil(() => !cloth.buyHtml.activeSelf, 5, "the cloth bought");
 		Assert.Equal(1, run_.RequestCount(23601, "\"cloth\":1"));
 		Assert.Equal(70, PlayerInfo.GetInstance().GetMoney());
