@@ -185,11 +185,12 @@ public class ShipJobsTests : IDisposable
 
 	// The roster's free bunk leads to the bar (21201): its sailors are shown, one is recruited into
 	// the living cabin (21204) for his price, a free refresh brings new faces (21209), and an
-	// advanced one (21212) story sailors' tokens.
+	// advanced one (21212) story sailors' tokens. The page's "?" shows its help.
 	[Fact]
 	public void TheBarIsReachedFromAFreeBunkAndASailorRecruited()
 	{
-		Configs();
+		Configs(",{\"configId\":\"GameConfigWidgetHelper_en\",\"configVersion\":1,\"configMD5\":\"helper-1\",\"configContent\":{\"root\":"
+			+ "[{\"key\":\"PAGE_BAR\",\"title\":\"Bar\",\"content\":[{\"title\":\"Recruit\",\"content\":\"Sailors wait here.\"}]}]}}");
 		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,\"coin\":500,\"coinCapacity\":10000,\"money\":100},"
 			+ "\"cabins\":[" + LIVING + "],\"sailors\":[]}");
 		run_.Reply(21201, BAR_SAILORS);
@@ -225,6 +226,12 @@ public class ShipJobsTests : IDisposable
 		Assert.False(result.Find("Token1/IconSprite").gameObject.activeSelf);
 		Assert.Equal(70, PlayerInfo.GetInstance().GetMoney());
 		Assert.Equal(1, PlayerInfo.GetInstance().GetAdvancedRefreshBarTimes());
+		Tap("BarAdvancedResultPanel(Clone)/CloseButton");
+
+		Tap("WidgetHelperButton");
+		Assert.Equal("[eea642]Bar[-]", Panel<WidgetHelperController>("WidgetHelperPanel").lbTitle.text);
+		Tap("WidgetHelperPanel(Clone)/CloseButton");
+		StepUntil(() => Find<WidgetHelperController>("WidgetHelperPanel(Clone)") == null, 5, "the help closed");
 		run_.AssertCleanLog();
 	}
 
