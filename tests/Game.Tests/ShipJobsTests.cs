@@ -163,7 +163,9 @@ public class ShipJobsTests : IDisposable
 
 		Tap("SailorListItem(Clone)/ExpelButton#2");
 		Tap("UIConfirmPanel(Clone)/ConfirmButton");
-		string code = Find<UILabel>("UIAuthConfirmPanel(Clone)/authCodeLabel").text;
+		// The code, read as the console's ?NAME prints it (authCodeLabel = CODE).
+		string read = Program.Read("UIAuthConfirmPanel(Clone)/authCodeLabel");
+		string code = read.Substring(read.IndexOf(" = ") + 3).Trim();
 		Assert.Equal(4, code.Length);
 		Type("authUIInput", code);
 		Tap("UIAuthConfirmPanel(Clone)/ConfirmButton");
