@@ -59,8 +59,9 @@ public class FeedJobsTests : IDisposable
 	// P4: the login opens the activities, has a new one and takes a fifth off the store's goods
 	// (discount type 2): the ship's activity button shines, the activities list the events (23002).
 	// The second pays by its tiers: its second tier (300 spent; the first tier claimed before) is
-	// claimed (23003) and its page closed. The first event's page jumps to the store, where a good
-	// of 300 coins costs 240.
+	// claimed (23003) and its page closed. In the GVG's sign-up time (25009) the list's GVG entry
+	// opens the GVG panel (25010), closed by its close. The first event's page jumps to the store,
+	// where a good of 300 coins costs 240.
 	[Fact]
 	public void AnActivityAndTheStoresDiscountShowFromTheLogin()
 	{
@@ -71,6 +72,8 @@ public class FeedJobsTests : IDisposable
 			+ "\"events\":[{\"id\":1,\"targetValue\":\"100\",\"addMoney\":5},{\"id\":2,\"targetValue\":\"200\",\"addMoney\":8}]}]}");
 		run_.Reply(23003, "{\"sc\":0,\"addMoney\":8}");
 		run_.Reply(22500, "{\"sc\":0,\"refreshTime\":3600,\"data\":[{\"id\":9,\"type\":1,\"num\":2,\"currency\":300,\"currencyType\":1,\"isBuy\":0}]}");
+		run_.Reply(25009, "{\"sc\":0,\"status\":2,\"nextProcessTime\":1400172800}");
+		run_.Reply(25010, "{\"sc\":0,\"session\":4,\"signUpCount\":8,\"timeInfo\":{}}");
 		BaseUIPanelController ship = run_.ToShip();
 
 		Assert.True(ship.payEventIconSprite.animation.isPlaying);
@@ -91,6 +94,12 @@ public class FeedJobsTests : IDisposable
 		Assert.Equal(got, Text(tiers[1].buttonLabel));
 		Tap("PayEventPanel(Clone)/CloseButton");
 		StepUntil(() => Find<PayEventController>("PayEventPanel(Clone)") == null, 5, "the event's page closed");
+
+		Tap("gvgActvityObj");
+		GVGInfoController info = Panel<GVGInfoController>("GVGInfoPanel");
+		StepUntil(() => info.applyNum.text == "8", 5, "the GVG info");
+		Tap("SocietyGVGTabPanel(Clone)/CloseButton");
+		StepUntil(() => Find<SocietyGVGTabController>("SocietyGVGTabPanel(Clone)") == null, 5, "the GVG panel closed");
 
 		Tap("PayActivityItem(Clone)");
 		Tap("PayEventPanel(Clone)/JumpButton");
