@@ -188,6 +188,17 @@ public class SocialJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// On board, the drift bottle's log (22904) names Morgan (8009), who has visited: his ship is visited from it.
+	void VisitMorganFromTheLog()
+	{
+		run_.Reply(22904, "{\"sc\":0,\"logs\":[{\"type\":4,\"fName\":\"Morgan\",\"fGpId\":\"8009\",\"createAt\":1399990000}]}");
+		run_.ToShip();
+		Tap("DriftBottle");
+		Tap("LogTab");
+		Tap("VisitButton");
+		StepUntil(() => Application.loadedLevelName == "FriendPeep" && Find<FriendPlayerInfoController>("FriendPlayerInfo") != null, 10, "Morgan's ship");
+	}
+
 	// F5 and P6 (a friend's): on a friend's ship (visited from the bottle's log: 22904, 22001, 22900),
 	// the bottle shows the friend's tributes (22906 for the friend); the second, not yet helped, is
 	// helped for its coins (22907); the store tab shows the friend's store (22500), whose good is
@@ -195,7 +206,6 @@ public class SocialJobsTests : IDisposable
 	[Fact]
 	public void FriendsDriftBottleIsHelpedAndItsStoreBoughtFrom()
 	{
-		run_.Reply(22904, "{\"sc\":0,\"logs\":[{\"type\":4,\"fName\":\"Morgan\",\"fGpId\":\"8009\",\"createAt\":1399990000}]}");
 		run_.Reply(22001, "{\"sc\":0,\"friends\":[{\"id\":11,\"gpId\":\"8009\",\"name\":\"Morgan\",\"level\":7}]}");
 		run_.Reply(22900, "{\"sc\":0,\"gpId\":\"8009\",\"name\":\"Morgan\",\"nobilityLevel\":1,\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
 		run_.Reply(22906, "{\"sc\":0,\"availHelpTaCount\":1,\"data\":[{\"id\":51,\"type\":1,\"num\":2,\"state\":1}," +
@@ -203,11 +213,7 @@ public class SocialJobsTests : IDisposable
 		run_.Reply(22907, "{\"sc\":0,\"costCoin\":20}");
 		run_.Reply(22500, "{\"sc\":0,\"refreshTime\":3600,\"data\":[{\"id\":9,\"type\":1,\"num\":2,\"currency\":300,\"currencyType\":1,\"isBuy\":0}]}");
 		run_.Reply(22501, "{\"sc\":0,\"costCoin\":300}");
-		run_.ToShip();
-		Tap("DriftBottle");
-		Tap("LogTab");
-		Tap("VisitButton");
-		StepUntil(() => Application.loadedLevelName == "FriendPeep" && Find<FriendPlayerInfoController>("FriendPlayerInfo") != null, 10, "the friend's ship");
+		VisitMorganFromTheLog();
 
 		Tap("DriftBottle");
 		FriendSocialTabController social = Panel<FriendSocialTabController>("FriendSocialTabPanel");
@@ -523,16 +529,11 @@ public class SocialJobsTests : IDisposable
 	[Fact]
 	public void LoggedPlayerShipIsVisitedLikedAndLeft()
 	{
-		run_.Reply(22904, "{\"sc\":0,\"logs\":[{\"type\":4,\"fName\":\"Morgan\",\"fGpId\":\"8009\",\"createAt\":1399990000}]}");
 		run_.Reply(22001, "{\"sc\":0,\"friends\":[]}");
 		run_.Reply(22900, "{\"sc\":0,\"gpId\":\"8009\",\"name\":\"Morgan\",\"nobilityLevel\":1,\"praiseCount\":3,\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
 		run_.Reply(22903, "{\"sc\":0,\"praiseCount\":4}");
 		run_.Reply(22003, "{\"sc\":0}");
-		run_.ToShip();
-		Tap("DriftBottle");
-		Tap("LogTab");
-		Tap("VisitButton");
-		StepUntil(() => Application.loadedLevelName == "FriendPeep" && Find<FriendPlayerInfoController>("FriendPlayerInfo") != null, 10, "the player's ship");
+		VisitMorganFromTheLog();
 		Assert.Contains("\"fGpId\":\"8009\"", run_.Requests(22900).Single());
 		Assert.Single(run_.Requests(22001));
 		Assert.Equal("Morgan", FriendManager.GetInstance().GetFriendPlayerInfo().GetUserName());
