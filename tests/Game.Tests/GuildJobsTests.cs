@@ -272,6 +272,39 @@ public class GuildJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// G8, a member's way: the player has joined a room that Anne leads (21509); a poll (21504) brings
+	// the fight she started: a dialog says so, and its OK plays the fight.
+	[Fact]
+	public void ChapterOccupationMemberIsCalledToTheFight()
+	{
+		string room = "{\"sc\":0,\"canOccupy\":1,\"lordSociety\":{\"id\":\"s2\",\"name\":\"Gulls\"},\"lordMembers\":[{\"gpId\":\"8001\",\"name\":\"Bess\",\"level\":7}]," +
+			"\"occupySociety\":{\"id\":\"s1\",\"name\":\"Krakens\"},\"occupyMembers\":[{\"gpId\":\"7002\",\"name\":\"Anne\",\"level\":3,\"order\":0},{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1,\"order\":1}]," +
+			"\"roomId\":\"r9\",\"isFullyOccupy\":0,\"endTime\":1400000600";
+		run_.ReplyConfigs(Config("GameConfigStoryBigMap", "[{\"chapterId\":100,\"name\":\"chapter_100\",\"mapX\":0,\"mapY\":0}]"),
+			Config("GameConfigStorySmallMap", "[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]"),
+			Config("GameConfigOccupyReward", "[{\"chapterId\":100,\"addCoin\":500}]"));
+		run_.ReplyProfile("\"storyId\":101");
+		run_.Reply(21503, "{\"sc\":0,\"society\":{\"id\":\"s2\",\"name\":\"Gulls\",\"logo\":3,\"isKing\":true},\"canOccupy\":1}");
+		run_.Reply(21509, room + "}");
+		run_.Reply(21504, room + ",\"battleLog\":{\"isWin\":1,\"log\":[{\"isWin\":1}]}}");
+		run_.ToShip();
+		Tap("StoryButton");
+		Tap("ChapterNode(Clone)");
+		StepUntil(() => TranscriptManager.GetInstance().GetCurMapSocietyName() == "Gulls", 5, "the chapter's lord");
+		Tap("nodeObj");
+
+		ConfirmDlg called = Panel<ConfirmDlg>("InfoDlg");
+		Assert.Equal("society_occupy_fight_start", called.content.text);
+		Assert.Contains("\"chapterId\":100,\"roomId\":\"r9\"", run_.Requests(21504).Single());
+		Assert.NotEqual("OnBattle", Application.loadedLevelName);
+		Tap("InfoDlg(Clone)/CloseButton");
+		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the fight");
+		Assert.Equal(BattleSourceType.occupy, BattleManager.GetInstance().GetBattleParams().GetBattleType());
+		Assert.Equal(SessionManager.Page.Occupy, SessionManager.GetInstance().GetPage());
+		Assert.Empty(run_.Requests(21505));
+		run_.AssertCleanLog();
+	}
+
 	// The budo page opened from its cabin by a player of 1,000 coins, on the tab of that name.
 	UITabsComponent BudoTab(string tab)
 	{
