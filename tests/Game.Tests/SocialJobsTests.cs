@@ -241,7 +241,8 @@ public class SocialJobsTests : IDisposable
 
 	// F6: with social open (304), the HUD's share button shoots the screen into the share panel with
 	// the cabin text; FB share signs in first, then posts the shot, which, cancelled, shows the fail tip.
-	// A second shot is closed unshared.
+	// A second shot goes through OK: the phone's SDK signs in first, then gets the shot, which, cancelled,
+	// shows the fail tip. A third shot is closed unshared.
 	[Fact]
 	public void ScreenshotShareThroughFacebookFails()
 	{
@@ -271,6 +272,19 @@ public class SocialJobsTests : IDisposable
 		Assert.Equal(purse, new[] { PlayerInfo.GetInstance().GetCoin(), PlayerInfo.GetInstance().GetMoney() });
 
 		// The share button takes taps again 2 seconds after the last.
+		StepFor(2);
+		Tap("SocialButton");
+		share = Panel<SocialShareController>("SocialSharePanel");
+		Tap("OKButton");
+		StepUntil(() => MobileSDK.IsLogined(), 5, "the OK sign-in");
+		StepFor(0.2);
+		Assert.True(share != null);
+		Tap("OKButton");
+		StepUntil(() => share == null, 5, "the shot shared through OK");
+		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "share.png")));
+		tip = Panel<WeakTipController>("WeakTipPanel");
+		Assert.Equal("dialog_social_sharing_fail_notify", Text(tip.descTrans));
+
 		StepFor(2);
 		Tap("SocialButton");
 		share = Panel<SocialShareController>("SocialSharePanel");
