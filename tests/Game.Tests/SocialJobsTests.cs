@@ -250,7 +250,7 @@ public class SocialJobsTests : IDisposable
 	// A second shot goes through OK: the phone's SDK signs in first, then gets the shot, which, cancelled,
 	// shows the fail tip. A third shot is closed unshared.
 	[Fact]
-	public void ScreenshotShareThroughFacebookFails()
+	public void AScreenshotSharedThroughFacebookOrOKFailsCancelled()
 	{
 		run_.Reply(304, "{\"sc\":0,\"openSocial\":1}");
 		run_.ToShip();
