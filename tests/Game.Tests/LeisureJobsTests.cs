@@ -493,8 +493,9 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // M2: on the maze cabin page's adventure tab (31003: runs left, the log), the second of two sailors
-    // is sent out from slot 1 (31000): the slot shows him away, and a run is spent.
+    // M2: on the maze cabin page's adventure tab (31003: runs left, the log), the sailors' list of slot 1
+    // is closed unchosen, then the second of two sailors is sent out from it (31000): the slot shows him
+    // away, and a run is spent; the page is closed.
     [Fact]
     public void ASailorIsSentOnAnAdventure()
     {
@@ -508,6 +509,10 @@ public class LeisureJobsTests : IDisposable
         Assert.Equal(Text("dialog_choose_sailor"), slot.lbAdventure.GetComponent<UILabel>().text);
 
         Tap("AddSailorButton");
+        Tap("AdventureSailorListPanel(Clone)/CloseButton");
+        StepUntil(() => Find<AdventureSailorListController>("AdventureSailorListPanel(Clone)") == null, 5, "the sailors' list closed");
+        Assert.Equal(Text("dialog_choose_sailor"), slot.lbAdventure.GetComponent<UILabel>().text);
+        Tap("AddSailorButton");
         Tap("AdventureSailorListItem(Clone)/SendButton#2");
         Assert.Equal(Text("dialog_start_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
         Tap("AdventureButton");
@@ -516,6 +521,8 @@ public class LeisureJobsTests : IDisposable
         Assert.Contains("\"sailorId\":502,\"riskSlot\":1", Request(31000));
         Assert.Equal(Text("dialog_cancle_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
         Assert.True(slot.TimeObj.activeSelf);
+        Tap("UIMazeTabPanel(Clone)/CloseButton");
+        StepUntil(() => UIManager.GetInstance().GetUICount() == 1, 5, "the maze page closed");
         run_.AssertCleanLog();
     }
 
