@@ -328,7 +328,7 @@ public class GuildJobsTests : IDisposable
 
 	// BU3: the live tab (24012) shows the player's bets and the matches, newest first; in bet
 	// time a side of an open match is bet on (24010): the bet count grows and the side shows the
-	// bet; a finished match won by the side bet on gives its reward (24011).
+	// bet; a finished match won by the side bet on gives its reward (24011); the page is closed.
 	[Fact]
 	public void BudoLiveBetAndRewardClaimed()
 	{
@@ -360,6 +360,8 @@ public class GuildJobsTests : IDisposable
 		StepUntil(() => matches[1].leftView.hasGetBtnObj.activeSelf, 5, "the reward");
 		Assert.Contains("\"betGpId\":\"8009\"", run_.Requests(24011).Single());
 		Assert.Equal(1100, PlayerInfo.GetInstance().GetCoin());
+		Tap("BudoTabPanel(Clone)/CloseButton");
+		StepUntil(() => UIManager.GetInstance().GetUICount() == 1, 5, "the budo page closed");
 		run_.AssertCleanLog();
 	}
 
