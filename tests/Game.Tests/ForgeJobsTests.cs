@@ -301,13 +301,15 @@ public class ForgeJobsTests : IDisposable
 
 	// A3: the metallurgy page's decompose tab lists the bag's items and the elements held; two of three
 	// exp books are broken down into fire (23701 with the item, the count chosen and the element). The
-	// compose tab lists the recipe held (the exp book's): composed (23702), it takes the fire and gives a
-	// book. The page's help opens and is closed.
+	// compose tab lists the recipes: the one not held shows how it is unlocked and is closed; the one held
+	// (the exp book's) is composed (23702), it takes the fire and gives a book. The page's help opens and is
+	// closed.
 	[Fact]
 	public void AnItemIsDecomposedIntoAnElement()
 	{
 		run_.ReplyConfigs(Cabin("Metall"), Config("GameConfigKnapsackDecompose", "{\"bagType\":1,\"data\":\"\",\"MetallFire\":3}"),
-			Config("GameConfigKnapsackRecipe", "{\"id\":1000001,\"data\":\"\",\"MetallFire\":3}"),
+			Config("GameConfigKnapsackRecipe", "{\"id\":1000001,\"data\":\"\",\"MetallFire\":3},"
+				+ "{\"id\":1000002,\"data\":\"\",\"MetallFire\":4,\"source\":\"[{\\\"recipeTaskId\\\":5,\\\"targetValue\\\":10,\\\"currentValue\\\":3}]\"}"),
 			Config("GameConfigWidgetHelper_en", "{\"key\":\"PAGE_METALLURY\",\"title\":\"Metallurgy\",\"content\":[{\"title\":\"Fire\",\"content\":\"Books burn.\"}]}"));
 		Profile(",\"knapsacks\":[{\"type\":1,\"num\":3},{\"type\":27,\"num\":5},{\"type\":1000001,\"num\":1}]", "Metall");
 		run_.Reply(23703, "{\"sc\":0,\"taskScheduleInfo\":[]}");
@@ -340,6 +342,11 @@ public class ForgeJobsTests : IDisposable
 		Tap("ComposeTab");
 		Panel<MetallCompPanel>("MetallCompTab");
 		StepFor(1);
+		Tap("1RecipeItem(Clone)");
+		MetallReceipeUnlockDetailPanel locked = Panel<MetallReceipeUnlockDetailPanel>("MetallRecipeUnlockDetailPanel");
+		Assert.Equal(string.Format(LanguageManager.GetInstance().GetText("recipe_task_id_5"), 3, 10) + "\n", locked.unlockTxt.text);
+		Tap("MetallRecipeUnlockDetailPanel(Clone)/CloseButton");
+		StepUntil(() => Find<MetallReceipeUnlockDetailPanel>("MetallRecipeUnlockDetailPanel(Clone)") == null, 5, "the recipe's detail closed");
 		Tap("0RecipeItem(Clone)");
 		StepFor(0.5);
 		Tap("CompButton");
