@@ -233,6 +233,33 @@ public class ForgeJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// A2 from an activity: the event's jump (PAGE_SPAR_COMP) opens the crystals' page with the synthesis
+	// tab alone, which lists the crystals held; the page is closed, back to the activities.
+	[Fact]
+	public void AnActivityJumpsToTheCrystalsSynthesisAlone()
+	{
+		run_.ReplyConfigs(Config("GameConfigPayEvent", "{\"payActivityId\":5,\"activityType\":1,\"jumpPage\":\"PAGE_SPAR_COMP\"}"),
+			Config("GameConfigCrystal", "{\"id\":1101,\"type\":1,\"level\":1,\"nextId\":1102,\"militaryType\":1,\"militaryValue\":5}"));
+		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"openActivity\":1,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,"
+			+ "\"knapsacks\":[{\"type\":1101,\"num\":4}]},\"cabins\":[{\"index\":0,\"state\":4}],\"sailors\":[]}");
+		run_.Reply(23002, "{\"sc\":0,\"eventList\":[{\"id\":1,\"type\":5,\"name_en\":\"Crystal week\",\"eventTime\":1400086400,\"receiveTime\":1400172800}]}");
+		run_.StartToShip();
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+		Tap("WonActButton");
+		Tap("PayActivityItem(Clone)");
+		Tap("PayEventPanel(Clone)/JumpButton");
+		Panel<CrystalTabController>("CrystalOnlyTabPanel");
+		StepFor(1);
+		Tap("SyntheticTab");
+		CrystalSyntheticController fuse = Panel<CrystalSyntheticController>("CrystalSyntheticPanel");
+		StepUntil(() => fuse.uiGrid.GetComponentsInChildren<CrystalSyntheticListItemController>().Length == 1, 5, "the crystals held");
+		Assert.Null(Find<CrystalInlayController>("CrystalInlayPanel(Clone)"));
+		Tap("CrystalOnlyTabPanel(Clone)/CloseButton");
+		StepUntil(() => Find<CrystalTabController>("CrystalOnlyTabPanel(Clone)") == null, 5, "the crystals closed");
+		Panel<PayActivityItem>("PayActivityItem");
+		run_.AssertCleanLog();
+	}
+
 	// The dock (the Convoy cabin's page), the player sailing warship 101 (the profile gives the suits
 	// owned after suit 1, and what follows), the given tab tapped.
 	void OpenDock(string tab, string configs, string profile)
