@@ -387,6 +387,8 @@ public class ForgeJobsTests : IDisposable
 		Assert.Equal("[eea642]Fire[-]", Assert.Single(help.uiTable.GetComponentsInChildren<WidgetHelperItemController>()).lbValue.text);
 		Tap("WidgetHelperPanel(Clone)/CloseButton");
 		StepUntil(() => Find<WidgetHelperController>("WidgetHelperPanel(Clone)") == null, 5, "the help closed");
+		Tap("MetalluryTabPanel(Clone)/CloseButton");
+		StepUntil(() => Find<MetallTabPanel>("MetalluryTabPanel(Clone)") == null, 5, "the page closed");
 		run_.AssertCleanLog();
 	}
 
