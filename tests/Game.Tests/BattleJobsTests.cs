@@ -171,6 +171,11 @@ public class BattleJobsTests : IDisposable
     {
         RobController rob = ToPillagePage();
         StepUntil(() => rob.state_ == RobController.RobState.noCandidate, 5, "the pillage tab's logs");
+        // The captain's skills, from the page, and back.
+        Tap("RobPanel(Clone)/SkillButton");
+        Panel<SkillController>("SkillPanel");
+        Tap("SkillPanel(Clone)/CloseButton");
+        StepUntil(() => Find<SkillController>("SkillPanel(Clone)") == null, 5, "the skills closed");
 
         // The search finds a target holding 900 coins.
         run_.Reply(21901, "{\"sc\":0,\"player\":{\"gpId\":\"7003\",\"name\":\"Old Rook\",\"rank\":8,\"coin\":900}}");

@@ -123,7 +123,7 @@ public class ForgeJobsTests : IDisposable
 	}
 
 	// E1: on the endless sea's page (29000: floor 1 of 2, coins held from earlier floors), the rank list
-	// (29007) is opened and closed; the held rewards are collected (29004). A tap on the enemy's ship
+	// (29007) and the captain's skills (SA8) are opened and closed; the held rewards are collected (29004). A tap on the enemy's ship
 	// fights the floor (29002), won; the result's "back" leads to the ship, where the sea's page opens
 	// again; it is closed (20001).
 	[Fact]
@@ -148,6 +148,11 @@ public class ForgeJobsTests : IDisposable
 		Assert.Equal(1, run_.RequestCount(29007, "\"start\":0,\"num\":30"));
 		Tap("EndlessSeaRankPanel(Clone)/CloseButton");
 		StepUntil(() => Find<EndlessSeaRankController>("EndlessSeaRankPanel(Clone)") == null, 5, "the rank list closed");
+
+		Tap("EndlessSeaPanel(Clone)/SkillButton");
+		Panel<SkillController>("SkillPanel");
+		Tap("SkillPanel(Clone)/CloseButton");
+		StepUntil(() => Find<SkillController>("SkillPanel(Clone)") == null, 5, "the captain's skills closed");
 
 		Tap("TotalRewardButton");
 		Panel<EndlessSeaTotalRewardController>("EndlessSeaTotalRewardPanel");
