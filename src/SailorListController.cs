@@ -144,6 +144,7 @@ public class SailorListController : TabItemController {
 		}
 		scroller.Reposition(false);
 		dragPanel.isSpringPositive = true;
+		sailorTabController_.RefreshCapacity();
 
 	}
 }

@@ -58,8 +58,8 @@ public class FeedJobsTests : IDisposable
 
 	// P4: the login opens the activities, has a new one and takes a fifth off the store's goods
 	// (discount type 2): the ship's activity button shines, the activities list the events (23002).
-	// The second pays by its tiers: its second tier (300 spent; the first tier claimed before) is
-	// claimed (23003) and its page closed. In the GVG's sign-up time (25009) the list's GVG entry
+	// The second pays by its tiers: its second tier (300 spent; the first tier claimed before, which takes
+	// no tap) is claimed (23003) and its page closed. In the GVG's sign-up time (25009) the list's GVG entry
 	// opens the GVG panel (25010), closed by its close. The first event's page jumps to the store,
 	// where a good of 300 coins costs 240.
 	[Fact]
@@ -88,10 +88,13 @@ public class FeedJobsTests : IDisposable
 		Assert.Equal(got, Text(tiers[0].buttonLabel));
 		Assert.Equal(LanguageManager.GetInstance().GetText("dialog_button_get_reward"), Text(tiers[1].buttonLabel));
 		int money = PlayerInfo.GetInstance().GetMoney();
-		Tap("PayEventListItem(Clone)/RewardButton#2");
+		// The claimed tier takes no tap: the one shown is the second's.
+		Assert.Null(Program.Find("RewardButton/GetButton#2"));
+		Tap("RewardButton/GetButton");
 		StepUntil(() => PlayerInfo.GetInstance().GetMoney() == money + 8, 5, "the tier's reward");
 		Assert.Contains("\"eventId\":2,\"id\":2", run_.Requests(23003).Single());
 		Assert.Equal(got, Text(tiers[1].buttonLabel));
+		Assert.Null(Program.Find("RewardButton/GetButton"));
 		Tap("PayEventPanel(Clone)/CloseButton");
 		StepUntil(() => Find<PayEventController>("PayEventPanel(Clone)") == null, 5, "the event's page closed");
 

@@ -412,6 +412,8 @@ public class ForgeJobsTests : IDisposable
 		Assert.True(logo.lockObj.activeSelf);
 		// The "no emblem" cell comes first.
 		Tap("container/preLogoItem(Clone)#2");
+		StepFor(0.2);
+		Assert.Contains("Html/Label = dialog_product_buy_confirm", Program.Read("SailLogoItemBuyPanel(Clone)"));
 		Tap("SailLogoItemBuyPanel(Clone)/CloseButton");
 		StepUntil(() => GameObject.Find("SailLogoItemBuyPanel(Clone)") == null, 5, "the logo's price closed");
 		Tap("container/preLogoItem(Clone)#2");
@@ -433,21 +435,24 @@ public class ForgeJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// W4 (cloth): the dock's cloth tab offers cloth 1, not owned; its price is shown and closed; it is
-	// bought (23601, the price taken off the diamonds), worn (23602) and taken off again (23603, cloth 0).
+	// W4 (cloth): the dock's cloth tab offers cloth 1, not owned, at its price; its purchase shows the price and
+	// is closed; it is bought (23601, the price taken off the diamonds), worn (23602) and taken off again (23603,
+	// cloth 0).
 	[Fact]
 	public void AShipClothIsBoughtWornAndTakenOff()
 	{
 		run_.Reply(23601, "{\"sc\":0,\"currencyType\":2,\"costCurrency\":30}");
 		run_.Reply(23602, "{\"sc\":0}");
 		run_.Reply(23603, "{\"sc\":0}");
-		OpenDock("ClothTab", Config("GameConfigWarShipLevel", Level(101, 1, 0, ",\"knapsack\":\"[]\"")) + ","
+		OpenDock("ClothTab", HTML_TEXTS + "," + Config("GameConfigWarShipLevel", Level(101, 1, 0, ",\"knapsack\":\"[]\"")) + ","
 			+ Config("GameConfigShipCloth", "{\"id\":1,\"order\":1,\"currencyType\":2,\"currency\":30}"), "{\"id\":101}],\"money\":100");
 		WarshipClothPanel cloth = Find<WarshipClothPanel>("WarshipClothTab(Clone)");
 		Assert.Equal(LanguageManager.GetInstance().GetText("cloth_1_name"), cloth.nameTxt.text);
-		Assert.True(cloth.buyHtml.activeSelf);
+		Assert.Contains("BuyHtml/Label = [ffcc00]30[-]", Program.Read("WarshipClothTab(Clone)"));
 
 		Tap("ClothButton");
+		StepFor(0.2);
+		Assert.Contains("[ffcc00]30[-]?", Program.Read("ClothBuyPanel(Clone)/Html"));
 		Tap("ClothBuyPanel(Clone)/CloseButton");
 		StepUntil(() => GameObject.Find("ClothBuyPanel(Clone)") == null, 5, "the cloth's price closed");
 		Tap("ClothButton");

@@ -320,6 +320,11 @@ public sealed class GameRun : IDisposable
         return "{\"configId\":\"" + id + "\",\"configVersion\":1,\"configMD5\":\"" + id + "-1\",\"configContent\":{\"root\":" + root + "}}";
     }
 
+    // The language table as the config sync gives it (Language_en), with the texts that the code writes as HTML: a
+    // price in colour, a currency's icon.
+    public static readonly string HTML_TEXTS = Config("Language_en", "{\"dialog_product_buy_confirm_outline\":\"Buy {2} for <img src={0}> <font color=#ffcc00>{1}</font>?\","
+        + "\"warship_buy_html\":\"<font color=#ffcc00>{0}</font> <img src={1}>\",\"dialog_sailor_token_switch_consume_coin_notify\":\"Costs <font color=#ffcc00>{0}</font> coins\"}");
+
     // The panel made from that prefab, once it is there.
     public static T Panel<T>(string prefab) where T : Component
     {

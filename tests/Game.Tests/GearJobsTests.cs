@@ -78,14 +78,14 @@ public class GearJobsTests : IDisposable
 
 	// U1, U2: the profile shows the player and opens their battle statistics; the rename is cancelled,
 	// then a rename card renames them (20012 with the card), and an owned avatar is chosen (21704): the
-	// profile and the ship's corner show both. A priced avatar, left once, is bought (21703); one above
-	// the player's level shows what it needs, and is left; the avatars are closed. The profile opens
-	// the nobility (closed) and the VIP panel.
+	// profile and the ship's corner show both. A priced avatar, its price read, left once, is bought (21703);
+	// one with all five needs (level, VIP, story, price, its sailor) shows them, and is left; the avatars are
+	// closed. The profile opens the nobility (closed) and the VIP panel.
 	[Fact]
 	public void TheProfileShowsThePlayerWhoRenamesAndChangesTheAvatar()
 	{
-		run_.ReplyConfigs(SUIT, Config("GameConfigPlayerIcon", "{\"id\":1,\"order\":1},{\"id\":2,\"order\":2},"
-			+ "{\"id\":3,\"order\":3,\"currencyType\":2,\"currency\":20},{\"id\":4,\"order\":4,\"level\":5}"));
+		run_.ReplyConfigs(SUIT, HTML_TEXTS, Config("GameConfigPlayerIcon", "{\"id\":1,\"order\":1},{\"id\":2,\"order\":2},"
+			+ "{\"id\":3,\"order\":3,\"currencyType\":2,\"currency\":20},{\"id\":4,\"order\":4,\"level\":5,\"vipLevel\":1,\"storyId\":101,\"currencyType\":2,\"currency\":50,\"needSailor\":1}"));
 		Profile(",\"level\":1,\"money\":30,\"icon\":1,\"icons\":[1,2],\"knapsacks\":[{\"type\":10,\"num\":1}]");
 		run_.Reply(20012, "{\"sc\":0,\"costInfo\":[{\"type\":10,\"num\":1}]}");
 		run_.Reply(21704, "{\"sc\":0,\"icon\":2,\"icons\":[1,2]}");
@@ -128,6 +128,8 @@ public class GearJobsTests : IDisposable
 		IconSelectItemController priced = GameObject.Find("3 3").GetComponent<IconSelectItemController>();
 		Assert.True(priced.lockObj_.activeSelf);
 		Tap("3 3");
+		StepFor(0.2);
+		Assert.Contains("Html/Label = Buy dialog_icon_name for      [ffcc00]20[-]?", Program.Read("IconBuyPanel(Clone)"));
 		Tap("IconBuyPanel(Clone)/CloseButton");
 		StepUntil(() => Find<IconBuyPanel>("IconBuyPanel(Clone)") == null, 5, "the purchase left");
 		Tap("3 3");
@@ -139,8 +141,9 @@ public class GearJobsTests : IDisposable
 		Assert.False(priced.lockObj_.activeSelf);
 		Tap("4 4");
 		IconDetailPanel detail = Panel<IconDetailPanel>("IconDetailPanel");
-		Assert.Equal(string.Format(LanguageManager.GetInstance().GetText("dialog_require_level"), 5), detail.requireLabels1_[0].text);
-		Assert.True(detail.requireLabelsObj_.activeSelf);
+		Assert.Equal(string.Format(LanguageManager.GetInstance().GetText("dialog_require_level"), 5), detail.requireLabels3_[0].text);
+		Assert.Equal(LanguageManager.GetInstance().GetText("dialog_icon_need_sailor"), detail.requireLabels3_[4].text);
+		Assert.True(detail.requireLabels3Obj_.activeSelf);
 		Tap("IconDetailPanel(Clone)");
 		StepUntil(() => detail == null, 5, "the avatar's needs left");
 		Tap("IconSelectPanel(Clone)/CloseButton");
@@ -256,7 +259,8 @@ public class GearJobsTests : IDisposable
 	// A1: the smithy's reinforce tab lists the pieces; the second is chosen and shows its next level's
 	// cost; reinforcing it with a reinforce stone (22400 with the piece and the card) raises it and takes
 	// the coins and the stone. On the step tab, the second piece's next step is raised with a step stone
-	// (22401 with the card). The bag's armament list opens from the page, which is then closed.
+	// (22401 with the card). The bag's armament list, its reinforce and step stones, opens from the page, which is
+	// then closed.
 	[Fact]
 	public void ReinforcingAPieceRaisesItsLevelForCoinsAndAStepForParts()
 	{
@@ -301,7 +305,12 @@ public class GearJobsTests : IDisposable
 		Assert.Equal("+1", Text(step.levelTrans));
 
 		Tap("KnapsackButton");
-		Panel<KnapsackDetailController>("KnapsackDetailPanel");
+		KnapsackDetailController bag = Panel<KnapsackDetailController>("KnapsackDetailPanel");
+		StepFor(0.5);
+		string[] stones = Array.ConvertAll(bag.uiTable.GetComponentsInChildren<KnapsackListItemController>(), row => Text(row.nameLabelTrans));
+		Assert.Equal(8, stones.Length);
+		Assert.Contains(KnapsackManager.GetInstance().GetItemName(KnapsackType.ArmamentReinforceStone1), stones);
+		Assert.Contains(KnapsackManager.GetInstance().GetItemName(KnapsackType.StepStone5), stones);
 		Tap("ArmamentTabPanel(Clone)/CloseButton");
 		StepUntil(() => Find<ArmamentTabController>("ArmamentTabPanel(Clone)") == null, 5, "the smithy closed");
 		run_.AssertCleanLog();
@@ -522,12 +531,12 @@ public class GearJobsTests : IDisposable
 	}
 
 	// W1: the dock (open with a warship owned) shows the suit sailed as equipped; the next one in
-	// the carousel is put on (21702); after warship 101, warship 102, not owned, has its price shown and
+	// the carousel is put on (21702); after warship 101, warship 102, not owned, has its price read, shown and
 	// closed, then is bought (21701, the price taken off the diamonds).
 	[Fact]
 	public void TheDockPutsOnAnotherSuit()
 	{
-		run_.ReplyConfigs(CABINS, Config("GameConfigWarShip", "{\"id\":101,\"order\":1},{\"id\":102,\"order\":2,\"currencyType\":2,\"currency\":30}"),
+		run_.ReplyConfigs(CABINS, HTML_TEXTS, Config("GameConfigWarShip", "{\"id\":101,\"order\":1},{\"id\":102,\"order\":2,\"currencyType\":2,\"currency\":30}"),
 			Config("GameConfigWarShipLevel", "{\"id\":101,\"level\":1,\"step\":0,\"knapsack\":\"[]\"},{\"id\":102,\"level\":1,\"step\":0,\"knapsack\":\"[]\"}"));
 		Profile(",\"money\":100,\"suit\":1,\"suits\":[{\"id\":1},{\"id\":2},{\"id\":101}]", Cabin(2005));
 		run_.Reply(21702, "{\"sc\":0}");
@@ -553,7 +562,10 @@ public class GearJobsTests : IDisposable
 		StepFor(1);
 		Tap("NextShipButton");
 		StepFor(1);
+		Assert.Contains("BuyHtml/Label = [ffcc00]30[-]", Program.Read("WarShipTab(Clone)"));
 		Tap("BuyOrUseButton");
+		StepFor(0.2);
+		Assert.Contains("[ffcc00]30[-]?", Program.Read("SuitBuyPanel(Clone)/Html"));
 		Tap("SuitBuyPanel(Clone)/CloseButton");
 		StepUntil(() => Find<SuitBuyPanel>("SuitBuyPanel(Clone)") == null, 5, "the price closed");
 		Tap("BuyOrUseButton");

@@ -494,8 +494,8 @@ public class LeisureJobsTests : IDisposable
     }
 
     // M2: on the maze cabin page's adventure tab (31003: runs left, the log), the sailors' list of slot 1
-    // is closed unchosen, then the second of two sailors is sent out from it (31000): the slot shows him
-    // away, and a run is spent; the page is closed.
+    // is closed unchosen, then the second of two sailors is sent out from it, its cost read and confirmed (31000):
+    // the slot shows him away, and a run is spent; the page is closed.
     [Fact]
     public void ASailorIsSentOnAnAdventure()
     {
@@ -516,6 +516,9 @@ public class LeisureJobsTests : IDisposable
         Tap("AdventureSailorListItem(Clone)/SendButton#2");
         Assert.Equal(Text("dialog_start_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
         Tap("AdventureButton");
+        Panel<ConfirmDlg>("ConfirmDlg");
+        StepFor(0.2);
+        Assert.Contains("Html/Label = " + Text("dialog_spend_pp_adventure"), Program.Read("ConfirmDlg(Clone)"));
         Tap("ConfirmDlg(Clone)/ConfirmButton");
         StepUntil(() => AdventureManager.GetInstance().GetAvailCount() == 2, 5, "the sailor sent");
         Assert.Contains("\"sailorId\":502,\"riskSlot\":1", Request(31000));

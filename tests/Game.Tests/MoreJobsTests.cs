@@ -264,12 +264,12 @@ public class MoreJobsTests : IDisposable
 
 	// SA6: the club cabin's page, the sailor tokens (Navigator 23000), lists the story sailors whose tokens the player
 	// holds, the most first; the second row's tokens are exchanged (21210 with its id): Morgan joins the crew and his
-	// token shows him owned. Then the first row's tokens are switched for the second of the others (21213): the
-	// switch's animation ends, its tip shows, and the switch panel closes.
+	// token shows him owned, with no invite. Then the first row's tokens are switched for the second of the others
+	// (21213), the switch's cost read: the switch's animation ends, its tip shows, and the switch panel closes.
 	[Fact]
 	public void SailorTokensAreExchangedAndSwitched()
 	{
-		Configs(ConfigsWithCabin(2010, "Club"), SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
+		Configs(ConfigsWithCabin(2010, "Club"), HTML_TEXTS + "," + SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
 			+ "{\"id\":9001,\"sailorName\":\"Morgan\",\"sailorIcon\":7,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":50},"
 			+ "{\"id\":9002,\"sailorName\":\"Hawk\",\"sailorIcon\":8,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":50},"
 			+ "{\"id\":9003,\"sailorName\":\"Anne\",\"sailorIcon\":9,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":50}]}},"
@@ -295,10 +295,15 @@ public class MoreJobsTests : IDisposable
 		SailorTokenItemController owned = tokens.uiGrid.GetComponentsInChildren<SailorTokenItemController>(true).Single(row => row.GetItem().GetID() == 9001);
 		Assert.True(owned.GetItem().HasSailor());
 		Assert.Equal(1, owned.GetItem().GetNum());
+		// Only the rows whose sailor has not joined read "invite".
+		string list = Program.Read("SailorTokenPanel(Clone)/Grid");
+		Assert.Equal(2, list.Split(" = " + LanguageManager.GetInstance().GetText("dialog_button_invite")).Length - 1);
 
 		// Hawk's tokens, for the second of Anne (3) and Morgan (1).
 		Tap("SailorTokenItem(Clone)/SwitchButton");
 		Panel<SailorTokenSwitchController>("SailorTokenSwitchPanel");
+		StepFor(0.2);
+		Assert.Contains("CoinHtml/Label = Costs [ffcc00]0[-] coins", Program.Read("SailorTokenSwitchPanel(Clone)"));
 		Tap("SailorTokenSwitchListItem(Clone)#2");
 		Tap("SwitchTokenButton");
 		string success = LanguageManager.GetInstance().GetText("dialog_sailor_token_switch_success_notify");

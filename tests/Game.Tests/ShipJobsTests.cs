@@ -138,7 +138,7 @@ public class ShipJobsTests : IDisposable
 
 	// The living cabin opens the sailor roster: a row per sailor and a free bunk; the second sailor,
 	// of 4 stars, needs the code shown on the second confirmation: cancelled, he stays; the code
-	// read and typed, he is expelled (21217) and leaves the ship and the list.
+	// read and typed, he is expelled (21217) and leaves the ship, the list and the quarters' count.
 	[Fact]
 	public void TheRosterListsTheSailorsAndExpelsOne()
 	{
@@ -173,6 +173,7 @@ public class ShipJobsTests : IDisposable
 		Assert.Contains("\"id\":503", Assert.Single(run_.Requests(21217)));
 		Assert.Null(PlayerInfo.GetInstance().GetCurShip().GetSailor(503));
 		StepUntil(() => SailorRows().Length == 2, 5, "the roster without him");
+		Assert.StartsWith(LanguageManager.GetInstance().GetText("cabin_living_capacity_intro") + "1/", Text(Find<SailorTabController>("SailorTabPanel(Clone)").capacityTxt));
 		run_.AssertCleanLog();
 	}
 

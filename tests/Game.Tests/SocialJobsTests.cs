@@ -188,13 +188,17 @@ public class SocialJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// On board, the drift bottle's log (22904) names Morgan (8009), who has visited: his ship is visited from it.
+	// On board, the drift bottle's log (22904) reads that Morgan (8009) likes the ship (the text's key, as no
+	// language table is synced): his ship is visited from it.
 	void VisitMorganFromTheLog()
 	{
 		run_.Reply(22904, "{\"sc\":0,\"logs\":[{\"type\":4,\"fName\":\"Morgan\",\"fGpId\":\"8009\",\"createAt\":1399990000}]}");
 		run_.ToShip();
 		Tap("DriftBottle");
 		Tap("LogTab");
+		StepUntil(() => Program.Find("FriendSocialLogItem(Clone)") != null, 5, "the log");
+		StepFor(0.2);
+		Assert.Contains("LogHtml/Label = friend_social_log_like", Program.Read("FriendSocialLogItem(Clone)"));
 		Tap("VisitButton");
 		StepUntil(() => Application.loadedLevelName == "FriendPeep" && Find<FriendPlayerInfoController>("FriendPlayerInfo") != null, 10, "Morgan's ship");
 	}
