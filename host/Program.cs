@@ -6,7 +6,7 @@
 // home button (:background, then :foreground), or FIELD=text, the text typed into the shown field (a UIInput) of that
 // name, or ?NAME, the shown labels of that object printed, or else the object tapped, by its name or its path
 // (Parent/Child, as GameObject.Find takes it; NAME#2 for the second of that name), as NGUI's camera taps it (OnPress,
-// OnClick). Input comes at a player's pace: a line a second after the one before it, and a tap a second after its
+// OnClick); NAME*N taps it N times in a row, as quick fingers do. Input comes at a player's pace: a line a second after the one before it, and a tap a second after its
 // object shows.
 using System;
 using System.Collections.Concurrent;
@@ -214,7 +214,15 @@ public static class Program
         }
         int eq = line.IndexOf('=');
         bool read = line[0] == '?';
-        string name = eq > 0 ? line.Substring(0, eq).Trim() : read ? line.Substring(1).Trim() : line;
+        // NAME*N: the object tapped N times in a row.
+        int star = eq > 0 || read ? -1 : line.LastIndexOf('*');
+        int times;
+        if (star <= 0 || !int.TryParse(line.Substring(star + 1), out times))
+        {
+            star = line.Length;
+            times = 1;
+        }
+        string name = eq > 0 ? line.Substring(0, eq).Trim() : read ? line.Substring(1).Trim() : line.Substring(0, star);
         if (Find(name) == null)
         {
             return false;
@@ -223,7 +231,7 @@ public static class Program
         {
             Console.Write(Read(name));
         }
-        else if (!(eq > 0 ? Type(name, line.Substring(eq + 1)) : Tap(name)))
+        else if (!(eq > 0 ? Type(name, line.Substring(eq + 1)) : Tap(name, times)))
         {
             Console.WriteLine("(nothing answers " + line + ")");
         }
@@ -310,8 +318,8 @@ public static class Program
     }
 
     // A touch on the shown object of that name or path, as NGUI's camera sends it: hit (its collider), pressed (and
-    // selected), released, clicked. False when nothing on the object takes any of it.
-    public static bool Tap(string name)
+    // selected), released, clicked; as many times as given, in a row. False when nothing on the object takes any of it.
+    public static bool Tap(string name, int times = 1)
     {
         GameObject tapped = Find(name);
         if (tapped == null)
@@ -320,10 +328,13 @@ public static class Program
         }
         bool answers = Engine.HasReceiver(tapped, "OnPress") || Engine.HasReceiver(tapped, "OnClick");
         UICamera.lastHit = new RaycastHit { collider = tapped.GetComponent<Collider>() };
-        tapped.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-        UICamera.selectedObject = tapped;
-        tapped.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-        tapped.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        for (int i = 0; i < times; i++)
+        {
+            tapped.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            UICamera.selectedObject = tapped;
+            tapped.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            tapped.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
         return answers;
     }
 

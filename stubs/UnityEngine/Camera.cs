@@ -6,6 +6,7 @@ namespace UnityEngine
         public RenderTexture targetTexture;
         public Color backgroundColor;
         public float orthographicSize = 1f;
+        public float fieldOfView = 60f;
         public int cullingMask = -1;
         public float depth;
 

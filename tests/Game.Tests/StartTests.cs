@@ -41,6 +41,24 @@ public class StartTests : IDisposable
         Assert.True(Engine.QuitRequested);
     }
 
+    // S2's hidden wipe: more than ten taps on the hidden button within three seconds of the first (the console's
+    // RemoveConfigButton*12) remove the synced configs and say so; five taps leave them.
+    [Fact]
+    public void QuickTapsOnTheHiddenButtonWipeTheConfigs()
+    {
+        run_.StartToLoginScreen();
+        HTUtility.SaveJsonConfig("GameConfigCabin", MiniJson.JsonUtility.ToObject("{\"root\":[]}"));
+        Line("RemoveConfigButton*5");
+        StepFor(3.5);
+        Assert.Null(GameObject.Find("WeakTipPanel(Clone)"));
+        Assert.False(HTUtility.LoadJsonConfig("GameConfigCabin").IsNull());
+
+        Line("RemoveConfigButton*12");
+        Assert.Equal("Local game data cleared.", Text(Panel<WeakTipController>("WeakTipPanel").descTrans));
+        Assert.True(HTUtility.LoadJsonConfig("GameConfigCabin").IsNull());
+        run_.AssertCleanLog();
+    }
+
     // Someone without a captain on the server (20004 answers exist 0) creates one.
     [Fact]
     public void ANewPlayerIsTakenToCharacterCreation()
