@@ -6,8 +6,8 @@
 // home button (:background, then :foreground), or FIELD=text, the text typed into the shown field (a UIInput) of that
 // name, or ?NAME, the shown labels of that object printed, or else the object tapped, by its name or its path
 // (Parent/Child, as GameObject.Find takes it; NAME#2 for the second of that name), as NGUI's camera taps it (OnPress,
-// OnClick); NAME*N taps it N times in a row, as quick fingers do. Input comes at a player's pace: a line a second after the one before it, and a tap a second after its
-// object shows.
+// OnClick); NAME*N taps it N times in a row, as quick fingers do. Input comes at a player's pace: a line a second
+// after the one before it, and a tap a second after its object shows.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

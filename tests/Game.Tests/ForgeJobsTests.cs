@@ -167,7 +167,7 @@ public class ForgeJobsTests : IDisposable
 		Tap("EnemyShip");
 		StepUntil(() => Application.loadedLevelName == "OnBattle", 5, "the battle scene");
 		Assert.Equal(1, run_.RequestCount(29002, "\"seaId\":1"));
-		// The ship camera zoomed in before the fight.
+		// The ship camera's zoom before the fight tweened its field of view.
 		Assert.DoesNotContain(run_.LogLines(), line => line.StartsWith("Warning: HOTween"));
 		EndlessSeaPrizeController prize = Panel<EndlessSeaPrizeController>("EndlessSeaPrizePanel");
 		Assert.True(prize.layoutLong.activeSelf);
