@@ -460,7 +460,7 @@ public class AdventureSailorItem : MonoBehaviour
 	
 	private void OnSpeedUpFail (JsonValue jsonData)
 	{
-		
+		SetState();
 	}
 	
 	//请求奖励
