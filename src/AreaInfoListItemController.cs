@@ -92,7 +92,7 @@ public class AreaInfoListItemController : MonoBehaviour
             SetLabelText("arena_info_defend", verbLabel);
         }
 
-        SetLabelText(arenaInfo_.GetEnemyName(), nameLabel);
+        NGUIUtility.SetLabelText(arenaInfo_.GetEnemyName(), nameLabel);
 
         if (timeLabel != null)
         {
