@@ -52,8 +52,8 @@ public class ArenaController : UIRootComponent
     public UILabel TimeKeyLabel;
                     
     /// <summary>
-    /// Seconds until the reward opens; -1 means no countdown is running. Update only ticks it while
-    /// it is positive.
+    /// Server time (s) at which the reward opens; -1 means no countdown is running. Update only
+    /// ticks it while it is positive.
     /// </summary>
     private long rewardTime_ = -1;
     private ArenaRankData prepareToAttack_;
@@ -354,6 +354,10 @@ public class ArenaController : UIRootComponent
     {
         // Needs at least one listed enemy. Null ranks are skipped when building the list, so index
         // 0 is the first non-null entry.
+        if (enemyList_.Count == 0)
+        {
+            return;
+        }
         OnStartBattle(enemyList_[0]);
     }
 
