@@ -103,6 +103,8 @@ public class ArmamentAnim : MonoBehaviour {
                .Prop("color", new Color(1.0f, 1.0f, 1.0f, 0.0f)))
     .Play();
     yield return StartCoroutine(SpeedUpRevert(rotateCurve, curAnimId));
+    if (curAnimId != animId)
+      yield break;
     // Only reached if this run was never superseded, so a cancelled run never clears the flag set
     // by the newer one.
     isAnim_ = false;
@@ -121,6 +123,8 @@ public class ArmamentAnim : MonoBehaviour {
     SetNoProgress();
     SetParticeRate(0.0f);
     yield return StartCoroutine(SpeedUpRevert(failCurve, curAnimId));
+    if (curAnimId != animId)
+      yield break;
     SetProgressesRate(lowProgress);
     SetParticeRate(lowEmissionRate_);
     isAnim_ = false;
