@@ -235,9 +235,10 @@ public class ArtifactBallController : MonoBehaviour
 	{
 		// The lock is released before the wait, so another charge can start while this effect is
 		// still visible.
+		GameObject fumoObj = affectObj_;
 		isAnim_ = false;
 		yield return new WaitForSeconds(1f);
-		Destroy(affectObj_);
+		Destroy(fumoObj);
 	}
 	
 	private IEnumerator DestrotUpGradeAffect()
