@@ -222,8 +222,8 @@ public class ArtifactManager
 	}
 	
 	/// <summary>
-	/// Every prerequisite must be owned and at its required level, and all seven of its level-10
-	/// orbs must reach the exp of the row for its current level. After that come the ship level for
+	/// Every prerequisite must be owned and at its required level, and all seven of its orbs at its
+	/// current level must reach the exp of the row for that level. After that come the ship level for
 	/// id 10 and the player level, VIP, nobility and story checks.
 	/// </summary>
 	public bool IsUnLock(int id,int ballId)
@@ -240,7 +240,7 @@ public class ArtifactManager
 				ArtifactInfo info = artifactInfoCache_[ka.type];
 				ArtifactLevelConfig lconfig = GetArtifactLevelConfig(info,ballId);
 				for(int i = 1; i < 8 ;i++){
-					if(info.GetExpByBallId(i, ARTIFACT_LEVEL_FULL) < lconfig.GetExp()) {
+					if(info.GetExpByBallId(i, info.GetLevel()) < lconfig.GetExp()) {
 						return false;
 					}
 				}
