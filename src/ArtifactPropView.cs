@@ -219,9 +219,12 @@ public class ArtifactPropView : MonoBehaviour
 			txt = string.Format(txt,
 				LanguageManager.GetInstance().GetText(GlobalConfig.GetArtifactName(olc.GetId())),olc.GetLevel().ToString());
 			nameLevelTxt.text = txt;
-			// The color is indexed by level, so the palette needs an entry for every level up to
-			// the max.
-			nameLevelTxt.color = ColorsFactory.GetInstance().sailorQualityColors[olc.GetLevel()];
+			// The color is indexed by the quality of the level, as in Refresh.
+			foreach(ArtifactInfo artInfo in ArtifactManager.GetInstance().GetAllArtifactInfo()) {
+				if(artInfo.GetId() == olc.GetId()) {
+					nameLevelTxt.color = ColorsFactory.GetInstance().sailorQualityColors[artInfo.GetColor(olc.GetLevel())];
+				}
+			}
 		}
 	}
 	
