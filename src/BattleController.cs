@@ -207,6 +207,7 @@ public class BattleController : MonoBehaviour
     void OnDestroy()
     {
         EventNotificationCenter.GetInstance().RemoveListener<int, BattleUnitParams>("DeathEvent", OnDeathEventHandler);
+        EventNotificationCenter.GetInstance().RemoveListener<int, int>("ReachEvent", OnReachEventHandler);
     }
 
     void Wait()
