@@ -233,7 +233,7 @@ public class BattleInfoPerformer : MonoBehaviour, BattlePerformer
             {
                 uiGrids[1].Reposition();
             }
-            else if (iconsJson.GetLength() > (lines[0] + lines[1] + lines[2]))
+            else if (iconsJson.GetLength() > (lines[0] + lines[1]))
             {
                 uiGrids[2].Reposition();
             }
