@@ -18,12 +18,13 @@ public class BattleNo1BannerTex : MonoBehaviour
     public UILabel lbOccupy;
     public GameObject kingViewObj;
 	/// <summary>
-	/// Hides the society part and turns the camera on. After 0.3 s it is turned off again, so the
-	/// rendered image stays.
+	/// Shows the arena part, hides the society part and turns the camera on. After 0.3 s it is
+	/// turned off again, so the rendered image stays.
 	/// </summary>
 	public void Shot(int icon,string nameStr, int nobility){
 
         societyObj.gameObject.SetActive(false);
+        arenaObj.gameObject.SetActive(true);
         camera_.enabled = true;
         CSNameIconHelper nameIcon = new CSNameIconHelper();
         nameIcon.SetName(nameStr, nobility, nameTxt_.transform, false);
@@ -35,6 +36,7 @@ public class BattleNo1BannerTex : MonoBehaviour
     public void ShotForSociety(string name,int id,bool isKing) 
     {
         arenaObj.gameObject.SetActive(false);
+        societyObj.gameObject.SetActive(true);
         camera_.enabled = true;
 
         SailPartType sailPartType = SailFactory.GetInstance().GetBadgePart(id);
