@@ -117,7 +117,7 @@ public class BattleParams {
 	}
 
 	public bool IsBoss(){
-		return string.IsNullOrEmpty(bossId_);
+		return !string.IsNullOrEmpty(bossId_);
 	}
 	
 	public void SetBoss(string bossId){
