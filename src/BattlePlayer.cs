@@ -316,7 +316,7 @@ public class BattlePlayer : UIComponent {
 			ReplayShipImpl(infoPerformer, battleEvent);
 
 			// wait until event performer is free.
-			while (!shipPerformer.IsPerformFinish()) {
+			while (shipPerformer != null && !shipPerformer.IsPerformFinish()) {
 				yield return new WaitForSeconds(WAIT_TIME);
 			}
 			if (infoPerformer != null) {
