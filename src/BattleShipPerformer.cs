@@ -413,6 +413,7 @@ public class BattleShipPerformer : MonoBehaviour, BattlePerformer
         Vector3 localPos = shipDieObj.transform.localPosition;
 
         localPos.x = shipTrans.localPosition.x;
+        shipDieObj.transform.localPosition = localPos;
     }
 
     public void MountBuff(BattleEvent battleEvent)
