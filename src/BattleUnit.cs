@@ -114,15 +114,20 @@ public class BattleUnit : MonoBehaviour
 
         Play(idleAnim);
 
-        // isInit is false on every new component, so each unit adds one event at 0.5 s to its
-        // attack clip. That event fires on every loop of the clip.
+        // isInit is false on every new component, but the event at 0.5 s is added to the shared
+        // attack clip only once. That event fires on every loop of the clip.
         if (!this.isInit)
         {
             Debug.Log("add frame " + Time.time);
             AnimationEvent evt = new AnimationEvent();
             evt.functionName = "OnAttackTrigerEventHandler";
             evt.time = 0.5f;
-            anim[attackAnim].clip.AddEvent(evt);
+            bool hasEvt = false;
+            foreach (AnimationEvent e in anim[attackAnim].clip.events)
+            {
+                if (e.functionName == evt.functionName) hasEvt = true;
+            }
+            if (!hasEvt) anim[attackAnim].clip.AddEvent(evt);
             this.isInit = true;
         }
         // Subscribing in Awake lets units created by AddComponent receive the controller's first
@@ -233,6 +238,18 @@ public class BattleUnit : MonoBehaviour
         EventNotificationCenter.GetInstance().RemoveListener<int, int, float>("ColumMoveEvent", OnMoveEventHandler);
         EventNotificationCenter.GetInstance().RemoveListener<int, BattleUnitParams>("DeathEvent", OnDeathEventHandler);
         StartCoroutine(DeathHandler());
+    }
+
+    void OnDestroy()
+    {
+        // A dead unit already removed its listeners in MyDeathEventHandler.
+        if (hp > 0)
+        {
+            EventNotificationCenter.GetInstance().RemoveListener<int, int>("AttackEvent", OnAttackEventHandler);
+            EventNotificationCenter.GetInstance().RemoveListener<int, int, int>("DamageEvent", OnDamageEventHandler);
+            EventNotificationCenter.GetInstance().RemoveListener<int, int, float>("ColumMoveEvent", OnMoveEventHandler);
+            EventNotificationCenter.GetInstance().RemoveListener<int, BattleUnitParams>("DeathEvent", OnDeathEventHandler);
+        }
     }
 
     /// <summary>
