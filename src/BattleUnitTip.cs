@@ -46,9 +46,8 @@ public class BattleUnitTip : MonoBehaviour
         {
             transform.Translate(transform.worldToLocalMatrix * (Vector4)transform.up * moveSpeed * Time.deltaTime);
             yield return 0;
-            // Alpha follows total game time, not the popup's age; for example, at Time.time 25 it
-            // is 0.5, and from 50 onward it is 0.
-            label.alpha = Mathf.Lerp(1f, 0f, Time.time * 0.02f);
+            // Alpha follows the popup's age, fading from 1 to 0 over time seconds.
+            label.alpha = Mathf.Lerp(1f, 0f, (Time.time - curTime) / time);
         }
         Destroy(gameObject);
     }
