@@ -165,7 +165,7 @@ public class BudoMyGamePanel : MonoBehaviour
     public void OnRequest()
     {
         // Only one history request is in flight at a time; the flag is reset only by
-        // RefreshRequest, so later NextFrame events do not resend.
+        // RefreshRequest or a failed request, so later NextFrame events do not resend.
         if (IsRequest_)
         {
             Debug.Log("OnRequested");
@@ -209,6 +209,7 @@ public class BudoMyGamePanel : MonoBehaviour
 
     public void OnRequestFail(MiniJson.JsonValue json)
     {
+        IsRequest_ = false;
     }
     #endregion
 
