@@ -37,7 +37,14 @@ public class CFX_AutoDestructShuriken : MonoBehaviour
 			}
 			else if(timeLife > 0 && Time.time - startTime_ > timeLife)
 			{
-				Destroy(gameObject);
+				if(OnlyDeactivate)
+				{ 
+					gameObject.SetActive(false);
+				}
+				else 
+				{
+					Destroy(gameObject);
+				}
 				break;
 			}
 		}
