@@ -180,9 +180,9 @@ public class CabinManager : MonoBehaviour
 		
 		if (type == CabinType.business)
 		{
-			// Walks from the second-to-last slot backward to the first open cabin; column 0 is
-			// never checked, and nothing open found leaves null.
-			for (int i=1; i<PlayerInfo.GetInstance().GetCurShip().GetLimitCabinNumber(1); i++)
+			// Walks from the last slot backward to the first open cabin, down to column 0;
+			// nothing open found leaves null.
+			for (int i=1; i<=PlayerInfo.GetInstance().GetCurShip().GetLimitCabinNumber(1); i++)
 			{
 				cabin = GetCabin(GlobalConfig.GetCabinIndex(1, PlayerInfo.GetInstance().GetCurShip().GetLimitCabinNumber(1) - i));
 				
@@ -195,7 +195,7 @@ public class CabinManager : MonoBehaviour
 		}
 		if (type == CabinType.military)
 		{
-			for (int i=1; i<PlayerInfo.GetInstance().GetCurShip().GetLimitCabinNumber(2); i++)
+			for (int i=1; i<=PlayerInfo.GetInstance().GetCurShip().GetLimitCabinNumber(2); i++)
 			{
 				cabin = GetCabin(GlobalConfig.GetCabinIndex(2, PlayerInfo.GetInstance().GetCurShip().GetLimitCabinNumber(2) - i));
 				
