@@ -66,11 +66,16 @@ public class EasierInput : MonoBehaviour
 		{
 			touch_ = null;
 		}
+		else
+		{
+			return;
+		}
         
 		if(selectObject_ != null)
         {
 		    selectObject_.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
             selectObject_.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            selectObject_ = null;
 		}	
     }
 	
