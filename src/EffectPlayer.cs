@@ -55,6 +55,10 @@ public class EffectPlayer : MonoBehaviour
 		
 		foreach(SkillAction act in actionSub)
 		{
+			if( act == action )
+			{
+				continue;
+			}
 			act.StartPlay( this, castShip, targetShip);
 		}
 
