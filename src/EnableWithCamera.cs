@@ -15,8 +15,14 @@ public class EnableWithCamera : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        // Uses Camera.current every frame, not the camera cached in Start.
-        float distance = Vector3.Distance(transform.position, Camera.current.transform.position);
+        // Uses Camera.current when a camera is rendering, else the main camera, every frame; not
+        // the camera cached in Start.
+        Camera cam = Camera.current != null ? Camera.current : Camera.main;
+        if (cam == null)
+        {
+            return;
+        }
+        float distance = Vector3.Distance(transform.position, cam.transform.position);
         bool isRender = true;
         // Visible only when the distance is more than near and at most far; at exactly near it is
         // hidden.

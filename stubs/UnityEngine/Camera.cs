@@ -26,6 +26,23 @@ namespace UnityEngine
             }
         }
 
+        // The first enabled camera on an active object tagged MainCamera; null if none.
+        public static Camera main
+        {
+            get
+            {
+                foreach (GameObject go in Engine.objects_)
+                {
+                    Camera c = go.activeInHierarchy && go.CompareTag("MainCamera") ? go.Find(typeof(Camera)) as Camera : null;
+                    if (c != null && c.enabled)
+                    {
+                        return c;
+                    }
+                }
+                return null;
+            }
+        }
+
         public int pixelWidth
         {
             get { return Screen.width; }
