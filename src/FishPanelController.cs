@@ -88,6 +88,11 @@ public class FishPanelController : UIComponent
 	/// </summary>
 	public void OnPress(bool isDown)
 	{
+		if(!isDown)
+		{
+			return;
+		}
+		
 		float cannonCd = FishManager.GetInstance().GetFishCannonConfig().cannonCD_;
 		
 		FishInfo fishInfo = FishManager.GetInstance().GetFishInfo();
