@@ -211,7 +211,7 @@ public class FriendManager : RootManager {
             // merge table is reset and the reference becomes this log's time. For example, with
             // curTime 1000, a log at 850 starts a new run and curTime becomes 850; a following log
             // at 800 then stays in that run.
-            if (curTime - msgInfo.GetCreateAt() > 100) {
+            if (Math.Abs(curTime - msgInfo.GetCreateAt()) > 100) {
                 //when long time, clear
                 lopDic.Clear();
                 curTime = msgInfo.GetCreateAt();
