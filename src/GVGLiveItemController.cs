@@ -419,6 +419,9 @@ public class GVGLiveItemController : MonoBehaviour {
 	}
 	//刷新 新增方法
 	private bool IsEnoughCoin(MiniJson.JsonValue json) {
+		if (json == null || json.IsNull ()) {
+			return true;
+		}
 		for (int i = 0; i < json.GetLength(); i++) {
 			if (json.Get (i).Get ("type").GetInt () == 100001) {
 				int num = json.Get (i).Get ("num").GetInt ();
@@ -431,6 +434,9 @@ public class GVGLiveItemController : MonoBehaviour {
 	}
 	//刷新 新增方法
 	private bool IsEnoughPirateCoin(MiniJson.JsonValue json) {
+		if (json == null || json.IsNull ()) {
+			return true;
+		}
 		for (int i = 0; i < json.GetLength(); i++) {
 			if (json.Get (i).Get ("type").GetInt () == 100016) {
 				int num = json.Get (i).Get ("num").GetInt ();
