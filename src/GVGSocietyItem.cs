@@ -36,8 +36,8 @@ public class GVGSocietyItem : MonoBehaviour
 	public GameObject[] slotObjs = new GameObject[MAX_SLOT]; 
 
 	/// <summary>
-	/// This index is never reset, so reusing the item across updates keeps advancing it until the
-	/// slots are full.
+	/// This index is reset, and the slots emptied, each time the rewards are filled, so reusing the
+	/// item across updates starts again from the first slot.
 	/// </summary>
 	int currentSloatIndex_ = 0;
 
@@ -98,6 +98,11 @@ public class GVGSocietyItem : MonoBehaviour
         if (GVGManager.GetInstance().GetCurrentSession() == cup_ && GVGManager.GetInstance().GetJoinStatus())
         {
             reward_ = logInfo_.Rewards;
+            currentSloatIndex_ = 0;
+            foreach (GameObject slotObj in slotObjs)
+            {
+                HTUtility.ClearChildren(slotObj);
+            }
 
             if (reward_.HasExtraItems())
             {
