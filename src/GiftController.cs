@@ -39,8 +39,7 @@ public class GiftController : UIRootComponent
 
 		// Init assumes at least one bag gift; a null gift makes RefreshUI throw.
 		currentGift_ = GiftManager.GetInstance().GetTopBagGift();
-		// A server refresh only swaps the current gift; the shown rows stay until RefreshUI runs
-		// again.
+		// A server refresh shows the new top bag gift, or closes the panel when none remain.
 		EventNotificationCenter.GetInstance().AddListener(GiftManager.REFRESH_EVENT, RefreshData);
 		RefreshUI();
 	}
@@ -129,11 +128,22 @@ public class GiftController : UIRootComponent
 	
 	private void RefreshData()
 	{
+		if (!GiftManager.GetInstance().HasBagGift())
+		{
+			OnClose();
+			return;
+		}
 		currentGift_ = GiftManager.GetInstance().GetTopBagGift();
+		RefreshUI();
 	}
 	
 	public void OnClose()
 	{
 		End();
+	}
+
+	void OnDestroy()
+	{
+		EventNotificationCenter.GetInstance().RemoveListener(GiftManager.REFRESH_EVENT, RefreshData);
 	}
 }
