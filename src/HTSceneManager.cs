@@ -280,7 +280,7 @@ public class HTSceneManager : MonoBehaviour
 		var battleParams = new BattleParams((BattleSourceType)sourceType, json);
 		battleParams.isRevert_ = isRevert;
 		battleParams.isWin_ = isWin;
-		battleParams.isVideo_ = true;
+		battleParams.isVideo_ = isVideo;
 		
 		var scene = BattlePlayerScene.Create(battleParams);
 		
