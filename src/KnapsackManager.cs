@@ -481,7 +481,7 @@ public class KnapsackManager : MonoBehaviour {
             KnapsackItem curItem = Get(newItem.GetItemType());
             if(curItem != null)
             {
-                curItem.SetNum(newItem.GetNum());
+                curItem.AddNum(newItem.GetNum());
             }
             else
             {
