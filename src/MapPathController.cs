@@ -16,6 +16,7 @@ public class MapPathController : MonoBehaviour {
 	public float animTime_;
 	
 	private bool isAnimating = false;
+	private float cutoffRemainder_ = 0f;
 
 	public void Start (){
 		cutoffWidget_ = gameObject.GetComponent<UIWidget>();
@@ -36,6 +37,7 @@ public class MapPathController : MonoBehaviour {
 		NGUIUtility.SetAtlas(animAtlas, transform, sprite.spriteName, true);
 		
 		isAnimating = true;
+		cutoffRemainder_ = 0f;
 		SetAlphaCutOff(startCutoff_);
 	}
 	
@@ -77,9 +79,12 @@ public class MapPathController : MonoBehaviour {
 		{
 			return;
 		}
-		// The per-frame step is truncated to an int. If the speed times deltaTime is below 1,
-		// cutoffAlpha_ never moves and the animation never ends.
-		cutoffAlpha_ += (int)((overCutoff_ - startCutoff_) / animTime_  * Time.deltaTime);	
+		// The per-frame step is accumulated as a float and only its whole part is applied,
+		// so small steps still add up over frames.
+		cutoffRemainder_ += (overCutoff_ - startCutoff_) / animTime_  * Time.deltaTime;
+		int step = (int)cutoffRemainder_;
+		cutoffRemainder_ -= step;
+		cutoffAlpha_ += step;	
 		int min = Mathf.Min(startCutoff_,overCutoff_);
 		int max = Mathf.Max(startCutoff_, overCutoff_);
 		// The clamp works in either direction, so overCutoff_ may be smaller than startCutoff_.
