@@ -141,7 +141,7 @@ public class MazeConfig
 	public MazeConfig Clone()
 	{
 		// Deep copy: rewards and the grid are copied so changing the clone leaves the loaded
-		// config untouched; start and end positions are not copied.
+		// config untouched; start and end positions are copied as well.
 		MazeConfig config = new MazeConfig();
 		config.id = id;
 		config.addCoin = addCoin;
@@ -155,6 +155,8 @@ public class MazeConfig
 		}
 		config.row = this.row;
 		config.column = this.column;
+		config.startPos = this.startPos;
+		config.endPos = this.endPos;
 		config.datas = new int[row, column];
 		for(int i = 0; i < row; i ++)
 		{
