@@ -24,6 +24,7 @@ public class MazeMapBuilder
 	        for (int j = 0; j < datas.GetLength(1); j++)
 	        {
 	            offset.x = j * SIZE;
+	            tmpObj = null;
 	            if (datas[i, j] == (int)CellPasss.Wall)
 	            {
 	                tmpObj = BuildPrefab(mazePrefabs.preWall, parent, offset);
