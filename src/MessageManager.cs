@@ -188,6 +188,7 @@ public class MessageManager : MonoBehaviour {
 
 	public void ShowDialogMsg() {
 		if(!isDisplay_) {
+			isDialogWorking_ = false;
 			return;
 		}
 		// The one-shot callback fires only once the dialog queue drains, then is cleared.
