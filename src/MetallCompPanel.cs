@@ -255,6 +255,7 @@ public class MetallCompPanel : MonoBehaviour
         if (targetItem == null)
         {
             Debug.Log("MetallCompPanel          --------有相应的配方，但是没有相应的物品");
+            targetItemCopyData_ = null;
             // At this point curItem_ has already switched, but config_ and the centre item keep
             // their previous values.
             return;
@@ -309,6 +310,11 @@ public class MetallCompPanel : MonoBehaviour
         if (IsLock())
         {
             WeakTipController.Create(LanguageManager.GetInstance().GetText(LanguageMetallKey.metall_no_target_recipe.ToString()));
+            return;
+        }
+
+        if (targetItemCopyData_ == null)
+        {
             return;
         }
 
