@@ -37,6 +37,7 @@ public class PayActivityController : MonoBehaviour {
     private long gvgTime_ = -1;
     private bool isOver_ = false;   
     private int requestTimes_ = 0;      //请求时间次数。
+    private bool isRequesting_ = false;
 
     private TabItemController root_;
 
@@ -71,7 +72,9 @@ public class PayActivityController : MonoBehaviour {
             Transform tableChild = uiTable.transform;
             for (int i = 0; i < tableChild.childCount; i++) {
                 Transform childObj = tableChild.GetChild(i);
-                Destroy(childObj.gameObject);
+                if (childObj.gameObject != lbDiscount.gameObject) {
+                    Destroy(childObj.gameObject);
+                }
             }
         }
 
@@ -287,7 +290,8 @@ public class PayActivityController : MonoBehaviour {
                 // Once the countdown passes zero the status is asked for again, at most three
                 // times per controller, so a server that has not yet advanced the phase is not
                 // polled every frame.
-                if (requestTimes_ < 3) {
+                if (requestTimes_ < 3 && !isRequesting_) {
+                    isRequesting_ = true;
                     UpdateGVGStatus();
                     requestTimes_++;
 
@@ -300,14 +304,19 @@ public class PayActivityController : MonoBehaviour {
     }
 
     private void UpdateGVGStatus() {
-        SocketNetCommand msg = new SocketNetCommand(this, 25009, OnUpdateStatusSuccess);
+        SocketNetCommand msg = new SocketNetCommand(this, 25009, OnUpdateStatusSuccess, OnUpdateStatusFail);
         SocketManager.GetInstance().Send(msg);
     }
 
     private void OnUpdateStatusSuccess(MiniJson.JsonValue jsonData) {
+        isRequesting_ = false;
         SetGVGStatus(jsonData);
         isOver_ = true;
 
+    }
+
+    private void OnUpdateStatusFail(MiniJson.JsonValue jsonData) {
+        isRequesting_ = false;
     }
 
     private void SetGVGStatus(MiniJson.JsonValue jsonData) {
