@@ -97,10 +97,10 @@ public class PayEvent {
     public string GetName() {
         string conditionValue;
 
-        // A nonzero subtype uses a fixed title key; the format uses {0} twice, so the subtype
-        // argument is never used.
+        // A nonzero subtype uses a fixed title key built from the activity id and the
+        // subtype.
         if (subType_ != 0) {//首充双倍类似的特殊处理
-            return LanguageManager.GetInstance().GetText(string.Format("dialog_pay_evnet_littletitle_{0}_{0}", cell_.GetPayActivityId(), GetEventSubType()));
+            return LanguageManager.GetInstance().GetText(string.Format("dialog_pay_evnet_littletitle_{0}_{1}", cell_.GetPayActivityId(), GetEventSubType()));
         }
 
         //活动金额
