@@ -414,6 +414,8 @@ public class PetManager : MonoBehaviour
     private void OnPullFreePetInfoFail(MiniJson.JsonValue jsonData)
     {
         Debug.Log("2.4 OnPullFreePetInfoFail");
+
+        curFreePetID = string.Empty;
     }
 
     /// <summary>
