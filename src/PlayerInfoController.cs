@@ -204,10 +204,10 @@ public class PlayerInfoController : MonoBehaviour
 		{
 			long leftTime = PlayerInfo.GetInstance().GetShiledTime() - GameManager.GetInstance().GetCurrentTime();
 			
-			// Only Hours and Minutes are shown, so days drop out: 90061 seconds left (1d 1h 1m 1s)
-			// reads "01:01".
+			// Total hours and minutes are shown, so days fold into hours: 90061 seconds left
+			// (1d 1h 1m 1s) reads "25:01".
 			System.TimeSpan sptime = System.TimeSpan.FromSeconds(leftTime);
-			string shieldTimeStr = string.Format(SHIELD_TIME_FORMAT, sptime.Hours, sptime.Minutes);
+			string shieldTimeStr = string.Format(SHIELD_TIME_FORMAT, (int)sptime.TotalHours, sptime.Minutes);
 			
 			string hourStr = LanguageManager.GetInstance().GetText("light_tip_fame_name") +  shieldTimeStr;
 			
