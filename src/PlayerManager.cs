@@ -162,7 +162,7 @@ public class PlayerManager : MonoBehaviour
             playerInfo.SetVipStartExp(vipConfig.GetStartExp());
             playerInfo.SetVipEndExp(vipConfig.GetEndExp());
             List<VipItemConfig> vipItemConfigs = GetVipItemConfigs(playerInfo.GetVipLevel());
-            foreach (VipItemConfig vipItemConfig in vipItemConfigs)
+            foreach (VipItemConfig vipItemConfig in vipItemConfigs ?? new List<VipItemConfig>())
             {
                 if (vipItemConfig.IsBuyEngCount())
                 {
@@ -211,8 +211,7 @@ public class PlayerManager : MonoBehaviour
 
     public List<VipItemConfig> GetVipItemConfigs(int level)
     {
-        // Returns null for a level with no items, so InitVipLevel's foreach throws for such a
-        // level.
+        // Returns null for a level with no items; InitVipLevel treats that as an empty list.
         if (!vipLevelItems_.ContainsKey(level))
             return null;
         return vipLevelItems_[level];
