@@ -60,6 +60,8 @@ public class PlotController : MonoBehaviour {
 	
 	private bool isMoveFinish ;
 	
+	private bool isOut = false ;
+	
 	UIPanel plotPanel ;
 	
 	bool isStart = false ;
@@ -206,9 +208,10 @@ public class PlotController : MonoBehaviour {
         finishCount++;
 
 		// Otherwise the reel ends once the captions are done and the strip has stopped (one signal
-		// each). A later signal past two starts the fade and scene change again.
-		if(finishCount >= 2)
+		// each). A later signal past two is ignored once the fade and scene change have started.
+		if(finishCount >= 2 && ! isOut)
 		{
+			isOut = true ;
 			scriptLabel.gameObject.SetActive(false);
 			
 			StartCoroutine(DelayToOut()) ;
