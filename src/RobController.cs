@@ -326,10 +326,14 @@ public class RobController : TabItemController
     }
 
     /// <summary>
-    /// Assumes a candidate exists; a null enemyRobPlayerInfo_ throws here.
+    /// Does nothing when no candidate is held.
     /// </summary>
     public void OnRequestRob(GameObject go)
     {
+        if (this.enemyRobPlayerInfo_ == null)
+        {
+            return;
+        }
         SocketNetCommand command = new SocketNetCommand(0x558e, new SystemDelegate.NetDelegate(this.OnRobSuccess), new SystemDelegate.NetDelegate(this.OnRobFail));
         command.AddField("gpId", PlayerInfo.GetInstance().GetUserId());
         command.AddField("targetGpId", this.enemyRobPlayerInfo_.GetUserId());
