@@ -304,6 +304,9 @@ public class RobInfoItemController : MonoBehaviour {
 		
 		// Stars are shown whenever the attacker won, whether that attacker is this player or the
 		// opponent.
+		foreach( Transform child in resultStarPoint.transform ){
+			GameObject.Destroy( child.gameObject );
+		}
 		if( robLogInfo_.IsWin() && robLogInfo_.GetStar() > 0 ){
 			Debug.Log( "the star is " + robLogInfo_.GetStar() );
 			
