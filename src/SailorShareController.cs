@@ -44,7 +44,7 @@ public class SailorShareController : MonoBehaviour {
 	public RenderTexture GetRenderTexture() {
 
         // The caller owns the temporary texture and must release it.
-        RenderTexture render = RenderTexture.GetTemporary(Screen.width, Screen.height);
+        RenderTexture render = RenderTexture.GetTemporary(width, height);
 
 	    RenderTexture.active = render;
 	    camera.targetTexture = render;
