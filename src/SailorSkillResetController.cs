@@ -28,6 +28,9 @@ public class SailorSkillResetController : TabItemController
 	/// IsNotify reports a pending roll.
 	/// </summary>
 	int currentSkillId_ = 0;
+	SailorSmallListItemController resetItem_ = null;
+	SailorInfo enterSailor_ = null;
+	int enterSkillId_ = 0;
 	/// <summary>
 	/// Each request overwrites this field, so only the last command sent is kept here.
 	/// </summary>
@@ -212,6 +215,7 @@ public class SailorSkillResetController : TabItemController
 		}
 		
 		loadCommand_ = new SocketNetCommand((short)21603, ResetSkillSuccess, ResetSkillFail);
+		resetItem_ = currentItem_;
 		loadCommand_.AddField(JSON_SAILOR_ID, currentItem_.GetSailor().GetID());
 		// The card flag repeats the cost order of OnSkillReset. With free re-rolls left, no card
 		// is sent and no card is spent.
@@ -232,7 +236,9 @@ public class SailorSkillResetController : TabItemController
 	{
 		NetUtility.ProcessCurrency(jsonData, true);
 		
-		currentSkillId_ = jsonData.Get(JSON_SKILL_ID).GetInt();
+		if (currentItem_ != null && currentItem_ == resetItem_) {
+			currentSkillId_ = jsonData.Get(JSON_SKILL_ID).GetInt();
+		}
 		PlayerInfo.GetInstance().SetRefreshSkillTimes(jsonData.Get(JSON_FREE_REFRESH).GetInt());
 		SetResetSkillDetail();
 		SetResetButtonNotify();
@@ -271,19 +277,27 @@ public class SailorSkillResetController : TabItemController
 		loadCommand_ = new SocketNetCommand((short)21604, EnterResetSkillSuccess, EnterResetSkillFail);
 		loadCommand_.AddField(JSON_SAILOR_ID, currentItem_.GetSailor().GetID());
 		loadCommand_.AddField(JSON_SKILL_ID, currentSkillId_);
+		enterSailor_ = currentItem_.GetSailor();
+		enterSkillId_ = currentSkillId_;
 		
 		SocketManager.GetInstance().Send(loadCommand_);
 	}
 	
 	/// <summary>
 	/// The new skill is written to the local sailor only after the server accepts it.
-	/// ReSelectSailor then clears the pending roll.
+	/// ReSelectSailor then clears the pending roll when that sailor is still selected.
 	/// </summary>
 	void EnterResetSkillSuccess(JsonValue jsonData)
 	{
-		currentItem_.GetSailor().SetSkillId(currentSkillId_);
-		currentItem_.Refresh();
-		ReSelectSailor();
+		enterSailor_.SetSkillId(enterSkillId_);
+		foreach (SailorSmallListItemController item in sailorItems_) {
+			if (item.GetSailor() == enterSailor_) {
+				item.Refresh();
+			}
+		}
+		if (currentItem_ != null && currentItem_.GetSailor() == enterSailor_) {
+			ReSelectSailor();
+		}
 	}
 	
 	void EnterResetSkillFail(JsonValue jsonData)
