@@ -239,13 +239,15 @@ public class SailorTabController : CabinController
 	}
 
 	/// <summary>
-	/// This builds a new tab controller on every click. AddTab keeps the first one in tabs_, and
-	/// the new object is only parented and hidden.
+	/// This builds a tab controller only when the tab has not been added yet. AddTab parents and
+	/// hides the new object.
 	/// </summary>
 	public void OnUpgradeTab()
 	{
 		OnTab(upgradeObj);
-		AddTab(upgradeObj, SailorUpgradeController.Create());
+		if (!tabs_.ContainsKey(upgradeObj)) {
+			AddTab(upgradeObj, SailorUpgradeController.Create());
+		}
 
 		selectedObj = upgradeObj;
 	}
@@ -253,7 +255,9 @@ public class SailorTabController : CabinController
 	public void OnSkillTab()
 	{
 		OnTab(skillObj);
-		AddTab(skillObj, SailorSkillResetController.Create());
+		if (!tabs_.ContainsKey(skillObj)) {
+			AddTab(skillObj, SailorSkillResetController.Create());
+		}
 
 		selectedObj = skillObj;
 	}
@@ -261,7 +265,9 @@ public class SailorTabController : CabinController
 	public void OnWorkTab()
 	{
 		OnTab(workObj);
-		AddTab(workObj, SailorWorkResetController.Create());
+		if (!tabs_.ContainsKey(workObj)) {
+			AddTab(workObj, SailorWorkResetController.Create());
+		}
 
 		selectedObj = workObj;
 	}
@@ -269,7 +275,9 @@ public class SailorTabController : CabinController
 	public void OnTrain()
 	{
 		OnTab(trainObj);
-		AddTab(trainObj, SailorTrainController.Create());
+		if (!tabs_.ContainsKey(trainObj)) {
+			AddTab(trainObj, SailorTrainController.Create());
+		}
 
 		selectedObj = trainObj;
 	}
