@@ -155,7 +155,7 @@ public class SailorTokenSwitchController : UIRootComponent
 
     public void OnSwitch()
     {
-        // Ignores presses while the previous switch animation is running.
+        // Ignores presses while a switch request or its animation is in progress.
         if (isSwitchAnim) {
             return;
         }
@@ -174,9 +174,10 @@ public class SailorTokenSwitchController : UIRootComponent
             return;
         }
 
-        SocketNetCommand command = new SocketNetCommand((short) 21213, SwitchSuccess);
+        SocketNetCommand command = new SocketNetCommand((short) 21213, SwitchSuccess, SwitchFail);
         command.AddField("sId", data_.GetID());
         command.AddField("tId", currentItem_.GetData().GetID());
+        isSwitchAnim = true;
         SocketManager.GetInstance().Send(command);
     }
 
@@ -196,6 +197,11 @@ public class SailorTokenSwitchController : UIRootComponent
 
 	    tokenSwitchAnim.DoAnim();
 	    StartCoroutine(WaitAnim());
+    }
+
+    private void SwitchFail(MiniJson.JsonValue jsonData)
+    {
+        isSwitchAnim = false;
     }
 
 	IEnumerator WaitAnim()
