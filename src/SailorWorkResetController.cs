@@ -36,6 +36,8 @@ public class SailorWorkResetController : TabItemController
     /// </summary>
     private int currentWorkId_ = 0;
     private SocketNetCommand loadCommand_;
+    private SailorInfo savingSailor_ = null;
+    private int savingWorkId_ = 0;
 
     public static SailorWorkResetController Create()
     {
@@ -184,6 +186,8 @@ public class SailorWorkResetController : TabItemController
 
     private void EnterResetWorkRequest()
     {
+        savingSailor_ = currentItem_.GetSailor();
+        savingWorkId_ = currentWorkId_;
         loadCommand_ = new SocketNetCommand((short)NetCommand.l_ENTER_DREAM_WORK, EnterResetWorkSuccess, EnterResetWorkFail);
         loadCommand_.AddField(JSON_SAILOR_ID, currentItem_.GetSailor().GetID()); 
         loadCommand_.AddField(JSON_DREAM_WORK_ID, currentWorkId_); 
@@ -191,14 +195,23 @@ public class SailorWorkResetController : TabItemController
     }
 
     /// <summary>
-    /// The rolled id is written to the local sailor only after the server confirms. ReSelectSailor
-    /// then clears the pending roll.
+    /// The rolled id is written to the sailor it was saved for only after the server confirms.
+    /// ReSelectSailor then clears the pending roll when that sailor is still selected.
     /// </summary>
     private void EnterResetWorkSuccess(JsonValue jsonData)
     {
-		currentItem_.GetSailor().SetDreamWork(currentWorkId_);
-        currentItem_.Refresh();
-        ReSelectSailor();
+		savingSailor_.SetDreamWork(savingWorkId_);
+        foreach(SailorWorkResetListItemController item in sailorItems_)
+        {
+            if(item.GetSailor() == savingSailor_)
+            {
+                item.Refresh();
+            }
+        }
+        if(currentItem_ != null && currentItem_.GetSailor() == savingSailor_)
+        {
+            ReSelectSailor();
+        }
     }
 
     private void EnterResetWorkFail(JsonValue jsonData)
