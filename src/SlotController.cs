@@ -424,12 +424,18 @@ public class SlotController : UIRootComponent
 		// Selecting the same item again replays its highlight. selectItem can be null when the
 		// reward has no list entry.
 		if(selectItem == selectItem_){
-			selectItem_.UnSelect();
-			selectItem_.Selected();
+			if(selectItem_ != null){
+				selectItem_.UnSelect();
+				selectItem_.Selected();
+			}
 			return;
 		}
 		if(selectItem_ != null){
 			selectItem_.UnSelect();
+		}
+		if(selectItem == null){
+			selectItem_ = null;
+			return;
 		}
 		selectItem.Selected();
 		
