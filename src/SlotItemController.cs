@@ -12,7 +12,7 @@ public class SlotItemController : MonoBehaviour
     {
         slotId_ = slotId;
         
-        Material targetMaterial = new Material(renderer.material);
+        Material targetMaterial = new Material(renderer.sharedMaterial);
         targetMaterial.mainTexture = SlotManager.GetInstance().GetSlotIcon(slotId);
         renderer.material = targetMaterial;
         mat_ = targetMaterial;
