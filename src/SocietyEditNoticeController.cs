@@ -133,7 +133,7 @@ public class SocietyEditNoticeController : UIMaskComponent
 	
 	/// <summary>
 	/// The label is brought to full alpha on touch. An existing notice is loaded into the input
-	/// again, which replaces any text typed so far.
+	/// again only when the input is empty, so text typed so far is kept.
 	/// </summary>
 	public void OnTouchInput()
 	{
@@ -141,7 +141,7 @@ public class SocietyEditNoticeController : UIMaskComponent
 		clr.a = 1f;
 		contentUIInput.label.color = clr;
 
-        if (string.IsNullOrEmpty(SocietyManager.GetInstance().GetCurNotice()))
+        if (string.IsNullOrEmpty(SocietyManager.GetInstance().GetCurNotice()) || !string.IsNullOrEmpty(contentUIInput.text))
         {
             return;
         }
