@@ -654,19 +654,15 @@ public class SocietyManagerController : MonoBehaviour
             fameSortMemberInfoList.AddRange(viceOwnerList);
             fameSortMemberInfoList.AddRange(memberInfoList);
             Transform itemTemp;
-            int viceOwnerIndex = 0;
             // Walks the names "0" to Count-1 and refills each item it finds from the rebuilt list.
-            // Entries are handed out in the order items are found, not by the item's name. For
-            // example, if "0" is missing, item "1" gets entry 0.
+            // Each item gets the entry at the index its name gives. For example, if "0" is
+            // missing, item "1" still gets entry 1.
             for (int i = 0; i < fameSortMemberInfoList.Count; i++)
             {
                 itemTemp = itemsRoot.Find(i.ToString());
                 if (itemTemp)
                 {
-                    // viceOwnerIndex only advances when an item is found, so it counts the items
-                    // refilled so far.
-                    itemTemp.GetComponent<SocietyMemberItem>().UpdateItem(fameSortMemberInfoList[viceOwnerIndex]);
-                    viceOwnerIndex++;
+                    itemTemp.GetComponent<SocietyMemberItem>().UpdateItem(fameSortMemberInfoList[i]);
                 }
             }
             itemsRoot.gameObject.GetComponent<UIGrid>().repositionNow = true;
@@ -697,15 +693,13 @@ public class SocietyManagerController : MonoBehaviour
             fameSortMemberInfoList.AddRange(viceOwnerList);
             fameSortMemberInfoList.AddRange(memberInfoList);
             Transform itemTemp;
-            int viceOwnerIndex = 0;
             for (int i = 0; i < fameSortMemberInfoList.Count; i++)
             {
                 itemTemp = itemsRoot.Find(i.ToString());
                 if (itemTemp)
                 {
-                    // Same refill as the upgrade path. The counter advances once per found item.
-                    itemTemp.GetComponent<SocietyMemberItem>().UpdateItem(fameSortMemberInfoList[viceOwnerIndex]);
-                    viceOwnerIndex++;
+                    // Same refill as the upgrade path.
+                    itemTemp.GetComponent<SocietyMemberItem>().UpdateItem(fameSortMemberInfoList[i]);
                 }
             }
             itemsRoot.gameObject.GetComponent<UIGrid>().repositionNow = true;
