@@ -47,6 +47,7 @@ public class SocietyOccupyInfo
             info.Init(lordValue.Get(i));
             // Order is 1-based: the first entry is order 1.
             info.SetOrder(i + 1);
+            lordInfos_.Add(info);
         }
 
         // A missing or null society leaves lordSociety_ unchanged, as with the occupying society.
@@ -64,6 +65,7 @@ public class SocietyOccupyInfo
             SocietyLordInfo info = new SocietyLordInfo();
             info.Init(membersValue.Get(i));
             info.SetOrder(i + 1);
+            memberInfos_.Add(info);
         }
     }
 
