@@ -189,7 +189,7 @@ class SocietyOccupyPanel : MonoBehaviour
 				/*refresh occupy ui time*/
 				RefreshFullyOccupyTime();
 			}
-			else if(fullyOccupyTimeUNIX_ < GameManager.GetInstance().GetCurrentTime() || canOccupy_ == false)
+			else if(!isReqest_ && (fullyOccupyTimeUNIX_ < GameManager.GetInstance().GetCurrentTime() || canOccupy_ == false))
 			{
 				// Set before the repoll so RequestFirstPollSuccess takes the timed-out branch for
 				// the lord society.
@@ -739,9 +739,8 @@ class SocietyOccupyPanel : MonoBehaviour
             return;
         }
 
-        // lordCache is used without a null check. It is null when the earlier reply had no
-        // lordSociety.
-        if( !lordCache.IsEqual(lordSocietyCache_))
+        // lordCache is null when the earlier reply had no lordSociety.
+        if( lordCache == null ? lordSocietyCache_ != null : !lordCache.IsEqual(lordSocietyCache_))
         {   
             WeakTipController.Create(LanguageManager.GetInstance().GetText(LanguageSocietyKey.society_occupy_lord_changed.ToString()));
 
