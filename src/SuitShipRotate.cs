@@ -22,6 +22,7 @@ public class SuitShipRotate : MonoBehaviour {
 
     public RotateState state_;
     private float delayStartTime_;
+    private bool dragged_;
     public float selfRotateSpeed_ = 1.0f;
     public float delayTime_ = 5.0f;
     public float rotateSpeed = 1.0f;
@@ -50,6 +51,7 @@ public class SuitShipRotate : MonoBehaviour {
                 touch_ = touch;
                 selectObject_ = shipObject_;
                 state_ = RotateState.touching;
+                dragged_ = false;
             }
         }
     }
@@ -65,9 +67,8 @@ public class SuitShipRotate : MonoBehaviour {
             // Starts the idle timer, so auto-spin resumes delayTime_ seconds after release.
             delayStartTime_ = Time.time;
 
-            // state_ is still touching here because OnTouchSelfMoved never changes it, so every
-            // release of a drag sends the click message, not only a still tap.
-            if (state_ == RotateState.touching && target_ != null)
+            // Only a release without any drag movement sends the click message.
+            if (state_ == RotateState.touching && !dragged_ && target_ != null)
             {
                 Debug.Log(target_.name + " send message now " + clickFunctionName_);
                 target_.SendMessage(clickFunctionName_, shipObject_, SendMessageOptions.DontRequireReceiver);
@@ -94,6 +95,10 @@ public class SuitShipRotate : MonoBehaviour {
         // step rotates only by its own movement. Horizontal drag turns about up and vertical about
         // left; because left defaults to zero, vertical drag does nothing unless it is set.
         Vector3 distance = (touch.pos - touch_.pos) * rotateSpeed;
+        if (distance != Vector3.zero)
+        {
+            dragged_ = true;
+        }
         selectObject_.transform.Rotate(up * distance.x);
         selectObject_.transform.Rotate(left * distance.y);
         touch_ = touch;
