@@ -37,7 +37,7 @@ public class TestArtifactController : MonoBehaviour
     private void Init()
     {
         // Other screens and the 3D camera stay off while this panel is open; EndOfPanel turns the
-        // screens back on but not the camera.
+        // screens and the camera back on.
         UIManager.GetInstance().EnableScreens(false);
         UIManager.GetInstance().Enable3DCamera(false);
         // isOpenMask_ is never set to true, so EndOfPanel never shows the mask layer again.
@@ -63,6 +63,7 @@ public class TestArtifactController : MonoBehaviour
     private void EndOfPanel(GameObject go)
     {
         UIManager.GetInstance().EnableScreens(true);
+        UIManager.GetInstance().Enable3DCamera(true);
         if (isOpenMask_)
         {
             UIManager.GetInstance().ShowMaskLayer();
