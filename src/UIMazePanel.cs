@@ -131,21 +131,22 @@ public class UIMazePanel : UIRootComponent
             }
         };
 
-        // The event is static and this handler is never removed, so it keeps firing after this
-        // panel is destroyed.
-        UIMazePlayerIcon.OnSelectedEvent += (UIMazePlayerIcon icon) =>
-        {
-            if (null != lastSelectedIcon)
-            {
-                lastSelectedIcon.sprSelected.gameObject.SetActive(false);
-            }
-            icon.sprSelected.gameObject.SetActive(true);
-            lastSelectedIcon = icon;
-            MazeManager.Instance.CurSailorID = icon.SailorData.GetID();
-        };
+        // The event is static, so this handler is removed in OnDestroy.
+        UIMazePlayerIcon.OnSelectedEvent += OnIconSelected;
         grid.repositionNow = true;
         MazeManager.Instance.SendFetchMazeInfoMsg();
         InitUI();
+    }
+
+    private void OnIconSelected(UIMazePlayerIcon icon)
+    {
+        if (null != lastSelectedIcon)
+        {
+            lastSelectedIcon.sprSelected.gameObject.SetActive(false);
+        }
+        icon.sprSelected.gameObject.SetActive(true);
+        lastSelectedIcon = icon;
+        MazeManager.Instance.CurSailorID = icon.SailorData.GetID();
     }
 
     private void ClearItems()
@@ -241,6 +242,7 @@ public class UIMazePanel : UIRootComponent
     {
         EventNotificationCenter.GetInstance().RemoveListener(NOTICE_STRATEGY_OVER.ToString(), OnStartNetEventHandler);
         EventNotificationCenter.GetInstance().RemoveListener(NOTICE_FETCH_MAZE_INFO_OVER.ToString(), OnFetchMazeInfoEventHandler);
+        UIMazePlayerIcon.OnSelectedEvent -= OnIconSelected;
     }
 
     /// <summary>
@@ -268,9 +270,9 @@ public class UIMazePanel : UIRootComponent
                     flagFind = true;
                 }
             }
-            if (!flagFind)
+            if (!flagFind && grid.transform.childCount > 0)
             {
-                // Falls back to the first icon; throws if the grid is empty.
+                // Falls back to the first icon when the grid has any.
                 lastSelectedIcon = grid.transform.Find("0").gameObject.GetComponent<UIMazePlayerIcon>();
                 lastSelectedIcon.OnClickEventHandler(null);
             }
