@@ -38,14 +38,14 @@ public class UIPathParam : MonoBehaviour
         }
 
         Vector3 positon = judgePosition(curRange);
-        Vector3 offset = positon - pathNodes[0].position;
+        Vector3 offset = positon - pathNodes[isRevert ? pathNodes.Length - 1 : 0].position;
         for (int i = 0; i < pathNodes.Length; ++i)
         {
             int j = isRevert ? (pathNodes.Length - i - 1) : i;
-            paths[j] = pathNodes[j].position;
+            paths[i] = pathNodes[j].position + offset;
             // Every point is flattened to the caller's z so the light moves in one plane.
-            paths[j].z = z;
-            Debug.Log("path is " + paths[j]);
+            paths[i].z = z;
+            Debug.Log("path is " + paths[i]);
         }
 
         return paths;
