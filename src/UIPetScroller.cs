@@ -606,9 +606,9 @@ public class UIPetScroller : MonoBehaviour
                     StartCoroutine(_borth(newGo));
                     newGo.transform.localRotation = Quaternion.identity;
                     NGUITools.SetLayer(newGo, Points[1].gameObject.layer);
-                    anim = newGo.GetComponentInChildren<Animation>();
-                    anim["stand"].wrapMode = WrapMode.Loop;
-                    anim.CrossFade("stand");
+                    Animation petAnim = newGo.GetComponentInChildren<Animation>();
+                    petAnim["stand"].wrapMode = WrapMode.Loop;
+                    petAnim.CrossFade("stand");
                 }
                 else
                 {
