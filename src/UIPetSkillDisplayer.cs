@@ -91,7 +91,11 @@ public class UIPetSkillDisplayer : MonoBehaviour
         {
             if(UIPetSkillSlotItem.lastItem != null)
             {
-                PetSkillConfig config = PetManager.Instance.PetSkillConfigTable[UIPetSkillSlotItem.lastItem.slotInfo.SkillID];
+                PetSkillConfig config = null;
+                if (!PetManager.Instance.PetSkillConfigTable.TryGetValue(UIPetSkillSlotItem.lastItem.slotInfo.SkillID, out config))
+                {
+                    return;
+                }
                 // The tip is kept so OnDisable can destroy it when the panel closes.
                 tip = LightTipController.Create(LanguageManager.GetInstance().GetText(config.SkillDesc), 10, go.transform.position);
             }
@@ -222,6 +226,8 @@ public class UIPetSkillDisplayer : MonoBehaviour
         else
         {
             // An unknown skill ID is treated as an unlocked but empty slot.
+            texSelectedIcon.gameObject.SetActive(false);
+            labPropNum.text = string.Empty;
             labSelectedDesc.label.text = LanguageManager.GetInstance().GetText(LanguagePetKey.pet_skill_unlock_notify.ToString());
         }
     }
