@@ -96,9 +96,9 @@ public class UIPetSkillItem : MonoBehaviour
             }
 
             
-            // Shows the next level's requirement, capped at level 9: level 4 reads level 5's
-            // limit, 9 and above read 9.
-            int level = (lv + 1) > 9 ? lv : lv+1;
+            // Shows the next level's requirement, capped at level 10: level 4 reads level 5's
+            // limit, while level 10 reads its own.
+            int level = (lv + 1) > 10 ? lv : lv+1;
             PetLvConfig levelConfig = PetManager.Instance.GetLevelConfig(level, curPetInfo.PetID);
             //宠物升级限制修改为与角色等级一致
             int totalExp = 1;
