@@ -29,7 +29,7 @@ public class VIPListItemController : MonoBehaviour
 		NGUIUtility.SetLabelText(string.Format(LanguageManager.GetInstance().GetText("dialog_vip_desc_notify"),index),descLabelTrans);
 		
 		int localIndex = 1;
-		foreach(VipItemConfig item in items)
+		foreach(VipItemConfig item in items ?? new List<VipItemConfig>())
 		{
 			if(!item.IsDisplay())
 			{
