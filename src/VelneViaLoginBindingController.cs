@@ -120,12 +120,12 @@ public class VelneViaLoginBindingController : UIRootComponent
     //登入
     public void OnLogin()
     {
-        if (string.IsNullOrEmpty(accountUIInput.label.text))
+        if (string.IsNullOrEmpty(accountUIInput.label.text) || accountUIInput.label.text == LanguageManager.GetInstance().GetText("dialog_input_email_notify"))
         {
             WeakTipController.Create(LanguageManager.GetInstance().GetText("dialog_input_email_need_notify"));
             return;
         }
-        if (string.IsNullOrEmpty(passwordUIInput.label.text))
+        if (string.IsNullOrEmpty(passwordUIInput.label.text) || passwordUIInput.label.text == LanguageManager.GetInstance().GetText("dialog_input_password_notify"))
         {
             WeakTipController.Create(LanguageManager.GetInstance().GetText("dialog_input_password_need_notify"));
             return;
