@@ -165,23 +165,23 @@ public class VelneViaLoginController : UIRootComponent
     //登入
     public void OnLogin()
     {
-        if (string.IsNullOrEmpty(accountUIInput.label.text))
+        if (string.IsNullOrEmpty(accountUIInput.text))
         {
             WeakTipController.Create(LanguageManager.GetInstance().GetText("dialog_input_email_need_notify"));
             return;
         }
-        if (string.IsNullOrEmpty(passwordUIInput.label.text))
+        if (string.IsNullOrEmpty(passwordUIInput.text))
         {
             WeakTipController.Create(LanguageManager.GetInstance().GetText("dialog_input_password_need_notify"));
             return;
         }
-        if (!HTUtility.IsOnlyChar(passwordUIInput.label.text))
+        if (!HTUtility.IsOnlyChar(passwordUIInput.text))
         {
             WeakTipController.Create(LanguageManager.GetInstance().GetText("dialog_sign_up_fail_19_notify"));
             return;
         }
 
-        VelneViaLogin(accountUIInput.label.text, passwordUIInput.label.text);
+        VelneViaLogin(accountUIInput.text, passwordUIInput.text);
     }
 
     public void VelneViaLogin(string account, string password)
