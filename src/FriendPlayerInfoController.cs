@@ -155,10 +155,10 @@ public class FriendPlayerInfoController : MonoBehaviour
         if (GameManager.GetInstance().GetCurrentTime() < entity_.GetShiledTime())
         {
             long time = entity_.GetShiledTime() - GameManager.GetInstance().GetCurrentTime();
-            // Only hours and minutes are shown, so a shield of a day or more loses the days. For
-            // example, 90061 seconds shows as "01:01".
+            // Total hours and minutes are shown, so days fold into hours. For example, 90061
+            // seconds shows as "25:01".
             TimeSpan ts = TimeSpan.FromSeconds(time);
-            NGUIUtility.SetLabelText(string.Format(SHIELD_TIME_FORMAT, ts.Hours, ts.Minutes), shieldTimeTrans);
+            NGUIUtility.SetLabelText(string.Format(SHIELD_TIME_FORMAT, (int)ts.TotalHours, ts.Minutes), shieldTimeTrans);
         }
         else
         {

@@ -528,15 +528,14 @@ public class RobController : TabItemController
 
     public void ShieldTime()
     {
-        // Remaining shield seconds. Hours wrap past a day, since span.Hours drops whole days, so
-        // 90000 s shows 01:00:00.
+        // Remaining shield seconds. Days fold into the hours, so 90000 s shows 25:00:00.
         long num = PlayerInfo.GetInstance().GetShiledTime() - GameManager.GetInstance().GetCurrentTime();
         if (num > 0L)
         {
             this.robShieldObj_.SetActive(true);
             this.robShieldBtnObj_.SetActive(false);
             TimeSpan span = TimeSpan.FromSeconds((double) num);
-            string str = string.Format(SHIELD_TIME_FORMAT, span.Hours, span.Minutes, span.Seconds);
+            string str = string.Format(SHIELD_TIME_FORMAT, (int)span.TotalHours, span.Minutes, span.Seconds);
             string str2 = LanguageManager.GetInstance().GetText("light_tip_fame_name") + str;
             this.lbRobShield_.text = str2;
         }
