@@ -202,6 +202,7 @@ public class GVGMySocietyController : MonoBehaviour
 
 	public void OnRequestFail (JsonValue json)
 	{
+		IsRequest_ = false;
 		int statuCode = NetUtility.GetStatusCode (json);
 		if (statuCode == 3904) {
 			WeakTipController.Create (LanguageManager.GetInstance ().GetText (LanguageGVGKey.gvg_no_society.ToString ()));

@@ -145,8 +145,8 @@ public class SixteenPiratePanel : MonoBehaviour
     }
     #region 请求排行榜
     /// <summary>
-    /// Only the first call ever sends; the flag is never cleared, so later activations redraw
-    /// cached data without asking again.
+    /// Only the first call sends; the flag is cleared only when the request fails, so later
+    /// activations redraw cached data without asking again.
     /// </summary>
     public void OnRequest()
     {
@@ -198,6 +198,7 @@ public class SixteenPiratePanel : MonoBehaviour
     }
     public void OnRequestFail(MiniJson.JsonValue json)
     {
+        IsRequest_ = false;
         this.CheckNoDataPanel();
     }
     #endregion
