@@ -85,9 +85,13 @@ public class UIPetFighterTip : UIComponent
 		// loop, through repositionNow.
 		foreach (PetSkillInfo item in skillList)
 		{
+			PetSkillConfig skillCfg = null;
+			if (!PetManager.Instance.PetSkillConfigTable.TryGetValue(item.SkillID, out skillCfg))
+			{
+				continue;
+			}
 			GameObject skill = NGUITools.AddChild(grid.gameObject, skillPrefab);
 			Transform icon = skill.transform.Find("icon");
-			PetSkillConfig skillCfg = PetManager.Instance.PetSkillConfigTable[item.SkillID];
 			icon.gameObject.GetComponent<UISprite>().spriteName = skillCfg.SkillIconID.ToString();
 			Transform value = skill.transform.Find("value");
 

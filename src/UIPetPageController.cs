@@ -404,7 +404,11 @@ public class UIPetPageController : MonoBehaviour {
 
                 foreach (PetSkillInfo psInfo in temp)
                 {
-                    PetSkillConfig skillConf = PetManager.Instance.PetSkillConfigTable[psInfo.SkillID];
+                    PetSkillConfig skillConf = null;
+                    if (!PetManager.Instance.PetSkillConfigTable.TryGetValue(psInfo.SkillID, out skillConf))
+                    {
+                        continue;
+                    }
 
                     int iconID = skillConf.SkillIconID;
                     string propName = LanguageManager.GetInstance().GetText(skillConf.SkillName);
