@@ -66,6 +66,8 @@ public class SailorTrainController : TabItemController {
     /// </summary>
     bool isTrain_ = false;
     BattlePropInfo trainBattle_;
+    SailorInfo savingSailor_ = null;
+    BattlePropInfo savingBattle_ = null;
     /// <summary>
     /// Set while a request is in flight so repeated taps cannot send a second train or save
     /// request.
@@ -249,6 +251,8 @@ public class SailorTrainController : TabItemController {
     private void TrainSaveRequest () {
         SocketNetCommand cmd = new SocketNetCommand(21215, new SystemDelegate.NetDelegate(TrainSaveRequestSuccess), new SystemDelegate.NetDelegate(TrainSaveRequestFail));
         cmd.AddField("id", currentItem_.GetSailor().GetID());
+        savingSailor_ = currentItem_.GetSailor();
+        savingBattle_ = trainBattle_;
         
         // Sends back exactly the rolled stat and amount as a one-entry object under attrAdd.
         MiniJson.JsonValue job = MiniJson.JsonValue.Object();
@@ -258,16 +262,23 @@ public class SailorTrainController : TabItemController {
     }
 
     private void TrainSaveRequestSuccess(MiniJson.JsonValue jsonData) {
-        SailorInfo sailor = currentItem_.GetSailor();
+        SailorInfo sailor = savingSailor_;
         // Train count comes from the server reply rather than being increased locally.
         sailor.SetTrainCount(jsonData.Get("trainCount").GetInt());
         // Bonus is added locally before the entry and panel redraw, so both show the saved value.
-        sailor.AddBonusValue(trainBattle_.GetPropType(), trainBattle_.GetValue());
+        sailor.AddBonusValue(savingBattle_.GetPropType(), savingBattle_.GetValue());
         
         WeakTipController.Create(LanguageManager.GetInstance().GetText("dialog_sailor_train_save_notify"));
-        currentItem_.Refresh();
-        // Ends the save the same way as giving up: clears the roll, unlocks and redraws.
-        OnGiveUp();
+        foreach (SailorTrainListItemController item in sailorItems_) {
+            if (item.GetSailor() == sailor) {
+                item.Refresh();
+            }
+        }
+        // Ends the save the same way as giving up: clears the roll, unlocks and redraws. Another
+        // sailor selected meanwhile has already given the roll up.
+        if (currentItem_ != null && currentItem_.GetSailor() == sailor) {
+            OnGiveUp();
+        }
     }
     
     /// <summary>

@@ -38,6 +38,7 @@ public class SailorUpgradeController : TabItemController
     /// before the dialog opens.
     /// </summary>
     private int currentBookType_ = 0;
+    private SailorInfo upgradeSailor_ = null;
 	
     public static SailorUpgradeController Create()
     {
@@ -211,6 +212,7 @@ public class SailorUpgradeController : TabItemController
         loadCommand_ = new SocketNetCommand((short)NetCommand.l_ADD_EXP_BY_EXPBOOK, OnUpgradeSuccess);
         JsonValue json = new JsonValue();
         json.Add("id", currentItem_.GetSailor().GetID());
+        upgradeSailor_ = currentItem_.GetSailor();
         KnapsackType type;
         if(currentBookType_ == SMALL_BOOK){
             type = KnapsackType.ExpBook1;
@@ -230,6 +232,7 @@ public class SailorUpgradeController : TabItemController
         loadCommand_ = new SocketNetCommand((short)NetCommand.l_ADD_EXP_BY_EXPBOOK, OnUpgradeSuccess);
         JsonValue json = new JsonValue();
         json.Add("id", currentItem_.GetSailor().GetID());
+        upgradeSailor_ = currentItem_.GetSailor();
         KnapsackType bookType;
         if(currentBookType_ == SMALL_BOOK){
             bookType = KnapsackType.ExpBook1;
@@ -242,14 +245,20 @@ public class SailorUpgradeController : TabItemController
     }
 
     /// <summary>
-    /// Applies the server's exp amount locally instead of reloading the sailor, then refreshes the
-    /// list item, the detail panel and the book counts.
+    /// Applies the server's exp amount locally to the sailor the request was sent for, instead of
+    /// reloading it, then refreshes its list item, the detail panel and the book counts.
     /// </summary>
     private void OnUpgradeSuccess(JsonValue jsonData)
     {
         int addExp = jsonData.Get("addSailorExp").GetInt();
-        currentItem_.GetSailor().AddExp(addExp);
-        currentItem_.Refresh();
+        upgradeSailor_.AddExp(addExp);
+        foreach (SailorUpgradeListItemController item in sailorItems_)
+        {
+            if (item.GetSailor() == upgradeSailor_)
+            {
+                item.Refresh();
+            }
+        }
         ReSelectSailor();
         WeakTipManager.GetInstance().AddTipMessage(string.Format(LanguageManager.GetInstance().GetText("dialog_upgrade_sailor_add_exp_notify"), addExp));
         // Book and money counts are updated from the reply before RefreshBooks reads them.
