@@ -97,9 +97,9 @@ public class RobController : TabItemController
 
     private string GetRemainCountText()
     {
-        string str = LanguageManager.GetInstance().GetText("rob_remain_count_intro");
+        string remainCountFormat = LanguageManager.GetInstance().GetText("rob_remain_count_intro");
         int availableCount = RobManager.GetInstance().GetAvailableCount();
-        return string.Format(str, availableCount.ToString());
+        return string.Format(remainCountFormat, availableCount.ToString());
     }
 
     /// <summary>
@@ -112,9 +112,9 @@ public class RobController : TabItemController
         string remainCountText = this.GetRemainCountText();
         // Seconds until recovery; if recover time is already past the span is negative and prints
         // with a minus sign.
-        TimeSpan span = TimeSpan.FromSeconds((double) ((RobManager.GetInstance().GetRecoverTime() - GameManager.GetInstance().GetCurrentTime())));
-        string str2 = LanguageManager.GetInstance().GetText("rob_next_time_name");
-        str2 = string.Format(str2, span.ToString());
+        TimeSpan span = TimeSpan.FromSeconds(RobManager.GetInstance().GetRecoverTime() - GameManager.GetInstance().GetCurrentTime());
+        string nextTimeText = LanguageManager.GetInstance().GetText("rob_next_time_name");
+        nextTimeText = string.Format(nextTimeText, span.ToString());
         if (this.state_ != RobState.noTime)
         {
             if ((this.enemyRobPlayerInfo_ != null) && this.enemyRobPlayerInfo_.IsGuard())
@@ -125,9 +125,9 @@ public class RobController : TabItemController
             {
                 return remainCountText;
             }
-            return (remainCountText + ", " + str2);
+            return (remainCountText + ", " + nextTimeText);
         }
-        return str2;
+        return nextTimeText;
     }
 
     public void HideAnimation()
@@ -417,17 +417,17 @@ public class RobController : TabItemController
     {
         if (this.state_ == RobState.noTime)
         {
-            int num = GlobalConfigManager.GetSpeedUpOfPillageDiamond(PlayerInfo.GetInstance().GetSpeedUpOfPillageCount());
-            num = SessionManager.GetInstance().GetDiscountResult(5, num);
-            if (!PlayerInfo.GetInstance().IsMoneyEnough(num))
+            int cost = GlobalConfigManager.GetSpeedUpOfPillageDiamond(PlayerInfo.GetInstance().GetSpeedUpOfPillageCount());
+            cost = SessionManager.GetInstance().GetDiscountResult(5, cost);
+            if (!PlayerInfo.GetInstance().IsMoneyEnough(cost))
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("basic_no_enough_money"));
             }
             else
             {
-                string str = LanguageManager.GetInstance().GetText("dialog_rob_speedup_confirm");
-                str = string.Format(str, num);
-                UIConfirmController.CreateWithText(new SystemDelegate.GoDelegate(this.OnRequestSpeedupRob), null, str);
+                string confirmText = LanguageManager.GetInstance().GetText("dialog_rob_speedup_confirm");
+                confirmText = string.Format(confirmText, cost);
+                UIConfirmController.CreateWithText(new SystemDelegate.GoDelegate(this.OnRequestSpeedupRob), null, confirmText);
                 this.queryBtnAnim_.gameObject.SetActive(false);
                 this.upBtnAnim_.gameObject.SetActive(false);
             }
@@ -529,15 +529,14 @@ public class RobController : TabItemController
     public void ShieldTime()
     {
         // Remaining shield seconds. Days fold into the hours, so 90000 s shows 25:00:00.
-        long num = PlayerInfo.GetInstance().GetShiledTime() - GameManager.GetInstance().GetCurrentTime();
-        if (num > 0L)
+        long shieldSeconds = PlayerInfo.GetInstance().GetShiledTime() - GameManager.GetInstance().GetCurrentTime();
+        if (shieldSeconds > 0L)
         {
             this.robShieldObj_.SetActive(true);
             this.robShieldBtnObj_.SetActive(false);
-            TimeSpan span = TimeSpan.FromSeconds((double) num);
-            string str = string.Format(SHIELD_TIME_FORMAT, (int)span.TotalHours, span.Minutes, span.Seconds);
-            string str2 = LanguageManager.GetInstance().GetText("light_tip_fame_name") + str;
-            this.lbRobShield_.text = str2;
+            TimeSpan span = TimeSpan.FromSeconds(shieldSeconds);
+            string timeText = string.Format(SHIELD_TIME_FORMAT, (int)span.TotalHours, span.Minutes, span.Seconds);
+            this.lbRobShield_.text = LanguageManager.GetInstance().GetText("light_tip_fame_name") + timeText;
         }
         else
         {
