@@ -272,6 +272,30 @@ public class GuildJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// G8, an unheld chapter: the rooms (21509, 21504) name no lord guild; the regular polls go on.
+	[Fact]
+	public void ChapterOccupationOfAnUnheldChapterKeepsPolling()
+	{
+		string room = "{\"sc\":0,\"canOccupy\":1,\"occupySociety\":{\"id\":\"s1\",\"name\":\"Krakens\"},\"occupyMembers\":[{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1}]," +
+			"\"roomId\":\"r9\",\"isFullyOccupy\":0,\"endTime\":1400000600}";
+		run_.ReplyConfigs(Config("GameConfigStoryBigMap", "[{\"chapterId\":100,\"name\":\"chapter_100\",\"mapX\":0,\"mapY\":0}]"),
+			Config("GameConfigStorySmallMap", "[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]"),
+			Config("GameConfigOccupyReward", "[{\"chapterId\":100,\"addCoin\":500}]"));
+		run_.ReplyProfile("\"storyId\":101");
+		run_.Reply(21503, "{\"sc\":0,\"society\":{\"id\":\"s2\",\"name\":\"Gulls\",\"logo\":3,\"isKing\":true},\"canOccupy\":1}");
+		run_.Reply(21509, room);
+		run_.Reply(21504, room);
+		run_.ToShip();
+		Tap("StoryButton");
+		Tap("ChapterNode(Clone)");
+		StepUntil(() => TranscriptManager.GetInstance().GetCurMapSocietyName() == "Gulls", 5, "the chapter's lord");
+		Tap("nodeObj");
+		StepUntil(() => run_.Requests(21504).Length == 1, 10, "a poll");
+		StepFor(0.5);
+		run_.AssertCleanLog();
+		StepUntil(() => run_.Requests(21504).Length == 2, 10, "a second poll");
+	}
+
 	// G8, a member's way: the player has joined a room that Anne leads (21509); a poll (21504) brings
 	// the fight she started: a dialog says so, and its OK plays the fight.
 	[Fact]
@@ -454,6 +478,27 @@ public class GuildJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// G10, a free stage: the world GVG config's cost is "0"; a guild is bet on with no dialog (25002).
+	[Fact]
+	public void WorldGvgLiveFreeBetIsSent()
+	{
+		run_.ReplyConfigs(Config("GameConfigWorldGvg", "[{\"type\":1,\"rewardInfo\":\"[{\\\"type\\\":100001,\\\"num\\\":100}]\",\"costInfo\":\"0\"}]"));
+		run_.Reply(25005, "{\"sc\":0,\"betTotalCount\":3,\"betWinCount\":2,\"betFailCount\":1,\"beginBetTime\":1399990000,\"endBetTime\":1400090000,\"betInfo\":[" +
+			"{\"session\":4,\"worldGvgType\":\"16\",\"groupNum\":2,\"isOver\":false,\"hasBet\":false,\"logId\":62,\"attack\":{\"societyId\":\"s1\",\"name\":\"Krakens\"},\"defend\":{\"societyId\":\"s2\",\"name\":\"Gulls\"}}]}");
+		run_.Reply(25002, "{\"sc\":0}");
+		SocietyGVGTabController gvg = ToGvgInGame();
+		Tap("LiveTab");
+		GVGLiveController live = null;
+		StepUntil(() => (live = gvg.GetComponentInChildren<GVGLiveController>()) != null
+			&& live.scroller.GetComponentsInChildren<GVGLiveItemController>().Length == 1, 5, "the match");
+		StepFor(0.2);
+		Tap("leftView/betBtnObj");
+		StepFor(0.5);
+		run_.AssertCleanLog();
+		Assert.Contains("\"worldGvgCount\":1,\"betSocietyId\":\"s1\"", run_.Requests(25002).Single());
+		StepUntil(() => live.totalBetNum.text == "4", 5, "the bet");
+	}
+
 	// BU3 (my matches): the my-matches tab (24008) lists the player's budo matches, won and lost,
 	// and the reward they hold; the reward is claimed (24007): the coins come, the claim
 	// button goes; the match is replayed (24009) and its result leads back to my matches.
@@ -487,6 +532,24 @@ public class GuildJobsTests : IDisposable
 		Tap("WarPrizePanel(Clone)/BackButton");
 		StepUntil(() => Application.loadedLevelName == "ShipInside" && Find<BudoMyGamePanel>("BudoMyGamePanel(Clone)") != null, 15, "back on my matches");
 		run_.AssertCleanLog();
+	}
+
+	// BU3 (my matches), a failed ask: the history (24008) fails once; back on the tab, it is asked again and shown.
+	[Fact]
+	public void BudoMyMatchesAskedAgainAfterAFailure()
+	{
+		run_.Reply(24008, "[{\"sc\":1},{\"sc\":0,\"currentSession\":3,\"logs\":[{\"session\":3,\"budoType\":\"16\",\"groupNum\":2," +
+			"\"isAttack\":1,\"isWin\":1,\"currentTime\":1399990000,\"log\":81,\"myself\":{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1},\"enemy\":{\"gpId\":\"8010\",\"name\":\"Anne\",\"level\":25}}]}]");
+		UITabsComponent budo = BudoTab("MyGameTab");
+		StepUntil(() => run_.Requests(24008).Length == 1, 5, "the history asked");
+		StepFor(0.5);
+		Tap("LiveTab");
+		Tap("MyGameTab");
+		StepUntil(() => run_.Requests(24008).Length == 2, 5, "the history asked again");
+		BudoMyGamePanel mine = null;
+		StepUntil(() => (mine = budo.GetComponentInChildren<BudoMyGamePanel>()) != null
+			&& mine.scroller.GetComponentsInChildren<BudoMyGameItem>().Length == 1, 5, "my matches");
+		Assert.Equal("25", mine.scroller.GetComponentInChildren<BudoMyGameItem>().right.lbLevel.text);
 	}
 
 	// G10 (my guild): the GVG panel's my-guild tab (25008) lists the guild's matches of this
