@@ -112,6 +112,25 @@ public class FeedJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// P4: a tier of a kind of its own (a nonzero subtype, 2 of event type 6) shows the title of
+	// that kind of that event.
+	[Fact]
+	public void ATierOfAKindOfItsOwnShowsThatKindsTitle()
+	{
+		run_.ReplyConfigs(Config("GameConfigPayEvent", "[{\"payActivityId\":6,\"activityType\":0,\"jumpPage\":\"PAGE_SHOP\"}]"),
+			Config("Language_en", "{\"dialog_pay_evnet_littletitle_6_2\":\"First pay doubled\"}"));
+		run_.Reply(23002, "{\"sc\":0,\"eventList\":[{\"id\":2,\"type\":6,\"name_en\":\"Big spender\",\"eventTime\":1400086400,\"receiveTime\":1400172800,"
+			+ "\"value\":\"0\",\"events\":[{\"id\":1,\"type\":2,\"targetValue\":\"100\",\"addMoney\":5}]}]}");
+		run_.ToShip();
+
+		Tap("WonActButton");
+		Tap("PayActivityItem(Clone)");
+		PayEventController page = Panel<PayEventController>("PayEventPanel");
+		PayEventListItemController tier = page.uiGrid.GetComponentInChildren<PayEventListItemController>();
+		Assert.Equal("First pay doubled", Text(tier.titleTrans));
+		run_.AssertCleanLog();
+	}
+
 	// BG3: on board the guide shows its steps: the hand of a tap step is tapped, and the drag step
 	// after it is skipped, which ends the whole guide and keeps that it is done.
 	[Fact]

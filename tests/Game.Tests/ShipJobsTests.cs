@@ -653,4 +653,17 @@ public class ShipJobsTests : IDisposable
 		Panel<DivineController>("DivinePanel");
 		run_.AssertCleanLog();
 	}
+
+	// On board with a shield of a day, an hour and a minute left (tc + 90061, and half a minute for the
+	// boarding's seconds), the HUD's shield timer counts the day in its hours: "25:01".
+	[Fact]
+	public void TheHudsShieldTimerCountsTheDaysInItsHours()
+	{
+		run_.ReplyProfile("\"shieldTime\":1400090091");
+		BaseUIPanelController ship = run_.ToShip();
+
+		PlayerInfoController hud = ship.GetComponent<PlayerInfoController>();
+		Assert.Equal(LanguageManager.GetInstance().GetText("light_tip_fame_name") + "25:01", Text(hud.shieldTimeTrans));
+		run_.AssertCleanLog();
+	}
 }

@@ -188,6 +188,22 @@ public class SocialJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// F5: the drift bottle's log (22904) holds two steals by Morgan, hours apart: each is a row of its own.
+	[Fact]
+	public void StealsHoursApartAreRowsOfTheirOwn()
+	{
+		run_.Reply(22904, "{\"sc\":0,\"logs\":[{\"type\":3,\"fName\":\"Morgan\",\"fGpId\":\"8009\",\"costCoin\":20,\"createAt\":1399990000},"
+			+ "{\"type\":3,\"fName\":\"Morgan\",\"fGpId\":\"8009\",\"costCoin\":30,\"createAt\":1399980000}]}");
+		run_.ToShip();
+		Tap("DriftBottle");
+		MySocialTabController social = Panel<MySocialTabController>("MySocialTabPanel");
+		Tap("LogTab");
+		StepUntil(() => Program.Find("FriendSocialLogItem(Clone)") != null, 5, "the log");
+		StepFor(0.2);
+		Assert.Equal(2, social.GetComponentsInChildren<FriendSocialLogItem>().Length);
+		run_.AssertCleanLog();
+	}
+
 	// On board, the drift bottle's log (22904) reads that Morgan (8009) likes the ship (the text's key, as no
 	// language table is synced): his ship is visited from it.
 	void VisitMorganFromTheLog()
