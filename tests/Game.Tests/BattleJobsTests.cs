@@ -122,6 +122,17 @@ public class BattleJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
+    // A shot of the log cast by neither ship (cast 5) is passed over: the battle still plays to its result.
+    [Fact]
+    public void AShotCastByNeitherShipStillLetsTheBattleEnd()
+    {
+        ToStage();
+        run_.Reply(21500, "{\"sc\":0,\"pp\":10,\"isWin\":1,\"log\":[{\"isWin\":1,\"count\":2,\"turns\":[{\"type\":0,\"cast\":5,\"target\":101,\"hp\":-10,\"turnCount\":0}]}]}");
+        Tap("AttackButton");
+        BackToShip(PlayBattle());
+        run_.AssertCleanLog();
+    }
+
     [Fact]
     public void ArenaListsOpponentsAndChallengesOne()
     {

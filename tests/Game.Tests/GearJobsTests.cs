@@ -365,6 +365,32 @@ public class GearJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// PE1: the server refuses the pet's release (23403); released again, it is asked again, and goes.
+	[Fact]
+	public void APetWhoseReleaseIsRefusedIsReleasedAgain()
+	{
+		run_.ReplyConfigs(CABINS, Config("GameConfigPet", "{\"id\":301,\"name\":\"pet_301\",\"starLevel\":1,\"species\":1,\"modelId\":101,\"battlePlace\":\"1\",\"minSkillCount\":0,\"maxSkillCount\":0}"),
+			Config("GameConfigPetLevel", "{\"level\":1,\"starLevel\":1,\"skillBattleRatio\":100,\"consumeExp\":100}"));
+		Profile(",\"pets\":[{\"id\":\"p1\",\"pet_id\":301,\"level\":1,\"exp\":0}]", Cabin(2004));
+		run_.Reply(23403, "[{\"sc\":1},{\"sc\":0}]");
+		run_.StartToShip();
+
+		OpenCabinPage();
+		Panel<UIPetPageController>("UIPetPage");
+		StepFor(1);
+		Tap("FreeButton");
+		Tap("ConfirmButton");
+		StepUntil(() => run_.RequestCount(23403) == 1, 5, "the release asked");
+		StepFor(1);
+		Assert.True(PetManager.Instance.PetsCache.ContainsKey("p1"));
+		Tap("FreeButton");
+		Tap("ConfirmButton");
+		StepFor(1);
+		Assert.Equal(2, run_.RequestCount(23403, "\"p1\""));
+		StepUntil(() => PetManager.Instance.PetsCache.Count == 0, 5, "the pet released");
+		run_.AssertCleanLog();
+	}
+
 	// PE1: the pet cabin's skill tab shows the pet held with its skill in the first slot; a refresh
 	// (23404) offers another skill, which is learnt (23405) in its place. PE2: the fight tab lists the
 	// pets by kind: the flying pet held is the first flier. (Deploying it is a drag, which needs the

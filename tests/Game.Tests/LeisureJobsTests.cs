@@ -101,6 +101,24 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
+    // P2: VIP levels whose rows list no perks (the player's VIP 2, and VIP 3): the player still boards, and the
+    // profile's VIP overview lists every level.
+    [Fact]
+    public void TheVipOverviewListsLevelsWithoutPerks()
+    {
+        run_.Reply(20000, Configs("{\"configId\":\"GameConfigVip_en\",\"configVersion\":1,\"configMD5\":\"vip-1\",\"configContent\":{\"root\":[{\"level\":1,\"start\":1,\"end\":99},{\"level\":2,\"start\":100,\"end\":999},{\"level\":3,\"start\":1000,\"end\":0}]}},"
+            + "{\"configId\":\"GameConfigVipItem\",\"configVersion\":1,\"configMD5\":\"vipitem-1\",\"configContent\":{\"root\":[{\"itemId\":1,\"level\":1,\"type\":10001,\"value\":100}]}}"));
+        run_.Reply(20004, Profile("\"vipLevel\":2,\"vipScore\":200"));
+        run_.ToShip();
+
+        Tap("UserInfoButton");
+        Tap("UserInfoPanel(Clone)/VIPButton");
+        VIPController panel = Panel<VIPController>("VIPPanel");
+        StepFor(0.5);
+        Assert.Equal(3, panel.uiGrid.GetComponentsInChildren<VIPListItemController>().Length);
+        run_.AssertCleanLog();
+    }
+
     // P3: a player who has bought diamonds claims the first-purchase reward (21400 with its task);
     // the ship's first-purchase button goes.
     [Fact]
@@ -493,6 +511,22 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
+    // A run of the hard maze (2) left unfinished is saved on the phone: the maze page opens on it, its
+    // difficulty and rewards shown.
+    [Fact]
+    public void ASavedMazeRunIsShownWhenTheMazePageOpens()
+    {
+        run_.Reply(23904, "{\"sc\":0,\"availCount\":2,\"hasBuyCount\":0}");
+        System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+        System.IO.File.WriteAllText(Application.persistentDataPath + "/MazeMsg_7001.bjs", "{\"root\":{\"isEmpty\":0,\"curMazeID\":2,\"curSailorID\":501}}");
+        OpenMazePage();
+        UIMazePanel maze = Find<UIMazePanel>("UIMazePanel(Clone)");
+        StepUntil(() => maze.grid.GetComponentsInChildren<UIMazePlayerIcon>().Length == 1 && MazeManager.Instance.AvailCount == 2, 5, "the maze info");
+        Assert.Equal(Text("maze_diff_hard"), maze.labDiff.text);
+        Assert.Equal("90", maze.labContents[0].text);
+        run_.AssertCleanLog();
+    }
+
     // M2: on the maze cabin page's adventure tab (31003: runs left, the log), the sailors' list of slot 1
     // is closed unchosen, then the second of two sailors is sent out from it, its cost read and confirmed (31000):
     // the slot shows him away, and a run is spent; the page is closed.
@@ -526,6 +560,33 @@ public class LeisureJobsTests : IDisposable
         Assert.True(slot.TimeObj.activeSelf);
         Tap("UIMazeTabPanel(Clone)/CloseButton");
         StepUntil(() => UIManager.GetInstance().GetUICount() == 1, 5, "the maze page closed");
+        run_.AssertCleanLog();
+    }
+
+    // M2: a sailor's adventure ends while the page is open; its reward's collect (31002) fails on the server:
+    // the slot shows the adventure over, to be collected by hand.
+    [Fact]
+    public void AnAdventureWhoseCollectFailsShowsItselfOver()
+    {
+        run_.Reply(31003, "{\"sc\":0,\"availCount\":3,\"riskInfo\":[]}");
+        run_.Reply(31002, "{\"sc\":1}");
+        OpenMazePage();
+        Tap("AdventureTab");
+        AdventureController adventure = Find<AdventureController>("AdventurePanel(Clone)");
+        StepUntil(() => Request(31003) != null && AdventureManager.GetInstance().GetAvailCount() == 3, 5, "the adventures");
+        AdventureSailorItem slot = adventure.slots[0].GetComponentInChildren<AdventureSailorItem>();
+        Tap("AddSailorButton");
+        Tap("AdventureSailorListItem(Clone)/SendButton");
+        Tap("AdventureButton");
+        // The adventure lasts two seconds.
+        run_.Reply(31000, "{\"sc\":0,\"availCount\":2,\"isRisking\":1,\"riskEndTime\":" + (GameManager.GetInstance().GetCurrentTime() + 2) + ",\"riskSlot\":1}");
+        Tap("ConfirmDlg(Clone)/ConfirmButton");
+        StepUntil(() => AdventureManager.GetInstance().GetAvailCount() == 2, 5, "the sailor sent");
+        Assert.Equal(Text("dialog_cancle_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
+        StepUntil(() => Request(31002) != null, 5, "the collect");
+        Assert.Contains("\"sailorId\":501", Request(31002));
+        StepFor(0.5);
+        Assert.Equal(Text("dialog_over_adventure"), slot.lbAdventure.GetComponent<UILabel>().text);
         run_.AssertCleanLog();
     }
 

@@ -158,6 +158,34 @@ public class MoreJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// S5: on the binding panel the guest is sent to, "bind" with the account left empty (its hint shown) asks for it and
+	// sends nothing.
+	[Fact]
+	public void AGuestBindingWithoutAnAccountIsAskedForIt()
+	{
+		PlatformMetaData.Instance.platformType = PlatformType.VelneVia;
+		PlatformMetaData.Instance.channelType = ChannelType.velnevia_tw;
+		run_.Reply(304, "{\"sc\":0,\"openSocial\":1}");
+		run_.Reply(301, "{\"sc\":0,\"goods\":[{\"id\":5,\"name\":\"Chest\",\"desc\":\"\",\"price\":150,\"money\":100,\"icon\":1,\"iapId\":\"gem100\"}]}");
+		EnterGamePanelUI start = run_.StartToLoginScreen();
+		TapEnter(start);
+		Tap("QuickGameButton");
+		StepUntil(() => SessionManager.GetInstance().HasLoginId() && LoginManager.GetInstance().IsIdleState(), 5, "the quick sign-in");
+		TapEnter(start);
+		StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 15, "the ship");
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+
+		Tap("ShopButton");
+		Tap("ShopItem(Clone)");
+		Panel<VelneViaLoginBindingController>("VelneViaLoginBindingPanel");
+		Type("PasswordInput", "anchor77");
+		Tap("LoginButton");
+		Assert.Equal("dialog_input_email_need_notify", Text(Panel<WeakTipController>("WeakTipPanel").descTrans));
+		StepFor(1);
+		Assert.Empty(run_.Requests(401));
+		run_.AssertCleanLog();
+	}
+
 	// The gain toast shown, if any.
 	static string Toast()
 	{
@@ -311,6 +339,40 @@ public class MoreJobsTests : IDisposable
 		Assert.Contains("\"sId\":9002,\"tId\":9001", Request(21213));
 		Tap("SailorTokenSwitchPanel(Clone)/CloseButton");
 		StepUntil(() => Find<SailorTokenSwitchController>("SailorTokenSwitchPanel(Clone)") == null, 5, "the switch panel closed");
+		run_.AssertCleanLog();
+	}
+
+	// SA6: "switch" tapped twice quickly sends one switch (21213); its failure leaves the button working, and the next
+	// tap switches.
+	[Fact]
+	public void ASwitchTappedTwiceIsSentOnce()
+	{
+		Configs(ConfigsWithCabin(2010, "Club"), HTML_TEXTS + "," + SUIT + ",{\"configId\":\"ClientConfigStoryRewardSailor\",\"configVersion\":1,\"configMD5\":\"reward-1\",\"configContent\":{\"root\":["
+			+ "{\"id\":9001,\"sailorName\":\"Morgan\",\"sailorIcon\":7,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":50},"
+			+ "{\"id\":9002,\"sailorName\":\"Hawk\",\"sailorIcon\":8,\"sailorStar\":4,\"storyId\":101,\"sailorAddRate\":50}]}},"
+			+ "{\"configId\":\"GameConfigPartner\",\"configVersion\":1,\"configMD5\":\"partner-1\",\"configContent\":{\"root\":[]}}");
+		run_.Reply(20004, "{\"sc\":0,\"exist\":1,\"tc\":1400000000,\"gameProfile\":{\"gpId\":7001,\"name\":\"Captain Finn\",\"nobilityLevel\":1,"
+			+ "\"knapsacks\":[{\"type\":200,\"num\":11,\"data\":\"9001\"},{\"type\":200,\"num\":12,\"data\":\"9002\"}]},"
+			+ "\"cabins\":[{\"index\":0,\"state\":4,\"cabinNameId\":1001,\"level\":3},"
+			+ "{\"index\":100,\"state\":4,\"cabinNameId\":2010,\"level\":1,\"profitsStatTime\":1400000000}],\"sailors\":[]}");
+		run_.Reply(21213, "[{\"sc\":1},{\"sc\":0,\"availableTimes\":0}]");
+		run_.StartToShip();
+		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
+
+		OpenCabinPage();
+		Panel<SailorTokenController>("SailorTokenPanel");
+		Tap("SailorTokenItem(Clone)/SwitchButton");
+		Panel<SailorTokenSwitchController>("SailorTokenSwitchPanel");
+		Tap("SailorTokenSwitchListItem(Clone)");
+		Line("SwitchTokenButton*2");
+		Assert.Equal(LanguageManager.GetInstance().GetText("net_unknow_error"), Text(Panel<WeakTipController>("WeakTipPanel").descTrans));
+		StepFor(1);
+		Assert.Single(run_.Requests(21213));
+
+		Tap("SwitchTokenButton");
+		string success = LanguageManager.GetInstance().GetText("dialog_sailor_token_switch_success_notify");
+		StepUntil(() => Find<WeakTipController>("WeakTipPanel(Clone)") != null && Text(Find<WeakTipController>("WeakTipPanel(Clone)").descTrans) == success, 10, "the switch's tip");
+		Assert.Equal(2, run_.Requests(21213).Length);
 		run_.AssertCleanLog();
 	}
 

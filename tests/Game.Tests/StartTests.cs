@@ -191,6 +191,21 @@ public class StartTests : IDisposable
         run_.AssertCleanLog();
     }
 
+    // On VelneVia's sign-in panel, "login" with the account left empty (its hint shown) asks for it and sends nothing.
+    [Fact]
+    public void AVelneViaSignInWithoutAnAccountAsksForIt()
+    {
+        PlatformMetaData.Instance.platformType = PlatformType.VelneVia;
+        run_.StartToLoginScreen();
+        Tap("EnterGameButton");
+        Type("PasswordInput", "anchor77");
+        Tap("LoginButton");
+        Assert.Equal("dialog_input_email_need_notify", Text(Panel<WeakTipController>("WeakTipPanel").descTrans));
+        StepFor(1);
+        Assert.Empty(run_.Requests(401));
+        run_.AssertCleanLog();
+    }
+
     // S4, S11 on Garvofen: VK signs in through the phone's SDK, whose answer (kNdCPLoginNotification)
     // signs the VK user in to the game (450 with the VK account); then, switching account, an own
     // account typed is checked (401) and signs in by its id (450 again).
