@@ -223,6 +223,24 @@ public class GuildJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
+	// On the story map, the chapter of story 101, which the guild Gulls holds (21503); its room (21509) and
+	// its polls (21504) answer as given.
+	void ToTheChapterOfGulls(string room, string poll)
+	{
+		run_.ReplyConfigs(Config("GameConfigStoryBigMap", "[{\"chapterId\":100,\"name\":\"chapter_100\",\"mapX\":0,\"mapY\":0}]"),
+			Config("GameConfigStorySmallMap", "[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]"),
+			Config("GameConfigStoryEnemy", "[{\"enemyId\":1,\"storyId\":101,\"star\":3,\"order\":1}]"),
+			Config("GameConfigOccupyReward", "[{\"chapterId\":100,\"addCoin\":500}]"));
+		run_.ReplyProfile("\"storyId\":101");
+		run_.Reply(21503, "{\"sc\":0,\"society\":{\"id\":\"s2\",\"name\":\"Gulls\",\"logo\":3,\"isKing\":true},\"canOccupy\":1}");
+		run_.Reply(21509, room);
+		run_.Reply(21504, poll);
+		run_.ToShip();
+		Tap("StoryButton");
+		Tap("ChapterNode(Clone)");
+		StepUntil(() => TranscriptManager.GetInstance().GetCurMapSocietyName() == "Gulls", 5, "the chapter's lord");
+	}
+
 	// G8: a story chapter's page asks who holds it (21503) and shows the lord guild; its occupy node
 	// opens the occupation panel (21509): the lord's two members and the player's room; the second
 	// member's detail is opened and closed; the player leads the room against the lord and fights (21505).
@@ -231,20 +249,9 @@ public class GuildJobsTests : IDisposable
 	{
 		string room = "{\"sc\":0,\"canOccupy\":1,\"lordSociety\":{\"id\":\"s2\",\"name\":\"Gulls\"},\"lordMembers\":[{\"gpId\":\"8001\",\"name\":\"Bess\",\"level\":7},{\"gpId\":\"8002\",\"name\":\"Rook\",\"level\":4}]," +
 			"\"occupySociety\":{\"id\":\"s1\",\"name\":\"Krakens\"},\"occupyMembers\":[{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1}],\"roomId\":\"r9\",\"isFullyOccupy\":0,\"endTime\":1400000600}";
-		run_.ReplyConfigs(Config("GameConfigStoryBigMap", "[{\"chapterId\":100,\"name\":\"chapter_100\",\"mapX\":0,\"mapY\":0}]"),
-			Config("GameConfigStorySmallMap", "[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]"),
-			Config("GameConfigStoryEnemy", "[{\"enemyId\":1,\"storyId\":101,\"star\":3,\"order\":1}]"),
-			Config("GameConfigOccupyReward", "[{\"chapterId\":100,\"addCoin\":500}]"));
-		run_.ReplyProfile("\"storyId\":101");
-		run_.Reply(21503, "{\"sc\":0,\"society\":{\"id\":\"s2\",\"name\":\"Gulls\",\"logo\":3,\"isKing\":true},\"canOccupy\":1}");
-		run_.Reply(21509, room);
-		run_.Reply(21504, room);
 		run_.Reply(21505, "{\"sc\":0,\"battleLog\":{\"isWin\":1,\"log\":[{\"isWin\":1}]}}");
-		run_.ToShip();
-		Tap("StoryButton");
-		Tap("ChapterNode(Clone)");
+		ToTheChapterOfGulls(room, room);
 		SocietyStoryOccupyNode node = (SocietyStoryOccupyNode)Panel<MapStoryController>("MapStoryController").occupyNode;
-		StepUntil(() => TranscriptManager.GetInstance().GetCurMapSocietyName() == "Gulls", 5, "the chapter's lord");
 		Assert.Contains("\"chapterId\":100", run_.Requests(21503)[0]);
 		Assert.True(node.kingViewObj.activeSelf && node.logoForSociety.gameObject.activeSelf && node.haloObj.activeSelf);
 
@@ -278,17 +285,7 @@ public class GuildJobsTests : IDisposable
 	{
 		string room = "{\"sc\":0,\"canOccupy\":1,\"occupySociety\":{\"id\":\"s1\",\"name\":\"Krakens\"},\"occupyMembers\":[{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1}]," +
 			"\"roomId\":\"r9\",\"isFullyOccupy\":0,\"endTime\":1400000600}";
-		run_.ReplyConfigs(Config("GameConfigStoryBigMap", "[{\"chapterId\":100,\"name\":\"chapter_100\",\"mapX\":0,\"mapY\":0}]"),
-			Config("GameConfigStorySmallMap", "[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]"),
-			Config("GameConfigOccupyReward", "[{\"chapterId\":100,\"addCoin\":500}]"));
-		run_.ReplyProfile("\"storyId\":101");
-		run_.Reply(21503, "{\"sc\":0,\"society\":{\"id\":\"s2\",\"name\":\"Gulls\",\"logo\":3,\"isKing\":true},\"canOccupy\":1}");
-		run_.Reply(21509, room);
-		run_.Reply(21504, room);
-		run_.ToShip();
-		Tap("StoryButton");
-		Tap("ChapterNode(Clone)");
-		StepUntil(() => TranscriptManager.GetInstance().GetCurMapSocietyName() == "Gulls", 5, "the chapter's lord");
+		ToTheChapterOfGulls(room, room);
 		Tap("nodeObj");
 		StepUntil(() => run_.Requests(21504).Length == 1, 10, "a poll");
 		StepFor(0.5);
@@ -304,17 +301,7 @@ public class GuildJobsTests : IDisposable
 		string room = "{\"sc\":0,\"canOccupy\":1,\"lordSociety\":{\"id\":\"s2\",\"name\":\"Gulls\"},\"lordMembers\":[{\"gpId\":\"8001\",\"name\":\"Bess\",\"level\":7}]," +
 			"\"occupySociety\":{\"id\":\"s1\",\"name\":\"Krakens\"},\"occupyMembers\":[{\"gpId\":\"7002\",\"name\":\"Anne\",\"level\":3,\"order\":0},{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1,\"order\":1}]," +
 			"\"roomId\":\"r9\",\"isFullyOccupy\":0,\"endTime\":1400000600";
-		run_.ReplyConfigs(Config("GameConfigStoryBigMap", "[{\"chapterId\":100,\"name\":\"chapter_100\",\"mapX\":0,\"mapY\":0}]"),
-			Config("GameConfigStorySmallMap", "[{\"chapterId\":100,\"storyId\":101,\"name\":\"story_101\",\"costPp\":50,\"mapX\":10,\"mapY\":20}]"),
-			Config("GameConfigOccupyReward", "[{\"chapterId\":100,\"addCoin\":500}]"));
-		run_.ReplyProfile("\"storyId\":101");
-		run_.Reply(21503, "{\"sc\":0,\"society\":{\"id\":\"s2\",\"name\":\"Gulls\",\"logo\":3,\"isKing\":true},\"canOccupy\":1}");
-		run_.Reply(21509, room + "}");
-		run_.Reply(21504, room + ",\"battleLog\":{\"isWin\":1,\"log\":[{\"isWin\":1}]}}");
-		run_.ToShip();
-		Tap("StoryButton");
-		Tap("ChapterNode(Clone)");
-		StepUntil(() => TranscriptManager.GetInstance().GetCurMapSocietyName() == "Gulls", 5, "the chapter's lord");
+		ToTheChapterOfGulls(room + "}", room + ",\"battleLog\":{\"isWin\":1,\"log\":[{\"isWin\":1}]}}");
 		Tap("nodeObj");
 
 		ConfirmDlg called = Panel<ConfirmDlg>("InfoDlg");

@@ -113,7 +113,7 @@ public class MoreJobsTests : IDisposable
 	}
 
 	// S5: on the VelneVia platform a quick-play guest who tries to pay in the shop is asked to bind
-	// an account instead; signing up there (401) binds the guest to it (451) and saves it as the session's.
+	// an account instead ("bind" with no account asks for one); signing up there (401) binds the guest to it (451) and saves it as the session's.
 	[Fact]
 	public void AGuestWhoPaysBindsASignedUpAccount()
 	{
@@ -136,6 +136,12 @@ public class MoreJobsTests : IDisposable
 		StepUntil(() => shop.uiTable.GetComponentsInChildren<ShopItemController>().Length == 1, 5, "the goods row");
 		Tap("ShopItem(Clone)");
 		Panel<VelneViaLoginBindingController>("VelneViaLoginBindingPanel");
+		// "bind" with the account left empty (its hint shown) asks for it and sends nothing.
+		Type("PasswordInput", "anchor77");
+		Tap("LoginButton");
+		Assert.Equal("dialog_input_email_need_notify", Text(Panel<WeakTipController>("WeakTipPanel").descTrans));
+		StepFor(1);
+		Assert.Empty(run_.Requests(401));
 		Tap("SignUpButton");
 		StepUntil(() => Find<VelneViaLoginBindingController>("VelneViaLoginBindingPanel(Clone)") == null, 5, "the binding panel closed");
 		Type("AccountInput", "finn@sea.test");
@@ -155,34 +161,6 @@ public class MoreJobsTests : IDisposable
 		Tap("ShopItem(Clone)");
 		StepFor(0.5);
 		Assert.Contains("[MobileAndroidSDK] VelneViaPay", run_.LogLines());
-		run_.AssertCleanLog();
-	}
-
-	// S5: on the binding panel the guest is sent to, "bind" with the account left empty (its hint shown) asks for it and
-	// sends nothing.
-	[Fact]
-	public void AGuestBindingWithoutAnAccountIsAskedForIt()
-	{
-		PlatformMetaData.Instance.platformType = PlatformType.VelneVia;
-		PlatformMetaData.Instance.channelType = ChannelType.velnevia_tw;
-		run_.Reply(304, "{\"sc\":0,\"openSocial\":1}");
-		run_.Reply(301, "{\"sc\":0,\"goods\":[{\"id\":5,\"name\":\"Chest\",\"desc\":\"\",\"price\":150,\"money\":100,\"icon\":1,\"iapId\":\"gem100\"}]}");
-		EnterGamePanelUI start = run_.StartToLoginScreen();
-		TapEnter(start);
-		Tap("QuickGameButton");
-		StepUntil(() => SessionManager.GetInstance().HasLoginId() && LoginManager.GetInstance().IsIdleState(), 5, "the quick sign-in");
-		TapEnter(start);
-		StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 15, "the ship");
-		StepUntil(() => GameManager.GetInstance().CanTouch(), 5, "the ship open to taps");
-
-		Tap("ShopButton");
-		Tap("ShopItem(Clone)");
-		Panel<VelneViaLoginBindingController>("VelneViaLoginBindingPanel");
-		Type("PasswordInput", "anchor77");
-		Tap("LoginButton");
-		Assert.Equal("dialog_input_email_need_notify", Text(Panel<WeakTipController>("WeakTipPanel").descTrans));
-		StepFor(1);
-		Assert.Empty(run_.Requests(401));
 		run_.AssertCleanLog();
 	}
 

@@ -162,8 +162,8 @@ public class StartTests : IDisposable
         run_.AssertCleanLog();
     }
 
-    // S4 on VelneVia (PlatformMetaData's platformType): a player signs up (401 with the account typed)
-    // and is signed in; switching account, the sign-in panel offers the account kept, and signs in
+    // S4 on VelneVia (PlatformMetaData's platformType): "login" with no account asks for one; a player
+    // signs up (401 with the account typed) and is signed in; switching account, the sign-in panel offers the account kept, and signs in
     // with it (401 again); the player enters as that account.
     [Fact]
     public void AVelneViaPlayerSignsUpAndSignsInAgain()
@@ -171,6 +171,12 @@ public class StartTests : IDisposable
         PlatformMetaData.Instance.platformType = PlatformType.VelneVia;
         run_.StartToLoginScreen();
         Tap("EnterGameButton");
+        // "login" with the account left empty (its hint shown) asks for it and sends nothing.
+        Type("PasswordInput", "anchor77");
+        Tap("LoginButton");
+        Assert.Equal("dialog_input_email_need_notify", Text(Panel<WeakTipController>("WeakTipPanel").descTrans));
+        StepFor(1);
+        Assert.Empty(run_.Requests(401));
         Tap("SignUpButton");
         StepUntil(() => GameObject.Find("VelneViaLoginPanel(Clone)") == null, 5, "the sign-in panel closed");
         Type("AccountInput", "finn@sea.test");
@@ -188,21 +194,6 @@ public class StartTests : IDisposable
         Tap("EnterGameButton");
         StepUntil(() => Application.loadedLevelName == "ShipInside", 15, "the ship");
         Assert.Contains("\"loginId\":\"50001\"", run_.Requests(20004)[0]);
-        run_.AssertCleanLog();
-    }
-
-    // On VelneVia's sign-in panel, "login" with the account left empty (its hint shown) asks for it and sends nothing.
-    [Fact]
-    public void AVelneViaSignInWithoutAnAccountAsksForIt()
-    {
-        PlatformMetaData.Instance.platformType = PlatformType.VelneVia;
-        run_.StartToLoginScreen();
-        Tap("EnterGameButton");
-        Type("PasswordInput", "anchor77");
-        Tap("LoginButton");
-        Assert.Equal("dialog_input_email_need_notify", Text(Panel<WeakTipController>("WeakTipPanel").descTrans));
-        StepFor(1);
-        Assert.Empty(run_.Requests(401));
         run_.AssertCleanLog();
     }
 
