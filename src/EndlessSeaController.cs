@@ -1095,8 +1095,8 @@ public class EndlessSeaController : MonoBehaviour {
 			{
 				StartCoroutine(btnLeftAnimation_.PlayAnimation());
 				isLeftOpen_ = !isLeftOpen_;
-				HOTween.To (shipCamera, 0.7f, new TweenParms().Prop ("fieldOfView", 10f).OnComplete (AinComplete)).Play ();
 			}
+			HOTween.To (shipCamera, 0.7f, new TweenParms().Prop ("fieldOfView", 10f).OnComplete (AinComplete)).Play ();
 			
 			StartCoroutine(btnRightAnimation_.PlayAnimation());
 			
