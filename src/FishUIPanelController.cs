@@ -96,8 +96,8 @@ public class FishUIPanelController : UIRootComponent {
 
     private FishSceneItemController curSceneItemController_;
     /// <summary>
-    /// Checks run in order: loading guard, coin cap, near-cap warning, resumable run, coin cost,
-    /// then paid extra attempts. A resumable run skips the cost checks entirely.
+    /// Checks run in order: loading guard, coin cap, resumable run, coin cost, paid extra attempts,
+    /// then the near-cap warning. A resumable run skips the cost checks and the warning.
     /// </summary>
     public void OnRequestFish(FishSceneItemController itemController) {
         // Ignores taps while another scene is loading so two runs cannot start.
@@ -118,12 +118,6 @@ public class FishUIPanelController : UIRootComponent {
         // of 4 gives 0.
         int lEarnCoin = (int)(lCost * 0.2f);
         Debug.Log("message : object" + lEarnCoin);
-        if (PlayerInfo.GetInstance().IsCoinWillFull(lEarnCoin)) {
-            // Confirming resumes through JumpToRequest, which skips the remaining checks below.
-            UIConfirmController.CreateWithText(JumpToRequest, null, LanguageManager.GetInstance().GetText("dialog_coin_warning_nearfull"));
-            return;
-        }
-
         // A non-null value means an unfinished run for this spot, which is reloaded instead of
         // paying again.
         JsonValue lContinueJson = FishRankManager.GetInstance().GetContinueJson(curSceneItemController_.GetSceneId());
@@ -155,6 +149,11 @@ public class FishUIPanelController : UIRootComponent {
             }
         }
 
+        if (PlayerInfo.GetInstance().IsCoinWillFull(lEarnCoin)) {
+            // Confirming goes on through JumpToRequest, as no check is left.
+            UIConfirmController.CreateWithText(JumpToRequest, null, LanguageManager.GetInstance().GetText("dialog_coin_warning_nearfull"));
+            return;
+        }
         JumpToRequest(null);
     }
 
