@@ -187,6 +187,7 @@ public class MazeNav : MonoBehaviour {
             if (IsEnd(cur.pos))
             {
                 Debug.Log("出口");
+                end = cur;
                 nodes.Clear();
                 break;
             }
@@ -210,9 +211,7 @@ public class MazeNav : MonoBehaviour {
                     {
                         continue;
                     }
-                    end = new NavNode(pos, cur);
-
-                    nodes.Push(end); 
+                    nodes.Push(new NavNode(pos, cur)); 
                 } 
             }
             // The cell is marked visited after it is expanded. A cell pushed twice can still be
@@ -222,9 +221,9 @@ public class MazeNav : MonoBehaviour {
         Debug.Log("end time  === " + Time.realtimeSinceStartup);
         ClearWayPoint();
 
-        // Walks the pre links back from the last pushed node. The start cell itself gets no
-        // marker.
-        while (end.pre != null)
+        // Walks the pre links back from the exit. The start cell itself gets no marker, and no
+        // exit gives no markers.
+        while (end != null && end.pre != null)
         {
             // Uses the same layout as MazeMapBuilder: x = column * SIZE, z = -row * SIZE.
             Vector3 worldPostion = new Vector3(end.pos.y * MazeMapBuilder.SIZE, 0.15f, -end.pos.x * MazeMapBuilder.SIZE);
@@ -314,6 +313,7 @@ public class MazeNav : MonoBehaviour {
                 }
                 else
                 {
+                    end = openTable.Find(c => c.pos == curPos2);
                     int G = CalcG(cur, end);
                     if (G < end.G) //如果从当前点走到这个点，消耗更少，则修改数据
                     {
@@ -398,11 +398,11 @@ public class MazeNav : MonoBehaviour {
     /// <returns></returns>
     static int sortItem(ANode a, ANode b)
     {
-        if (a.F > b.F)
+        if (a.F < b.F)
         {
             return -1;
         }
-        else if (a.F < b.F)
+        else if (a.F > b.F)
         {
             return 1;
         }
