@@ -28,10 +28,10 @@ public class SlotLight : MonoBehaviour
         nextOpenIndex_ = 0;
         curLights_ = blueLights;
         curCloseLights_ = yellowLights;
-        yield return new WaitForSeconds(delayTime);
-        // Captures the generation number so a restart or stop ends older coroutines on their next
-        // step.
+        // Captures the generation number before the delay so a restart or stop ends older
+        // coroutines on their next step.
         int animCount = animCount_;
+        yield return new WaitForSeconds(delayTime);
         while (isAnim_ && animCount == animCount_)
         {
             foreach (GameObject light in curLights_)
@@ -53,8 +53,8 @@ public class SlotLight : MonoBehaviour
 
     IEnumerator DelayNextOpen()
     {
-        yield return new WaitForSeconds(delayTime);
         int animCount = animCount_;
+        yield return new WaitForSeconds(delayTime);
         while (isAnim_ && animCount == animCount_)
         {
             // Turning off the light openCount steps back leaves a moving band of openCount lit
