@@ -61,9 +61,9 @@ public class TraceShip : MonoBehaviour {
 		// Unlike MyTraceRoute, movement waits for StartBattle, and Update does nothing while
 		// paused.
 		startTime_ =-1;
-		lastCheckPos_ = transform.position;
 		isPause_ = true;
 		transform.position = points [0];
+		lastCheckPos_ = transform.position;
 		distance_ = 0;
 		// -1 marks "not yet started" so the first moving frame jumps straight to max speed with no
 		// ramp-up.
