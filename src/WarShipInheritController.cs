@@ -468,12 +468,10 @@ public class WarShipInheritController : MonoBehaviour
     //showing behavior logic
 	private void OnLeftPre(GameObject go)
 	{
-        // Clearing isInherit_ before the isAnim_ check means a browse press during an inherit
-        // animation clears it, which makes the finish handler skip the right-side swap.
-        isInherit_ = false;
         if(isAnim_) {
             return;
         }
+        isInherit_ = false;
         if (!leftShipInfo_.IsWarShip())
         {
             return;
@@ -498,10 +496,10 @@ public class WarShipInheritController : MonoBehaviour
 
     private void OnLeftNext(GameObject go)
     {
-        isInherit_ = false;
         if(isAnim_) {
             return;
         }
+        isInherit_ = false;
         if (!leftShipInfo_.IsWarShip())
         {
             return;
@@ -524,10 +522,10 @@ public class WarShipInheritController : MonoBehaviour
 
 	private void OnRightPre(GameObject go)
     {
-        isInherit_ = false;
         if(isAnim_) {
             return;
         }
+        isInherit_ = false;
         WarShipInfo oldShipInfo;
         WarShipInfo newShipInfo;
 	    // With no receiver yet, browsing starts from the giver and skips it.
@@ -564,10 +562,10 @@ public class WarShipInheritController : MonoBehaviour
 
 	private void OnRightNext(GameObject go)
     {
-        isInherit_ = false;
         if(isAnim_) {
             return;
         }
+        isInherit_ = false;
         WarShipInfo oldShipInfo;
         WarShipInfo newShipInfo;
         if (rightShipInfo_ == null)
