@@ -53,6 +53,11 @@ public class SocietyDescribeController : TabItemController
         
     }
 
+    public void OnDestroy()
+    {
+        SocietyManager.GetInstance().RemoveEventListener("SOCIETY_INFO_EDIT_EVENT", this.GetInstanceID().ToString());
+    }
+
     /// <summary>
     /// Members with the common duty cannot tap the description label or the update button, because
     /// their colliders are switched off. Every other duty can.
