@@ -811,9 +811,9 @@ class SocietyOccupyPanel : MonoBehaviour
 
         netCommand.AddField("chapterId", storyId);
 
-        // Sends the lord society's id, which is the society being challenged. This assumes it was
-        // present in the last poll.
-        netCommand.AddField("societyId", lordSocietyCache_.GetSocietyID());
+        // Sends the lord society's id, which is the society being challenged; an unheld chapter
+        // sends an empty id.
+        netCommand.AddField("societyId", lordSocietyCache_ == null ? string.Empty : lordSocietyCache_.GetSocietyID());
         SocketManager.GetInstance().Send(netCommand);
         isReqest_ = true;
     }
