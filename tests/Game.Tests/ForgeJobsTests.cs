@@ -124,8 +124,8 @@ public class ForgeJobsTests : IDisposable
 
 	// E1: on the endless sea's page (29000: floor 1 of 2, coins held from earlier floors), the rank list
 	// (29007) and the captain's skills (SA8) are opened and closed; the held rewards are collected (29004). A tap on the enemy's ship
-	// fights the floor (29002), won; the result's "back" leads to the ship, where the sea's page opens
-	// again; it is closed (20001).
+	// fights the floor (29002), turned down by the server; the ship tapped again fights it, won; the result's "back" leads to
+	// the ship, where the sea's page opens again; it is closed (20001).
 	[Fact]
 	public void AnEndlessSeaFloorIsFoughtAndThePageLeft()
 	{
@@ -136,7 +136,6 @@ public class ForgeJobsTests : IDisposable
 		run_.Reply(29000, "{\"sc\":0,\"totalRewardInfo\":[{\"type\":1,\"num\":2}],\"maxSeaId\":1,\"reviveCount\":3,\"availableBuyCount\":1,\"endlessRecoverTime\":0,\"endlessRecoverCount\":0,\"resetCount\":1,\"isEncouraged\":0,\"curSeaId\":1}");
 		run_.Reply(29007, "{\"sc\":0,\"infos\":[],\"myRank\":3}");
 		run_.Reply(29004, "{\"sc\":0,\"rewardInfo\":[{\"type\":1,\"num\":2}],\"totalRewardInfo\":[]}");
-		run_.Reply(29002, "{\"sc\":0,\"isWin\":1,\"seaId\":2,\"log\":[{\"isWin\":1}]}");
 		run_.StartToShip();
 
 		OpenCabinPage();
@@ -162,11 +161,17 @@ public class ForgeJobsTests : IDisposable
 		Assert.Equal(2, KnapsackManager.GetInstance().GetItemNum(KnapsackType.ExpBook1));
 		Assert.Empty(EndlessSeaManager.GetInstance().GetTotalRewardInfo().GetItems());
 
-		// The enemy's ship sails in before it takes a tap.
+		// The enemy's ship sails in before it takes a tap. The first fight is turned down by the server: the
+		// page stays, its left panel slid away; the ship tapped again fights the floor.
+		run_.Reply(29002, "{\"sc\":1}");
 		StepFor(2);
 		Tap("EnemyShip");
+		Panel<WeakTipController>("WeakTipPanel");
+		StepFor(1);
+		run_.Reply(29002, "{\"sc\":0,\"isWin\":1,\"seaId\":2,\"log\":[{\"isWin\":1}]}");
+		Tap("EnemyShip");
 		StepUntil(() => Application.loadedLevelName == "OnBattle", 5, "the battle scene");
-		Assert.Equal(1, run_.RequestCount(29002, "\"seaId\":1"));
+		Assert.Equal(2, run_.RequestCount(29002, "\"seaId\":1"));
 		// The ship camera's zoom before the fight tweened its field of view.
 		Assert.DoesNotContain(run_.LogLines(), line => line.StartsWith("Warning: HOTween"));
 		EndlessSeaPrizeController prize = Panel<EndlessSeaPrizeController>("EndlessSeaPrizePanel");
@@ -311,7 +316,8 @@ public class ForgeJobsTests : IDisposable
 
 	// W3: the inherit tab gives the sailed warship 101 (level 2) to the next one, 102 (level 1),
 	// chosen on the right: the cost confirmed, 23501 goes with both ids; 101 starts over at level
-	// 1, 102 takes level 2.
+	// 1, 102 takes level 2. The browse arrow, tapped while the ships swap, does nothing: the swap
+	// ends on the finished panel.
 	[Fact]
 	public void AWarshipsLevelsAreInherited()
 	{
@@ -324,10 +330,11 @@ public class ForgeJobsTests : IDisposable
 		StepFor(0.5);
 		Tap("InheritButton");
 		Tap("ConfirmButton");
-		StepUntil(() => run_.RequestCount(23501) == 1, 5, "the inheritance asked");
+		StepUntil(() => PlayerInfo.GetInstance().GetCoin() == 420, 5, "the inheritance paid, the ships swapping");
+		Tap("NextHeirButton");
 		StepFor(1);
 		Assert.Equal(1, run_.RequestCount(23501, "\"inheritShipId\":101,\"shipId\":102"));
-		Assert.Equal(420, PlayerInfo.GetInstance().GetCoin());
+		Assert.True(Find<WarShipInheritController>("WarShipInheritTab(Clone)").rightFinishInheritObj.activeSelf);
 		WarShipInfo[] ships = WarShipManager.GetInstance().GetWarShipInfo().ToArray();
 		Assert.Equal(new[] { 1, 2 }, Array.ConvertAll(ships, ship => ship.GetLevel()));
 		run_.AssertCleanLog();

@@ -279,18 +279,25 @@ public class GuildJobsTests : IDisposable
 		run_.AssertCleanLog();
 	}
 
-	// G8, an unheld chapter: the rooms (21509, 21504) name no lord guild; the regular polls go on.
+	// G8, an unheld chapter: the rooms (21509, 21504) name no lord guild; the regular polls go on, and
+	// the player, who leads the room, fights (21505) with no lord guild named.
 	[Fact]
-	public void ChapterOccupationOfAnUnheldChapterKeepsPolling()
+	public void ChapterOccupationOfAnUnheldChapterKeepsPollingAndFights()
 	{
 		string room = "{\"sc\":0,\"canOccupy\":1,\"occupySociety\":{\"id\":\"s1\",\"name\":\"Krakens\"},\"occupyMembers\":[{\"gpId\":\"7001\",\"name\":\"Captain Finn\",\"level\":1}]," +
 			"\"roomId\":\"r9\",\"isFullyOccupy\":0,\"endTime\":1400000600}";
+		run_.Reply(21505, "{\"sc\":0,\"battleLog\":{\"isWin\":1,\"log\":[{\"isWin\":1}]}}");
 		ToTheChapterOfGulls(room, room);
 		Tap("nodeObj");
 		StepUntil(() => run_.Requests(21504).Length == 1, 10, "a poll");
 		StepFor(0.5);
 		run_.AssertCleanLog();
 		StepUntil(() => run_.Requests(21504).Length == 2, 10, "a second poll");
+
+		Tap("SocietyOccupyPanel(Clone)/btnObj");
+		StepUntil(() => Application.loadedLevelName == "OnBattle", 10, "the fight");
+		Assert.Contains("\"roomId\":\"r9\",\"chapterId\":100,\"societyId\":\"\"", run_.Requests(21505).Single());
+		run_.AssertCleanLog();
 	}
 
 	// G8, a member's way: the player has joined a room that Anne leads (21509); a poll (21504) brings

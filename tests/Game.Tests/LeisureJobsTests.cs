@@ -451,6 +451,26 @@ public class LeisureJobsTests : IDisposable
         run_.AssertCleanLog();
     }
 
+    // A player whose coins are near the cap (a fifth of a spot's cost would pass it) is warned at the
+    // second spot and closes the warning; at the first spot a round left unfinished on the phone is
+    // resumed with its bullets left, without the warning or a new paid round (22201).
+    [Fact]
+    public void ASavedFishingRoundIsResumedNearTheCoinCap()
+    {
+        System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+        System.IO.File.WriteAllText(Application.persistentDataPath + "/FishMsg_7001_1.bjs", "{\"root\":{\"id\":\"F0\",\"sceneId\":1,\"score\":20,\"remainBullet\":3,\"usedBullet\":2,\"maxFishTime\":40,\"usedFishTime\":20}}");
+        OpenFishingSpots(5, "\"coin\":4995,\"coinCapacity\":5000");
+        Tap("StartButton#2");
+        Panel<UIConfirmController>("UIConfirmPanel");
+        Tap("UIConfirmPanel(Clone)/CancelButton");
+
+        Tap("StartButton");
+        StepUntil(() => Application.loadedLevelName == "Fish" && FishManager.GetInstance() != null && FishManager.GetInstance().GetFishInfo() != null, 10, "the saved round");
+        Assert.Equal(3, FishManager.GetInstance().GetFishInfo().GetRemainBullet());
+        Assert.Null(Request(22201));
+        run_.AssertCleanLog();
+    }
+
     // M1: the maze cabin's page shows today's runs (23904) and the sailors who can go; one is picked
     // and the run started (23900). In the maze scene the sailor sprints on a rush item (27003), turns
     // and walks the maze's row: its box is opened (27002) and the sailor goes on to the end; the run
@@ -508,6 +528,30 @@ public class LeisureJobsTests : IDisposable
         Tap("ResultPanel/ReturnButton");
         StepUntil(() => Application.loadedLevelName == "ShipInside" && UIManager.GetInstance().GetBasePanel() is BaseUIPanelController, 15, "the ship");
         Assert.Equal(-1, MazeManager.Instance.CurSailorID);
+        run_.AssertCleanLog();
+    }
+
+    // A run in a square maze whose end is two cells off down the start's column and six round its
+    // wall: the nav item used (27003), the arrow over the sailor points down the short way.
+    [Fact]
+    public void AMazeNavArrowPointsAlongTheShortWay()
+    {
+        run_.Reply(23904, "{\"sc\":0,\"availCount\":2,\"hasBuyCount\":0}");
+        run_.Reply(23900, "{\"sc\":0,\"availCount\":1,\"treasureIds\":[]}");
+        run_.Reply(27003, "{\"sc\":0,\"costInfo\":[{\"type\":32,\"num\":1}]}");
+        OpenMazePage(",\"knapsacks\":[{\"type\":32,\"num\":1}]", "", "\"row\":3,\"column\":3,\"data\":\"[[0,0,0],[4,1,0],[0,5,0]]\"");
+        StepUntil(() => MazeManager.Instance.AvailCount == 2, 5, "the maze info");
+        Tap("SailorGrid/0");
+        Tap("StartButton");
+        StepUntil(() => Application.loadedLevelName == "MazePlay" && MazeSceneBuilder.Instance != null, 10, "the maze scene");
+        StepFor(0.5);
+        Tap("NavButton");
+        StepUntil(() => KnapsackManager.GetInstance().Get(KnapsackType.MazNavItem).GetNum() == 0, 5, "the nav item used");
+        StepFor(0.1);
+        Transform arrow = MazeSceneBuilder.Instance.playerNode.transform.Find("MazeArrow");
+        Assert.True(arrow.gameObject.activeSelf);
+        // Down the column is -Z; up, round the wall, would be +Z.
+        Assert.Equal(-1, Mathf.RoundToInt(arrow.forward.z));
         run_.AssertCleanLog();
     }
 
@@ -644,12 +688,13 @@ public class LeisureJobsTests : IDisposable
     }
 
     // The maze cabin's page of a player with one sailor, Jack (501), more sailors and profile fields
-    // if given, and two mazes; the first is a row of three cells, from its start to its end.
-    void OpenMazePage(string fields = "", string sailors = "")
+    // if given, and two mazes; the first, the one a new run goes to, is a row of three cells, from its
+    // start to its end, or the grid given.
+    void OpenMazePage(string fields = "", string sailors = "", string grid = "\"row\":1,\"column\":3,\"data\":\"[[4,7,5]]\"")
     {
         run_.Reply(20000, Configs(CabinConfigs(2012, "Maze") + ",{\"configId\":\"GameConfigMazeLevel\",\"configVersion\":1,\"configMD5\":\"mazelevel-1\",\"configContent\":{\"root\":[{\"level\":\"1\",\"row\":3,\"column\":3}]}},"
             + "{\"configId\":\"GameConfigMaze\",\"configVersion\":1,\"configMD5\":\"maze-1\",\"configContent\":{\"root\":["
-            + "{\"id\":1,\"type\":1,\"addCoin\":50,\"addExp\":20,\"timeLimit\":120,\"row\":1,\"column\":3,\"data\":\"[[4,7,5]]\"},"
+            + "{\"id\":1,\"type\":1,\"addCoin\":50,\"addExp\":20,\"timeLimit\":120," + grid + "},"
             + "{\"id\":2,\"type\":2,\"addCoin\":90,\"addExp\":40,\"timeLimit\":90,\"row\":1,\"column\":3,\"data\":\"[[4,1,5]]\"}]}}"));
         run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000" + fields), 2012).Replace("\"sailors\":[]", "\"sailors\":[{\"id\":501,\"name\":\"Jack\",\"icon\":1,\"star\":1,\"dreamWork\":99}" + sailors + "]"));
         run_.ToShip();
@@ -658,14 +703,14 @@ public class LeisureJobsTests : IDisposable
         StepUntil(() => Find<UIMazePanel>("UIMazePanel(Clone)") != null, 5, "the maze page");
     }
 
-    // The fish cabin's fishing spots with their ranks; spot 1's champion last week is the player, and
-    // a round at spot 1 or 2 has that many bullets.
-    FishSceneItemController OpenFishingSpots(int bullets)
+    // The fish cabin's fishing spots with their ranks, for a player with these profile fields; spot 1's
+    // champion last week is the player, and a round at spot 1 or 2 costs 50 coins and has that many bullets.
+    FishSceneItemController OpenFishingSpots(int bullets, string profile = "\"coin\":1000,\"coinCapacity\":5000")
     {
         run_.Reply(20000, Configs(CabinConfigs(2006, "Fish") + ",{\"configId\":\"GameConfigFish\",\"configVersion\":1,\"configMD5\":\"fish-1\",\"configContent\":{\"root\":[{\"sceneId\":1,\"id\":2,\"score\":10,\"genRate\":1,\"caughtRate\":1},{\"sceneId\":2,\"id\":2,\"score\":10,\"genRate\":1,\"caughtRate\":1}]}}")
-            .Replace("{\"sceneId\":1}", "{\"sceneId\":1,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30,\"cannonCd\":0.5}")
-            .Replace("{\"sceneId\":2}", "{\"sceneId\":2,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30,\"cannonCd\":0.5}"));
-        run_.Reply(20004, WithCabin(Profile("\"coin\":1000,\"coinCapacity\":5000"), 2006));
+            .Replace("{\"sceneId\":1}", "{\"sceneId\":1,\"costCoin\":50,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30,\"cannonCd\":0.5}")
+            .Replace("{\"sceneId\":2}", "{\"sceneId\":2,\"costCoin\":50,\"bulletMaxCount\":" + bullets + ",\"maxFishTime\":60,\"generateTime\":30,\"cannonCd\":0.5}"));
+        run_.Reply(20004, WithCabin(Profile(profile), 2006));
         string infos = "", rewards = "";
         for (int id = 1; id <= 4; id++)
         {
